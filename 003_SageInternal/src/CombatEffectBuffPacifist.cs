@@ -1,0 +1,38 @@
+using Domain.Model;
+using Domain.Model.Data;
+using UnityEngine;
+
+/// <summary>
+/// Ends at the next attack, or after Duration if it is above zero.
+/// </summary>
+public class CombatEffectBuffPacifist : CombatEffectBuff
+{
+    [SerializeField]
+    private float m_duration;
+
+    public float Duration
+    {
+        get
+        {
+            return m_duration;
+        }
+    }
+
+    #region implemented abstract members of CombatEffectBuff
+    protected override CombatBuff CreateBuff(Controller a_targetController)
+    {
+        return new CombatBuffPacifist(this, a_targetController);
+    }
+    #endregion
+
+    public override string ToString()
+    {
+        if (m_duration > 0.0f)
+        {
+            return "For " + m_duration + "s or until the next attack : " +
+                base.ToString();
+        }
+
+        return "Until the next attack : " + base.ToString();
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Raises the target Controller's IgnoreHits count while applied; reverting lowers it by one.
+/// </summary>
+public class CombatEffectIgnoreHits : CombatEffect
+{
+	protected override void Apply(ApplyContext a_context)
+	{
+		if (a_context.Target.Targetable != null)
+		{
+			Controller controller = a_context.Target.Targetable.GetComponent<Controller>();
+			if (controller != null)
+				++controller.IgnoreHits;
+		}
+	}
+
+	protected override void Revert(RevertContext a_context)
+	{
+		if (a_context.Target.Targetable != null)
+		{
+			Controller controller = a_context.Target.Targetable.GetComponent<Controller>();
+			if (controller != null)
+				--controller.IgnoreHits;
+		}
+	}
+
+	public override string ToString()
+	{
+		return "The target ignores hits";
+	}
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Amount is m_value times the player's curse count, optionally clamped.
+/// </summary>
+public class CombatModifierCurses : CombatModifier
+{
+	[SerializeField]
+	private float m_value;
+
+	[SerializeField]
+	private int m_min;
+
+	[SerializeField]
+	private int m_max;
+
+	protected override float GetValue(Targetable a_targetable)
+	{
+		int num;
+		// Dev runs count curses from the player's modifier data instead of the deck hand.
+		if (!Game.IsDevRun)
+		{
+			num = DeckManager.Instance.PlayerModifierHand.Cards.Count((Card c) => (c as ModifierCard).Type == ModifierCard.ModifierType.Curse);
+		}
+		else
+		{
+			num = Player.Instance.ModifiersData.Curses.Count;
+		}
+		// A bound of 0 or less is ignored.
+		if (this.m_min > 0)
+		{
+			num = Mathf.Max(this.m_min, num);
+		}
+		if (this.m_max > 0)
+		{
+			num = Mathf.Min(this.m_max, num);
+		}
+		return this.m_value * num;
+	}
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Reads the player's stat and ignores the chosen entity.
+/// </summary>
+public class CombatModifierEquipmentSuitOutgoingNegative : CombatModifier
+{
+	protected override float GetValue(Targetable a_targetable)
+	{
+		return (float)PlayerController.Instance.EquipmentSuitOutgoingNegative;
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class CombatSourceInfo
+{
+    public string HitEffectSuffix;
+    public string ParryEffectSuffix;
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Reads the context controller's AnimateDeath flag.
+/// </summary>
+public class ConditionAnimateDeath : Condition
+{
+    [SerializeField]
+    private BehaviourUtils.Context m_context;
+
+    protected override bool Check()
+    {
+        GameObject obj = BehaviourUtils.GetContext(this, m_context);
+        if (obj == null)
+        {
+            return false;
+        }
+
+        Controller controller = obj.GetComponent<Controller>();
+        if (controller == null)
+        {
+            return false;
+        }
+
+        return controller.AnimateDeath;
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using UnityEngine;
+
+public class ConditionCombatCounter : Condition
+{
+    [SerializeField]
+    private string m_counterId;
+    [SerializeField]
+    private CounterCheckType m_counterCheckType;
+    [SerializeField]
+    private int m_value;
+
+    public enum CounterCheckType
+    {
+        LessThanEqual,
+        GreaterThanEqual
+    }
+
+    /// <summary>
+    /// Both bounds are inclusive; assumes CombatManager exists.
+    /// </summary>
+    protected override bool Check()
+    {
+        int counter = CombatManager.Instance.GetCounter(m_counterId);
+
+        switch (m_counterCheckType)
+        {
+        case CounterCheckType.GreaterThanEqual:
+            return counter >= m_value;
+        case CounterCheckType.LessThanEqual:
+            return counter <= m_value;
+        default:
+            throw new NotSupportedException();
+        }
+
+
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class ConditionPlayerCounter : Condition
+{
+	[SerializeField]
+	private BehaviourUtils.Context m_context;
+
+	protected override bool Check()
+	{
+		GameObject context = BehaviourUtils.GetContext(this, m_context);
+		if (context == null)
+			return false;
+
+		PlayerController playerController = context.GetComponent<PlayerController>();
+		if (playerController == null)
+			return false;
+
+		// Passes while the Counter count is above zero.
+		return playerController.Combat.Counter > 0;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Required marker component on every condition.
+/// </summary>
+public class ConditionRef : MonoBehaviour
+{
+}

@@ -1,0 +1,4 @@
+public interface IActionCondition
+{
+    bool Check();
+}

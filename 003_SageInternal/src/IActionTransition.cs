@@ -1,0 +1,8 @@
+/// <summary>
+/// HasReachedPointOfNoReturn is reported alongside CanTransition.
+/// </summary>
+public interface IActionTransition
+{
+    bool CanTransition { get; }
+    bool HasReachedPointOfNoReturn { get; }
+}

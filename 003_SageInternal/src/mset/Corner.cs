@@ -1,0 +1,13 @@
+namespace mset
+{
+	/// <summary>
+	/// TopLeft is member zero and so is the default Corner.
+	/// </summary>
+	public enum Corner
+	{
+		TopLeft,
+		TopRight,
+		BottomLeft,
+		BottomRight
+	}
+}
