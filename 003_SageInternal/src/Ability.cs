@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Domain.Combat;
 
 /// <summary>
 /// Base for player abilities: gates use on cooldown, charges and gold or health cost, then charges
@@ -9,7 +8,7 @@ using Domain.Combat;
 /// </summary>
 public abstract class Ability : MonoBehaviour, ICombatEffectContainer
 {
-	[SerializeField] private CombatSource m_combatSource = null;
+	[SerializeField] private CombatSource m_combatSource = CombatSource.Primary;
 	[SerializeField] private Transform m_effects = null;
 	[SerializeField] private CombatCategory m_category;
 	[SerializeField] private CombatStage m_stage;

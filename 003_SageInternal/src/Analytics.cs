@@ -208,7 +208,7 @@ public static class Analytics
 	{
 		// Get killer
 		CombatEncounter.CompleteContext context = CombatEncounter.Instance.EncounterCompleteContext;
-		Domain.Combat.ICombatEffectContainer container = context.FinalEffectContainer;
+		ICombatEffectContainer container = context.FinalEffectContainer;
 
 		string objectName = context.FinalObject.name;
 		// Unity names instances with "(Clone)"; cutting from there groups every spawned copy under

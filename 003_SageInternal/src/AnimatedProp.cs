@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using Domain.Combat;
-using Domain.Combat.Drama;
 
 /// <summary>
 /// Prop that plays animations and turns "effect_" animation events into effect set triggers.

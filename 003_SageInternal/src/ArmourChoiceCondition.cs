@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class ArmourChoiceCondition : ChoiceCondition
 {
-    [SerializeField] Armour.ArmourCategory m_category;
+    [SerializeField] Armour.Category m_category;
 
     /// <summary>
     /// Assumes armour is equipped; InventoryData.Armour is read without a null check.

@@ -12,7 +12,7 @@ public class CardCompareContainer : CardContainer
   [SerializeField]
   private UISelectableItem m_selectableItem = null;
 
-  private Action m_cancelAction;
+  private System.Action m_cancelAction;
 
   protected override void Awake()
   {
@@ -22,7 +22,7 @@ public class CardCompareContainer : CardContainer
 
   public IEnumerator InitCompare(string a_text,
     Card a_yourCard, Card a_newCard,
-    Action a_cancelAction)
+    System.Action a_cancelAction)
   {
     UIManager.Instance.Darken.Show();
     m_cancelAction = a_cancelAction;

@@ -143,6 +143,8 @@ public class CardContainer : MonoBehaviour
 	{
 		public AnimationCurve Min;
 		public AnimationCurve Max;
+
+		public static readonly DifficultyFuzziness None = null;
 	}
 	public DifficultyFuzziness SortFuzziness { set { m_sortFuzziness = value; } }
 	DifficultyFuzziness m_sortFuzziness;

@@ -386,7 +386,7 @@ public class CardManager : MonoBehaviour
         return BuildCard(cardPrefab, a_targetContainer, a_addToContainer, a_cardData);
 	}
 
-    public Card BuildCard(Card a_cardPrefab, CardContainer a_targetContainer, bool a_addToContainer, CardData a_cardData = null)
+    public Card BuildCard(Card a_cardPrefab, CardContainer a_targetContainer, bool a_addToContainer = true, CardData a_cardData = null)
     {
         return InstantiateCard(a_cardPrefab, a_targetContainer, a_addToContainer, a_cardData, false);
     }

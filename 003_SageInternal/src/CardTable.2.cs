@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Domain.Model.Data;
-using Domain.Model.Definition;
 
 public class CardTable : AnimatedProp
 {

@@ -30,19 +30,19 @@ public class CombatBuffDisabled : CombatBuff
 		switch (Effect.State)
 		{
 		case DisabledState.Stunned:
-			if (!TargetController.IsStunned())
+			if (!TargetController.IsStunned(0.0f))
 			{
 				Deactivate();
 			}
 			break;
 		case DisabledState.Prone:
-			if (!TargetController.IsProne())
+			if (!TargetController.IsProne(0.0f))
 			{
 				Deactivate();
 			}
 			break;
 		case DisabledState.Frozen:
-			if (!TargetController.IsFrozen())
+			if (!TargetController.IsFrozen(0.0f))
 			{
 				Deactivate();
 			}

@@ -198,7 +198,7 @@ public class CombatEffectProxy : CombatEffect, ICombatEffectContainer
       }
       if (this.m_isAttached)
         combatProxy.Attach(a_transform, this.m_node);
-      combatProxy.Engage((CombatEffect) this, a_context.Target, a_context.Origin);
+      combatProxy.Engage(this, a_context.Target, a_context.Origin);
       // Count grows by one per spawned proxy on every application and is never reset here.
       ++this.m_count;
     }

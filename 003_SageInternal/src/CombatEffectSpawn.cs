@@ -37,7 +37,7 @@ public class CombatEffectSpawn : CombatEffect
     AIController aiController = Object.Instantiate((Object) this.m_aiPrefab, b, quaternion) as AIController;
     Actor component1 = aiController.GetComponent<Actor>();
     if ((Object) component1 != (Object) null)
-      component1.PostStimulus((Stimulus) new StimulusSpawn((Object) null));
+      component1.PostStimulus((Stimulus) new StimulusSpawn((Transform) null));
     Targetable component2 = aiController.GetComponent<Targetable>();
     if (!((Object) component2 != (Object) null))
       return;

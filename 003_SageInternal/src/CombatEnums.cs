@@ -12,6 +12,7 @@ public enum TeamType
 
 public enum WeaponType
 {
+    None = 0,
     OneHandedAxe = 1 << 0,
     OneHandedMace = 1 << 1,
     OneHandedSword = 1 << 2,
@@ -36,7 +37,13 @@ public enum CombatCategory
     Ranged = (1 << 2),
     Ability = (1 << 3),
     Artifact = (1 << 4),
-    Parry = (1 << 5)
+    Parry = (1 << 5),
+    None = 0,
+    Melee = (LightMelee | HeavyMelee),
+    Projectile = (1 << 6),
+    SpellDamage = (1 << 7),
+    Self = (1 << 8),
+    Default = (1 << 9)
 }
 
 public enum CombatSource
@@ -53,7 +60,18 @@ public enum CombatStage
 {
     Start = (1 << 0),
     Mid = (1 << 1),
-    End = (1 << 2)
+    End = (1 << 2),
+    None = 0,
+    StartUp = Start,
+    Pre = (1 << 3),
+    PreAttack = (1 << 4),
+    Active = (1 << 5),
+    Execution = (1 << 6),
+    Proxy = (1 << 7),
+    Packing = (1 << 8),
+    Miss = (1 << 9),
+    Default = (1 << 10),
+    A = (1 << 11)
 }
 
 public enum CounterMode
@@ -92,6 +110,8 @@ public enum CreatureType
     Reaper = (1 << 10),
     Goblin = (1 << 11),
     Dealer = (1 << 12),
+    Boss = (1 << 13),
+    None = 0,
 }
 
 public enum DisabledState
@@ -166,7 +186,9 @@ public enum CardType
     Blessing,
     Curse,
     Upgrade,
-    Pain
+    Pain,
+    Fortune,
+    Unknown
 }
 
 public enum ChanceType
@@ -193,5 +215,6 @@ public enum RelationshipType
     Enemy = (1 << 0),
     Ally = (1 << 1),
     Self = (1 << 2),
-    Neutral = (1 << 3)
+    Neutral = (1 << 3),
+    None = 0
 }

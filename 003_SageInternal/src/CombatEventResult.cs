@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using Domain.Model;
-using Domain.Serialization;
 
 /// <summary>
 /// Starts a fight from the cards now in the encounter container and finishes the encounter only

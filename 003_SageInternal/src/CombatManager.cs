@@ -128,17 +128,17 @@ public class CombatManager : MonoBehaviour
     /// <summary>
     /// Any category other than Light, Medium or Heavy throws NotSupportedException.
     /// </summary>
-    public ArmourProperties GetArmourProperties(Armour.aa a_category)
+    public ArmourProperties GetArmourProperties(Armour.Category a_category)
     {
         switch (a_category)
         {
-            case Armour.aa.Light:
+            case Armour.Category.Light:
                 return m_armourLight;
 
-            case Armour.aa.Medium:
+            case Armour.Category.Medium:
                 return m_armourMedium;
 
-            case Armour.aa.Heavy:
+            case Armour.Category.Heavy:
                 return m_armourHeavy;
 
             default:

@@ -19,7 +19,7 @@ public class CourtCardEventResult : EncounterEventResult
     /// </summary>
     private IEnumerator CollectCard()
     {
-        UIManager.Instance.EncounterEventPanel.Hide(changePage: false);
+        UIManager.Instance.EncounterEventPanel.Hide(false, false);
         UISelectionManager.Instance.BlockSelection();
 
         yield return new WaitForSeconds(0.5f);
@@ -36,7 +36,7 @@ public class CourtCardEventResult : EncounterEventResult
         // Move to special card to the encounter container.
         EncounterContainer encounterContainer = DeckManager.Instance.EncounterContainer;
         Transform encounterContainerTransform = encounterContainer.transform;
-        courtCard.MotionController.SetTarget(encounterContainerTransform, Vector3.zero, Quaternion.identity, encounterContainer.Layout.GetCardTargetScale(courtCard), courtCard.transform.lossyScale, 0.5f);
+        courtCard.MotionController.SetTarget(encounterContainerTransform, Vector3.zero, Quaternion.identity, encounterContainer.Layout.GetCardTargetScale(courtCard, encounterContainer.Cards), courtCard.transform.lossyScale, 0.5f);
 
         yield return new WaitForSeconds(0.5f);
 
@@ -51,7 +51,7 @@ public class CourtCardEventResult : EncounterEventResult
 
         // The card's token difficulty is kept by this call and then becomes the player's level
         // further down.
-        CourtCardManager.Instance.AddCourtCard(courtCard, courtCard.CreatureType, courtCard.CreaturePower, a_trackToProfile: true);
+        CourtCardManager.Instance.AddCourtCard(courtCard, courtCard.CreatureType, courtCard.CreaturePower, a_addToProfile: true);
 
         CardCamera.Instance.Add(CardCamera.Instance.CourtCamera);        
 
@@ -69,13 +69,13 @@ public class CourtCardEventResult : EncounterEventResult
         if (upgradeDescriptor != null)
         {
             Card upgradeCard = upgradeDescriptor.Container.TopCard;
-            CourtCardManager.Instance.AddUpgradeCard(upgradeCard, upgradeDescriptor, a_trackToProfile: true);
+            CourtCardManager.Instance.AddUpgradeCard(upgradeCard, upgradeDescriptor, a_addToProfile: true);
 
             CabinetContainer cabinetContainer = upgradeDescriptor.Container;
             if (cabinetContainer != null)
             {   
                 // Open the slot.
-                cabinetContainer.OnSlotClicked();
+                cabinetContainer.OnSlotClicked(null);
 
                 // Select the item in the upgrade container.
                 UISelectionManager.Instance.UnlockGroup();
@@ -110,7 +110,7 @@ public class CourtCardEventResult : EncounterEventResult
         {
             Voice.Instance.PostTrigger(Voice.Trigger.SuitCollect);
             yield return StartCoroutine(Dealer.Instance.PlayAnimation(Dealer.Animation.ReactionFailure));
-            CourtCardManager.Instance.MoveUpgradeObject(upgradeDescriptor);
+            CourtCardManager.Instance.MoveUpgradeObject(upgradeDescriptor, true);
         }
         
         CardManager cardManager = CardManager.Instance;

@@ -3,12 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.Model.Data;
-using Domain.Network;
-using Domain.Network.Response;
-using Domain.Network.Request;
-using Domain.Network.Notification;
 using Domain.Model;
-using Domain.Model.Serializer;
 
 public class DebugMenu_Profiles : DebugMenu
 {

@@ -36,7 +36,7 @@ public class Dialogue : Menu
         Setup(body, optionOk, actionOk, string.Empty, null);
     }
 
-    public void Setup(string body, string optionOK, System.Action actionOK, string optionCancel, System.Action actionCancel)
+    public void Setup(string body, string optionOK, System.Action actionOK = null, string optionCancel = "", System.Action actionCancel = null)
     {
         if (m_body)
         {
@@ -124,7 +124,7 @@ public class Dialogue : Menu
     public void PopSelf()
     {
         UISelectionManager.Dialogue.UnlockGroup();
-        UISelectionManager.Dialogue.SetSelectableGroup(null, manual:false, useAnimation:false);
+        UISelectionManager.Dialogue.SetSelectableGroup(null, false, false);
         MenuManager.Instance.Pop(m_priority);
     }
 }

@@ -8,7 +8,7 @@ public static class EffectUtils
 	/// Lookup order: Controller, then EffectSetProxy, then CombatApplicant; the first component
 	/// found wins even if its EffectSet is null.
 	/// </summary>
-	public static EffectSet GetEffectSet<T>(T a_component) where T : Component
+	public static EffectSet GetEffectSet<T>(this T a_component) where T : Component
 	{
 		Controller controller = a_component.GetComponent<Controller>();
 		if (controller != null)

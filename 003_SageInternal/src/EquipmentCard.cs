@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using Domain.Common;
 using Domain.Model;
 using Domain.Model.Data;
-using Domain.Model.Repository;
 using UnityEngine;
 
 /// <summary>
@@ -46,7 +44,7 @@ public class EquipmentCard : Card
 		[HideInInspector]
 		public float m_equipmentStat;
 		[HideInInspector]
-		public Armour.aa m_armourCategory;
+		public Armour.Category m_armourCategory;
 		[HideInInspector]
 		public bool isTwoHanded;
 

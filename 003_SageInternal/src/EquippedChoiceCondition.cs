@@ -13,7 +13,7 @@ public class EquippedChoiceCondition : ChoiceCondition
     [Serializable]
     public class ArmourCondition
     {
-        public Armour.ArmourCategory Category;
+        public Armour.Category Category;
         public bool SelectCategory;
     }
 

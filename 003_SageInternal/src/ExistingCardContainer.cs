@@ -19,9 +19,9 @@ public class ExistingCardContainer : CardContainer
     [SerializeField]
     private UICardOption m_newCardOption;
 
-    private Action m_onYourCardAction;
-    private Action m_onNewCardAction;
-    private Action m_onCompareAction;
+    private System.Action m_onYourCardAction;
+    private System.Action m_onNewCardAction;
+    private System.Action m_onCompareAction;
 
     protected override void Awake()
     {
@@ -36,7 +36,7 @@ public class ExistingCardContainer : CardContainer
     /// The new card is read from the zoom container's top card, so that container must hold it
     /// before Init runs.
     /// </summary>
-    public void Init(Card a_card, Action a_onYourCard, Action a_onNewCard, Action a_onCompare)
+    public void Init(Card a_card, System.Action a_onYourCard, System.Action a_onNewCard, System.Action a_onCompare)
     {
         m_onYourCardAction = a_onYourCard;
         m_onNewCardAction = a_onNewCard;
@@ -79,7 +79,7 @@ public class ExistingCardContainer : CardContainer
     /// Stops the show and option coroutines first so a choice made mid-animation cannot later init
     /// options or reveal the panel again.
     /// </summary>
-    private void Complete(Action a_action)
+    private void Complete(System.Action a_action)
     {
         StopAllCoroutines();
         StartCoroutine(HidePanel());

@@ -1,7 +1,5 @@
-using Domain.Common;
 using Domain.Model;
 using Domain.Model.Data;
-using Domain.Model.Repository;
 using UnityEngine;
 
 /// <summary>
@@ -15,7 +13,8 @@ public class FortuneCard : Card
 	public enum FortuneType
 	{
 		Supply,
-		Pain
+		Pain,
+		Shrine
 	}
 
 	#region Persistent Fields

@@ -37,7 +37,7 @@ public class Hand : CardContainer
 
         if (a_selectable == m_selectable && m_zoomToggle != null)
         {
-            m_zoomToggle.Toggle(a_selected ? MotionControllerToggle.State.A : MotionControllerToggle.State.B);
+            m_zoomToggle.Toggle(a_selected ? MotionControllerToggle.State.On : MotionControllerToggle.State.Off);
         }
     }
 

@@ -12,7 +12,7 @@ public class MapLayoutSlot : CardContainer
 	/// Values are powers of two so they can be combined as a mask.
 	/// </summary>
 	[Flags]
-	public enum Category { Default = 1, Stairs = 2, Boss = 4 };
+	public enum Category { None = 0, Default = 1, Stairs = 2, Boss = 4 };
 	[SerializeField]
 	private CardTemplate m_cardTemplatePrefab = null;
 	[SerializeField]

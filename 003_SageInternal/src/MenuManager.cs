@@ -145,7 +145,7 @@ public class MenuManager : MonoBehaviour
         {
             // Pause is opened from keyboard mapping or the pad's Start button, but never during
             // the level-out state.
-            if (cInput.GetButtonDown("Pause") || InputManager.ActiveDevice.GetControl(InputControlType.Start).IsPressed)
+            if (cInput.GetButtonDown("Pause") || InControl.InputManager.ActiveDevice.GetControl(InputControlType.Start).IsPressed)
             {
                 if (!(Game.Instance.ActiveGameState is GameState_Level_Out))
                 {

@@ -6,7 +6,7 @@ public static class ModelUtils
 	/// Falls back in order Controller, ModelProxy, then a Model on the same object; null if none is
 	/// found.
 	/// </summary>
-	public static Model GetModel<T>(T a_component) where T : Component
+	public static Model GetModel<T>(this T a_component) where T : Component
 	{
 		Controller controller = a_component.GetComponent<Controller>();
 		if (controller != null)

@@ -1,4 +1,3 @@
-using EffectTypes;
 using System;
 using System.Collections;
 using System.Collections.Generic;

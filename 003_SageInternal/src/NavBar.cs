@@ -129,7 +129,7 @@ public abstract class NavBar : MonoBehaviour
         // Input is ignored while hidden so unseen buttons cannot be triggered.
         if ( !IsHidden )
         {
-            var inputDevice = InputManager.ActiveDevice;
+            var inputDevice = InControl.InputManager.ActiveDevice;
 
             // Select fires from the keyboard mapping or either the pad's Select or Back control.
             if ( cInput.GetButtonDown( "Select" ) || inputDevice.GetControl(InputControlType.Select).WasPressed || inputDevice.GetControl(InputControlType.Back).WasPressed )

@@ -24,7 +24,7 @@ public class PlunderersRingMetaModifier : MetaModifier
     private void OnCardActivated(Card a_card)
     {
         FortuneCard fortuneCard = a_card as FortuneCard;
-        if (fortuneCard != null && fortuneCard.Type == FortuneCard.FortuneCardType.Shrine)
+        if (fortuneCard != null && fortuneCard.Type == FortuneCard.FortuneType.Shrine)
         {
             OnTrigger();
             Player.Instance.Gold += m_gold;

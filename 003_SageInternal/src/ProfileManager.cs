@@ -372,7 +372,7 @@ public class ProfileManager : MonoBehaviour, IGlobalSingleton
         MapLayoutSlot currentSlot = map.MapLayout.Slots[a_data.CurrentSlotIndex];
         MapLayoutSlot previousSlot = (a_data.PreviousSlotIndex != -1) ? map.MapLayout.Slots[a_data.PreviousSlotIndex] : null;
         playerCounter.transform.position = currentSlot.transform.position;
-        playerCounter.Hide(instant: false);
+        playerCounter.Hide(false);
 
         map.ShopRemainder = a_data.ShopRemainder;
 

@@ -2,6 +2,7 @@ using Domain.Model.Data;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Serialization;
 using UnityEngine;
 
 public static class ProfileUtils

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DomainModel.Gameplay;
 
 /// <summary>
 /// Settings screen menu button.

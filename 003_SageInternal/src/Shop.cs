@@ -355,7 +355,7 @@ public class Shop : MonoBehaviour
     {
         var manager = MenuManager.Instance;
 		var dialog = manager.ShowDialogue(manager.DefaultTwoButtonDialogue);
-		Action confirmClicked = () =>
+		System.Action confirmClicked = () =>
 		{
 			Complete();
             dialog.PopSelf();
@@ -705,7 +705,7 @@ public class Shop : MonoBehaviour
 	private IEnumerator DoOnSelectBuyItemContinue(Card a_card)
 	{
 		OnSelectBuyItemActivate(a_card);
-		a_card.ZoomActivate(OnBuyItemComplete);
+		a_card.ZoomActivate(OnBuyItemComplete, OnBuyItemComplete);
 
 		if (m_onTransactionComplete != null)
 		{

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Domain.Common;
 using Domain.Model;
 using Domain.Model.Data;
 using UnityEngine;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Domain.Model;
 using System.Linq;
 using Domain.Model.Data;
-using Domain.Model.Definition;
 using System;
 
 public class Token : MonoBehaviour

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Domain.Model.Data;
-using Domain.Model.State.Game;
 using UnityEngine;
 
 /// <summary>

@@ -7,7 +7,7 @@ using System;
 /// </summary>
 public class UICardOption : MonoBehaviour
 {
-	private Action m_clickAction;
+	private System.Action m_clickAction;
 	private Card m_card;
 
 	public bool IsActive { get { return m_card != null; } }
@@ -24,7 +24,7 @@ public class UICardOption : MonoBehaviour
 			m_clickAction();
 	}
 
-	public void Init(Card a_card, Action a_action)
+	public void Init(Card a_card, System.Action a_action)
 	{
 		m_clickAction = a_action;
 		m_card = a_card;

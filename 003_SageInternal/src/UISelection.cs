@@ -107,7 +107,7 @@ public class UISelection : MonoBehaviour
 	/// Nothing changes while a group is locked, and a non-empty group must be selectable. The old
 	/// group is pushed to history once, skipping a repeat of the top entry.
 	/// </summary>
-	public void SetSelectableGroup(UISelectableGroup a_group, bool a_forceSelection, bool a_lock)
+	public void SetSelectableGroup(UISelectableGroup a_group, bool a_forceSelection = true, bool a_lock = false)
 	{
 		if (m_lockedGroup == null)
 		{

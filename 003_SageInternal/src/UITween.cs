@@ -42,10 +42,10 @@ public class UITween : IUITween
     private UIRoot m_root;
 
     /// Delegate called when the show animation commences.
-    public Action onShow;
+    public System.Action onShow;
 
     /// Delegate called when the hide animation commences.
-    public Action onHide;
+    public System.Action onHide;
 
     /// Delegate called when the tween is finished and the
     /// GameObject is shown.

@@ -28,7 +28,7 @@ public static class UIUtils
         }
     }
 
-    public static string GetString(string a_text, params object[] a_parameters)
+    public static string GetString(this string a_text, params object[] a_parameters)
     {
         // Null or empty keys are returned unchanged without a localization lookup.
         if(string.IsNullOrEmpty(a_text))

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Domain.Model.Data;
-using Domain.Model.Data.Character;
 
 /// <summary>
 /// Draws NumCards cards of one type and lets the player keep RequiredCards of them through zoomed

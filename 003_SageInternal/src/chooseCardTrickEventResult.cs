@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Domain.Model.Data;
-using Domain.Model.Data.Character;
 
 /// <summary>
 /// Draws NumCards cards and shows them; the card the player picks is discarded and the rest go to

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Domain.Api;
-using Domain.Model.Data.Character;
 using System.Linq;
 
 /// <summary>

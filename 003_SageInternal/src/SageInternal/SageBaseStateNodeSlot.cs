@@ -1,4 +1,3 @@
-using DomainModel;
 using UnityEngine;
 
 namespace SageInternal

@@ -1,4 +1,3 @@
-using SageGraphNodeInternal;
 
 namespace SageInternal
 {

@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine (UnityEngine.dll): Light, keeps its values and lights nothing.
+namespace UnityEngine
+{
+	public class Light : Behaviour
+	{
+		private float m_intensity = 1f;
+		private float m_shadowStrength = 1f;
+
+		public float intensity { get { return m_intensity; } set { m_intensity = value; } }
+		public float shadowStrength { get { return m_shadowStrength; } set { m_shadowStrength = value; } }
+	}
+}

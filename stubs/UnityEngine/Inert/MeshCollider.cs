@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine (UnityEngine.dll): MeshCollider.
+namespace UnityEngine
+{
+	public class MeshCollider : Collider
+	{
+		private Mesh m_sharedMesh;
+
+		public Mesh sharedMesh { get { return m_sharedMesh; } set { m_sharedMesh = value; } }
+	}
+}

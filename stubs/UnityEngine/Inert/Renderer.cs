@@ -1,0 +1,51 @@
+// Stand-in for the Unity engine (UnityEngine.dll): Renderer, kept values and no drawing.
+namespace UnityEngine
+{
+	public class Renderer : Component
+	{
+		private Material[] m_materials = new Material[0];
+		private bool m_instanced;
+		private bool m_enabled = true;
+		private bool m_castShadows = true;
+
+		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
+		public bool castShadows { get { return m_castShadows; } set { m_castShadows = value; } }
+		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
+		public Material[] sharedMaterials
+		{
+			get { return (Material[])m_materials.Clone(); }
+			set
+			{
+				m_materials = (Material[])value.Clone();
+				m_instanced = false;
+			}
+		}
+
+		public Material material
+		{
+			get
+			{
+				if (m_materials.Length == 0)
+				{
+					m_materials = new Material[1];
+				}
+				if (!m_instanced)
+				{
+					m_materials[0] = m_materials[0] != null ? new Material(m_materials[0]) : new Material();
+					m_instanced = true;
+				}
+				return m_materials[0];
+			}
+			set
+			{
+				if (m_materials.Length == 0)
+				{
+					m_materials = new Material[1];
+				}
+				m_materials[0] = value;
+				m_instanced = true;
+			}
+		}
+	}
+}
