@@ -660,6 +660,15 @@ public abstract class Card : MonoBehaviour
         }
     }
 
+    public IEnumerator InitializeRoutine(int a_difficulty)
+    {
+        Domain.Model.Data.CardData cardData = new Domain.Model.Data.CardData(m_cardData);
+        cardData.InstanceId = Guid.NewGuid().ToString();
+        cardData.Difficulty = a_difficulty;
+        Build(cardData, false);
+        yield return null;
+    }
+
     public IEnumerator Burn()
     {
         CardTemplate.EffectSet.Trigger("burn_start", CardTemplate);

@@ -138,6 +138,10 @@ public class CardContainer : MonoBehaviour
 
 	public bool HideCards { get { return m_hideCards; } }
 
+	[SerializeField]
+	private string m_cardType = null;
+	public Type CardType { get { return string.IsNullOrEmpty(m_cardType) ? null : Type.GetType(m_cardType); } }
+
 	[Serializable]
 	public class DifficultyFuzziness
 	{

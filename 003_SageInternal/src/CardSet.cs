@@ -52,6 +52,11 @@ public class CardSet : MonoBehaviour
         get { return m_cards; }
     }
 
+    public IEnumerable<CardContainer> CardContainers
+    {
+        get { return GetComponentsInChildren<CardContainer>(true); }
+    }
+
     /// <summary>
     /// Adds to the cards already held without clearing them, so calling this twice duplicates the
     /// set. Raises one modified event after all cards are added, not one per card.

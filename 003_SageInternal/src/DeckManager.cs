@@ -227,6 +227,32 @@ public class DeckManager : MonoBehaviour {
         get { return m_cardSetModifierContainer; }
     }
 
+    public CardSet DeckCardSet {
+        get { return Player.Instance.CardSet; }
+    }
+
+    public void AddToDeck(Card a_cardPrefab, int a_difficulty) {
+        CardData cardData = new CardData(a_cardPrefab.CardData);
+        cardData.InstanceId = System.Guid.NewGuid().ToString();
+        cardData.Difficulty = a_difficulty;
+        DeckCardSet.AddCardFromPrefab(a_cardPrefab, cardData);
+    }
+
+    public void RemoveFromDeck(Card a_cardPrefab) {
+        Card card = DeckCardSet.Cards.FirstOrDefault(c => c.CardData.Id == a_cardPrefab.CardData.Id);
+        if (card != null) {
+            DeckCardSet.RemoveCard(card);
+        }
+    }
+
+    public void UnpinInDeck(Card a_cardPrefab) {
+        Card card = DeckCardSet.Cards.FirstOrDefault(c => c.CardData.Id == a_cardPrefab.CardData.Id && c.CardData.Pinned);
+        if (card != null) {
+            card.CardData.Pinned = false;
+            DeckCardSet.UpdateCardData(card.CardData);
+        }
+    }
+
     public CardContainer CourtContainer {
         get { return m_courtContainer; }
     }
