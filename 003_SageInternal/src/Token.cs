@@ -135,7 +135,7 @@ public class Token : MonoBehaviour
 	{
 		DeckManager deckManager = DeckManager.Instance;
 		CardSet deckCardSet = deckManager.DeckCardSet;
-		CardSetModifierContainer deckCardSetModifierContainer = deckManager.ModifierContainer;
+		CardSetModifierContainer deckCardSetModifierContainer = deckManager.CardSetModifierContainer as CardSetModifierContainer;
 		CardContainer encounterCardContainer = deckCardSet.CardContainers.FirstOrDefault(p => p.CardType == typeof(EncounterCard));
 		List<Card> deckCards = deckCardSet.Cards.ToList();
 		if(m_cardSetToAdd)
@@ -163,7 +163,7 @@ public class Token : MonoBehaviour
 
 					cardInstance.CardData.ParentTokenId = m_id;
                     GameObject containerObject = encounterCardContainer.gameObject;
-                    containerObject.GetComponent<CardContainer>().Add(cardInstance);
+                    containerObject.GetComponent<CardContainer>().AddCard(cardInstance);
 
 					// Monsters go to the end of the local deck list and equipment to the front.
 					// Any other kind is destroyed.
