@@ -178,6 +178,12 @@ public abstract class Card : MonoBehaviour
     {
         get { return BoxCollider.size; }
     }
+    private global::Modifiers.Data m_modifiers = new global::Modifiers.Data();
+    public global::Modifiers.Data Modifiers
+    {
+        get { return m_modifiers; }
+    }
+
     public List<MetaModifier> MetaModifiers
     {
         get { return m_metaModifiers; }

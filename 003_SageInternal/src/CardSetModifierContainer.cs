@@ -31,6 +31,9 @@ public class CardSetModifierContainer : CardContainer
 
     private List<Token.UpgradeDescriptor> m_upgrades = new List<Token.UpgradeDescriptor>();
 
+    private Modifiers.Data m_modifiers = new Modifiers.Data();
+    public Modifiers.Data Modifiers { get { return m_modifiers; } }
+
     /// <summary>
     /// Null if the layout is not a CardSetModificationLayout, so Columns would then throw.
     /// </summary>

@@ -130,6 +130,11 @@ namespace UnityEngine
 			return found.Length > 0 ? found[0] : default(T);
 		}
 
+		public T[] GetComponentsInChildren<T>()
+		{
+			return GetComponentsInChildren<T>(false);
+		}
+
 		public T[] GetComponentsInChildren<T>(bool a_includeInactive)
 		{
 			List<Object> found = new List<Object>();
@@ -185,7 +190,7 @@ namespace UnityEngine
 			foreach (Component component in m_components.ToArray())
 			{
 				MonoBehaviour behaviour = component as MonoBehaviour;
-				if (behaviour != null && !behaviour.m_destroyed && behaviour.Call(a_methodName, a_value))
+				if (behaviour != null && !behaviour.m_destroyed && behaviour.Call(a_methodName, a_value, 1))
 				{
 					received = true;
 				}

@@ -24,7 +24,7 @@ namespace UnityEngine
 		private bool m_active;
 		private bool m_running;
 
-		internal static MethodInfo FindMethod(Type a_type, string a_name)
+		internal static MethodInfo FindMethod(Type a_type, string a_name, int a_maxParameters)
 		{
 			Dictionary<string, MethodInfo> methods;
 			if (!s_methods.TryGetValue(a_type, out methods))
@@ -33,34 +33,39 @@ namespace UnityEngine
 				s_methods[a_type] = methods;
 			}
 			MethodInfo found;
-			if (!methods.TryGetValue(a_name, out found))
+			string key = a_name + "/" + a_maxParameters;
+			if (!methods.TryGetValue(key, out found))
 			{
 				for (Type type = a_type; found == null && type != null && type != typeof(MonoBehaviour); type = type.BaseType)
 				{
 					foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						if (method.Name == a_name && method.GetParameters().Length <= 1)
+						if (method.Name == a_name && method.GetParameters().Length <= a_maxParameters)
 						{
 							found = method;
 							break;
 						}
 					}
 				}
-				methods[a_name] = found;
+				methods[key] = found;
 			}
 			return found;
 		}
 
-		internal bool Call(string a_methodName, object a_value = null)
+		internal bool Call(string a_methodName, object a_value = null, int a_maxParameters = 0)
 		{
-			MethodInfo method = FindMethod(GetType(), a_methodName);
+			MethodInfo method = FindMethod(GetType(), a_methodName, a_maxParameters);
 			if (method == null)
 			{
 				return false;
 			}
 			try
 			{
-				method.Invoke(this, method.GetParameters().Length == 0 ? null : new object[] { a_value });
+				IEnumerator routine = method.Invoke(this, method.GetParameters().Length == 0 ? null : new object[] { a_value }) as IEnumerator;
+				if (routine != null)
+				{
+					StartCoroutine(routine);
+				}
 			}
 			catch (TargetInvocationException exception)
 			{
@@ -126,7 +131,7 @@ namespace UnityEngine
 			}
 			m_destroyed = true;
 			Coroutine.StopAll(this, null);
-			s_invocations.RemoveAll(a_invocation => a_invocation.m_owner == this);
+			s_invocations.RemoveAll(a_invocation => ReferenceEquals(a_invocation.m_owner, this));
 		}
 
 		internal static void RunStarts()
@@ -176,7 +181,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string a_methodName)
 		{
-			MethodInfo method = FindMethod(GetType(), a_methodName);
+			MethodInfo method = FindMethod(GetType(), a_methodName, 0);
 			return StartCoroutine((IEnumerator)method.Invoke(this, null), a_methodName);
 		}
 
@@ -207,12 +212,12 @@ namespace UnityEngine
 
 		public void CancelInvoke()
 		{
-			s_invocations.RemoveAll(a_invocation => a_invocation.m_owner == this);
+			s_invocations.RemoveAll(a_invocation => ReferenceEquals(a_invocation.m_owner, this));
 		}
 
 		public bool IsInvoking(string a_methodName)
 		{
-			return s_invocations.Exists(a_invocation => a_invocation.m_owner == this && a_invocation.m_methodName == a_methodName);
+			return s_invocations.Exists(a_invocation => ReferenceEquals(a_invocation.m_owner, this) && a_invocation.m_methodName == a_methodName);
 		}
 	}
 }

@@ -1,6 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine.dll): the base of every engine object; a destroyed one equals null.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -89,15 +92,7 @@ namespace UnityEngine
 		{
 			Component component = a_original as Component;
 			GameObject source = component != null ? component.gameObject : a_original as GameObject;
-			if (source == null)
-			{
-				Object copy = (Object)a_original.MemberwiseClone();
-				copy.m_id = ++s_nextId;
-				copy.m_name = a_original.m_name + "(Clone)";
-				return copy;
-			}
-			GameObject clone = Cloner.Clone(source);
-			return component != null ? clone.m_components[source.m_components.IndexOf(component)] : (Object)clone;
+			return source == null ? CloneAsset(a_original) : Instantiate(a_original, source.transform.position, source.transform.rotation);
 		}
 
 		public static Object Instantiate(Object a_original, Vector3 a_position, Quaternion a_rotation)
@@ -106,10 +101,126 @@ namespace UnityEngine
 			GameObject source = component != null ? component.gameObject : a_original as GameObject;
 			if (source == null)
 			{
-				return Instantiate(a_original);
+				return CloneAsset(a_original);
 			}
-			GameObject clone = Cloner.Clone(source, a_position, a_rotation);
-			return component != null ? clone.m_components[source.m_components.IndexOf(component)] : (Object)clone;
+			Dictionary<object, object> clones = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+			GameObject clone = CloneHierarchy(source, clones);
+			clone.name = source.name + "(Clone)";
+			clone.transform.localPosition = a_position;
+			clone.transform.localRotation = a_rotation;
+			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(clones))
+			{
+				if (pair.Key is Component && !(pair.Key is Transform))
+				{
+					CopyFields(pair.Key, pair.Value, clones);
+				}
+			}
+			clone.m_asset = false;
+			clone.RefreshHierarchy();
+			return (Object)clones[a_original];
+		}
+
+		private static Object CloneAsset(Object a_original)
+		{
+			Object clone = (Object)Activator.CreateInstance(a_original.GetType(), true);
+			CopyFields(a_original, clone, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
+			clone.m_name = a_original.m_name + "(Clone)";
+			return clone;
+		}
+
+		private static GameObject CloneHierarchy(GameObject a_source, Dictionary<object, object> a_clones)
+		{
+			GameObject clone = new GameObject(a_source.name);
+			clone.m_asset = true;
+			clone.SetActive(a_source.activeSelf);
+			clone.layer = a_source.layer;
+			clone.transform.localScale = a_source.transform.localScale;
+			a_clones[a_source] = clone;
+			a_clones[a_source.transform] = clone.transform;
+			foreach (Component component in a_source.m_components)
+			{
+				if (!(component is Transform))
+				{
+					Component copy = (Component)Activator.CreateInstance(component.GetType(), true);
+					copy.m_gameObject = clone;
+					clone.m_components.Add(copy);
+					a_clones[component] = copy;
+				}
+			}
+			foreach (Transform child in a_source.transform.Children)
+			{
+				Transform copy = CloneHierarchy(child.gameObject, a_clones).transform;
+				copy.SetParent(clone.transform);
+				copy.localPosition = child.localPosition;
+				copy.localRotation = child.localRotation;
+				copy.gameObject.m_asset = false;
+			}
+			return clone;
+		}
+
+		private static void CopyFields(object a_source, object a_target, Dictionary<object, object> a_clones)
+		{
+			for (Type type = a_source.GetType(); type != typeof(Component) && type != typeof(Object) && type != null; type = type.BaseType)
+			{
+				if (type == typeof(MonoBehaviour))
+				{
+					continue;
+				}
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!typeof(Delegate).IsAssignableFrom(field.FieldType))
+					{
+						field.SetValue(a_target, Remap(field.GetValue(a_source), a_clones));
+					}
+				}
+			}
+		}
+
+		private static object Remap(object a_value, Dictionary<object, object> a_clones)
+		{
+			if (a_value == null || a_value is string || a_value.GetType().IsValueType)
+			{
+				return a_value;
+			}
+			object clone;
+			if (a_clones.TryGetValue(a_value, out clone) || a_value is Object)
+			{
+				return clone ?? a_value;
+			}
+			Type type = a_value.GetType();
+			Array array = a_value as Array;
+			if (array != null && (type.GetElementType().IsValueType || array.Rank != 1))
+			{
+				return array.Clone();
+			}
+			if (array != null)
+			{
+				Array copy = Array.CreateInstance(type.GetElementType(), array.Length);
+				a_clones[a_value] = copy;
+				for (int i = 0; i < array.Length; ++i)
+				{
+					copy.SetValue(Remap(array.GetValue(i), a_clones), i);
+				}
+				return copy;
+			}
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				IList copy = (IList)Activator.CreateInstance(type);
+				a_clones[a_value] = copy;
+				foreach (object item in (IList)a_value)
+				{
+					copy.Add(Remap(item, a_clones));
+				}
+				return copy;
+			}
+			if (type.IsDefined(typeof(SerializableAttribute), false) && (type.Namespace == null || !type.Namespace.StartsWith("System")))
+			{
+				object copy = RuntimeHelpers.GetUninitializedObject(type);
+				a_clones[a_value] = copy;
+				CopyFields(a_value, copy, a_clones);
+				return copy;
+			}
+			return a_value;
 		}
 
 		public static void DontDestroyOnLoad(Object a_object)

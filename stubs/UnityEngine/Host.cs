@@ -1,0 +1,157 @@
+// Stand-in for the Unity engine (UnityEngine.dll): the host's side of the engine, which runs frames; no game line calls it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Host
+	{
+		private class LevelLoad
+		{
+			public string m_name;
+			public bool m_additive;
+			public AsyncOperation m_operation;
+		}
+
+		private static readonly List<string> s_levelNames = new List<string>();
+		private static readonly Dictionary<string, Action> s_levels = new Dictionary<string, Action>();
+		private static readonly List<LevelLoad> s_levelLoads = new List<LevelLoad>();
+		private static readonly List<KeyValuePair<Object, float>> s_destroys = new List<KeyValuePair<Object, float>>();
+		internal static int s_loading;
+
+		public static string DataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "data");
+		public static bool QuitRequested { get; internal set; }
+
+		public static void RunFrames(int a_count, float a_deltaTime = 1f / 30f)
+		{
+			for (int i = 0; i < a_count; ++i)
+			{
+				Time.BeginFrame(a_deltaTime);
+				MonoBehaviour.RunStarts();
+				MonoBehaviour.RunMessage("FixedUpdate");
+				MonoBehaviour.RunMessage("Update");
+				Coroutine.Run(false);
+				MonoBehaviour.RunInvocations();
+				MonoBehaviour.RunMessage("LateUpdate");
+				Coroutine.Run(true);
+				LoadLevels();
+				foreach (KeyValuePair<Object, float> destroy in s_destroys.ToArray())
+				{
+					if (destroy.Value <= Time.time && s_destroys.Remove(destroy))
+					{
+						Object.DestroyImmediate(destroy.Key);
+					}
+				}
+				Time.EndFrame(a_deltaTime);
+			}
+		}
+
+		public static void RegisterResource(string a_path, Object a_asset)
+		{
+			Resources.s_assets[a_path] = a_asset;
+		}
+
+		public static void RegisterLevel(string a_name, Action a_build)
+		{
+			s_levelNames.Add(a_name);
+			s_levels[a_name] = a_build;
+		}
+
+		public static void MarkPrefab(GameObject a_root)
+		{
+			a_root.m_asset = true;
+			a_root.RefreshHierarchy();
+		}
+
+		public static void Reset()
+		{
+			foreach (GameObject gameObject in GameObject.s_all.ToArray())
+			{
+				if (gameObject.transform.parent == null)
+				{
+					Object.DestroyImmediate(gameObject);
+				}
+			}
+			GameObject.s_all.Clear();
+			MonoBehaviour.Clear();
+			Coroutine.StopAll(null, null);
+			Resources.s_assets.Clear();
+			s_levelNames.Clear();
+			s_levels.Clear();
+			s_levelLoads.Clear();
+			s_destroys.Clear();
+			s_loading = 0;
+			Time.Reset();
+			PlayerPrefs.DeleteAll();
+			QuitRequested = false;
+			Application.loadedLevelName = "";
+		}
+
+		internal static void ScheduleDestroy(Object a_object, float a_time)
+		{
+			s_destroys.Add(new KeyValuePair<Object, float>(a_object, a_time));
+		}
+
+		internal static void QueueLevel(string a_name, bool a_additive, AsyncOperation a_operation)
+		{
+			s_levelLoads.Add(new LevelLoad { m_name = a_name, m_additive = a_additive, m_operation = a_operation });
+		}
+
+		private static void LoadLevels()
+		{
+			foreach (LevelLoad load in s_levelLoads.ToArray())
+			{
+				if (load.m_operation != null && !load.m_operation.allowSceneActivation)
+				{
+					continue;
+				}
+				s_levelLoads.Remove(load);
+				Action build;
+				if (!s_levels.TryGetValue(load.m_name, out build))
+				{
+					Debug.LogError("Level '" + load.m_name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+					continue;
+				}
+				if (!load.m_additive)
+				{
+					foreach (GameObject gameObject in GameObject.s_all.ToArray())
+					{
+						if (gameObject.transform.parent == null && !gameObject.m_keepOnLoad && !gameObject.IsAsset)
+						{
+							Object.DestroyImmediate(gameObject);
+						}
+					}
+					Application.loadedLevelName = load.m_name;
+				}
+				++s_loading;
+				try
+				{
+					build();
+				}
+				finally
+				{
+					--s_loading;
+				}
+				foreach (GameObject gameObject in GameObject.s_all.ToArray())
+				{
+					if (gameObject.transform.parent == null)
+					{
+						gameObject.RefreshHierarchy();
+					}
+				}
+				if (load.m_operation != null)
+				{
+					load.m_operation.isDone = true;
+				}
+				if (!load.m_additive)
+				{
+					foreach (MonoBehaviour behaviour in MonoBehaviour.s_running.ToArray())
+					{
+						behaviour.Call("OnLevelWasLoaded", s_levelNames.IndexOf(load.m_name), 1);
+					}
+				}
+			}
+		}
+	}
+}
