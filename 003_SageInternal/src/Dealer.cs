@@ -61,3 +61,71 @@ public abstract class Dealer_BaseController : SageController
 public class Dealer_GameController : Dealer_BaseController
 {
 }
+
+/// <summary>
+/// The dealer at the card table. PlayAnimation starts the animation at once and returns a wait
+/// for its end, so callers may start it and not wait.
+/// </summary>
+public class Dealer : AnimatedProp
+{
+	public enum Animation
+	{
+		Attract,
+		CardsDealtDeck1,
+		CardsDealtDeck2,
+		CardsDealtDeck3,
+		CardsDealtMap,
+		CardsDealtOffscreen,
+		CardsDealtRow1,
+		CardsDealtRow2,
+		CardsDealtRow3,
+		CardsToTable,
+		CardsWipe,
+		CourtCardToCase,
+		DeckChangesEnd,
+		DeckChangesStart,
+		DeckChangesStartFirst,
+		GiveTokenIn,
+		GiveTokensIn,
+		GrabAllTokens,
+		GrabTokens,
+		Idle,
+		ReactionFailure,
+		ReactionHugeFailure,
+		RevealCourtCard,
+		SelectEncounter,
+		TokensGive
+	}
+
+	private static Dealer m_instance;
+
+	public static Dealer Instance { get { return m_instance; } }
+
+	protected override void Awake()
+	{
+		base.Awake();
+		m_instance = this;
+	}
+
+	private void OnDestroy()
+	{
+		m_instance = null;
+	}
+
+	/// <summary>
+	/// The handler gets the events of this animation's state until it ends.
+	/// </summary>
+	public System.Collections.IEnumerator PlayAnimation(Dealer.Animation a_animation, AnimatorEvents.AnimationEventDelegate a_onAnimationEvent = null)
+	{
+		StopStartedEffects();
+		return WaitForAnimation(new AnimationHelper(Animator, a_animation.ToString(), a_onAnimationEvent));
+	}
+
+	private System.Collections.IEnumerator WaitForAnimation(AnimationHelper a_helper)
+	{
+		while (!a_helper.Completed)
+		{
+			yield return null;
+		}
+	}
+}
