@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TurretObjectController : MonoBehaviour
+{
+	protected virtual void OnObjectReset()
+	{
+	}
+}
