@@ -49,3 +49,14 @@ namespace UnityEngine
 	{
 	}
 }
+
+namespace UnityEngine.Serialization
+{
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public class FormerlySerializedAsAttribute : Attribute
+	{
+		public FormerlySerializedAsAttribute(string a_oldName)
+		{
+		}
+	}
+}

@@ -33,12 +33,14 @@ namespace UnityEngine
 
 	public enum CameraClearFlags
 	{
-		Skybox = 1
+		Skybox = 1,
+		Depth = 3
 	}
 
 	public enum RenderingPath
 	{
-		UsePlayerSettings = -1
+		UsePlayerSettings = -1,
+		Forward = 1
 	}
 
 	public enum TextAnchor
@@ -65,12 +67,14 @@ namespace UnityEngine
 	public enum ObstacleAvoidanceType
 	{
 		NoObstacleAvoidance = 0,
-		LowQualityObstacleAvoidance = 1
+		LowQualityObstacleAvoidance = 1,
+		HighQualityObstacleAvoidance = 4
 	}
 
 	public enum NavMeshPathStatus
 	{
-		PathComplete = 0
+		PathComplete = 0,
+		PathInvalid = 2
 	}
 
 	public enum AnimationBlendMode

@@ -134,6 +134,11 @@ namespace UnityEngine
 			s_invocations.RemoveAll(a_invocation => ReferenceEquals(a_invocation.m_owner, this));
 		}
 
+		public void CancelInvoke(string a_methodName)
+		{
+			s_invocations.RemoveAll(a_invocation => ReferenceEquals(a_invocation.m_owner, this) && a_invocation.m_methodName == a_methodName);
+		}
+
 		internal static void RunStarts()
 		{
 			foreach (MonoBehaviour behaviour in s_running.ToArray())

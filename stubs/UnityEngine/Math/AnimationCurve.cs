@@ -5,7 +5,7 @@ namespace UnityEngine
 	{
 		private Keyframe[] m_keys;
 
-		public AnimationCurve(params Keyframe[] a_keys)
+		private AnimationCurve(params Keyframe[] a_keys)
 		{
 			m_keys = a_keys;
 		}

@@ -11,13 +11,12 @@ namespace UnityEngine
 
 		public static float Sin(float a_f) { return (float)Math.Sin(a_f); }
 		public static float Cos(float a_f) { return (float)Math.Cos(a_f); }
-		public static float Asin(float a_f) { return (float)Math.Asin(a_f); }
-		public static float Acos(float a_f) { return (float)Math.Acos(a_f); }
 		public static float Atan(float a_f) { return (float)Math.Atan(a_f); }
 		public static float Atan2(float a_y, float a_x) { return (float)Math.Atan2(a_y, a_x); }
 		public static float Sqrt(float a_f) { return (float)Math.Sqrt(a_f); }
 		public static float Log10(float a_f) { return (float)Math.Log10(a_f); }
 		public static float Abs(float a_f) { return Math.Abs(a_f); }
+		public static int Abs(int a_value) { return Math.Abs(a_value); }
 		public static float Floor(float a_f) { return (float)Math.Floor(a_f); }
 		public static int FloorToInt(float a_f) { return (int)Math.Floor(a_f); }
 		public static int CeilToInt(float a_f) { return (int)Math.Ceiling(a_f); }
@@ -53,11 +52,20 @@ namespace UnityEngine
 			return a_from == a_to ? 0f : Clamp01((a_value - a_from) / (a_to - a_from));
 		}
 
+		private static float Repeat(float a_t, float a_length)
+		{
+			return a_t - Floor(a_t / a_length) * a_length;
+		}
+
 		public static float PingPong(float a_t, float a_length)
 		{
-			float twice = a_length * 2f;
-			a_t -= Floor(a_t / twice) * twice;
-			return a_length - Abs(a_t - a_length);
+			return a_length - Abs(Repeat(a_t, a_length * 2f) - a_length);
+		}
+
+		public static float DeltaAngle(float a_current, float a_target)
+		{
+			float delta = Repeat(a_target - a_current, 360f);
+			return delta > 180f ? delta - 360f : delta;
 		}
 
 		public static float SmoothDamp(float a_current, float a_target, ref float a_currentVelocity, float a_smoothTime)

@@ -28,7 +28,7 @@ namespace UnityEngine
 				float roll;
 				if (Mathf.Abs(m12) < 0.99999f)
 				{
-					pitch = Mathf.Asin(-m12);
+					pitch = (float)System.Math.Asin(-m12);
 					yaw = Mathf.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
 					roll = Mathf.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
 				}
@@ -116,14 +116,14 @@ namespace UnityEngine
 			return AngleAxis(Vector3.Angle(a_from, a_to), axis);
 		}
 
-		public static float Dot(Quaternion a_a, Quaternion a_b)
+		private static float Dot(Quaternion a_a, Quaternion a_b)
 		{
 			return a_a.x * a_b.x + a_a.y * a_b.y + a_a.z * a_b.z + a_a.w * a_b.w;
 		}
 
 		public static float Angle(Quaternion a_a, Quaternion a_b)
 		{
-			return Mathf.Acos(Mathf.Min(Mathf.Abs(Dot(a_a, a_b)), 1f)) * 2f * Mathf.Rad2Deg;
+			return (float)System.Math.Acos(Mathf.Min(Mathf.Abs(Dot(a_a, a_b)), 1f)) * 2f * Mathf.Rad2Deg;
 		}
 
 		public static Quaternion Inverse(Quaternion a_rotation)
@@ -149,7 +149,7 @@ namespace UnityEngine
 			float k1 = a_t;
 			if (cos < 0.9995f)
 			{
-				float angle = Mathf.Acos(cos);
+				float angle = (float)System.Math.Acos(cos);
 				float sin = Mathf.Sin(angle);
 				k0 = Mathf.Sin(k0 * angle) / sin;
 				k1 = Mathf.Sin(k1 * angle) / sin;

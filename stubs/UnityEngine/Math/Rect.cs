@@ -16,6 +16,8 @@ namespace UnityEngine
 			m_height = a_height;
 		}
 
+		public float xMin { get { return m_xMin; } }
+		public float yMin { get { return m_yMin; } }
 		public float width { get { return m_width; } }
 		public float height { get { return m_height; } }
 	}

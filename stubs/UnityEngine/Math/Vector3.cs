@@ -53,7 +53,7 @@ namespace UnityEngine
 
 		public static float Angle(Vector3 a_from, Vector3 a_to)
 		{
-			return Mathf.Acos(Mathf.Clamp(Dot(a_from.normalized, a_to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
+			return (float)System.Math.Acos(Mathf.Clamp(Dot(a_from.normalized, a_to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
 		}
 
 		public static float Distance(Vector3 a_a, Vector3 a_b)
@@ -83,7 +83,7 @@ namespace UnityEngine
 					{
 						axis = Cross(currentDir, Mathf.Abs(currentDir.x) < 0.9f ? right : up);
 					}
-					float angle = Mathf.Min(a_maxRadiansDelta, Mathf.Acos(Mathf.Clamp(dot, -1f, 1f)));
+					float angle = Mathf.Min(a_maxRadiansDelta, (float)System.Math.Acos(Mathf.Clamp(dot, -1f, 1f)));
 					Vector3 dir = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * currentDir;
 					return dir * MoveScalar(currentMag, targetMag, a_maxMagnitudeDelta);
 				}
