@@ -53,7 +53,7 @@ public class UIEncounterEventPanel : MonoBehaviour
     private Vector3 m_choicesSpacing = Vector3.zero;
 
     [SerializeField]
-    private UIButton m_continueButton = null;
+    private UIChoiceButton m_continueButton = null;
 
     [SerializeField]
     private UIChanceDisplay m_chanceDisplay = null;
