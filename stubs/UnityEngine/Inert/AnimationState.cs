@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine (UnityEngine.dll): AnimationState, keeps its values; its clip lasts no time.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	[Serializable]
 	public class AnimationState
 	{
 		private AnimationClip m_clip;

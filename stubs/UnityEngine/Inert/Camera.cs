@@ -9,17 +9,19 @@ namespace UnityEngine
 		private RenderTexture m_targetTexture;
 		private float m_nearClipPlane = 0.3f;
 		private float m_fieldOfView = 60f;
+		private int m_cullingMask = -1;
 
 		public Rect pixelRect { get { return m_pixelRect; } set { m_pixelRect = value; } }
 		public CameraClearFlags clearFlags { get { return m_clearFlags; } set { m_clearFlags = value; } }
 		public RenderingPath renderingPath { get { return m_renderingPath; } set { m_renderingPath = value; } }
 		public RenderTexture targetTexture { get { return m_targetTexture; } set { m_targetTexture = value; } }
 		public float nearClipPlane { get { return m_nearClipPlane; } set { m_nearClipPlane = value; } }
+		public int cullingMask { get { return m_cullingMask; } set { m_cullingMask = value; } }
 		public float aspect { get { return m_pixelRect.width / m_pixelRect.height; } }
 
 		private float HalfHeight(float a_depth)
 		{
-			return Mathf.Tan(m_fieldOfView * 0.5f * Mathf.Deg2Rad) * a_depth;
+			return (float)System.Math.Tan(m_fieldOfView * 0.5f * Mathf.Deg2Rad) * a_depth;
 		}
 
 		public Vector3 WorldToViewportPoint(Vector3 a_position)
@@ -39,12 +41,12 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 a_position)
 		{
 			Vector3 viewport = WorldToViewportPoint(a_position);
-			return new Vector3(m_pixelRect.x + viewport.x * m_pixelRect.width, m_pixelRect.y + viewport.y * m_pixelRect.height, viewport.z);
+			return new Vector3(viewport.x * m_pixelRect.width, viewport.y * m_pixelRect.height, viewport.z);
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 a_position)
 		{
-			return ViewportToWorldPoint(new Vector3((a_position.x - m_pixelRect.x) / m_pixelRect.width, (a_position.y - m_pixelRect.y) / m_pixelRect.height, a_position.z));
+			return ViewportToWorldPoint(new Vector3(a_position.x / m_pixelRect.width, a_position.y / m_pixelRect.height, a_position.z));
 		}
 	}
 }

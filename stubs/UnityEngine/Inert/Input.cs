@@ -13,6 +13,16 @@ namespace UnityEngine
 			return 0f;
 		}
 
+		public static bool GetKey(string a_name)
+		{
+			return false;
+		}
+
+		public static bool GetKeyDown(string a_name)
+		{
+			return false;
+		}
+
 		public static bool GetKeyDown(KeyCode a_key)
 		{
 			return false;

@@ -4,7 +4,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		private Material[] m_materials = new Material[0];
-		private bool m_instanced;
+		private int m_instancedBy;
 		private bool m_enabled = true;
 		private bool m_castShadows = true;
 
@@ -18,7 +18,7 @@ namespace UnityEngine
 			set
 			{
 				m_materials = (Material[])value.Clone();
-				m_instanced = false;
+				m_instancedBy = 0;
 			}
 		}
 
@@ -30,10 +30,10 @@ namespace UnityEngine
 				{
 					m_materials = new Material[1];
 				}
-				if (!m_instanced)
+				if (m_instancedBy != GetInstanceID())
 				{
 					m_materials[0] = m_materials[0] != null ? new Material(m_materials[0]) : new Material();
-					m_instanced = true;
+					m_instancedBy = GetInstanceID();
 				}
 				return m_materials[0];
 			}
@@ -44,7 +44,7 @@ namespace UnityEngine
 					m_materials = new Material[1];
 				}
 				m_materials[0] = value;
-				m_instanced = true;
+				m_instancedBy = GetInstanceID();
 			}
 		}
 	}
