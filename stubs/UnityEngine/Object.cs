@@ -66,6 +66,11 @@ namespace UnityEngine
 			}
 		}
 
+		public static void DestroyImmediate(Object a_object, bool a_allowDestroyingAssets)
+		{
+			DestroyImmediate(a_object);
+		}
+
 		public static void DestroyImmediate(Object a_object)
 		{
 			if (IsNull(a_object))

@@ -184,6 +184,11 @@ namespace UnityEngine
 			m_localRotation = m_localRotation * Quaternion.Euler(a_eulerAngles);
 		}
 
+		public void Rotate(float a_x, float a_y, float a_z)
+		{
+			Rotate(new Vector3(a_x, a_y, a_z));
+		}
+
 		public void Translate(float a_x, float a_y, float a_z)
 		{
 			position = position + TransformDirection(new Vector3(a_x, a_y, a_z));

@@ -45,7 +45,8 @@ namespace SageInternal
 		Active,
 		Stopping,
 		Stopped,
-		Invalid
+		Invalid,
+		Playing
 	}
 
 	public enum SageInputType
@@ -85,12 +86,14 @@ namespace SageInternal
 
 	public enum SageNodeLinkType
 	{
-		Base
+		Base,
+		None
 	}
 
 	public enum SageNodePortType
 	{
-		Base
+		Base,
+		None
 	}
 
 	public enum SageNodePortDirection

@@ -292,7 +292,7 @@ namespace SageInternal
         {
             if ((Library != null) && (Graph != null) && (Graph.VirtualGraph == false) && (m_oAnimState != null))
             {
-                ((Library as SageBaseLibrary).RemoveUsedAnimation(m_oAnimState, this));
+                (Library as SageBaseLibrary).RemoveUsedAnimation(m_oAnimState, this);
             }
 
             m_oAnimClip = null;

@@ -35,7 +35,7 @@ namespace UnityEngine
 		public WrapMode wrapMode { get { return m_wrapMode; } set { m_wrapMode = value; } }
 		public AnimationBlendMode blendMode { get { return m_blendMode; } set { m_blendMode = value; } }
 
-		public void AddMixingTransform(Transform a_mix)
+		public void AddMixingTransform(Transform a_mix, bool a_recursive = true)
 		{
 			m_mixingTransforms.Add(a_mix);
 		}
