@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using Domain.Model.Data;
+using UnityEngine;
+using Xunit;
+
+public class RestartTests
+{
+	static bool RunUntil(Func<bool> a_done)
+	{
+		for (int frame = 0; frame < 600; ++frame)
+		{
+			Host.RunFrames(1);
+			if (a_done())
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	[Fact]
+	public void ResettingTheProfileDeletesItReloadsTheTableAndStartsANewOne()
+	{
+		string dataPath = Path.Combine(Path.GetTempPath(), "restart_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			Host.Reset();
+			Assert.True(Program.Boot(dataPath, TextWriter.Null));
+			Game oldGame = Game.Instance;
+			ProfileData oldProfile = ProfileManager.Instance.Profile;
+			string oldCard = oldProfile.CardSetData.CardData[0].InstanceId;
+
+			Game.Instance.Restart();
+			Assert.False(ProfileUtils.HasPlayerProfile);
+			Assert.True(RunUntil(() => Game.Instance != null && Game.Instance != oldGame && Game.Instance.ActiveGameState is GameState_AlphaSplash));
+
+			Assert.False(oldGame);
+			Assert.True(ProfileUtils.HasPlayerProfile);
+			ProfileData newProfile = ProfileUtils.LoadPlayerProfile();
+			Assert.NotEqual(oldCard, newProfile.CardSetData.CardData[0].InstanceId);
+		}
+		finally
+		{
+			Host.Reset();
+			if (Directory.Exists(dataPath))
+			{
+				Directory.Delete(dataPath, true);
+			}
+		}
+	}
+}
