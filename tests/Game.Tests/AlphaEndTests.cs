@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class AlphaEndTests
+{
+	static bool RunUntil(Func<bool> a_done)
+	{
+		for (int frame = 0; frame < 600; ++frame)
+		{
+			Host.RunFrames(1);
+			if (a_done())
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	[Fact]
+	public void AnAlphaCompleteResultRoutesTheNextInitToTheEndScreenOnce()
+	{
+		string dataPath = Path.Combine(Path.GetTempPath(), "alphaend_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			Host.Reset();
+			Assert.True(Program.Boot(dataPath, TextWriter.Null));
+			new GameObject("Result").AddComponent<AlphaCompleteEventResult>().Apply();
+
+			Game.Instance.SetActiveGameState<GameState_Init>();
+			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_AlphaEnd));
+			Assert.False(GameState_AlphaEnd.AlphaComplete);
+
+			Game.Instance.SetActiveGameState<GameState_Init>();
+			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Attract));
+		}
+		finally
+		{
+			GameState_AlphaEnd.AlphaComplete = false;
+			Host.Reset();
+			if (Directory.Exists(dataPath))
+			{
+				Directory.Delete(dataPath, true);
+			}
+		}
+	}
+}
