@@ -1,0 +1,31 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class AudioSettingsTests
+{
+	static SoundChannel Channel(SoundChannel.Type a_type)
+	{
+		SoundChannel channel = new SoundChannel();
+		typeof(SoundChannel).GetField("m_type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(channel, a_type);
+		return channel;
+	}
+
+	[Fact]
+	public void AChannelVolumeIsKeptUnderItsOwnKeyAndReadBackByTheNextChannel()
+	{
+		Host.Reset();
+		Channel(SoundChannel.Type.Music).Volume = 0.25f;
+		Channel(SoundChannel.Type.Voice).Volume = 0.5f;
+
+		SoundChannel music = Channel(SoundChannel.Type.Music);
+		music.Init();
+		SoundChannel ambience = Channel(SoundChannel.Type.Ambience);
+		ambience.Init();
+
+		Assert.Equal(0.25f, PlayerPrefs.GetFloat("audioMusic", 1f));
+		Assert.Equal(0.25f, music.Volume);
+		Assert.Equal(1f, ambience.Volume);
+		Host.Reset();
+	}
+}
