@@ -30,7 +30,7 @@ public static class CardTableLevel
 
 		Player player = Prefab<Player>("Player");
 		CardSet initialCardSet = Child<CardSet>("InitialCardSet", player.transform);
-		Set(initialCardSet, "m_cards", new List<Card>(initialCards));
+		Set(initialCardSet, "m_cards", new List<Card>(initialCards) { courtCard });
 		PlayerLevelSettings levelSettings = player.gameObject.AddComponent<PlayerLevelSettings>();
 		Set(levelSettings, "m_levelInfo", new[] { new PlayerLevelSettings.PlayerLevelInfo { EncounterCardCount = 2, MaxMapSize = 9 } });
 		Set(player, "m_initialCardSet", initialCardSet);
@@ -110,6 +110,32 @@ public static class CardTableLevel
 		Set(uiManager, "m_deckBuilder", deckBuilder);
 		Set(uiManager, "m_primaryNavBar", NavBar("PrimaryNavBar", uiManager.transform));
 		Set(uiManager, "m_handsTween", Child<UITween>("Hands", uiManager.transform));
+		GameObject encounterEventPanel = Node("EncounterEventPanel", uiManager.transform);
+		encounterEventPanel.SetActive(false);
+		Set(uiManager, "m_encounterEventPanel", encounterEventPanel.AddComponent<UIEncounterEventPanel>());
+
+		MapLayoutSlot slot = (MapLayoutSlot)Container(typeof(MapLayoutSlot), "MapLayoutSlot", null);
+		Host.MarkPrefab(slot.gameObject);
+		slot.gameObject.AddComponent<UISelectableItem>();
+		Set(slot, "m_simplePathNode", Child<SimplePathNode>("PathNode", slot.transform));
+		MapLayout mapLayout = Prefab<MapLayout>("map_layout_1");
+		MapLayoutNode node = Child<MapLayoutNode>("MapLayoutNode (0, 0)", mapLayout.transform);
+		node.AllowedCategories = MapLayoutSlot.Category.Default;
+		Set(mapLayout, "m_slotPrefab", slot);
+		Set(mapLayout, "m_nodes", new List<MapLayoutNode> { node });
+		Set(mapLayout, "m_entryNode", node);
+		Set(mapLayout, "m_playerStartNode", node);
+		DungeonManager dungeonManager = Root<DungeonManager>("DungeonManager");
+		Set(dungeonManager, "m_mapLayouts", new List<MapLayout> { mapLayout });
+		Set(dungeonManager, "m_dungeonPrefab", Prefab<Dungeon>("Dungeon"));
+
+		PlayerCounter playerCounter = Prefab<PlayerCounter>("PlayerCounter");
+		Set(playerCounter, "m_model", Child<Model>("Model", playerCounter.transform));
+		Map mapObject = Root<Map>("Map");
+		mapObject.gameObject.AddComponent<UISelectableGroup>();
+		Set(mapObject, "m_playerCounterPrefab", playerCounter);
+		Set(mapObject, "m_pathfinder", mapObject.gameObject.AddComponent<SimplePathFinder>());
+		Set(mapObject, "m_layoutLocation", Node("LayoutLocation", mapObject.transform).transform);
 
 		CardManager cardManager = Root<CardManager>("CardManager");
 		Set(cardManager, "m_cards", new[] { courtCard, initialCards[0], initialCards[1] });

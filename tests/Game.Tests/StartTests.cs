@@ -11,6 +11,7 @@ public class StartTests
 	public void FirstBootWritesAProfileAndShowsTheSplashSecondBootLoadsIt()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "start_" + Guid.NewGuid().ToString("N"));
+		TextWriter standardError = Console.Error;
 		try
 		{
 			Host.Reset();
@@ -34,9 +35,29 @@ public class StartTests
 			Assert.Equal(saved.CreationDateUTC, loaded.CreationDateUTC);
 			Assert.Equal(saved.CardSetData.CardData.Select(c => c.InstanceId), loaded.CardSetData.CardData.Select(c => c.InstanceId));
 			Assert.IsType<GameState_AlphaSplash>(Game.Instance.ActiveGameState);
+
+			SaveData saveData = new SaveData();
+			saveData.DungeonData.DungeonLevelData.Add(new DungeonLevelData { MapLayoutId = DungeonManager.Instance.MapLayouts[0].name });
+			saveData.MapData.MapSlotData.Add(new MapSlotData());
+			saveData.MapData.PreviousSlotIndex = -1;
+			saveData.PlayerData.MaxHealth = saveData.PlayerData.Health = 10f;
+			loaded.SaveData = saveData;
+			ProfileManager.Instance.Save();
+
+			Host.Reset();
+			StringWriter errors = new StringWriter();
+			Console.SetError(errors);
+			Assert.True(Program.Boot(dataPath, TextWriter.Null));
+			Assert.True(Program.Click());
+			Assert.IsType<GameState_Map>(Game.Instance.ActiveGameState);
+			Host.RunFrames(30);
+			Assert.Equal(10f, Player.Instance.Health);
+			Assert.Same(Map.Instance.MapLayout.Slots[0], Map.Instance.PlayerCounter.CurrentSlot);
+			Assert.DoesNotContain("Exception", errors.ToString());
 		}
 		finally
 		{
+			Console.SetError(standardError);
 			Host.Reset();
 			if (Directory.Exists(dataPath))
 			{
