@@ -168,7 +168,13 @@ public static class CardTableLevel
 		}
 
 		Model dealerModel = Prefab<Model>("DealerModel");
+		Animation dealerAnimation = dealerModel.gameObject.AddComponent<Animation>();
+		foreach (string name in Enum.GetNames(typeof(Dealer.Animation)))
+		{
+			AnimationState clipState = dealerAnimation[name];
+		}
 		dealerModel.m_animator = dealerModel.gameObject.AddComponent<Dealer_GameController>();
+		dealerModel.m_animator.libraryAsset = SageLibraries.Build("DealerAnimStateMachine", Enum.GetNames(typeof(Dealer.Animation)));
 		dealerModel.gameObject.AddComponent<AnimatorEvents>();
 		Set(Root<Dealer>("Dealer"), "m_modelPrefab", dealerModel);
 
