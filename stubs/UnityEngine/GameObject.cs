@@ -186,6 +186,11 @@ namespace UnityEngine
 
 		public void SendMessage(string a_methodName, object a_value)
 		{
+			SendMessage(a_methodName, a_value, SendMessageOptions.RequireReceiver);
+		}
+
+		public void SendMessage(string a_methodName, object a_value, SendMessageOptions a_options)
+		{
 			bool received = false;
 			foreach (Component component in m_components.ToArray())
 			{
@@ -195,7 +200,7 @@ namespace UnityEngine
 					received = true;
 				}
 			}
-			if (!received)
+			if (!received && a_options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + a_methodName + " has no receiver!");
 			}

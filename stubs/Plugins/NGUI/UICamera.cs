@@ -1,4 +1,4 @@
-// Stand-in for NGUI (Tasharen's UI library): the UI event camera; keeps the selected object, the generic event handler and the control scheme in use.
+// Stand-in for NGUI (Tasharen's UI library): the UI event camera; keeps the selected object (telling it OnSelect), the generic event handler and the control scheme in use.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -10,6 +10,31 @@ public class UICamera : MonoBehaviour
 	}
 
 	public static ControlScheme currentScheme = ControlScheme.Mouse;
-	public static GameObject selectedObject;
+	private static GameObject s_selectedObject;
 	public static GameObject genericEventHandler;
+
+	/// <summary>
+	/// Changing the selection tells the old object OnSelect(false) and the new one OnSelect(true).
+	/// </summary>
+	public static GameObject selectedObject
+	{
+		get { return s_selectedObject; }
+		set
+		{
+			if (s_selectedObject == value)
+			{
+				return;
+			}
+			GameObject old = s_selectedObject;
+			s_selectedObject = value;
+			if (old != null && old.activeInHierarchy)
+			{
+				old.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
+			}
+			if (value != null && value.activeInHierarchy)
+			{
+				value.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+	}
 }
