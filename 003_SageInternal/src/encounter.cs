@@ -235,8 +235,8 @@ public class Encounter : MonoBehaviour
 		// Counts the play as soon as it starts, so an encounter abandoned halfway still counts.
 		HistoryCount += 1;
 		
-		// Called without a null check, so a started handler must be set before Init runs.
-		OnEncounterStarted(this);
+		if (OnEncounterStarted != null)
+			OnEncounterStarted(this);
 	}
 	
 	void OnEnable()
