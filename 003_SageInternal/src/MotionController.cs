@@ -158,7 +158,7 @@ public class MotionController : MonoBehaviour
     /// Starts a new move. a_position is local to a_parent when one is given and is turned into a
     /// world point every frame, so a moving parent is tracked.
     /// </summary>
-    public void SetTarget(Transform a_parent, Vector3 a_position, Quaternion a_rotation, Vector3 a_scale, Vector3 a_fromWorldScale, float a_time, string a_flightPath = null)
+    public void SetTarget(Transform a_parent, Vector3 a_position, Quaternion a_rotation, Vector3 a_scale, Vector3 a_fromWorldScale, float a_time, string a_flightPath = "")
     {
         m_transform = transform;
         m_parent = a_parent;

@@ -60,9 +60,46 @@ public class PlayerController : Controller
 		base.Awake();
 	}
 
+	/// <summary>
+	/// The player's health lives on Player: the destroyable mirrors it, and hands the damage and
+	/// healing it takes in combat back to Player.
+	/// </summary>
+	protected override void Start()
+	{
+		base.Start();
+		Destroyable destroyable = GetComponent<Destroyable>();
+		destroyable.MaxHealth = Player.Instance.MaxHealth;
+		destroyable.OnDamaged += OnDamaged;
+		destroyable.OnHealed += OnHealed;
+		Player.Instance.OnHealthUpdated += destroyable.UpdateHealthFromPlayer;
+		StartCoroutine(TakeHealthFromPlayer(destroyable));
+	}
+
+	private System.Collections.IEnumerator TakeHealthFromPlayer(Destroyable a_destroyable)
+	{
+		// One frame on, so the destroyable has started and filled its health first.
+		yield return null;
+		a_destroyable.UpdateHealthFromPlayer(0);
+	}
+
+	private void OnDamaged(Destroyable a_destroyable, Destroyable.Damage a_damage)
+	{
+		Player.Instance.Health -= a_damage.Amount;
+	}
+
+	private void OnHealed(Destroyable a_destroyable, Destroyable.Heal a_heal)
+	{
+		Player.Instance.Health += a_heal.Amount;
+	}
+
 	protected override void OnDestroy()
 	{
 		m_instance = null;
+		Destroyable destroyable = GetComponent<Destroyable>();
+		if (Player.Instance != null && destroyable != null)
+		{
+			Player.Instance.OnHealthUpdated -= destroyable.UpdateHealthFromPlayer;
+		}
 		base.OnDestroy();
 	}
 
