@@ -131,6 +131,7 @@ public static class CardTableLevel
 
 		PlayerCounter playerCounter = Prefab<PlayerCounter>("PlayerCounter");
 		Set(playerCounter, "m_model", Child<Model>("Model", playerCounter.transform));
+		Set(playerCounter, "m_effectSet", playerCounter.gameObject.AddComponent<EffectSet>());
 		Map mapObject = Root<Map>("Map");
 		mapObject.gameObject.AddComponent<UISelectableGroup>();
 		Set(mapObject, "m_playerCounterPrefab", playerCounter);

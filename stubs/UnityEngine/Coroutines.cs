@@ -102,6 +102,13 @@ namespace UnityEngine
 			}
 			m_done = true;
 			s_all.Remove(this);
+			foreach (Coroutine waiting in s_all.ToArray())
+			{
+				if (waiting.m_wait == this && !waiting.m_stopped)
+				{
+					waiting.Step();
+				}
+			}
 		}
 
 		private bool IsReady(bool a_endOfFrame)

@@ -1,9 +1,15 @@
 // Stand-in for the Unity engine (UnityEngine.dll): AnimationCurve (Hermite keys, clamped outside them).
 namespace UnityEngine
 {
+	[System.Serializable]
 	public class AnimationCurve
 	{
 		private Keyframe[] m_keys;
+
+		public AnimationCurve()
+		{
+			m_keys = new Keyframe[0];
+		}
 
 		private AnimationCurve(params Keyframe[] a_keys)
 		{
