@@ -110,6 +110,11 @@ public static class CardTableLevel
 		Set(uiManager, "m_deckBuilder", deckBuilder);
 		Set(uiManager, "m_primaryNavBar", NavBar("PrimaryNavBar", uiManager.transform));
 		Set(uiManager, "m_handsTween", Child<UITween>("Hands", uiManager.transform));
+		InputScreen inputScreen = Child<InputScreen>("InputScreen", uiManager.transform);
+		UISelectableItem clickToContinue = Child<UISelectableItem>("ClickToContinue", inputScreen.transform);
+		Group(inputScreen.gameObject, clickToContinue);
+		Set(inputScreen, "m_selectable", clickToContinue);
+		Set(uiManager, "m_inputScreen", inputScreen);
 		GameObject encounterEventPanel = Node("EncounterEventPanel", uiManager.transform);
 		encounterEventPanel.SetActive(false);
 		Set(uiManager, "m_encounterEventPanel", encounterEventPanel.AddComponent<UIEncounterEventPanel>());
@@ -155,7 +160,9 @@ public static class CardTableLevel
 
 		CourtCardManager courtCardManager = Root<CourtCardManager>("CourtCardManager");
 		Set(courtCardManager, "m_courtCardPrefabs", new[] { courtCard });
-		Set(courtCardManager, "m_courtCardContainers", new[] { (CabinetContainer)Container(typeof(CabinetContainer), "CourtCabinet", courtCardManager.transform) });
+		CabinetContainer cabinet = (CabinetContainer)Container(typeof(CabinetContainer), "CourtCabinet", courtCardManager.transform);
+		Set(courtCardManager, "m_courtCardContainers", new[] { cabinet });
+		Set(game.GetComponentInChildren<GameState_Cabinet>(), "m_cabinetSelectableGroup", Group(courtCardManager.gameObject, cabinet.gameObject.AddComponent<UISelectableItem>()));
 		Set(courtCardManager, "m_cabinetAnimation", courtCardManager.gameObject.AddComponent<Animation>());
 		Set(courtCardManager, "m_cabinetOpenAnimation", "cabinet_open");
 		Set(courtCardManager, "m_cabinetCloseAnimation", "cabinet_close");
@@ -295,6 +302,10 @@ public static class CardTableLevel
 			GameObject gameObject = Node(layoutType.Name, null);
 			Host.MarkPrefab(gameObject);
 			layout = (CardContainerLayout)gameObject.AddComponent(layoutType);
+			if (layout is AttractContainerLayout)
+			{
+				Set(layout, "m_torus", gameObject.AddComponent<Torus>());
+			}
 			s_layouts[layoutType] = layout;
 		}
 		Set(container, "m_layoutPrefab", layout);
