@@ -14,6 +14,8 @@ public static class CardTableLevel
 
 	private const BindingFlags s_fieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
+	private const int s_tokenBones = 3;
+
 	private static readonly List<GameObject> s_roots = new List<GameObject>();
 	private static readonly Dictionary<Type, CardContainerLayout> s_layouts = new Dictionary<Type, CardContainerLayout>();
 
@@ -25,16 +27,28 @@ public static class CardTableLevel
 		CardTemplate template = Prefab<CardTemplate>("CardTemplate");
 		template.gameObject.AddComponent<ColliderProxy>();
 		Set(template, "m_effectSet", template.gameObject.AddComponent<EffectSet>());
-		Card courtCard = CardPrefab<SpecialEncounterCard>("court_card", template);
-		Card[] initialCards = { CardPrefab<EncounterCard>("encounter_card_1", template), CardPrefab<EncounterCard>("encounter_card_2", template) };
+		Encounter defaultEncounter = EncounterPrefab("default_encounter", MapLayoutSlot.Category.Default);
+		Card courtCard = CardPrefab<SpecialEncounterCard>("court_card", template, EncounterPrefab("court_encounter", MapLayoutSlot.Category.Default));
+		Card[] initialCards = new Card[3];
+		for (int i = 0; i < initialCards.Length; ++i)
+		{
+			initialCards[i] = CardPrefab<EncounterCard>("encounter_card_" + (i + 1), template, defaultEncounter);
+		}
+		Card stairCard = CardPrefab<StairCard>("stair_card", template, EncounterPrefab("stair_encounter", MapLayoutSlot.Category.Stairs));
+		Card bossCard = CardPrefab<EncounterCard>("boss_card", template, EncounterPrefab("boss_encounter", MapLayoutSlot.Category.Boss));
+		Card shopCard = CardPrefab<EncounterCard>("shop_card", template, EncounterPrefab("shop_encounter", MapLayoutSlot.Category.Default));
+		CardSet deckChanges = Child<CardSet>("DeckChanges", courtCard.transform);
+		Set(deckChanges, "m_cards", new List<Card> { bossCard });
+		Set(courtCard, "m_deckChanges", deckChanges);
 
 		Player player = Prefab<Player>("Player");
 		CardSet initialCardSet = Child<CardSet>("InitialCardSet", player.transform);
 		Set(initialCardSet, "m_cards", new List<Card>(initialCards) { courtCard });
 		PlayerLevelSettings levelSettings = player.gameObject.AddComponent<PlayerLevelSettings>();
-		Set(levelSettings, "m_levelInfo", new[] { new PlayerLevelSettings.PlayerLevelInfo { EncounterCardCount = 2, MaxMapSize = 9 } });
+		Set(levelSettings, "m_levelInfo", new[] { new PlayerLevelSettings.PlayerLevelInfo { EncounterCardCount = 3, MaxMapSize = 9 } });
 		Set(player, "m_initialCardSet", initialCardSet);
 		Set(player, "m_playerLevelSettings", levelSettings);
+		Set(player, "m_startingEquipment", new[] { Child<CardSet>("StartingEquipment", player.transform) });
 
 		MenuManager menuManager = Root<MenuManager>("MenuManager");
 		List<MenuStack> stacks = new List<MenuStack>();
@@ -115,6 +129,29 @@ public static class CardTableLevel
 		Group(inputScreen.gameObject, clickToContinue);
 		Set(inputScreen, "m_selectable", clickToContinue);
 		Set(uiManager, "m_inputScreen", inputScreen);
+		UIDarken darken = Child<UIDarken>("Darken", uiManager.transform);
+		FadeUITexture fade = darken.gameObject.AddComponent<FadeUITexture>();
+		Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
+		Set(darken, "m_fade", fade);
+		Set(uiManager, "m_darken", darken);
+		UIDeathPanel deathPanel = Child<UIDeathPanel>("DeathPanel", uiManager.transform);
+		UISelectableItem deathClick = Child<UISelectableItem>("ClickToContinue", deathPanel.transform);
+		Set(deathPanel, "m_selectableGroup", Group(deathPanel.gameObject, deathClick));
+		Set(deathPanel, "m_selectable", deathClick);
+		Set(deathPanel, "m_tween", Child<UITween>("Tween", deathPanel.transform));
+		Set(deathPanel, "m_contextText", Child<UILabel>("Context", deathPanel.transform));
+		Set(deathPanel, "m_cardContainer", Container(typeof(CardContainer), "DeathCard", deathPanel.transform));
+		Set(deathPanel, "m_deathCardPrefab", CardPrefab<DeathCard>("death_card", template));
+		Set(uiManager, "m_deathPanel", deathPanel);
+		ComparePanelManager comparePanel = Child<ComparePanelManager>("ComparePanel", uiManager.transform);
+		UICardInfoPanel infoPanel = Child<UICardInfoPanel>("New", comparePanel.transform);
+		foreach (string label in new[] { "m_name", "m_stat", "m_value", "m_description" })
+		{
+			Set(infoPanel, label, Child<UILabel>(label.Substring(2), infoPanel.transform));
+		}
+		Set(infoPanel, "m_tween", Child<UITween>("Tween", infoPanel.transform));
+		Set(comparePanel, "m_newPanel", infoPanel);
+		Set(uiManager, "m_comparePanelManager", comparePanel);
 		GameObject encounterEventPanel = Node("EncounterEventPanel", uiManager.transform);
 		encounterEventPanel.SetActive(false);
 		Set(uiManager, "m_encounterEventPanel", encounterEventPanel.AddComponent<UIEncounterEventPanel>());
@@ -123,15 +160,12 @@ public static class CardTableLevel
 		Host.MarkPrefab(slot.gameObject);
 		slot.gameObject.AddComponent<UISelectableItem>();
 		Set(slot, "m_simplePathNode", Child<SimplePathNode>("PathNode", slot.transform));
-		MapLayout mapLayout = Prefab<MapLayout>("map_layout_1");
-		MapLayoutNode node = Child<MapLayoutNode>("MapLayoutNode (0, 0)", mapLayout.transform);
-		node.AllowedCategories = MapLayoutSlot.Category.Default;
-		Set(mapLayout, "m_slotPrefab", slot);
-		Set(mapLayout, "m_nodes", new List<MapLayoutNode> { node });
-		Set(mapLayout, "m_entryNode", node);
-		Set(mapLayout, "m_playerStartNode", node);
 		DungeonManager dungeonManager = Root<DungeonManager>("DungeonManager");
-		Set(dungeonManager, "m_mapLayouts", new List<MapLayout> { mapLayout });
+		Set(dungeonManager, "m_mapLayouts", new List<MapLayout>
+		{
+			MapLayout("map_layout_1", slot, MapLayoutSlot.Category.Default),
+			MapLayout("map_layout_3", slot, MapLayoutSlot.Category.Default, MapLayoutSlot.Category.Default, MapLayoutSlot.Category.Boss | MapLayoutSlot.Category.Stairs),
+		});
 		Set(dungeonManager, "m_dungeonPrefab", Prefab<Dungeon>("Dungeon"));
 
 		PlayerCounter playerCounter = Prefab<PlayerCounter>("PlayerCounter");
@@ -142,9 +176,11 @@ public static class CardTableLevel
 		Set(mapObject, "m_playerCounterPrefab", playerCounter);
 		Set(mapObject, "m_pathfinder", mapObject.gameObject.AddComponent<SimplePathFinder>());
 		Set(mapObject, "m_layoutLocation", Node("LayoutLocation", mapObject.transform).transform);
+		Set(mapObject, "m_stairCardPrefab", stairCard);
+		Set(mapObject, "m_shopCardPrefabs", new[] { new Map.ShopCardDescriptor { Prefab = (EncounterCard)shopCard } });
 
 		CardManager cardManager = Root<CardManager>("CardManager");
-		Set(cardManager, "m_cards", new[] { courtCard, initialCards[0], initialCards[1] });
+		Set(cardManager, "m_cards", new[] { courtCard, initialCards[0], initialCards[1], initialCards[2], stairCard, bossCard, shopCard });
 		Set(cardManager, "m_cardFlightPaths", new[] { new CardManager.CardFlightPath { Name = "move_card_card_container" } });
 		Set(cardManager, "m_drawSpeed", AnimationCurve.Linear(0f, 0.1f, 1f, 0.1f));
 
@@ -157,6 +193,20 @@ public static class CardTableLevel
 			}
 		}
 		Set(deckManager, "m_tableCentre", Node("TableCentre", deckManager.transform).transform);
+		ZoomContainer zoom = deckManager.ZoomContainer;
+		zoom.gameObject.AddComponent<MotionController>();
+		Set(zoom, "m_selectableGroup", zoom.gameObject.AddComponent<UISelectableGroup>());
+		Set(zoom, "m_cardsSelectable", true);
+		GameObject zoomPanel = Node("EncounterZoomPanel", null);
+		Host.MarkPrefab(zoomPanel);
+		EncounterZoomPanelLayout zoomPanelLayout = zoomPanel.AddComponent<EncounterZoomPanelLayout>();
+		foreach (string label in new[] { "m_titleLabel", "m_descriptionLabel", "m_loreLabel" })
+		{
+			Set(zoomPanelLayout, label, Child<UILabel>(label.Substring(2), zoomPanel.transform));
+		}
+		Set(zoom, "m_encounterPanelLayoutPrefab", zoomPanelLayout);
+		Set(zoom, "m_panelLayoutTransform", Node("PanelLayout", zoom.transform).transform);
+		Set(zoom, "m_panelTween", Child<UITween>("PanelTween", zoom.transform));
 
 		CourtCardManager courtCardManager = Root<CourtCardManager>("CourtCardManager");
 		Set(courtCardManager, "m_courtCardPrefabs", new[] { courtCard });
@@ -185,6 +235,32 @@ public static class CardTableLevel
 		dealerModel.m_animator.libraryAsset = SageLibraries.Build("DealerAnimStateMachine", Enum.GetNames(typeof(Dealer.Animation)));
 		dealerModel.gameObject.AddComponent<AnimatorEvents>();
 		Set(Root<Dealer>("Dealer"), "m_modelPrefab", dealerModel);
+
+		Root<Voice>("Voice");
+		Model tableModel = Root<Model>("CardTable");
+		Animation tableAnimation = tableModel.gameObject.AddComponent<Animation>();
+		List<string> tableAnimations = new List<string>(Enum.GetNames(typeof(CardTable.Animation)));
+		foreach (CardTable.Animation animation in new[] { CardTable.Animation.BetToken, CardTable.Animation.BetTokenMany, CardTable.Animation.LoseToken, CardTable.Animation.LoseAllTokens })
+		{
+			for (int bone = 1; bone <= s_tokenBones; ++bone)
+			{
+				tableAnimations.Add(animation.ToString() + bone);
+			}
+		}
+		foreach (string name in tableAnimations)
+		{
+			AnimationState clipState = tableAnimation[name];
+		}
+		AnimationState idleState = tableAnimation["Idle"];
+		tableModel.m_animator = tableModel.gameObject.AddComponent<CardTable_GameController>();
+		tableModel.m_animator.libraryAsset = SageLibraries.Build("CardTableAnimStateMachine", tableAnimations);
+		tableModel.gameObject.AddComponent<AnimatorEvents>();
+		CardTable table = tableModel.gameObject.AddComponent<CardTable>();
+		TokenFloater floater = Child<TokenFloater>("TokenFloater", table.transform);
+		Set(floater, "m_torus", floater.gameObject.AddComponent<Torus>());
+		Set(floater, "m_focusTransform", floater.transform);
+		Set(floater, "m_selectableGroup", floater.gameObject.AddComponent<UISelectableGroup>());
+		Set(table, "m_tokenFloater", floater);
 
 		foreach (GameObject root in s_roots)
 		{
@@ -224,6 +300,41 @@ public static class CardTableLevel
 		GameObject gameObject = Node(a_name, null);
 		Host.MarkPrefab(gameObject);
 		return gameObject.AddComponent<T>();
+	}
+
+	private static Encounter EncounterPrefab(string a_name, MapLayoutSlot.Category a_category)
+	{
+		Encounter encounter = Prefab<Encounter>(a_name);
+		Set(encounter, "m_mapCategory", a_category);
+		return encounter;
+	}
+
+	private static Card CardPrefab<T>(string a_id, CardTemplate a_template, Encounter a_encounter) where T : EncounterCard
+	{
+		Card card = CardPrefab<T>(a_id, a_template);
+		Set(card, "m_encounterPrefab", a_encounter);
+		return card;
+	}
+
+	private static MapLayout MapLayout(string a_name, MapLayoutSlot a_slotPrefab, params MapLayoutSlot.Category[] a_categories)
+	{
+		MapLayout mapLayout = Prefab<MapLayout>(a_name);
+		List<MapLayoutNode> nodes = new List<MapLayoutNode>();
+		for (int i = 0; i < a_categories.Length; ++i)
+		{
+			int x = i / 2;
+			int y = i % 2;
+			MapLayoutNode node = Child<MapLayoutNode>("MapLayoutNode (" + x + ", " + y + ")", mapLayout.transform);
+			node.transform.localPosition = new Vector3(x, 0f, -y);
+			node.GridPosition = new Vector2(x, y);
+			node.AllowedCategories = a_categories[i];
+			nodes.Add(node);
+		}
+		Set(mapLayout, "m_slotPrefab", a_slotPrefab);
+		Set(mapLayout, "m_nodes", nodes);
+		Set(mapLayout, "m_entryNode", nodes[0]);
+		Set(mapLayout, "m_playerStartNode", nodes[0]);
+		return mapLayout;
 	}
 
 	private static Card CardPrefab<T>(string a_id, CardTemplate a_template) where T : Card

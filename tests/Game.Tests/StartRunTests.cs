@@ -71,9 +71,10 @@ public class StartRunTests
 	}
 
 	/// <summary>
-	/// After boot: what a run needs beyond the scene: three-node layouts (entry, a default slot
-	/// below it, a stairs or boss slot beside it), the stair card, encounters on the encounter
-	/// cards, a boss among the court card's deck changes, a starting equipment set and the voice.
+	/// After boot: what a run needs beyond the scene: three-node layouts besides the scene's one
+	/// (entry, a default slot below it, a stairs or boss slot beside it), the stair card,
+	/// encounters on the encounter cards, a boss among the court card's deck changes, a starting
+	/// equipment set and the voice.
 	/// </summary>
 	internal static void SetUpRun(int a_levels)
 	{
@@ -98,7 +99,7 @@ public class StartRunTests
 		Set(CourtCardManager.Instance.CurrentCourtCard, "m_deckChanges", deckChanges);
 
 		object slotPrefab = typeof(MapLayout).GetField("m_slotPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(DungeonManager.Instance.MapLayouts[0]);
-		for (int level = 0; level < a_levels; ++level)
+		for (int level = 1; level < a_levels; ++level)
 		{
 			GameObject layoutObject = new GameObject("map_layout_3_" + level);
 			Host.MarkPrefab(layoutObject);
@@ -115,12 +116,12 @@ public class StartRunTests
 
 	/// <summary>
 	/// After boot, starts a run of a_levels levels: each level takes one encounter card besides
-	/// the boss, so the deck gets a_levels cards more than the two the scene gives.
+	/// the boss, so the deck gets a_levels - 1 cards more than the three the scene gives.
 	/// </summary>
 	internal static void StartRun(int a_levels)
 	{
 		SetUpRun(a_levels);
-		for (int i = 0; i < a_levels; ++i)
+		for (int i = 1; i < a_levels; ++i)
 		{
 			CardData extra = new CardData(Player.Instance.PlayerDeckData.EncounterDeckData[0]);
 			extra.InstanceId = Guid.NewGuid().ToString();
