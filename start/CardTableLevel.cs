@@ -42,6 +42,7 @@ public static class CardTableLevel
 		Set(courtCard, "m_deckChanges", deckChanges);
 
 		Player player = Prefab<Player>("Player");
+		player.gameObject.AddComponent<DontDestroyOnLoad>();
 		CardSet initialCardSet = Child<CardSet>("InitialCardSet", player.transform);
 		Set(initialCardSet, "m_cards", new List<Card>(initialCards) { courtCard });
 		PlayerLevelSettings levelSettings = player.gameObject.AddComponent<PlayerLevelSettings>();
@@ -287,7 +288,9 @@ public static class CardTableLevel
 
 	private static T Root<T>(string a_name) where T : Component
 	{
-		return Node(a_name, null).AddComponent<T>();
+		GameObject gameObject = Node(a_name, null);
+		gameObject.AddComponent<DontDestroyOnLoad>();
+		return gameObject.AddComponent<T>();
 	}
 
 	private static T Child<T>(string a_name, Transform a_parent) where T : Component

@@ -35,7 +35,6 @@ namespace UnityEngine
 				MonoBehaviour.RunInvocations();
 				MonoBehaviour.RunMessage("LateUpdate");
 				Coroutine.Run(true);
-				LoadLevels();
 				foreach (KeyValuePair<Object, float> destroy in s_destroys.ToArray())
 				{
 					if (destroy.Value <= Time.time && s_destroys.Remove(destroy))
@@ -43,6 +42,7 @@ namespace UnityEngine
 						Object.DestroyImmediate(destroy.Key);
 					}
 				}
+				LoadLevels();
 				Time.EndFrame(a_deltaTime);
 			}
 		}
