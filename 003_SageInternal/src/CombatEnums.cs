@@ -187,7 +187,6 @@ public enum CardType
     Curse,
     Upgrade,
     Pain,
-    Fortune,
     Unknown
 }
 

@@ -44,7 +44,7 @@ public class FortuneCard : Card
 	/// Gets the type of the card.
 	/// </summary>
 	/// <value>The type of the card.</value>
-	public override CardType CardType { get { return m_type == FortuneType.Supply ? CardType.Fortune : CardType.Pain; } }
+	public override CardType CardType { get { return m_type == FortuneType.Supply ? CardType.Supply : CardType.Pain; } }
 
 	/// <summary>
 	/// Gets a value indicating whether this <see cref="FortuneCard"/> use event results.
