@@ -40,10 +40,10 @@ public enum CombatCategory
     Parry = (1 << 5),
     None = 0,
     Melee = (LightMelee | HeavyMelee),
-    Projectile = (1 << 6),
-    SpellDamage = (1 << 7),
-    Self = (1 << 8),
-    Default = (1 << 9)
+    Projectile = Ranged,
+    SpellDamage = Ability,
+    Self = (1 << 6),
+    Default = (1 << 7)
 }
 
 public enum CombatSource
