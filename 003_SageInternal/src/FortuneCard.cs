@@ -13,8 +13,7 @@ public class FortuneCard : Card
 	public enum FortuneType
 	{
 		Supply,
-		Pain,
-		Shrine
+		Pain
 	}
 
 	#region Persistent Fields

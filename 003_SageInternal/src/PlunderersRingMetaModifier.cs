@@ -19,12 +19,12 @@ public class PlunderersRingMetaModifier : MetaModifier
     }
 
     /// <summary>
-    /// Only shrine fortune cards count; each activation grants gold and health once.
+    /// Only supply fortune cards count; each activation grants gold and health once.
     /// </summary>
     private void OnCardActivated(Card a_card)
     {
         FortuneCard fortuneCard = a_card as FortuneCard;
-        if (fortuneCard != null && fortuneCard.Type == FortuneCard.FortuneType.Shrine)
+        if (fortuneCard != null && fortuneCard.Type == FortuneCard.FortuneType.Supply)
         {
             OnTrigger();
             Player.Instance.Gold += m_gold;
