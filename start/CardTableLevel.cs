@@ -84,6 +84,13 @@ public static class CardTableLevel
 			}
 		}
 		Set(game, "m_gameStates", states.ToArray());
+		Menu selectModeMenu = Get<Menu>(game.GetComponentInChildren<GameState_DeckBuilder>(), "m_initialMenu");
+		selectModeMenu.GetComponentInChildren<Transition>().gameObject.AddComponent<TranslateTweenLocal>();
+		Set(menuManager, "m_deckBuilderSelectModeMenu", selectModeMenu);
+		foreach (string name in new[] { "Default", "Evaluate", "Inspect" })
+		{
+			Set(menuManager, "m_deckBuilder" + name + "Menu", Menu("DeckBuilder" + name + "Menu", menuManager.transform));
+		}
 		Set(game, "m_initialGameState", game.GetComponentInChildren<GameState_Init>());
 		Set(game, "m_playerPrefab", player);
 		Set(game, "m_globalSingletonPrefabs", new[] { Prefab<ProfileManager>("ProfileManager").gameObject });
@@ -102,7 +109,7 @@ public static class CardTableLevel
 		Set(attractScreen, "m_bottomPanelTransition", Child<Transition>("BottomPanel", attractScreen.transform));
 		Set(attractScreen, "m_buttonLabel", Child<UILabel>("ButtonLabel", attractScreen.transform));
 		Set(attractScreen, "m_courtCardIntroduction", Child<UILabel>("CourtCardIntroduction", attractScreen.transform));
-		Set(attractScreen, "m_navBar", NavBar("NavBar", attractScreen.transform));
+		Set(attractScreen, "m_navBar", NavBar<MainNavBar>("NavBar", attractScreen.transform));
 
 		GameState_Map map = game.GetComponentInChildren<GameState_Map>();
 		UISelectableItem skip = Child<UISelectableItem>("Skip", Get<Menu>(map, "m_initialMenu").transform);
@@ -116,14 +123,75 @@ public static class CardTableLevel
 			CardContainer browser = Container(type, type.Name, deckBuilder.transform);
 			Set(browser, "m_selectionSprite", Node("Selection", browser.transform));
 			Set(browser, "m_deckBuilder", deckBuilder);
+			Set(browser, "m_selectableGroup", browser.gameObject.AddComponent<UISelectableGroup>());
+			Set(browser, "m_cardsSelectable", true);
 			if (type == typeof(CardSetBrowser))
 			{
 				Set(browser, "m_markerManager", Child<CategoryMarkerManager>("Markers", browser.transform));
 			}
 			Set(deckBuilder, type == typeof(DeckBrowser) ? "m_deckBrowser" : "m_cardSetBrowser", browser);
 		}
+		Set(deckBuilder, "m_cardSetLeftContainer", Container(typeof(CardContainer), "CardSetLeft", deckBuilder.transform));
+		Set(deckBuilder, "m_cardSetRightContainer", Container(typeof(CardContainer), "CardSetRight", deckBuilder.transform));
+		Set(deckBuilder, "m_light", Child<Light>("Light", deckBuilder.transform));
+		Set(deckBuilder, "m_navBar", NavBar<DeckBuilderNavBar>("NavBar", deckBuilder.transform));
+		CategoryMarker marker = Prefab<CategoryMarker>("CategoryMarker");
+		Set(marker, "m_panel", marker.gameObject.AddComponent<UIPanel>());
+		Set(marker, "m_title", Child<UILabel>("Title", marker.transform));
+		Set(marker, "m_bracket", Child<UISprite>("Bracket", marker.transform));
+		Set(marker, "m_sideSprite", Child<UISprite>("Side", marker.transform));
+		Set(marker, "m_iconTransform", marker.transform);
+		CategoryMarkerIcon markerIcon = Prefab<CategoryMarkerIcon>("CategoryMarkerIcon");
+		Set(markerIcon, "m_sprite", markerIcon.gameObject.AddComponent<UISprite>());
+		Set(marker, "m_iconPrefab", markerIcon);
+		DeckBuilderDeckLayout deckLayout = Prefab<DeckBuilderDeckLayout>("DeckBuilderDeckLayout");
+		Transform decks = Node("Decks", deckBuilder.transform).transform;
+		List<DeckBuilderMode> modes = new List<DeckBuilderMode>();
+		List<UISelectable> modeItems = new List<UISelectable>();
+		foreach (Type type in new[] { typeof(EncounterDeckBuilderMode), typeof(EquipmentDeckBuilderMode) })
+		{
+			DeckBuilderMode mode = (DeckBuilderMode)Node(type.Name, decks).AddComponent(type);
+			DeckInfoPanel info = Child<DeckInfoPanel>("Info", mode.transform);
+			foreach (string label in new[] { "m_title", "m_counter", "m_status" })
+			{
+				Set(info, label, Child<UILabel>(label.Substring(2), info.transform));
+			}
+			Set(mode, "m_infoPanel", info);
+			CardContainer container = Container(typeof(CardContainer), "Deck", mode.transform);
+			modeItems.Add(container.gameObject.AddComponent<UISelectableItem>());
+			Set(container, "m_layoutPrefab", deckLayout);
+			Set(mode, "m_container", container);
+			Set(mode, "m_selectedSprite", Node("Selected", mode.transform));
+			Set(mode, "m_categoryMarkerPrefab", marker);
+			Set(mode, "m_lightTransform", mode.transform);
+			if (mode is EquipmentDeckBuilderMode)
+			{
+				Set(mode, "m_deckBuilder", deckBuilder);
+			}
+			modes.Add(mode);
+		}
+		Set(deckBuilder, "m_modes", modes.ToArray());
+		UISelectableGroup modeGroup = Group(decks.gameObject, modeItems[0]);
+		modeGroup.Selectables.Add(modeItems[1]);
+		Set(deckBuilder, "m_modeSelectableGroup", modeGroup);
+		EvaluationPanel evaluation = Child<EvaluationPanel>("EvaluationPanel", deckBuilder.transform);
+		EvaluationCategoryBar bar = Prefab<EvaluationCategoryBar>("EvaluationCategoryBar");
+		Set(bar, "m_icon", bar.gameObject.AddComponent<UISprite>());
+		UIProgressBar quantityBar = bar.gameObject.AddComponent<UIProgressBar>();
+		quantityBar.foregroundWidget = Child<UISprite>("Foreground", bar.transform);
+		Set(bar, "m_quantityBar", quantityBar);
+		Set(bar, "m_label", Child<UILabel>("Label", bar.transform));
+		Set(bar, "m_arrows", Node("Arrows", bar.transform));
+		Set(evaluation, "m_barPrefab", bar);
+		Set(evaluation, "m_barTransform", evaluation.transform);
+		Set(evaluation, "m_deckBuilder", deckBuilder);
+		Set(evaluation, "m_categoryIcons", new[] { Child<UISprite>("EncounterIcon", evaluation.transform), Child<UISprite>("EquipmentIcon", evaluation.transform) });
+		UISelectableItem evaluationItem = Child<UISelectableItem>("Back", evaluation.transform);
+		Set(evaluation, "m_selectable", evaluationItem);
+		Set(evaluation, "m_selectableGroup", Group(evaluation.gameObject, evaluationItem));
+		Set(deckBuilder, "m_evaluatePanel", evaluation);
 		Set(uiManager, "m_deckBuilder", deckBuilder);
-		Set(uiManager, "m_primaryNavBar", NavBar("PrimaryNavBar", uiManager.transform));
+		Set(uiManager, "m_primaryNavBar", NavBar<MainNavBar>("PrimaryNavBar", uiManager.transform));
 		Set(uiManager, "m_handsTween", Child<UITween>("Hands", uiManager.transform));
 		InputScreen inputScreen = Child<InputScreen>("InputScreen", uiManager.transform);
 		UISelectableItem clickToContinue = Child<UISelectableItem>("ClickToContinue", inputScreen.transform);
@@ -374,12 +442,13 @@ public static class CardTableLevel
 		return group;
 	}
 
-	private static MainNavBar NavBar(string a_name, Transform a_parent)
+	private static T NavBar<T>(string a_name, Transform a_parent) where T : NavBar
 	{
 		GameObject gameObject = Node(a_name, a_parent);
 		gameObject.AddComponent<Transition>();
-		MainNavBar navBar = gameObject.AddComponent<MainNavBar>();
-		foreach (FieldInfo field in Fields(typeof(MainNavBar)))
+		T navBar = gameObject.AddComponent<T>();
+		Set(navBar, "m_title", Child<UILabel>("Title", gameObject.transform));
+		foreach (FieldInfo field in Fields(typeof(T)))
 		{
 			if (field.FieldType == typeof(NavBar.NavBarButton))
 			{
