@@ -93,7 +93,7 @@ public static class CardTableLevel
 		}
 		Set(game, "m_initialGameState", game.GetComponentInChildren<GameState_Init>());
 		Set(game, "m_playerPrefab", player);
-		Set(game, "m_globalSingletonPrefabs", new[] { Prefab<ProfileManager>("ProfileManager").gameObject });
+		Set(game, "m_globalSingletonPrefabs", new[] { Prefab<ProfileManager>("ProfileManager").gameObject, Prefab<LevelManager>("LevelManager").gameObject });
 
 		GameState_AlphaSplash alphaSplash = game.GetComponentInChildren<GameState_AlphaSplash>();
 		Set(game.GetComponentInChildren<GameState_Init>(), "m_alphaSplashMenu", Get<Menu>(alphaSplash, "m_initialMenu"));
