@@ -93,7 +93,16 @@ public static class CardTableLevel
 		}
 		Set(game, "m_initialGameState", game.GetComponentInChildren<GameState_Init>());
 		Set(game, "m_playerPrefab", player);
-		Set(game, "m_globalSingletonPrefabs", new[] { Prefab<ProfileManager>("ProfileManager").gameObject, Prefab<LevelManager>("LevelManager").gameObject });
+		SoundManager soundManager = Prefab<SoundManager>("SoundManager");
+		List<SoundChannel> channels = new List<SoundChannel>();
+		foreach (SoundChannel.Type type in Enum.GetValues(typeof(SoundChannel.Type)))
+		{
+			SoundChannel channel = new SoundChannel();
+			Set(channel, "m_type", type);
+			channels.Add(channel);
+		}
+		Set(soundManager, "m_channels", channels.ToArray());
+		Set(game, "m_globalSingletonPrefabs", new[] { Prefab<ProfileManager>("ProfileManager").gameObject, Prefab<LevelManager>("LevelManager").gameObject, soundManager.gameObject });
 
 		GameState_AlphaSplash alphaSplash = game.GetComponentInChildren<GameState_AlphaSplash>();
 		Set(game.GetComponentInChildren<GameState_Init>(), "m_alphaSplashMenu", Get<Menu>(alphaSplash, "m_initialMenu"));
