@@ -155,7 +155,7 @@ public class InventoryTests
 			Host.RunFrames(30);
 			MainNavBar navBar = UIManager.Instance.PrimaryNavBar;
 
-			manager.OpenInventory();
+			navBar.SelectButtonPress();
 			Assert.IsType<GameState_Inventory>(Game.Instance.ActiveGameState);
 			Host.RunFrames(90);
 			Assert.Empty(deckManager.PlayerStatHand.Cards);
