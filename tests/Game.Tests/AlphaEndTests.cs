@@ -2,22 +2,10 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class AlphaEndTests
 {
-	static bool RunUntil(Func<bool> a_done)
-	{
-		for (int frame = 0; frame < 600; ++frame)
-		{
-			Host.RunFrames(1);
-			if (a_done())
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
 	[Fact]
 	public void AnAlphaCompleteResultRoutesTheNextInitToTheEndScreenOnce()
 	{

@@ -5,14 +5,10 @@ using System.Reflection;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class AnalyticsTests
 {
-	static void Set(object a_target, string a_name, object a_value)
-	{
-		a_target.GetType().GetField(a_name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(a_target, a_value);
-	}
-
 	static string[] Events(StringWriter a_output)
 	{
 		const string prefix = "GA design event: ";

@@ -4,39 +4,10 @@ using System.Reflection;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class CabinetTests
 {
-	static void Set(object a_target, string a_name, object a_value)
-	{
-		Type type = a_target.GetType();
-		while (type.GetField(a_name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
-		{
-			type = type.BaseType;
-		}
-		type.GetField(a_name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(a_target, a_value);
-	}
-
-	static bool RunUntil(Func<bool> a_done)
-	{
-		for (int frame = 0; frame < 600; ++frame)
-		{
-			Host.RunFrames(1);
-			if (a_done())
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
-	static T Child<T>(string a_name, Transform a_parent) where T : Component
-	{
-		GameObject gameObject = new GameObject(a_name);
-		gameObject.transform.parent = a_parent;
-		return gameObject.AddComponent<T>();
-	}
-
 	static T Panel<T>(string a_name, Transform a_parent, params string[] a_labels) where T : CourtCardInfoPanel
 	{
 		T panel = Child<T>(a_name, a_parent);

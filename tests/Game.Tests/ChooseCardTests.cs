@@ -3,38 +3,26 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ChooseCardTests
 {
-	static bool RunUntil(Func<bool> a_done)
-	{
-		for (int frame = 0; frame < 300; ++frame)
-		{
-			Host.RunFrames(1);
-			if (a_done())
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
 	/// <summary>
 	/// The card-choice caption and the darken strip behind a zoomed choice.
 	/// </summary>
 	static UILabel AddCardChoiceUI()
 	{
 		UIManager ui = UIManager.Instance;
-		UICardChoice cardChoice = PauseMenuTests.Child<UICardChoice>("CardChoice", ui.transform);
-		UILabel text = PauseMenuTests.Child<UILabel>("Text", cardChoice.transform);
-		PauseMenuTests.Set(cardChoice, "m_tween", PauseMenuTests.Child<UITween>("Tween", cardChoice.transform));
-		PauseMenuTests.Set(cardChoice, "m_text", text);
-		PauseMenuTests.Set(ui, "m_cardChoiceUI", cardChoice);
-		UIDarken strip = PauseMenuTests.Child<UIDarken>("DarkenStrip", ui.transform);
+		UICardChoice cardChoice = Child<UICardChoice>("CardChoice", ui.transform);
+		UILabel text = Child<UILabel>("Text", cardChoice.transform);
+		Set(cardChoice, "m_tween", Child<UITween>("Tween", cardChoice.transform));
+		Set(cardChoice, "m_text", text);
+		Set(ui, "m_cardChoiceUI", cardChoice);
+		UIDarken strip = Child<UIDarken>("DarkenStrip", ui.transform);
 		FadeUITexture fade = strip.gameObject.AddComponent<FadeUITexture>();
-		PauseMenuTests.Set(fade, "m_texture", strip.gameObject.AddComponent<UITexture>());
-		PauseMenuTests.Set(strip, "m_fade", fade);
-		PauseMenuTests.Set(ui, "m_darkenStrip", strip);
+		Set(fade, "m_texture", strip.gameObject.AddComponent<UITexture>());
+		Set(strip, "m_fade", fade);
+		Set(ui, "m_darkenStrip", strip);
 		return text;
 	}
 
@@ -103,8 +91,8 @@ public class ChooseCardTests
 				CardManager.Instance.BuildCard(ShopTests.CardPrefab<MonsterCard>(id, 0), deckManager.MonsterDeck);
 			}
 			ChooseCardTrickEventResult result = new GameObject("Trick").AddComponent<ChooseCardTrickEventResult>();
-			PauseMenuTests.Set(result, "m_cardType", CardType.Monster);
-			PauseMenuTests.Set(result, "m_numCards", 3);
+			Set(result, "m_cardType", CardType.Monster);
+			Set(result, "m_numCards", 3);
 			bool applied = false;
 			result.OnResultApplied = r => applied = true;
 			CardChoiceContainer choice = deckManager.CardChoiceContainer;

@@ -5,6 +5,7 @@ using System.Reflection;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class CombatTests
 {
@@ -22,29 +23,10 @@ public class CombatTests
 		public bool IsInterceptable { get { return false; } }
 	}
 
-	static void Set(object a_target, string a_name, object a_value)
-	{
-		Type type = a_target.GetType();
-		FieldInfo field = null;
-		while (field == null)
-		{
-			field = type.GetField(a_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			type = type.BaseType;
-		}
-		field.SetValue(a_target, a_value);
-	}
-
 	static GameObject Prefab(string a_name)
 	{
 		GameObject gameObject = new GameObject(a_name);
 		Host.MarkPrefab(gameObject);
-		return gameObject;
-	}
-
-	static GameObject Child(string a_name, GameObject a_parent)
-	{
-		GameObject gameObject = new GameObject(a_name);
-		gameObject.transform.parent = a_parent.transform;
 		return gameObject;
 	}
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ControlsTests
 {
@@ -11,10 +12,10 @@ public class ControlsTests
 		gameObject.SetActive(false);
 		gameObject.transform.parent = a_parent;
 		UIInputSprite sprite = gameObject.AddComponent<UIInputSprite>();
-		PauseMenuTests.Set(sprite, "m_inputName", a_inputName);
-		PauseMenuTests.Set(sprite, "m_controllerSprite", PauseMenuTests.Child<UISprite>("Controller", gameObject.transform));
-		PauseMenuTests.Set(sprite, "m_keyboardText", PauseMenuTests.Child<UILabel>("KeyboardText", gameObject.transform));
-		PauseMenuTests.Set(sprite, "m_keyboardSprite", PauseMenuTests.Child<UISprite>("KeyboardSprite", gameObject.transform));
+		Set(sprite, "m_inputName", a_inputName);
+		Set(sprite, "m_controllerSprite", Child<UISprite>("Controller", gameObject.transform));
+		Set(sprite, "m_keyboardText", Child<UILabel>("KeyboardText", gameObject.transform));
+		Set(sprite, "m_keyboardSprite", Child<UISprite>("KeyboardSprite", gameObject.transform));
 		gameObject.SetActive(true);
 		return sprite;
 	}
@@ -39,7 +40,7 @@ public class ControlsTests
 		{
 			Host.Reset();
 			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			PauseMenuTests.Set(UIManager.Instance, "m_inputBindings", new[]
+			Set(UIManager.Instance, "m_inputBindings", new[]
 			{
 				new UIInputSprite.Binding { InputName = "Mouse0", SpriteName = "mouse_left" },
 				new UIInputSprite.Binding { InputName = "Space", SpriteName = "key_wide" },

@@ -4,21 +4,10 @@ using System.Reflection;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class CourtCardTests
 {
-	static void Set(object a_target, string a_name, object a_value)
-	{
-		Type type = a_target.GetType();
-		FieldInfo field = null;
-		while (field == null)
-		{
-			field = type.GetField(a_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			type = type.BaseType;
-		}
-		field.SetValue(a_target, a_value);
-	}
-
 	[Fact]
 	public void WinningTheBossPutsItsCardInTheCabinetAndRaisesThePlayersLevel()
 	{

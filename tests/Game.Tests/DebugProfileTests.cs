@@ -5,22 +5,10 @@ using System.Reflection;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class DebugProfileTests
 {
-	static void Set(object a_target, string a_name, object a_value)
-	{
-		for (Type type = a_target.GetType(); ; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(a_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (field != null)
-			{
-				field.SetValue(a_target, a_value);
-				return;
-			}
-		}
-	}
-
 	static Token TokenPrefab(string a_id, params Card[] a_cardsToAdd)
 	{
 		GameObject gameObject = new GameObject(a_id);

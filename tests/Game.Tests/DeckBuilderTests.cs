@@ -5,6 +5,7 @@ using System.Reflection;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class DeckBuilderTests
 {
@@ -45,29 +46,6 @@ public class DeckBuilderTests
 				Directory.Delete(dataPath, true);
 			}
 		}
-	}
-
-	static bool RunUntil(Func<bool> a_done)
-	{
-		for (int frame = 0; frame < 600; ++frame)
-		{
-			Host.RunFrames(1);
-			if (a_done())
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
-	static void Set(object a_target, string a_name, object a_value)
-	{
-		Type type = a_target.GetType();
-		while (type.GetField(a_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null)
-		{
-			type = type.BaseType;
-		}
-		type.GetField(a_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).SetValue(a_target, a_value);
 	}
 
 	static UISelectableItem Item(string a_name, Transform a_parent)

@@ -3,25 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class DevCombatRunTests
 {
-	static void Set(object a_target, string a_name, object a_value)
-	{
-		PauseMenuTests.Set(a_target, a_name, a_value);
-	}
-
 	static GameObject Prefab(string a_name)
 	{
 		GameObject gameObject = new GameObject(a_name);
 		Host.MarkPrefab(gameObject);
-		return gameObject;
-	}
-
-	static GameObject Child(string a_name, GameObject a_parent)
-	{
-		GameObject gameObject = new GameObject(a_name);
-		gameObject.transform.parent = a_parent.transform;
 		return gameObject;
 	}
 

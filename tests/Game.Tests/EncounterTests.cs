@@ -6,57 +6,11 @@ using System.Reflection;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class EncounterTests
 {
 	const BindingFlags s_flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-	static void Set(object a_target, string a_name, object a_value)
-	{
-		for (Type type = a_target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(a_name, s_flags | BindingFlags.DeclaredOnly);
-			if (field != null)
-			{
-				field.SetValue(a_target, a_value);
-				return;
-			}
-		}
-		throw new MissingFieldException(a_target.GetType().Name, a_name);
-	}
-
-	static T Get<T>(object a_target, string a_name)
-	{
-		for (Type type = a_target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(a_name, s_flags | BindingFlags.DeclaredOnly);
-			if (field != null)
-			{
-				return (T)field.GetValue(a_target);
-			}
-		}
-		throw new MissingFieldException(a_target.GetType().Name, a_name);
-	}
-
-	static bool RunUntil(Func<bool> a_done)
-	{
-		for (int frame = 0; frame < 600; ++frame)
-		{
-			Host.RunFrames(1);
-			if (a_done())
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
-	static T Child<T>(string a_name, Transform a_parent) where T : Component
-	{
-		GameObject gameObject = new GameObject(a_name);
-		gameObject.transform.parent = a_parent;
-		return gameObject.AddComponent<T>();
-	}
 
 	/// <summary>
 	/// Boots a profile holding a saved run and resumes it, so the map is up and the run goes on.

@@ -4,17 +4,18 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class EquipTests
 {
 	static UICardInfoPanel InfoPanel(string a_name, Transform a_parent)
 	{
-		UICardInfoPanel panel = PauseMenuTests.Child<UICardInfoPanel>(a_name, a_parent);
+		UICardInfoPanel panel = Child<UICardInfoPanel>(a_name, a_parent);
 		foreach (string label in new[] { "m_name", "m_stat", "m_value", "m_description" })
 		{
-			PauseMenuTests.Set(panel, label, PauseMenuTests.Child<UILabel>(label, panel.transform));
+			Set(panel, label, Child<UILabel>(label, panel.transform));
 		}
-		PauseMenuTests.Set(panel, "m_tween", PauseMenuTests.Child<UITween>("Tween", panel.transform));
+		Set(panel, "m_tween", Child<UITween>("Tween", panel.transform));
 		return panel;
 	}
 
@@ -24,36 +25,36 @@ public class EquipTests
 	internal static void AddZoomScene()
 	{
 		UIManager ui = UIManager.Instance;
-		UIDarken darken = PauseMenuTests.Child<UIDarken>("Darken", ui.transform);
+		UIDarken darken = Child<UIDarken>("Darken", ui.transform);
 		FadeUITexture fade = darken.gameObject.AddComponent<FadeUITexture>();
-		PauseMenuTests.Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
-		PauseMenuTests.Set(darken, "m_fade", fade);
-		PauseMenuTests.Set(ui, "m_darken", darken);
-		ComparePanelManager compare = PauseMenuTests.Child<ComparePanelManager>("ComparePanel", ui.transform);
-		PauseMenuTests.Set(compare, "m_newPanel", InfoPanel("New", compare.transform));
-		PauseMenuTests.Set(compare, "m_oldPanel", InfoPanel("Old", compare.transform));
-		PauseMenuTests.Set(ui, "m_comparePanelManager", compare);
-		EquipPrompt prompt = PauseMenuTests.Child<EquipPrompt>("EquipPrompt", ui.transform);
+		Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
+		Set(darken, "m_fade", fade);
+		Set(ui, "m_darken", darken);
+		ComparePanelManager compare = Child<ComparePanelManager>("ComparePanel", ui.transform);
+		Set(compare, "m_newPanel", InfoPanel("New", compare.transform));
+		Set(compare, "m_oldPanel", InfoPanel("Old", compare.transform));
+		Set(ui, "m_comparePanelManager", compare);
+		EquipPrompt prompt = Child<EquipPrompt>("EquipPrompt", ui.transform);
 		Transition transition = prompt.gameObject.AddComponent<Transition>();
 		transition.AutoShow = false;
-		PauseMenuTests.Set(prompt, "m_transition", transition);
-		PauseMenuTests.Set(prompt, "m_label", PauseMenuTests.Child<UILabel>("Label", prompt.transform));
-		PauseMenuTests.Set(ui, "m_equipPrompt", prompt);
-		PauseMenuTests.Set(ui, "m_inputBindings", new[]
+		Set(prompt, "m_transition", transition);
+		Set(prompt, "m_label", Child<UILabel>("Label", prompt.transform));
+		Set(ui, "m_equipPrompt", prompt);
+		Set(ui, "m_inputBindings", new[]
 		{
 			new UIInputSprite.Binding { InputName = "Mouse0", ButtonString = "INPUT_MOUSE_LEFT" },
 			new UIInputSprite.Binding { InputName = "Mouse1", ButtonString = "INPUT_MOUSE_RIGHT" },
 		});
 		new GameObject("Voice").AddComponent<Voice>();
 		ZoomContainer zoom = DeckManager.Instance.ZoomContainer;
-		PauseMenuTests.Set(zoom, "m_selectableGroup", zoom.gameObject.AddComponent<UISelectableGroup>());
+		Set(zoom, "m_selectableGroup", zoom.gameObject.AddComponent<UISelectableGroup>());
 	}
 
 	internal static EquipmentCard Prefab(string a_id)
 	{
 		Weapon equipment = new GameObject(a_id).AddComponent<Weapon>();
 		Host.MarkPrefab(equipment.gameObject);
-		PauseMenuTests.Set(equipment, "m_type", WeaponType.OneHandedSword);
+		Set(equipment, "m_type", WeaponType.OneHandedSword);
 		Host.RegisterResource("Equipment/" + a_id, equipment);
 		EquipmentCard card = ShopTests.CardPrefab<EquipmentCard>(a_id + "_card", 5);
 		card.EquipmentRef = new EquipmentCard.CachedEquipmentReference { m_equipmentPrefabPath = "Equipment/" + a_id };
@@ -67,7 +68,7 @@ public class EquipTests
 	static EquipmentCard DrawAndClick(EquipmentCard a_prefab)
 	{
 		DrawSpecificCardEventResult result = new GameObject("Draw").AddComponent<DrawSpecificCardEventResult>();
-		PauseMenuTests.Set(result, "m_cardPrefabs", new Card[] { a_prefab });
+		Set(result, "m_cardPrefabs", new Card[] { a_prefab });
 		result.Apply();
 		ZoomContainer zoom = DeckManager.Instance.ZoomContainer;
 		for (int frame = 0; frame < 300 && zoom.Cards.Count == 0; ++frame)
@@ -149,8 +150,8 @@ public class EquipTests
 			prefab.Type = ModifierCard.ModifierType.Blessing;
 			prefab.ModiferPrefab = new GameObject("GreedModifier").AddComponent<Modifier>();
 			Host.MarkPrefab(prefab.ModiferPrefab.gameObject);
-			GoldMetaModifier gold = PauseMenuTests.Child<GoldMetaModifier>("Gold", prefab.transform);
-			PauseMenuTests.Set(gold, "m_multiplier", 2f);
+			GoldMetaModifier gold = Child<GoldMetaModifier>("Gold", prefab.transform);
+			Set(gold, "m_multiplier", 2f);
 			prefab.MetaModifiers.Add(gold);
 			DeckManager deckManager = DeckManager.Instance;
 			Player player = Player.Instance;

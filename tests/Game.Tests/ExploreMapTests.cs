@@ -4,6 +4,7 @@ using System.Linq;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ExploreMapTests
 {
@@ -11,7 +12,7 @@ public class ExploreMapTests
 	{
 		SaveData saved = ProfileManager.Instance.Profile.SaveData;
 		a_slot.Selectable.OnClick();
-		Assert.True(StartRunTests.RunUntil(() => ProfileManager.Instance.Profile.SaveData != saved));
+		Assert.True(RunUntil(() => ProfileManager.Instance.Profile.SaveData != saved));
 	}
 
 	[Fact]

@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class InventoryTests
 {
@@ -31,14 +32,14 @@ public class InventoryTests
 		root.SetActive(false);
 		root.AddComponent<UISelectableItem>();
 		PaperdollSlot slot = Widgets(root.AddComponent<PaperdollSlot>());
-		PauseMenuTests.Set(slot, "m_layoutPrefab", a_layout);
+		Set(slot, "m_layoutPrefab", a_layout);
 		CardContainer cameraContainer = new GameObject("CameraContainer").AddComponent<CardContainer>();
-		PauseMenuTests.Set(cameraContainer, "m_layoutPrefab", a_layout);
+		Set(cameraContainer, "m_layoutPrefab", a_layout);
 		Host.MarkPrefab(cameraContainer.gameObject);
-		PauseMenuTests.Set(slot, "m_cameraContainerPrefab", cameraContainer);
+		Set(slot, "m_cameraContainerPrefab", cameraContainer);
 		Light light = new GameObject("Light").AddComponent<Light>();
 		Host.MarkPrefab(light.gameObject);
-		PauseMenuTests.Set(slot, "m_lightPrefab", light);
+		Set(slot, "m_lightPrefab", light);
 		Host.MarkPrefab(root);
 		root.SetActive(true);
 		return slot;
@@ -48,17 +49,17 @@ public class InventoryTests
 	{
 		Weapon weapon = new GameObject("sword").AddComponent<Weapon>();
 		Host.MarkPrefab(weapon.gameObject);
-		PauseMenuTests.Set(weapon, "m_type", WeaponType.OneHandedSword);
+		Set(weapon, "m_type", WeaponType.OneHandedSword);
 		Host.RegisterResource("Equipment/sword", weapon);
 		CardTemplate template = new GameObject("PanelTemplate").AddComponent<CardTemplate>();
 		template.gameObject.AddComponent<ColliderProxy>();
-		PauseMenuTests.Set(template, "m_effectSet", template.gameObject.AddComponent<EffectSet>());
+		Set(template, "m_effectSet", template.gameObject.AddComponent<EffectSet>());
 		template.gameObject.AddComponent<UIPanel>();
-		PauseMenuTests.Set(template, "m_accessories", new Model.Accessory[0]);
+		Set(template, "m_accessories", new Model.Accessory[0]);
 		Host.MarkPrefab(template.gameObject);
 		EquipmentCard card = ShopTests.CardPrefab<EquipmentCard>("sword", 5);
-		PauseMenuTests.Set(card, "m_cardTemplatePrefab", template);
-		PauseMenuTests.Set(card, "m_cardTemplate2DPrefab", template);
+		Set(card, "m_cardTemplatePrefab", template);
+		Set(card, "m_cardTemplate2DPrefab", template);
 		card.EquipmentRef = new EquipmentCard.CachedEquipmentReference { m_equipmentPrefabPath = "Equipment/sword" };
 		card.EquipmentRef.CacheData(weapon);
 		return card;
@@ -66,11 +67,11 @@ public class InventoryTests
 
 	static InventoryGroup WeaponGroup(Transform a_parent, CardContainerLayout a_layout)
 	{
-		InventoryGroup group = PauseMenuTests.Child<InventoryGroup>("Weapons", a_parent);
-		PauseMenuTests.Set(group, "m_category", InventoryCategoryData.Category.Weapon);
-		PauseMenuTests.Set(group, "m_clippingPanel", group.gameObject.AddComponent<UIPanel>());
-		PauseMenuTests.Set(group, "m_selectableGroup", group.gameObject.AddComponent<UISelectableGroup>());
-		PauseMenuTests.Set(group, "m_inventorySlots", new[] { (InventorySlotContainer)ShopTests.Container<InventorySlotContainer>("Slot", group.transform, a_layout) });
+		InventoryGroup group = Child<InventoryGroup>("Weapons", a_parent);
+		Set(group, "m_category", InventoryCategoryData.Category.Weapon);
+		Set(group, "m_clippingPanel", group.gameObject.AddComponent<UIPanel>());
+		Set(group, "m_selectableGroup", group.gameObject.AddComponent<UISelectableGroup>());
+		Set(group, "m_inventorySlots", new[] { (InventorySlotContainer)ShopTests.Container<InventorySlotContainer>("Slot", group.transform, a_layout) });
 		return group;
 	}
 
@@ -83,19 +84,19 @@ public class InventoryTests
 		UIManager ui = UIManager.Instance;
 		foreach (string name in new[] { "camera2D", "camera3D", "paperdollCamera" })
 		{
-			PauseMenuTests.Set(ui, "m_" + name, PauseMenuTests.Child<Camera>(name, ui.transform));
+			Set(ui, "m_" + name, Child<Camera>(name, ui.transform));
 		}
-		UIDarken darken = PauseMenuTests.Child<UIDarken>("Darken", ui.transform);
+		UIDarken darken = Child<UIDarken>("Darken", ui.transform);
 		FadeUITexture fade = darken.gameObject.AddComponent<FadeUITexture>();
-		PauseMenuTests.Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
-		PauseMenuTests.Set(darken, "m_fade", fade);
-		PauseMenuTests.Set(ui, "m_darken", darken);
-		PauseMenuTests.Set(ui, "m_inputBindings", new[]
+		Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
+		Set(darken, "m_fade", fade);
+		Set(ui, "m_darken", darken);
+		Set(ui, "m_inputBindings", new[]
 		{
 			new UIInputSprite.Binding { InputName = "Mouse0", ButtonString = "INPUT_MOUSE_LEFT" },
 			new UIInputSprite.Binding { InputName = "Mouse1", ButtonString = "INPUT_MOUSE_RIGHT" },
 		});
-		PauseMenuTests.Set(MenuManager.Instance, "m_upgradeMenu", PauseMenuTests.NewMenu<Menu>("UpgradeMenu", MenuManager.Instance.transform, MenuManager.StackPriority.Primary));
+		Set(MenuManager.Instance, "m_upgradeMenu", PauseMenuTests.NewMenu<Menu>("UpgradeMenu", MenuManager.Instance.transform, MenuManager.StackPriority.Primary));
 		FieldInfo initialMenu = typeof(GameState).GetField("m_initialMenu", BindingFlags.Instance | BindingFlags.NonPublic);
 		Menu menu = (Menu)initialMenu.GetValue(Game.Instance.GetComponentsInChildren<GameState_Inventory>(true)[0]);
 
@@ -104,37 +105,37 @@ public class InventoryTests
 		root.transform.parent = ui.transform;
 		CardContainerLayout layout = ShopTests.Layout<CardContainerLayout>();
 		InventoryPanelManager manager = root.AddComponent<InventoryPanelManager>();
-		PaperdollPanel paperdollPanel = Widgets(PauseMenuTests.Child<PaperdollPanel>("PaperdollPanel", root.transform));
-		InventoryPanel inventoryPanel = PauseMenuTests.Child<InventoryPanel>("InventoryPanel", root.transform);
-		PauseMenuTests.Set(manager, "m_paperdollPanel", paperdollPanel);
-		PauseMenuTests.Set(manager, "m_inventoryPanel", inventoryPanel);
+		PaperdollPanel paperdollPanel = Widgets(Child<PaperdollPanel>("PaperdollPanel", root.transform));
+		InventoryPanel inventoryPanel = Child<InventoryPanel>("InventoryPanel", root.transform);
+		Set(manager, "m_paperdollPanel", paperdollPanel);
+		Set(manager, "m_inventoryPanel", inventoryPanel);
 
-		Paperdoll paperdoll = PauseMenuTests.Child<Paperdoll>("Paperdoll", root.transform);
+		Paperdoll paperdoll = Child<Paperdoll>("Paperdoll", root.transform);
 		paperdoll.gameObject.AddComponent<Model>();
-		PauseMenuTests.Set(paperdoll, "m_inventory", paperdoll.gameObject.AddComponent<Inventory>());
-		InventoryContextPanel contextPanel = PauseMenuTests.Child<InventoryContextPanel>("Context", root.transform);
-		PauseMenuTests.Set(contextPanel, "m_container", ShopTests.Container<CardContainer>("ContextCards", contextPanel.transform, layout));
-		PauseMenuTests.Set(contextPanel, "m_cardInfo", Widgets(PauseMenuTests.Child<InventoryCardInfo>("CardInfo", contextPanel.transform)));
-		UpgradeCardPanel upgradePanel = PauseMenuTests.Child<UpgradeCardPanel>("Upgrades", root.transform);
-		PauseMenuTests.Set(upgradePanel, "m_container", ShopTests.Container<CardContainer>("UpgradeCards", upgradePanel.transform, layout));
-		PauseMenuTests.Set(paperdollPanel, "m_menu", menu);
-		PauseMenuTests.Set(paperdollPanel, "m_paperdoll", paperdoll);
-		PauseMenuTests.Set(paperdollPanel, "m_nodePrefab", SlotPrefab(layout));
-		PauseMenuTests.Set(paperdollPanel, "m_nodeTransform", paperdollPanel.transform);
-		PauseMenuTests.Set(paperdollPanel, "m_selectableGroup", paperdollPanel.gameObject.AddComponent<UISelectableGroup>());
-		PauseMenuTests.Set(paperdollPanel, "m_inventoryPanel", inventoryPanel);
-		PauseMenuTests.Set(paperdollPanel, "m_contextPanel", contextPanel);
-		PauseMenuTests.Set(paperdollPanel, "m_upgradeCardPanel", upgradePanel);
+		Set(paperdoll, "m_inventory", paperdoll.gameObject.AddComponent<Inventory>());
+		InventoryContextPanel contextPanel = Child<InventoryContextPanel>("Context", root.transform);
+		Set(contextPanel, "m_container", ShopTests.Container<CardContainer>("ContextCards", contextPanel.transform, layout));
+		Set(contextPanel, "m_cardInfo", Widgets(Child<InventoryCardInfo>("CardInfo", contextPanel.transform)));
+		UpgradeCardPanel upgradePanel = Child<UpgradeCardPanel>("Upgrades", root.transform);
+		Set(upgradePanel, "m_container", ShopTests.Container<CardContainer>("UpgradeCards", upgradePanel.transform, layout));
+		Set(paperdollPanel, "m_menu", menu);
+		Set(paperdollPanel, "m_paperdoll", paperdoll);
+		Set(paperdollPanel, "m_nodePrefab", SlotPrefab(layout));
+		Set(paperdollPanel, "m_nodeTransform", paperdollPanel.transform);
+		Set(paperdollPanel, "m_selectableGroup", paperdollPanel.gameObject.AddComponent<UISelectableGroup>());
+		Set(paperdollPanel, "m_inventoryPanel", inventoryPanel);
+		Set(paperdollPanel, "m_contextPanel", contextPanel);
+		Set(paperdollPanel, "m_upgradeCardPanel", upgradePanel);
 		foreach (string name in new[] { "statContainer", "upgradeContainer", "offscreenStatContainer", "offscreenUpgradesContainer" })
 		{
-			PauseMenuTests.Set(paperdollPanel, "m_" + name, ShopTests.Container<CardContainer>(name, paperdollPanel.transform, layout));
+			Set(paperdollPanel, "m_" + name, ShopTests.Container<CardContainer>(name, paperdollPanel.transform, layout));
 		}
-		PauseMenuTests.Set(paperdollPanel, "m_backingLightTransform", new GameObject("BackingLight").transform);
-		PauseMenuTests.Set(inventoryPanel, "m_menu", menu);
-		PauseMenuTests.Set(inventoryPanel, "m_paperdollPanel", paperdollPanel);
-		PauseMenuTests.Set(inventoryPanel, "m_groups", new[] { WeaponGroup(inventoryPanel.transform, layout) });
-		PauseMenuTests.Set(inventoryPanel, "m_inspectContainer", ShopTests.Container<InventoryInspectContainer>("Inspect", inventoryPanel.transform, layout));
-		PauseMenuTests.Set(ui, "m_inventoryPanelManager", manager);
+		Set(paperdollPanel, "m_backingLightTransform", new GameObject("BackingLight").transform);
+		Set(inventoryPanel, "m_menu", menu);
+		Set(inventoryPanel, "m_paperdollPanel", paperdollPanel);
+		Set(inventoryPanel, "m_groups", new[] { WeaponGroup(inventoryPanel.transform, layout) });
+		Set(inventoryPanel, "m_inspectContainer", ShopTests.Container<InventoryInspectContainer>("Inspect", inventoryPanel.transform, layout));
+		Set(ui, "m_inventoryPanelManager", manager);
 		root.SetActive(true);
 		Host.RunFrames(1);
 		return manager;

@@ -3,38 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class LevelPathTests
 {
-	static void Set(object a_target, string a_name, object a_value)
-	{
-		PauseMenuTests.Set(a_target, a_name, a_value);
-	}
-
-	static bool RunUntil(Func<bool> a_done)
-	{
-		for (int frame = 0; frame < 1200; ++frame)
-		{
-			Host.RunFrames(1);
-			if (a_done())
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
 	static GameObject Prefab(string a_name)
 	{
 		GameObject gameObject = new GameObject(a_name);
 		Host.MarkPrefab(gameObject);
-		return gameObject;
-	}
-
-	static GameObject Child(string a_name, GameObject a_parent)
-	{
-		GameObject gameObject = new GameObject(a_name);
-		gameObject.transform.parent = a_parent.transform;
 		return gameObject;
 	}
 
@@ -75,13 +51,13 @@ public class LevelPathTests
 		Host.RegisterLevel("empty", () => { });
 		UnityEngine.Object.DontDestroyOnLoad(new GameObject("LevelManager").AddComponent<LevelManager>().gameObject);
 		UIManager ui = UIManager.Instance;
-		Set(ui, "m_camera2D", PauseMenuTests.Child<Camera>("Camera2D", ui.transform));
-		Set(ui, "m_camera3D", PauseMenuTests.Child<Camera>("Camera3D", ui.transform));
-		Set(ui, "m_combatHUD", PauseMenuTests.Child<UITween>("CombatHUD", ui.transform));
-		FadeUITexture blackFade = PauseMenuTests.Child<FadeUITexture>("BlackFade", ui.transform);
+		Set(ui, "m_camera2D", Child<Camera>("Camera2D", ui.transform));
+		Set(ui, "m_camera3D", Child<Camera>("Camera3D", ui.transform));
+		Set(ui, "m_combatHUD", Child<UITween>("CombatHUD", ui.transform));
+		FadeUITexture blackFade = Child<FadeUITexture>("BlackFade", ui.transform);
 		Set(blackFade, "m_texture", blackFade.gameObject.AddComponent<UITexture>());
 		Set(ui, "m_blackFade", blackFade);
-		mset.Sky sky = PauseMenuTests.Child<mset.Sky>("Sky", Game.Instance.transform);
+		mset.Sky sky = Child<mset.Sky>("Sky", Game.Instance.transform);
 		Set(Game.Instance.GetComponentsInChildren<GameState_Level_In>(true)[0], "m_cardTableSky", sky);
 		Set(Game.Instance.GetComponentsInChildren<GameState_Level_Out>(true)[0], "m_cardTableSky", sky);
 		Set(MenuManager.Instance, "m_defaultTwoButtonDialogue", TwoButtonDialogue());
@@ -134,9 +110,9 @@ public class LevelPathTests
 		Encounter.OnEncounterStarted = a_encounter => { };
 		EncounterEvent encounterEvent = Child("Event", encounter.gameObject).AddComponent<EncounterEvent>();
 		encounter.StartingEvent = encounterEvent;
-		Choice choice = PauseMenuTests.Child<Choice>("Choice", encounterEvent.transform);
-		T result = PauseMenuTests.Child<T>("Result", choice.transform);
-		Scene scene = PauseMenuTests.Child<Scene>("Scene", result.transform);
+		Choice choice = Child<Choice>("Choice", encounterEvent.transform);
+		T result = Child<T>("Result", choice.transform);
+		Scene scene = Child<Scene>("Scene", result.transform);
 		Set(scene, "m_sceneName", a_sceneName);
 		Set(result, "m_scene", scene);
 		a_setup(result);
@@ -177,7 +153,7 @@ public class LevelPathTests
 				}
 				root.SetActive(true);
 			});
-			UIDarken darken = PauseMenuTests.Child<UIDarken>("Darken", UIManager.Instance.transform);
+			UIDarken darken = Child<UIDarken>("Darken", UIManager.Instance.transform);
 			FadeUITexture fade = darken.gameObject.AddComponent<FadeUITexture>();
 			Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
 			Set(darken, "m_fade", fade);

@@ -4,30 +4,10 @@ using System.Reflection;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class PauseMenuTests
 {
-	internal static void Set(object a_target, string a_name, object a_value)
-	{
-		for (Type type = a_target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(a_name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (field != null)
-			{
-				field.SetValue(a_target, a_value);
-				return;
-			}
-		}
-		throw new MissingFieldException(a_target.GetType().Name, a_name);
-	}
-
-	internal static T Child<T>(string a_name, Transform a_parent) where T : Component
-	{
-		GameObject gameObject = new GameObject(a_name);
-		gameObject.transform.parent = a_parent;
-		return gameObject.AddComponent<T>();
-	}
-
 	internal static T NewMenu<T>(string a_name, Transform a_parent, MenuManager.StackPriority a_priority) where T : Menu
 	{
 		T menu = Child<T>(a_name, a_parent);

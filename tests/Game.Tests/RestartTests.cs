@@ -3,22 +3,10 @@ using System.IO;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class RestartTests
 {
-	static bool RunUntil(Func<bool> a_done)
-	{
-		for (int frame = 0; frame < 600; ++frame)
-		{
-			Host.RunFrames(1);
-			if (a_done())
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
 	[Fact]
 	public void ResettingTheProfileDeletesItReloadsTheTableAndStartsANewOne()
 	{

@@ -5,6 +5,7 @@ using System.Reflection;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class RunEndTests
 {
@@ -13,13 +14,6 @@ public class RunEndTests
 		GameObject gameObject = new GameObject(a_name);
 		gameObject.SetActive(false);
 		return gameObject.AddComponent<T>();
-	}
-
-	static T Child<T>(string a_name, Component a_parent) where T : Component
-	{
-		T child = new GameObject(a_name).AddComponent<T>();
-		child.transform.parent = a_parent.transform;
-		return child;
 	}
 
 	/// <summary>
@@ -39,16 +33,16 @@ public class RunEndTests
 		tableModel.gameObject.AddComponent<AnimatorEvents>();
 		CardTable table = tableModel.gameObject.AddComponent<CardTable>();
 		TokenFloater floater = Child<TokenFloater>("TokenFloater", table);
-		StartRunTests.Set(floater, "m_torus", floater.gameObject.AddComponent<Torus>());
-		StartRunTests.Set(floater, "m_focusTransform", floater.transform);
-		StartRunTests.Set(floater, "m_selectableGroup", floater.gameObject.AddComponent<UISelectableGroup>());
-		StartRunTests.Set(table, "m_tokenFloater", floater);
+		Set(floater, "m_torus", floater.gameObject.AddComponent<Torus>());
+		Set(floater, "m_focusTransform", floater.transform);
+		Set(floater, "m_selectableGroup", floater.gameObject.AddComponent<UISelectableGroup>());
+		Set(table, "m_tokenFloater", floater);
 		tableModel.gameObject.SetActive(true);
 
 		UIDarken darken = Inactive<UIDarken>("Darken");
 		FadeUITexture fade = darken.gameObject.AddComponent<FadeUITexture>();
-		StartRunTests.Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
-		StartRunTests.Set(darken, "m_fade", fade);
+		Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
+		Set(darken, "m_fade", fade);
 		darken.gameObject.SetActive(true);
 
 		UIDeathPanel deathPanel = Inactive<UIDeathPanel>("DeathPanel");
@@ -58,15 +52,15 @@ public class RunEndTests
 		group.Selectables.Add(click);
 		CardContainer container = Inactive<CardContainer>("DeathCard");
 		container.transform.parent = deathPanel.transform;
-		StartRunTests.Set(container, "m_layoutPrefab", DeckManager.Instance.OffscreenContainer.LayoutPrefab);
+		Set(container, "m_layoutPrefab", DeckManager.Instance.OffscreenContainer.LayoutPrefab);
 		container.gameObject.SetActive(true);
-		StartRunTests.Set(deathPanel, "m_foodString", "DEATH_FOOD");
-		StartRunTests.Set(deathPanel, "m_tween", Child<UITween>("Tween", deathPanel));
-		StartRunTests.Set(deathPanel, "m_selectableGroup", group);
-		StartRunTests.Set(deathPanel, "m_selectable", click);
-		StartRunTests.Set(deathPanel, "m_contextText", Child<UILabel>("Context", deathPanel));
-		StartRunTests.Set(deathPanel, "m_cardContainer", container);
-		StartRunTests.Set(deathPanel, "m_deathCardPrefab", StartRunTests.CardPrefab<DeathCard>("death_card"));
+		Set(deathPanel, "m_foodString", "DEATH_FOOD");
+		Set(deathPanel, "m_tween", Child<UITween>("Tween", deathPanel));
+		Set(deathPanel, "m_selectableGroup", group);
+		Set(deathPanel, "m_selectable", click);
+		Set(deathPanel, "m_contextText", Child<UILabel>("Context", deathPanel));
+		Set(deathPanel, "m_cardContainer", container);
+		Set(deathPanel, "m_deathCardPrefab", StartRunTests.CardPrefab<DeathCard>("death_card"));
 		deathPanel.gameObject.SetActive(true);
 
 		InputScreen inputScreen = Inactive<InputScreen>("InputScreen");
@@ -74,11 +68,11 @@ public class RunEndTests
 		UISelectableGroup inputGroup = inputScreen.gameObject.AddComponent<UISelectableGroup>();
 		inputGroup.InitialSelection = proceed;
 		inputGroup.Selectables.Add(proceed);
-		StartRunTests.Set(inputScreen, "m_selectable", proceed);
+		Set(inputScreen, "m_selectable", proceed);
 
-		StartRunTests.Set(UIManager.Instance, "m_inputScreen", inputScreen);
-		StartRunTests.Set(UIManager.Instance, "m_darken", darken);
-		StartRunTests.Set(UIManager.Instance, "m_deathPanel", deathPanel);
+		Set(UIManager.Instance, "m_inputScreen", inputScreen);
+		Set(UIManager.Instance, "m_darken", darken);
+		Set(UIManager.Instance, "m_deathPanel", deathPanel);
 	}
 
 	[Fact]
@@ -101,7 +95,7 @@ public class RunEndTests
 			below.Selectable.OnClick();
 			UIDeathPanel deathPanel = UIManager.Instance.DeathPanel;
 			UILabel context = (UILabel)typeof(UIDeathPanel).GetField("m_contextText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(deathPanel);
-			Assert.True(StartRunTests.RunUntil(() => context.text == "DEATH_FOOD"));
+			Assert.True(RunUntil(() => context.text == "DEATH_FOOD"));
 
 			Assert.IsType<GameState_Post>(Game.Instance.ActiveGameState);
 			Assert.Equal(PlayerDeathType.Starvation, Player.Instance.DeathType);
@@ -110,7 +104,7 @@ public class RunEndTests
 			Assert.Null(ProfileUtils.LoadPlayerProfile().SaveData);
 
 			deathPanel.Selectable.OnClick();
-			Assert.True(StartRunTests.RunUntil(() => Game.Instance.ActiveGameState is GameState_Init));
+			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Init));
 			Assert.DoesNotContain("Exception", errors.ToString());
 		}
 		finally
@@ -143,7 +137,7 @@ public class RunEndTests
 
 			SaveData saved = ProfileManager.Instance.Profile.SaveData;
 			DungeonManager.Instance.Dungeon.NextLevel();
-			Assert.True(StartRunTests.RunUntil(() => ProfileManager.Instance.Profile.SaveData != saved));
+			Assert.True(RunUntil(() => ProfileManager.Instance.Profile.SaveData != saved));
 			MapLayout second = Map.Instance.MapLayout;
 			Assert.False(first);
 			Assert.NotEqual(firstName, second.name);
@@ -154,25 +148,25 @@ public class RunEndTests
 			GameObject tokenObject = new GameObject("Token");
 			tokenObject.AddComponent<UISelectableItem>();
 			Token token = tokenObject.AddComponent<Token>();
-			StartRunTests.Set(token, "m_id", "token");
-			StartRunTests.Set(token, "m_effectSet", tokenObject.AddComponent<EffectSet>());
+			Set(token, "m_id", "token");
+			Set(token, "m_effectSet", tokenObject.AddComponent<EffectSet>());
 			Player.Instance.CollectToken(token);
 			DungeonManager.Instance.Dungeon.NextLevel();
 			UISelectableGroup tokenGroup = CardTable.Instance.GetComponentInChildren<TokenFloater>().SelectableGroup;
-			Assert.True(StartRunTests.RunUntil(() => UISelectionManager.Instance.SelectableGroup == tokenGroup));
+			Assert.True(RunUntil(() => UISelectionManager.Instance.SelectableGroup == tokenGroup));
 			Assert.IsType<GameState_Post>(Game.Instance.ActiveGameState);
 			Assert.False(DungeonManager.Instance.Dungeon);
 
 			token.Selectable.ClickAction(token.Selectable);
 			InputScreen inputScreen = UIManager.Instance.InputScreen;
-			Assert.True(StartRunTests.RunUntil(() => inputScreen.gameObject.activeSelf));
+			Assert.True(RunUntil(() => inputScreen.gameObject.activeSelf));
 			Assert.Contains("token", ProfileManager.Instance.Profile.Tokens);
 			ProfileData stored = ProfileUtils.LoadPlayerProfile();
 			Assert.Null(stored.SaveData);
 			Assert.Contains("token", stored.Tokens);
 
 			inputScreen.GetComponent<UISelectableGroup>().InitialSelection.OnClick();
-			Assert.True(StartRunTests.RunUntil(() => Game.Instance.ActiveGameState is GameState_Init));
+			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Init));
 			Assert.True(!errors.ToString().Contains("Exception"), errors.ToString());
 		}
 		finally

@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ShopTests
 {
@@ -14,15 +15,15 @@ public class ShopTests
 		gameObject.AddComponent<MotionController>();
 		T card = gameObject.AddComponent<T>();
 		Card court = CardManager.Instance.GetCardById("court_card");
-		PauseMenuTests.Set(card, "m_cardData", new Domain.Model.Data.CardData(a_id));
-		PauseMenuTests.Set(card, "m_title", a_id);
-		PauseMenuTests.Set(card, "m_description", "");
-		PauseMenuTests.Set(card, "m_value", a_value);
+		Set(card, "m_cardData", new Domain.Model.Data.CardData(a_id));
+		Set(card, "m_title", a_id);
+		Set(card, "m_description", "");
+		Set(card, "m_value", a_value);
 		card.EventResults = new List<EncounterEventResult>();
 		card.MetaModifiers = new List<MetaModifier>();
 		foreach (string field in new[] { "m_cardTemplatePrefab", "m_cardTemplate2DPrefab" })
 		{
-			PauseMenuTests.Set(card, field, typeof(Card).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(court));
+			Set(card, field, typeof(Card).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(court));
 		}
 		return card;
 	}
@@ -33,8 +34,8 @@ public class ShopTests
 		gameObject.SetActive(false);
 		gameObject.transform.parent = a_parent;
 		T container = gameObject.AddComponent<T>();
-		PauseMenuTests.Set(container, "m_layoutPrefab", a_layout);
-		PauseMenuTests.Set(container, "m_selectableGroup", gameObject.AddComponent<UISelectableGroup>());
+		Set(container, "m_layoutPrefab", a_layout);
+		Set(container, "m_selectableGroup", gameObject.AddComponent<UISelectableGroup>());
 		gameObject.SetActive(true);
 		return container;
 	}
@@ -52,15 +53,15 @@ public class ShopTests
 	/// </summary>
 	static Shop BuildShop(float a_costMultiplier, params Card[] a_food)
 	{
-		UIDarken darken = PauseMenuTests.Child<UIDarken>("Darken", UIManager.Instance.transform);
+		UIDarken darken = Child<UIDarken>("Darken", UIManager.Instance.transform);
 		FadeUITexture fade = darken.gameObject.AddComponent<FadeUITexture>();
-		PauseMenuTests.Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
-		PauseMenuTests.Set(darken, "m_fade", fade);
-		PauseMenuTests.Set(UIManager.Instance, "m_darken", darken);
+		Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
+		Set(darken, "m_fade", fade);
+		Set(UIManager.Instance, "m_darken", darken);
 		new GameObject("Voice").AddComponent<Voice>();
 		ZoomContainer zoom = DeckManager.Instance.ZoomContainer;
-		PauseMenuTests.Set(zoom, "m_selectableGroup", zoom.gameObject.AddComponent<UISelectableGroup>());
-		PauseMenuTests.Set(MenuManager.Instance, "m_shopMenu", PauseMenuTests.NewMenu<Menu>("ShopMenu", MenuManager.Instance.transform, MenuManager.StackPriority.Secondary));
+		Set(zoom, "m_selectableGroup", zoom.gameObject.AddComponent<UISelectableGroup>());
+		Set(MenuManager.Instance, "m_shopMenu", PauseMenuTests.NewMenu<Menu>("ShopMenu", MenuManager.Instance.transform, MenuManager.StackPriority.Secondary));
 
 		ShopEncounterDescriptor.Create();
 		ShopEncounterDescriptor.Instance.ShopEncounterData = new ShopEncounter.Data
@@ -78,15 +79,15 @@ public class ShopTests
 		Shop shop = root.AddComponent<Shop>();
 		root.AddComponent<Animation>();
 		ShopSettings settings = root.AddComponent<ShopSettings>();
-		PauseMenuTests.Set(settings, "m_buyFoodCardPrefab", CardPrefab<FortuneCard>("shop_buy_food", 0));
-		PauseMenuTests.Set(settings, "m_sellItemsCardPrefab", CardPrefab<FortuneCard>("shop_sell_items", 0));
-		PauseMenuTests.Set(shop, "m_shopSettings", settings);
+		Set(settings, "m_buyFoodCardPrefab", CardPrefab<FortuneCard>("shop_buy_food", 0));
+		Set(settings, "m_sellItemsCardPrefab", CardPrefab<FortuneCard>("shop_sell_items", 0));
+		Set(shop, "m_shopSettings", settings);
 		CardContainerLayout plain = Layout<CardContainerLayout>();
-		PauseMenuTests.Set(shop, "m_menuContainer", Container<CardContainer>("Menu", root.transform, Layout<ShopMenuLayout>()));
-		PauseMenuTests.Set(shop, "m_stockContainer", Container<ShopStockContainer>("Stock", root.transform, Layout<ShopStockLayout>()));
+		Set(shop, "m_menuContainer", Container<CardContainer>("Menu", root.transform, Layout<ShopMenuLayout>()));
+		Set(shop, "m_stockContainer", Container<ShopStockContainer>("Stock", root.transform, Layout<ShopStockLayout>()));
 		foreach (string name in new[] { "Select", "Hidden", "MenuPile" })
 		{
-			PauseMenuTests.Set(shop, "m_" + char.ToLower(name[0]) + name.Substring(1) + "Container", Container<CardContainer>(name, root.transform, plain));
+			Set(shop, "m_" + char.ToLower(name[0]) + name.Substring(1) + "Container", Container<CardContainer>(name, root.transform, plain));
 		}
 		root.SetActive(true);
 		Host.RunFrames(1);

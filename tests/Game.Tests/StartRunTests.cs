@@ -6,36 +6,10 @@ using System.Reflection;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class StartRunTests
 {
-	internal static void Set(object a_target, string a_name, object a_value)
-	{
-		for (Type type = a_target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(a_name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (field != null)
-			{
-				field.SetValue(a_target, a_value);
-				return;
-			}
-		}
-		throw new MissingFieldException(a_target.GetType().Name, a_name);
-	}
-
-	internal static bool RunUntil(Func<bool> a_done)
-	{
-		for (int frame = 0; frame < 1200; ++frame)
-		{
-			Host.RunFrames(1);
-			if (a_done())
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
 	static Encounter EncounterPrefab(string a_name, MapLayoutSlot.Category a_category)
 	{
 		GameObject gameObject = new GameObject(a_name);

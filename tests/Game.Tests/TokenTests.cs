@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class TokenTests
 {
@@ -12,11 +13,6 @@ public class TokenTests
 		CardSet cardSet = new GameObject("TokenCards").AddComponent<CardSet>();
 		cardSet.Cards.AddRange(a_cards);
 		return cardSet;
-	}
-
-	static void Set(object a_target, string a_name, object a_value)
-	{
-		a_target.GetType().GetField(a_name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(a_target, a_value);
 	}
 
 	[Fact]

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class TraitTutorialTests
 {
@@ -16,22 +17,22 @@ public class TraitTutorialTests
 	{
 		EquipmentTemplate trait = Prefab<EquipmentTemplate>("TraitTemplate");
 		TraitInfo traitInfo = trait.gameObject.AddComponent<TraitInfo>();
-		PauseMenuTests.Set(traitInfo, "m_tutorialId", "TUTORIAL_TRAIT_TEST");
-		PauseMenuTests.Set(traitInfo, "m_dialoguePrefab", a_dialogue);
+		Set(traitInfo, "m_tutorialId", "TUTORIAL_TRAIT_TEST");
+		Set(traitInfo, "m_dialoguePrefab", a_dialogue);
 		Weapon weapon = Prefab<Weapon>("sword");
-		PauseMenuTests.Set(weapon, "m_traitTemplatePrefabs", new[] { trait });
-		PauseMenuTests.Set(weapon, "m_type", WeaponType.OneHandedSword);
+		Set(weapon, "m_traitTemplatePrefabs", new[] { trait });
+		Set(weapon, "m_type", WeaponType.OneHandedSword);
 		Host.RegisterResource("Equipment/sword", weapon);
 
 		Card court = CardManager.Instance.GetCardById("court_card");
 		EquipmentCard card = Prefab<EquipmentCard>("sword_card");
 		card.gameObject.AddComponent<MotionController>();
-		PauseMenuTests.Set(card, "m_cardData", new Domain.Model.Data.CardData("sword_card"));
-		PauseMenuTests.Set(card, "m_title", "sword_card");
-		PauseMenuTests.Set(card, "m_description", "");
+		Set(card, "m_cardData", new Domain.Model.Data.CardData("sword_card"));
+		Set(card, "m_title", "sword_card");
+		Set(card, "m_description", "");
 		foreach (string field in new[] { "m_cardTemplatePrefab", "m_cardTemplate2DPrefab" })
 		{
-			PauseMenuTests.Set(card, field, typeof(Card).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(court));
+			Set(card, field, typeof(Card).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(court));
 		}
 		card.EquipmentRef = new EquipmentCard.CachedEquipmentReference { m_equipmentPrefabPath = "Equipment/sword" };
 		card.EquipmentRef.CacheData(weapon);
@@ -45,9 +46,9 @@ public class TraitTutorialTests
 		TraitTutorialDialogue dialogue = PauseMenuTests.NewMenu<TraitTutorialDialogue>("Dialogue", root.transform, MenuManager.StackPriority.Dialogue);
 		UISelectableItem ok = PauseMenuTests.Item("OK", dialogue.transform, UISelection.Category.Dialogue);
 		PauseMenuTests.Group(dialogue.gameObject, ok);
-		PauseMenuTests.Set(dialogue, "m_optionOK", ok);
-		PauseMenuTests.Set(dialogue, "m_nextLabel", PauseMenuTests.Child<UILabel>("Next", dialogue.transform));
-		PauseMenuTests.Set(dialogue, "m_inputSprites", new UIInputSprite[0]);
+		Set(dialogue, "m_optionOK", ok);
+		Set(dialogue, "m_nextLabel", Child<UILabel>("Next", dialogue.transform));
+		Set(dialogue, "m_inputSprites", new UIInputSprite[0]);
 		Host.MarkPrefab(root);
 		root.SetActive(true);
 		return dialogue;
@@ -55,28 +56,28 @@ public class TraitTutorialTests
 
 	static void AddZoomScene()
 	{
-		UIDarken darken = PauseMenuTests.Child<UIDarken>("Darken", UIManager.Instance.transform);
+		UIDarken darken = Child<UIDarken>("Darken", UIManager.Instance.transform);
 		FadeUITexture fade = darken.gameObject.AddComponent<FadeUITexture>();
-		PauseMenuTests.Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
-		PauseMenuTests.Set(darken, "m_fade", fade);
-		PauseMenuTests.Set(UIManager.Instance, "m_darken", darken);
-		ComparePanelManager compare = PauseMenuTests.Child<ComparePanelManager>("ComparePanel", UIManager.Instance.transform);
-		UICardInfoPanel panel = PauseMenuTests.Child<UICardInfoPanel>("New", compare.transform);
+		Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
+		Set(darken, "m_fade", fade);
+		Set(UIManager.Instance, "m_darken", darken);
+		ComparePanelManager compare = Child<ComparePanelManager>("ComparePanel", UIManager.Instance.transform);
+		UICardInfoPanel panel = Child<UICardInfoPanel>("New", compare.transform);
 		foreach (string label in new[] { "m_name", "m_stat", "m_value", "m_description" })
 		{
-			PauseMenuTests.Set(panel, label, PauseMenuTests.Child<UILabel>(label, panel.transform));
+			Set(panel, label, Child<UILabel>(label, panel.transform));
 		}
-		PauseMenuTests.Set(panel, "m_tween", PauseMenuTests.Child<UITween>("Tween", panel.transform));
-		PauseMenuTests.Set(compare, "m_newPanel", panel);
-		PauseMenuTests.Set(UIManager.Instance, "m_comparePanelManager", compare);
-		PauseMenuTests.Set(UIManager.Instance, "m_inputBindings", new[]
+		Set(panel, "m_tween", Child<UITween>("Tween", panel.transform));
+		Set(compare, "m_newPanel", panel);
+		Set(UIManager.Instance, "m_comparePanelManager", compare);
+		Set(UIManager.Instance, "m_inputBindings", new[]
 		{
 			new UIInputSprite.Binding { InputName = "Mouse0", ButtonString = "INPUT_MOUSE_LEFT" },
 			new UIInputSprite.Binding { InputName = "Mouse1", ButtonString = "INPUT_MOUSE_RIGHT" },
 		});
 		new GameObject("Voice").AddComponent<Voice>();
 		ZoomContainer zoom = DeckManager.Instance.ZoomContainer;
-		PauseMenuTests.Set(zoom, "m_selectableGroup", zoom.gameObject.AddComponent<UISelectableGroup>());
+		Set(zoom, "m_selectableGroup", zoom.gameObject.AddComponent<UISelectableGroup>());
 	}
 
 	static bool Zoom(Card a_card)
