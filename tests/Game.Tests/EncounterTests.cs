@@ -10,7 +10,6 @@ using static TestGame;
 
 public class EncounterTests
 {
-
 	/// <summary>
 	/// Boots a profile holding a saved run and resumes it, so the map is up and the run goes on.
 	/// </summary>
