@@ -26,11 +26,7 @@ public class AlphaEndTests
 		finally
 		{
 			GameState_AlphaEnd.AlphaComplete = false;
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 }

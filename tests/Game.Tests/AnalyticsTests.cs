@@ -55,11 +55,7 @@ public class AnalyticsTests
 		finally
 		{
 			Console.SetOut(standardOutput);
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 
@@ -127,11 +123,7 @@ public class AnalyticsTests
 		{
 			Console.SetOut(standardOutput);
 			Encounter.OnEncounterStarted = started;
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 }

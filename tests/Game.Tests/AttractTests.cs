@@ -59,11 +59,7 @@ public class AttractTests
 		finally
 		{
 			Console.SetError(standardError);
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 }

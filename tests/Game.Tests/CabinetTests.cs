@@ -136,11 +136,7 @@ public class CabinetTests
 		finally
 		{
 			Console.SetError(standardError);
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 
@@ -166,11 +162,7 @@ public class CabinetTests
 		finally
 		{
 			Console.SetError(standardError);
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 }

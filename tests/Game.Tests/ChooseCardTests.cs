@@ -67,11 +67,7 @@ public class ChooseCardTests
 		}
 		finally
 		{
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 
@@ -114,11 +110,7 @@ public class ChooseCardTests
 		}
 		finally
 		{
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 }

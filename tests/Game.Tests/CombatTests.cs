@@ -193,11 +193,7 @@ public class CombatTests
 		finally
 		{
 			Console.SetError(standardError);
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 
@@ -228,11 +224,7 @@ public class CombatTests
 		}
 		finally
 		{
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 }

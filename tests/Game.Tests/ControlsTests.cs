@@ -78,11 +78,7 @@ public class ControlsTests
 		}
 		finally
 		{
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 }

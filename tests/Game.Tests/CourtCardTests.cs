@@ -52,11 +52,7 @@ public class CourtCardTests
 		finally
 		{
 			Console.SetError(standardError);
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 
@@ -99,11 +95,7 @@ public class CourtCardTests
 		}
 		finally
 		{
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 }

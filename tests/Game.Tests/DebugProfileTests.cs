@@ -62,11 +62,7 @@ public class DebugProfileTests
 		}
 		finally
 		{
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 }

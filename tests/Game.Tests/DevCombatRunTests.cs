@@ -116,11 +116,7 @@ public class DevCombatRunTests
 		{
 			Game.IsDevRun = false;
 			Console.SetError(standardError);
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 }

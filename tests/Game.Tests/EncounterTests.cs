@@ -188,11 +188,7 @@ public class EncounterTests
 		{
 			Console.SetError(standardError);
 			Encounter.OnEncounterStarted = started;
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 

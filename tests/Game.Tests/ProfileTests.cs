@@ -3,6 +3,7 @@ using System.IO;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // The engine stand-in is one process-wide world, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,11 +34,7 @@ public class ProfileTests
 		}
 		finally
 		{
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 }

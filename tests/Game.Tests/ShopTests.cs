@@ -161,11 +161,7 @@ public class ShopTests
 		finally
 		{
 			ResetHooks();
-			Host.Reset();
-			if (Directory.Exists(dataPath))
-			{
-				Directory.Delete(dataPath, true);
-			}
+			EndBoot(dataPath);
 		}
 	}
 }
