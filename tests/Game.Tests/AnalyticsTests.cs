@@ -68,21 +68,8 @@ public class AnalyticsTests
 		Encounter.OnEncounterStartedHandler started = Encounter.OnEncounterStarted;
 		try
 		{
-			Host.Reset();
 			Console.SetOut(output);
-			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			SaveData saveData = new SaveData();
-			saveData.DungeonData.DungeonLevelData.Add(new DungeonLevelData { MapLayoutId = DungeonManager.Instance.MapLayouts[0].name });
-			saveData.MapData.MapSlotData.Add(new MapSlotData());
-			saveData.MapData.PreviousSlotIndex = -1;
-			saveData.PlayerData.MaxHealth = saveData.PlayerData.Health = 10f;
-			ProfileManager.Instance.Profile.SaveData = saveData;
-			ProfileManager.Instance.Save();
-			Host.Reset();
-			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			Assert.True(Program.Click());
-			Host.RunFrames(30);
-			Assert.IsType<GameState_Map>(Game.Instance.ActiveGameState);
+			BootToMap(dataPath);
 
 			Encounter encounter = new GameObject("cave").AddComponent<Encounter>();
 			encounter.Id = "cave";

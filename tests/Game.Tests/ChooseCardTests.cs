@@ -33,7 +33,7 @@ public class ChooseCardTests
 		try
 		{
 			Host.Reset();
-			PauseMenuTests.BootToMap(dataPath);
+			BootToMap(dataPath);
 			EquipTests.AddZoomScene();
 			UILabel caption = AddCardChoiceUI();
 			DeckManager deckManager = DeckManager.Instance;
@@ -78,7 +78,7 @@ public class ChooseCardTests
 		try
 		{
 			Host.Reset();
-			PauseMenuTests.BootToMap(dataPath);
+			BootToMap(dataPath);
 			EquipTests.AddZoomScene();
 			AddCardChoiceUI();
 			DeckManager deckManager = DeckManager.Instance;

@@ -63,26 +63,6 @@ public class CombatTests
 		return PlayerController.Instance.Combat.GetNextAttack();
 	}
 
-	/// <summary>
-	/// Boots into a saved run, which resumes on the map.
-	/// </summary>
-	static void BootOnTheMap(string a_dataPath)
-	{
-		Assert.True(Program.Boot(a_dataPath, TextWriter.Null));
-		SaveData saveData = new SaveData();
-		saveData.DungeonData.DungeonLevelData.Add(new DungeonLevelData { MapLayoutId = DungeonManager.Instance.MapLayouts[0].name });
-		saveData.MapData.MapSlotData.Add(new MapSlotData());
-		saveData.MapData.PreviousSlotIndex = -1;
-		saveData.PlayerData.MaxHealth = saveData.PlayerData.Health = 10f;
-		ProfileManager.Instance.Profile.SaveData = saveData;
-		ProfileManager.Instance.Save();
-		Host.Reset();
-		Assert.True(Program.Boot(a_dataPath, TextWriter.Null));
-		Assert.True(Program.Click());
-		Host.RunFrames(30);
-		Assert.IsType<GameState_Map>(Game.Instance.ActiveGameState);
-	}
-
 	static AISpawner SpawnerPrefab()
 	{
 		GameObject aiPrefab = Prefab("Monster");
@@ -157,7 +137,7 @@ public class CombatTests
 		try
 		{
 			Host.Reset();
-			BootOnTheMap(dataPath);
+			BootToMap(dataPath);
 			Console.SetError(errors);
 			Card card = CardManager.Instance.BuildCard(CardManager.Instance.GetCardById("encounter_card_1"), DeckManager.Instance.PlayerStatHand);
 			PlayerCombatAttack attack = SpawnPlayer();
@@ -204,7 +184,7 @@ public class CombatTests
 		try
 		{
 			Host.Reset();
-			BootOnTheMap(dataPath);
+			BootToMap(dataPath);
 			SpawnPlayer();
 			BuildCombat(StartEncounter(), SpawnerPrefab());
 			Host.RunFrames(3);

@@ -15,20 +15,7 @@ public class EncounterTests
 	/// </summary>
 	static void BootToMap(string a_dataPath)
 	{
-		Host.Reset();
-		Assert.True(Program.Boot(a_dataPath, TextWriter.Null));
-		SaveData saveData = new SaveData();
-		saveData.DungeonData.DungeonLevelData.Add(new DungeonLevelData { MapLayoutId = DungeonManager.Instance.MapLayouts[0].name });
-		saveData.MapData.MapSlotData.Add(new MapSlotData());
-		saveData.MapData.PreviousSlotIndex = -1;
-		saveData.PlayerData.MaxHealth = saveData.PlayerData.Health = 10f;
-		saveData.PlayerData.Gold = 3;
-		ProfileManager.Instance.Profile.SaveData = saveData;
-		ProfileManager.Instance.Save();
-		Host.Reset();
-		Assert.True(Program.Boot(a_dataPath, TextWriter.Null));
-		Assert.True(Program.Click());
-		Host.RunFrames(30);
+		TestGame.BootToMap(a_dataPath, 3);
 
 		new GameObject("Voice").AddComponent<Voice>();
 		GameObject table = new GameObject("CardTable");

@@ -95,7 +95,7 @@ public class EquipTests
 		try
 		{
 			Host.Reset();
-			PauseMenuTests.BootToMap(dataPath);
+			BootToMap(dataPath);
 			AddZoomScene();
 			DeckManager deckManager = DeckManager.Instance;
 			UIManager ui = UIManager.Instance;
@@ -140,7 +140,7 @@ public class EquipTests
 		try
 		{
 			Host.Reset();
-			PauseMenuTests.BootToMap(dataPath);
+			BootToMap(dataPath);
 			new GameObject("Voice").AddComponent<Voice>();
 			ModifierCard prefab = ShopTests.CardPrefab<ModifierCard>("greed", 0);
 			prefab.Type = ModifierCard.ModifierType.Blessing;

@@ -148,7 +148,7 @@ public class InventoryTests
 		try
 		{
 			Host.Reset();
-			PauseMenuTests.BootToMap(dataPath);
+			BootToMap(dataPath);
 			InventoryPanelManager manager = BuildInventory();
 			DeckManager deckManager = DeckManager.Instance;
 			Card stat = CardManager.Instance.BuildCard(ShopTests.CardPrefab<FortuneCard>("gold", 0), deckManager.PlayerStatHand);

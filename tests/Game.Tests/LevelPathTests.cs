@@ -47,7 +47,7 @@ public class LevelPathTests
 	static void BootOnTheMap(string a_dataPath)
 	{
 		Host.Reset();
-		PauseMenuTests.BootToMap(a_dataPath);
+		TestGame.BootToMap(a_dataPath);
 		Host.RegisterLevel("empty", () => { });
 		UnityEngine.Object.DontDestroyOnLoad(new GameObject("LevelManager").AddComponent<LevelManager>().gameObject);
 		UIManager ui = UIManager.Instance;

@@ -106,26 +106,6 @@ public class PauseMenuTests
 		return pauseScreen;
 	}
 
-	/// <summary>
-	/// Boots to a saved run on the map, where forfeit is offered.
-	/// </summary>
-	internal static void BootToMap(string a_dataPath)
-	{
-		Assert.True(Program.Boot(a_dataPath, TextWriter.Null));
-		SaveData saveData = new SaveData();
-		saveData.DungeonData.DungeonLevelData.Add(new DungeonLevelData { MapLayoutId = DungeonManager.Instance.MapLayouts[0].name });
-		saveData.MapData.MapSlotData.Add(new MapSlotData());
-		saveData.MapData.PreviousSlotIndex = -1;
-		saveData.PlayerData.MaxHealth = saveData.PlayerData.Health = 10f;
-		ProfileManager.Instance.Profile.SaveData = saveData;
-		ProfileManager.Instance.Save();
-		Host.Reset();
-		Assert.True(Program.Boot(a_dataPath, TextWriter.Null));
-		Assert.True(Program.Click());
-		Host.RunFrames(30);
-		Assert.IsType<GameState_Map>(Game.Instance.ActiveGameState);
-	}
-
 	internal static UISelectableItem Find(Component a_root, string a_name)
 	{
 		foreach (UISelectableItem item in a_root.GetComponentsInChildren<UISelectableItem>(true))
