@@ -65,6 +65,11 @@ public class CombatEffectContainer : MonoBehaviour, ICombatEffectContainer
 		get { return (m_effects != null ? m_effects : transform).GetChildren<CombatEffect>(); }
 	}
 
+	public CombatSource CombatSource
+	{
+		get { return m_combatSource; }
+	}
+
 	public CombatSourceInfo CombatSourceInfo
 	{
 		get { return CombatUtils.GetCombatSourceInfo(Source, m_combatSource); }

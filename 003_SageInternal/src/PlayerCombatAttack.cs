@@ -1,14 +1,7 @@
-using System.Collections.Generic;
 using UnityEngine;
 
-public class PlayerCombatAttack : MonoBehaviour, ICombatEffectContainer
+public class PlayerCombatAttack : CombatEffectContainer
 {
-	[SerializeField] private CombatSource m_combatSource;
-	[SerializeField] private Transform m_effects;
-	[SerializeField] private CombatCategory m_category;
-	[SerializeField] private CombatStage m_stage;
-	[SerializeField] private bool m_isBlockable;
-	[SerializeField] private bool m_isInterceptable;
 	[SerializeField] private string m_animation;
 	[SerializeField] private string m_outAnimation;
 	[SerializeField] private string m_trailStart;
@@ -26,8 +19,6 @@ public class PlayerCombatAttack : MonoBehaviour, ICombatEffectContainer
 	[SerializeField] private int m_turnStartFrame;
 	[SerializeField] private int m_turnFrames = 1;
 
-	private PlayerController m_controller;
-	private PlayerCombat m_combat;
 	private PlayerCombat.Tier m_tier;
 
 	public PlayerCombat.Tier Tier { get { return m_tier; } set { m_tier = value; } }
@@ -48,29 +39,13 @@ public class PlayerCombatAttack : MonoBehaviour, ICombatEffectContainer
 	public int TurnStartFrame { get { return m_turnStartFrame; } }
 	public int TurnFrames { get { return m_turnFrames; } }
 
-	private void Start()
-	{
-		m_controller = ObjectUtils.GetParent<PlayerController>(transform.parent);
-		m_combat = ObjectUtils.GetParent<PlayerCombat>(transform.parent);
-	}
-
 	public void Use()
 	{
-		m_combat.OnAttackUsed(this);
+		transform.parent.GetParent<PlayerCombat>().OnAttackUsed(this);
 	}
 
 	public void OnHit()
 	{
-		m_combat.OnAttackHit(this);
+		transform.parent.GetParent<PlayerCombat>().OnAttackHit(this);
 	}
-
-	public Targetable Source { get { return m_controller.GetComponent<Targetable>(); } }
-	public Model Model { get { return m_controller.Model; } }
-	public EffectSet EffectSet { get { return m_controller.EffectSet; } }
-	public IEnumerable<CombatEffect> CombatEffects { get { return (m_effects != null ? m_effects : transform).GetChildren<CombatEffect>(); } }
-	public CombatSourceInfo CombatSourceInfo { get { return CombatUtils.GetCombatSourceInfo(Source, m_combatSource); } }
-	public CombatCategory Category { get { return m_category; } }
-	public CombatStage Stage { get { return m_stage; } }
-	public bool IsBlockable { get { return m_isBlockable; } }
-	public bool IsInterceptable { get { return m_isInterceptable; } }
 }

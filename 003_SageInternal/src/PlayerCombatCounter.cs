@@ -1,14 +1,7 @@
-using System.Collections.Generic;
 using UnityEngine;
 
-public class PlayerCombatCounter : MonoBehaviour, ICombatEffectContainer
+public class PlayerCombatCounter : CombatEffectContainer
 {
-	[SerializeField] private CombatSource m_combatSource;
-	[SerializeField] private Transform m_effects;
-	[SerializeField] private CombatCategory m_category;
-	[SerializeField] private CombatStage m_stage;
-	[SerializeField] private bool m_isBlockable;
-	[SerializeField] private bool m_isInterceptable;
 	[SerializeField] private PlayerCombatAttack m_attack;
 	[SerializeField] private float m_direction;
 	[SerializeField] private string m_animation;
@@ -30,11 +23,9 @@ public class PlayerCombatCounter : MonoBehaviour, ICombatEffectContainer
 	[SerializeField] private int m_secondaryMoveStartFrame;
 	[SerializeField] private int m_secondaryMoveFrames = 1;
 
-	private PlayerController m_controller;
 	private float m_lastUseTime = float.MinValue;
 
 	public PlayerCombatAttack Attack { get { return m_attack; } }
-	public CombatSource CombatSource { get { return m_combatSource; } }
 	public float Direction { get { return m_direction; } }
 	public float LastUseTime { get { return m_lastUseTime; } }
 	public string Animation { get { return m_animation; } }
@@ -56,23 +47,8 @@ public class PlayerCombatCounter : MonoBehaviour, ICombatEffectContainer
 	public int SecondaryMoveStartFrame { get { return m_secondaryMoveStartFrame; } }
 	public int SecondaryMoveFrames { get { return m_secondaryMoveFrames; } }
 
-	private void Start()
-	{
-		m_controller = ObjectUtils.GetParent<PlayerController>(transform.parent);
-	}
-
 	public void Use()
 	{
 		m_lastUseTime = Time.time;
 	}
-
-	public Targetable Source { get { return m_controller.GetComponent<Targetable>(); } }
-	public Model Model { get { return m_controller.Model; } }
-	public EffectSet EffectSet { get { return m_controller.EffectSet; } }
-	public IEnumerable<CombatEffect> CombatEffects { get { return (m_effects != null ? m_effects : transform).GetChildren<CombatEffect>(); } }
-	public CombatSourceInfo CombatSourceInfo { get { return CombatUtils.GetCombatSourceInfo(Source, m_combatSource); } }
-	public CombatCategory Category { get { return m_category; } }
-	public CombatStage Stage { get { return m_stage; } }
-	public bool IsBlockable { get { return m_isBlockable; } }
-	public bool IsInterceptable { get { return m_isInterceptable; } }
 }
