@@ -111,19 +111,14 @@ public static class CardTableLevel
 
 		GameState_Attract attract = game.GetComponentInChildren<GameState_Attract>();
 		AttractScreen attractScreen = Child<AttractScreen>("AttractScreen", Get<Menu>(attract, "m_initialMenu").transform);
-		UISelectableItem deal = Child<UISelectableItem>("Deal", attractScreen.transform);
-		Group(attractScreen.gameObject, deal);
-		Set(attractScreen, "m_selectable", deal);
+		Selectable(attractScreen, "m_selectable", "Deal", attractScreen.transform);
 		Set(attractScreen, "m_topPanelTransition", Child<Transition>("TopPanel", attractScreen.transform));
 		Set(attractScreen, "m_bottomPanelTransition", Child<Transition>("BottomPanel", attractScreen.transform));
-		Set(attractScreen, "m_buttonLabel", Child<UILabel>("ButtonLabel", attractScreen.transform));
 		Set(attractScreen, "m_courtCardIntroduction", Child<UILabel>("CourtCardIntroduction", attractScreen.transform));
 		Set(attractScreen, "m_navBar", NavBar<MainNavBar>("NavBar", attractScreen.transform));
 
 		GameState_Map map = game.GetComponentInChildren<GameState_Map>();
-		UISelectableItem skip = Child<UISelectableItem>("Skip", Get<Menu>(map, "m_initialMenu").transform);
-		Set(map, "m_skipSelectable", skip);
-		Set(map, "m_skipSelectableGroup", Group(skip.gameObject, skip));
+		Set(map, "m_skipSelectable", Child<UISelectableItem>("Skip", Get<Menu>(map, "m_initialMenu").transform));
 
 		UIManager uiManager = Root<UIManager>("UIManager");
 		UIDeckBuilder deckBuilder = Child<UIDeckBuilder>("DeckBuilder", uiManager.transform);
@@ -161,10 +156,7 @@ public static class CardTableLevel
 		{
 			DeckBuilderMode mode = (DeckBuilderMode)Node(type.Name, decks).AddComponent(type);
 			DeckInfoPanel info = Child<DeckInfoPanel>("Info", mode.transform);
-			foreach (string label in new[] { "m_title", "m_counter", "m_status" })
-			{
-				Set(info, label, Child<UILabel>(label.Substring(2), info.transform));
-			}
+			Labels(info, "m_title", "m_counter", "m_status");
 			Set(mode, "m_infoPanel", info);
 			CardContainer container = Container(typeof(CardContainer), "Deck", mode.transform);
 			modeItems.Add(container.gameObject.AddComponent<UISelectableItem>());
@@ -195,17 +187,13 @@ public static class CardTableLevel
 		Set(evaluation, "m_barTransform", evaluation.transform);
 		Set(evaluation, "m_deckBuilder", deckBuilder);
 		Set(evaluation, "m_categoryIcons", new[] { Child<UISprite>("EncounterIcon", evaluation.transform), Child<UISprite>("EquipmentIcon", evaluation.transform) });
-		UISelectableItem evaluationItem = Child<UISelectableItem>("Back", evaluation.transform);
-		Set(evaluation, "m_selectable", evaluationItem);
-		Set(evaluation, "m_selectableGroup", Group(evaluation.gameObject, evaluationItem));
+		Set(evaluation, "m_selectableGroup", Selectable(evaluation, "m_selectable", "Back", evaluation.transform));
 		Set(deckBuilder, "m_evaluatePanel", evaluation);
 		Set(uiManager, "m_deckBuilder", deckBuilder);
 		Set(uiManager, "m_primaryNavBar", NavBar<MainNavBar>("PrimaryNavBar", uiManager.transform));
 		Set(uiManager, "m_handsTween", Child<UITween>("Hands", uiManager.transform));
 		InputScreen inputScreen = Child<InputScreen>("InputScreen", uiManager.transform);
-		UISelectableItem clickToContinue = Child<UISelectableItem>("ClickToContinue", inputScreen.transform);
-		Group(inputScreen.gameObject, clickToContinue);
-		Set(inputScreen, "m_selectable", clickToContinue);
+		Selectable(inputScreen, "m_selectable", "ClickToContinue", inputScreen.transform);
 		Set(uiManager, "m_inputScreen", inputScreen);
 		UIDarken darken = Child<UIDarken>("Darken", uiManager.transform);
 		FadeUITexture fade = darken.gameObject.AddComponent<FadeUITexture>();
@@ -213,9 +201,7 @@ public static class CardTableLevel
 		Set(darken, "m_fade", fade);
 		Set(uiManager, "m_darken", darken);
 		UIDeathPanel deathPanel = Child<UIDeathPanel>("DeathPanel", uiManager.transform);
-		UISelectableItem deathClick = Child<UISelectableItem>("ClickToContinue", deathPanel.transform);
-		Set(deathPanel, "m_selectableGroup", Group(deathPanel.gameObject, deathClick));
-		Set(deathPanel, "m_selectable", deathClick);
+		Set(deathPanel, "m_selectableGroup", Selectable(deathPanel, "m_selectable", "ClickToContinue", deathPanel.transform));
 		Set(deathPanel, "m_tween", Child<UITween>("Tween", deathPanel.transform));
 		Set(deathPanel, "m_contextText", Child<UILabel>("Context", deathPanel.transform));
 		Set(deathPanel, "m_cardContainer", Container(typeof(CardContainer), "DeathCard", deathPanel.transform));
@@ -223,10 +209,7 @@ public static class CardTableLevel
 		Set(uiManager, "m_deathPanel", deathPanel);
 		ComparePanelManager comparePanel = Child<ComparePanelManager>("ComparePanel", uiManager.transform);
 		UICardInfoPanel infoPanel = Child<UICardInfoPanel>("New", comparePanel.transform);
-		foreach (string label in new[] { "m_name", "m_stat", "m_value", "m_description" })
-		{
-			Set(infoPanel, label, Child<UILabel>(label.Substring(2), infoPanel.transform));
-		}
+		Labels(infoPanel, "m_name", "m_stat", "m_value", "m_description");
 		Set(infoPanel, "m_tween", Child<UITween>("Tween", infoPanel.transform));
 		Set(comparePanel, "m_newPanel", infoPanel);
 		Set(uiManager, "m_comparePanelManager", comparePanel);
@@ -270,18 +253,12 @@ public static class CardTableLevel
 				field.SetValue(deckManager, Container(field.FieldType, field.Name.Substring(2), deckManager.transform));
 			}
 		}
-		Set(deckManager, "m_tableCentre", Node("TableCentre", deckManager.transform).transform);
 		ZoomContainer zoom = deckManager.ZoomContainer;
 		zoom.gameObject.AddComponent<MotionController>();
 		Set(zoom, "m_selectableGroup", zoom.gameObject.AddComponent<UISelectableGroup>());
 		Set(zoom, "m_cardsSelectable", true);
-		GameObject zoomPanel = Node("EncounterZoomPanel", null);
-		Host.MarkPrefab(zoomPanel);
-		EncounterZoomPanelLayout zoomPanelLayout = zoomPanel.AddComponent<EncounterZoomPanelLayout>();
-		foreach (string label in new[] { "m_titleLabel", "m_descriptionLabel", "m_loreLabel" })
-		{
-			Set(zoomPanelLayout, label, Child<UILabel>(label.Substring(2), zoomPanel.transform));
-		}
+		EncounterZoomPanelLayout zoomPanelLayout = Prefab<EncounterZoomPanelLayout>("EncounterZoomPanel");
+		Labels(zoomPanelLayout, "m_titleLabel", "m_descriptionLabel", "m_loreLabel");
 		Set(zoom, "m_encounterPanelLayoutPrefab", zoomPanelLayout);
 		Set(zoom, "m_panelLayoutTransform", Node("PanelLayout", zoom.transform).transform);
 		Set(zoom, "m_panelTween", Child<UITween>("PanelTween", zoom.transform));
@@ -304,19 +281,11 @@ public static class CardTableLevel
 		}
 
 		Model dealerModel = Prefab<Model>("DealerModel");
-		Animation dealerAnimation = dealerModel.gameObject.AddComponent<Animation>();
-		foreach (string name in Enum.GetNames(typeof(Dealer.Animation)))
-		{
-			AnimationState clipState = dealerAnimation[name];
-		}
-		dealerModel.m_animator = dealerModel.gameObject.AddComponent<Dealer_GameController>();
-		dealerModel.m_animator.libraryAsset = SageLibraries.Build("DealerAnimStateMachine", Enum.GetNames(typeof(Dealer.Animation)));
-		dealerModel.gameObject.AddComponent<AnimatorEvents>();
+		Animated<Dealer_GameController>(dealerModel, "DealerAnimStateMachine", Enum.GetNames(typeof(Dealer.Animation)));
 		Set(Root<Dealer>("Dealer"), "m_modelPrefab", dealerModel);
 
 		Root<Voice>("Voice");
 		Model tableModel = Root<Model>("CardTable");
-		Animation tableAnimation = tableModel.gameObject.AddComponent<Animation>();
 		List<string> tableAnimations = new List<string>(Enum.GetNames(typeof(CardTable.Animation)));
 		foreach (CardTable.Animation animation in new[] { CardTable.Animation.BetToken, CardTable.Animation.BetTokenMany, CardTable.Animation.LoseToken, CardTable.Animation.LoseAllTokens })
 		{
@@ -325,14 +294,7 @@ public static class CardTableLevel
 				tableAnimations.Add(animation.ToString() + bone);
 			}
 		}
-		foreach (string name in tableAnimations)
-		{
-			AnimationState clipState = tableAnimation[name];
-		}
-		AnimationState idleState = tableAnimation["Idle"];
-		tableModel.m_animator = tableModel.gameObject.AddComponent<CardTable_GameController>();
-		tableModel.m_animator.libraryAsset = SageLibraries.Build("CardTableAnimStateMachine", tableAnimations);
-		tableModel.gameObject.AddComponent<AnimatorEvents>();
+		Animated<CardTable_GameController>(tableModel, "CardTableAnimStateMachine", tableAnimations);
 		CardTable table = tableModel.gameObject.AddComponent<CardTable>();
 		TokenFloater floater = Child<TokenFloater>("TokenFloater", table.transform);
 		Set(floater, "m_torus", floater.gameObject.AddComponent<Torus>());
@@ -437,9 +399,42 @@ public static class CardTableLevel
 
 	private static void ClickToContinue(GameState a_state)
 	{
-		UISelectableItem item = Child<UISelectableItem>("ClickToContinue", Get<Menu>(a_state, "m_initialMenu").transform);
-		Group(a_state.gameObject, item);
-		Set(a_state, "m_selectableItem", item);
+		Selectable(a_state, "m_selectableItem", "ClickToContinue", Get<Menu>(a_state, "m_initialMenu").transform);
+	}
+
+	/// <summary>
+	/// An item under a_parent set in a_owner's field a_field, and a group on a_owner that starts on it.
+	/// </summary>
+	private static UISelectableGroup Selectable(Component a_owner, string a_field, string a_name, Transform a_parent)
+	{
+		UISelectableItem item = Child<UISelectableItem>(a_name, a_parent);
+		Set(a_owner, a_field, item);
+		return Group(a_owner.gameObject, item);
+	}
+
+	private static void Labels(Component a_owner, params string[] a_fields)
+	{
+		foreach (string field in a_fields)
+		{
+			Set(a_owner, field, Child<UILabel>(field.Substring(2), a_owner.transform));
+		}
+	}
+
+	/// <summary>
+	/// A clip for each animation and for the library's "Idle", and a controller of type T running a
+	/// library built from them.
+	/// </summary>
+	private static void Animated<T>(Model a_model, string a_library, IEnumerable<string> a_animations) where T : SageController
+	{
+		Animation animation = a_model.gameObject.AddComponent<Animation>();
+		foreach (string name in a_animations)
+		{
+			AnimationState state = animation[name];
+		}
+		AnimationState idle = animation["Idle"];
+		a_model.m_animator = a_model.gameObject.AddComponent<T>();
+		a_model.m_animator.libraryAsset = SageLibraries.Build(a_library, a_animations);
+		a_model.gameObject.AddComponent<AnimatorEvents>();
 	}
 
 	private static UISelectableGroup Group(GameObject a_gameObject, UISelectable a_item)
