@@ -19,7 +19,7 @@ namespace SageInternal
 		public string Guid { get{ return m_szGuid; } }
 		public SageConfigDictionary Config { get{ return m_oConfig; } }
 		public virtual SageVariableType VariableType { get { return SageVariableType.None; } }
-		public string Name { get{ return m_szName; } set{ m_szName = value; } }
+		public string Name { get{ return m_szName; } }
 		public ISageEditorVariable Editor { get{ return m_oEditor; } set{ m_oEditor = value; } }
 		public ISageLibrary Parent { get{ return m_oParent; } set{ m_oParent = value; } }
 

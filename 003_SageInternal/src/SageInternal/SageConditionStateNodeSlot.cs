@@ -8,7 +8,7 @@ namespace SageInternal
     /// </summary>
     public class SageConditionStateNodeSlot : SageBaseNodeSlot
     {
-        public enum Comparison
+        private enum Comparison
         {
             Less,
             Greater,

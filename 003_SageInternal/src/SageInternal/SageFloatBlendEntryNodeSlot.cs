@@ -29,7 +29,6 @@ namespace SageInternal
         public float Value
         {
             get { return m_fValue; }
-            set { m_fValue = value; }
         }
 
         public override SageNodeSlotType NodeSlotType

@@ -5,12 +5,8 @@ namespace SageInternal
     /// <summary>
     /// Puts the maximum of the values on its linked float inputs on its float output.
     /// </summary>
-    public class SageFloatMaxNodeSlot : SageBaseNodeSlot
+    public class SageFloatMaxNodeSlot : SageFloatMinMaxNodeSlot
     {
-        public SageFloatMaxNodeSlot()
-        {
-        }
-
         private static SageFloatMaxNodeSlot Create(SageNodeSlotConfig nodeConfig)
         {
             return new SageFloatMaxNodeSlot();
@@ -26,36 +22,9 @@ namespace SageInternal
             get { return SageNodeSlotType.FloatMax; }
         }
 
-        public override void EnsureAllPortsCreated()
+        protected override float Pick(float a, float b)
         {
-            base.EnsureAllPortsCreated();
-
-            while (Inputs.Count < 2)
-            {
-                SageFactory.CreateNodePort(this, SageNodePortType.Base, SageVariableType.Float, SageNodePortDirection.Input);
-            }
-
-            if (Outputs.Count == 0)
-            {
-                SageFactory.CreateNodePort(this, SageNodePortType.Base, SageVariableType.Float, SageNodePortDirection.Output);
-            }
-        }
-
-        public override void OnInputValueChanged(ISageNodePort source, int portIndex, object value)
-        {
-            bool bFound = false;
-            float fResult = 0.0f;
-
-            for (int i = 0; i < Inputs.Count; ++i)
-            {
-                if (Inputs[i].Links.Count > 0 && Inputs[i].Value != null)
-                {
-                    fResult = bFound ? Mathf.Max(fResult, (float)Inputs[i].Value) : (float)Inputs[i].Value;
-                    bFound = true;
-                }
-            }
-
-            Outputs[0].Value = fResult;
+            return Mathf.Max(a, b);
         }
     }
 }
