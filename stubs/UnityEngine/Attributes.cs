@@ -52,11 +52,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Serialization
 {
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class FormerlySerializedAsAttribute : Attribute
 	{
-		public FormerlySerializedAsAttribute(string a_oldName)
-		{
-		}
 	}
 }

@@ -84,11 +84,9 @@ namespace UnityEngine
 
 	public enum CollisionDetectionMode
 	{
-		Discrete = 0
 	}
 
 	public enum RigidbodyConstraints
 	{
-		None = 0
 	}
 }

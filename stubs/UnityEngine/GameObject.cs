@@ -130,11 +130,6 @@ namespace UnityEngine
 			return found.Length > 0 ? found[0] : default(T);
 		}
 
-		public T[] GetComponentsInChildren<T>()
-		{
-			return GetComponentsInChildren<T>(false);
-		}
-
 		public T[] GetComponentsInChildren<T>(bool a_includeInactive)
 		{
 			List<Object> found = new List<Object>();
@@ -177,11 +172,6 @@ namespace UnityEngine
 					child.gameObject.CollectInChildren(a_type, a_includeInactive, a_found);
 				}
 			}
-		}
-
-		public void SendMessage(string a_methodName)
-		{
-			SendMessage(a_methodName, null);
 		}
 
 		public void SendMessage(string a_methodName, object a_value)

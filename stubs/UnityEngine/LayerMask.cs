@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public struct LayerMask
 	{
-		private static readonly Dictionary<string, int> s_layers = new Dictionary<string, int> { { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 } };
+		private static readonly Dictionary<string, int> s_layers = new Dictionary<string, int> { { "Default", 0 }, { "Water", 4 } };
 		private static int s_nextLayer = 8;
 
 		public static int NameToLayer(string a_layerName)

@@ -17,8 +17,23 @@ namespace UnityEngine
 
 		public string name
 		{
-			get { Component component = this as Component; return component != null ? component.gameObject.name : m_name; }
-			set { Component component = this as Component; if (component != null) { component.gameObject.name = value; } else { m_name = value; } }
+			get
+			{
+				Component component = this as Component;
+				return component != null ? component.gameObject.name : m_name;
+			}
+			set
+			{
+				Component component = this as Component;
+				if (component != null)
+				{
+					component.gameObject.name = value;
+				}
+				else
+				{
+					m_name = value;
+				}
+			}
 		}
 
 		public int GetInstanceID()

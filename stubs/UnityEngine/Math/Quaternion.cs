@@ -184,15 +184,5 @@ namespace UnityEngine
 			Vector3 t = 2f * Vector3.Cross(q, a_point);
 			return a_point + a_rotation.w * t + Vector3.Cross(q, t);
 		}
-
-		public static bool operator ==(Quaternion a_lhs, Quaternion a_rhs)
-		{
-			return Dot(a_lhs, a_rhs) > 0.999999f;
-		}
-
-		public static bool operator !=(Quaternion a_lhs, Quaternion a_rhs)
-		{
-			return !(a_lhs == a_rhs);
-		}
 	}
 }
