@@ -7,7 +7,7 @@ public abstract class AbstractTweenProperty
 	protected GoTween _ownerTween;
 	protected Func<float, float, float, float, float> _easeFunction;
 
-	public AbstractTweenProperty(bool a_isRelative = false)
+	public AbstractTweenProperty(bool a_isRelative)
 	{
 		_isRelative = a_isRelative;
 	}

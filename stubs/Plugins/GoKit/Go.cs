@@ -9,7 +9,6 @@ public class Go : MonoBehaviour
 	private static Go m_instance;
 
 	private readonly List<GoTween> m_tweens = new List<GoTween>();
-	private float m_realTime;
 
 	public static GoTween to(object a_target, float a_duration, GoTweenConfig a_config)
 	{
@@ -39,7 +38,6 @@ public class Go : MonoBehaviour
 			GameObject host = new GameObject("GoKit");
 			DontDestroyOnLoad(host);
 			m_instance = host.AddComponent<Go>();
-			m_instance.m_realTime = Time.realtimeSinceStartup;
 		}
 		if (!m_instance.m_tweens.Contains(a_tween))
 		{
@@ -57,9 +55,6 @@ public class Go : MonoBehaviour
 
 	private void Update()
 	{
-		float realTime = Time.realtimeSinceStartup;
-		float realDelta = realTime - m_realTime;
-		m_realTime = realTime;
 		foreach (GoTween tween in m_tweens.ToArray())
 		{
 			Object target = tween.target as Object;
@@ -69,7 +64,7 @@ public class Go : MonoBehaviour
 			}
 			else if (tween.state == GoTweenState.Running)
 			{
-				tween.Update(tween.updateType == GoUpdateType.TimeScaleIndependentUpdate ? realDelta : Time.deltaTime);
+				tween.Update(tween.updateType == GoUpdateType.TimeScaleIndependentUpdate ? RealTime.deltaTime : Time.deltaTime);
 			}
 		}
 	}

@@ -1,7 +1,7 @@
 // Stand-in for NGUI (Tasharen's UI library): the string table. None is loaded, so no language is current and every key is answered with itself.
 public class Localization
 {
-	private static Localization s_instance;
+	private static Localization m_instance;
 
 	private string m_currentLanguage;
 
@@ -9,11 +9,11 @@ public class Localization
 	{
 		get
 		{
-			if (s_instance == null)
+			if (m_instance == null)
 			{
-				s_instance = new Localization();
+				m_instance = new Localization();
 			}
-			return s_instance;
+			return m_instance;
 		}
 	}
 

@@ -10,7 +10,7 @@ public static class NGUITools
 
 	public static bool GetActive(GameObject a_go)
 	{
-		return a_go != null && a_go.activeInHierarchy;
+		return a_go.activeInHierarchy;
 	}
 
 	public static void SetLayer(GameObject a_go, int a_layer)
