@@ -15,13 +15,12 @@ public class AttractTests
 	public void ANewProfilesDealGoesToTheStartingDeckAndTheRevealedCourtCardStartsTheRun()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "attract_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		StringWriter errors = new StringWriter();
 		try
 		{
 			Host.Reset();
 			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			Console.SetError(errors);
+			CaptureErrors(errors);
 			Assert.True(Program.Click());
 			Assert.IsType<GameState_Attract>(Game.Instance.ActiveGameState);
 			int collection = Player.Instance.CardSet.Cards.Count;
@@ -58,7 +57,6 @@ public class AttractTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}

@@ -97,7 +97,7 @@ public class CabinetTests
 
 		Host.Reset();
 		Assert.True(Program.Boot(a_dataPath, TextWriter.Null));
-		Console.SetError(a_errors);
+		CaptureErrors(a_errors);
 		CabinetContainer cabinet = UnityEngine.Object.FindObjectOfType<CabinetContainer>();
 		Card courtCard = cabinet.TopCard;
 		Assert.Equal("court_card", courtCard.CardData.Id);
@@ -126,7 +126,6 @@ public class CabinetTests
 	public void AWonCourtCardIsExaminedInTheCabinetAndItsStartOptionStartsTheRun()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "cabinet_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		try
 		{
 			StartOptions startOptions = ConfirmCourtCard(dataPath, new StringWriter());
@@ -135,7 +134,6 @@ public class CabinetTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}
@@ -144,7 +142,6 @@ public class CabinetTests
 	public void AlteringTheDeckShowsTheTitleWhoseClickOpensTheDeckBuilder()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "title_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		try
 		{
 			StringWriter errors = new StringWriter();
@@ -161,7 +158,6 @@ public class CabinetTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}

@@ -132,13 +132,12 @@ public class CombatTests
 	public void ThePlayersAttacksKillTheMonsterAndTheWonFightLeavesTheLevel()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "combat_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		StringWriter errors = new StringWriter();
 		try
 		{
 			Host.Reset();
 			BootToMap(dataPath);
-			Console.SetError(errors);
+			CaptureErrors(errors);
 			Card card = CardManager.Instance.BuildCard(CardManager.Instance.GetCardById("encounter_card_1"), DeckManager.Instance.PlayerStatHand);
 			PlayerCombatAttack attack = SpawnPlayer();
 			Encounter encounter = StartEncounter();
@@ -172,7 +171,6 @@ public class CombatTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}

@@ -12,13 +12,12 @@ public class CourtCardTests
 	public void WinningTheBossPutsItsCardInTheCabinetAndRaisesThePlayersLevel()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "court_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		StringWriter errors = new StringWriter();
 		try
 		{
 			Host.Reset();
 			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			Console.SetError(errors);
+			CaptureErrors(errors);
 			new GameObject("Voice").AddComponent<Voice>();
 			UIEncounterEventPanel panel = UIManager.Instance.EncounterEventPanel;
 			Set(panel, "m_tweenPosition", panel.gameObject.AddComponent<TweenPosition>());
@@ -51,7 +50,6 @@ public class CourtCardTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}

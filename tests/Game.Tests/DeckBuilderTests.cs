@@ -90,13 +90,11 @@ public class DeckBuilderTests
 	public void AnOverfullEncounterDeckCannotBeLeftAndOnceAtTheLimitLeavingSavesItAndOpensTheCabinet()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "deckbuilder_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		try
 		{
 			Host.Reset();
 			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			StringWriter errors = new StringWriter();
-			Console.SetError(errors);
+			StringWriter errors = CaptureErrors();
 			AddDialogue("m_defaultOneButtonDialogue", "OK");
 			AddDialogue("m_defaultTwoButtonDialogue", "OK", "Cancel");
 			UIDeckBuilder deckBuilder = UIManager.Instance.DeckBuilder;
@@ -143,7 +141,6 @@ public class DeckBuilderTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}

@@ -61,14 +61,13 @@ public class DevCombatRunTests
 	public void ADevRunBootsStraightIntoTheLevelWithTheDevSettingsApplied()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "devrun_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		StringWriter errors = new StringWriter();
 		Transform aiSpawn = null;
 		try
 		{
 			Host.Reset();
 			Game.IsDevRun = true;
-			Console.SetError(errors);
+			CaptureErrors(errors);
 			Host.DataPath = dataPath;
 			BuildStamp buildStamp = new BuildStamp();
 			buildStamp.InitialiseStamp();
@@ -115,7 +114,6 @@ public class DevCombatRunTests
 		finally
 		{
 			Game.IsDevRun = false;
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}

@@ -165,7 +165,6 @@ public class EncounterTests
 	static void Run(string a_name, Action<string> a_test)
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), a_name + "_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		Encounter.OnEncounterStartedHandler started = Encounter.OnEncounterStarted;
 		try
 		{
@@ -173,7 +172,6 @@ public class EncounterTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			Encounter.OnEncounterStarted = started;
 			EndBoot(dataPath);
 		}
@@ -185,8 +183,7 @@ public class EncounterTests
 		Run("encounter", dataPath =>
 		{
 			BootToMap(dataPath);
-			StringWriter errors = new StringWriter();
-			Console.SetError(errors);
+			StringWriter errors = CaptureErrors();
 			EncounterCard card = EncounterCardOf(e =>
 			{
 				AddChoice(e, "Buy", StatResult(e.transform, PlayerStatEventResult.PlayerResourceEnum.Gold, PlayerStatMetaModifier.PlayerStatEnum.Gold, -2f),
@@ -233,8 +230,7 @@ public class EncounterTests
 		{
 			BootToMap(dataPath);
 			WireCardChoice();
-			StringWriter errors = new StringWriter();
-			Console.SetError(errors);
+			StringWriter errors = CaptureErrors();
 			Choice gamble = null;
 			EncounterCard card = EncounterCardOf(e =>
 			{
@@ -275,8 +271,7 @@ public class EncounterTests
 		Run("loot", dataPath =>
 		{
 			BootToMap(dataPath);
-			StringWriter errors = new StringWriter();
-			Console.SetError(errors);
+			StringWriter errors = CaptureErrors();
 			Card model = CardManager.Instance.GetCardById("encounter_card_1");
 			GameObject gameObject = new GameObject("gold_loot");
 			gameObject.AddComponent<MotionController>();

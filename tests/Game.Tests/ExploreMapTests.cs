@@ -19,13 +19,11 @@ public class ExploreMapTests
 	public void MovesEatFoodOrStarveAndTheSavedMapResumesWhereTheCounterStands()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "explore_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		try
 		{
 			Host.Reset();
 			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			StringWriter errors = new StringWriter();
-			Console.SetError(errors);
+			StringWriter errors = CaptureErrors();
 			StartRunTests.StartRun(1);
 			MapLayout layout = Map.Instance.MapLayout;
 			MapLayoutSlot below = layout.GetSlot(new Vector2(0f, 1f));
@@ -61,7 +59,6 @@ public class ExploreMapTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}

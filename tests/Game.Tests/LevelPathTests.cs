@@ -128,12 +128,11 @@ public class LevelPathTests
 	public void LeavingAShopEnteredFromTheMapReturnsToTheMap()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "levelpath_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		StringWriter errors = new StringWriter();
 		try
 		{
 			BootOnTheMap(dataPath);
-			Console.SetError(errors);
+			CaptureErrors(errors);
 			Host.RegisterLevel("shop_level", () =>
 			{
 				BuildLevel();
@@ -187,7 +186,6 @@ public class LevelPathTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}
@@ -219,12 +217,11 @@ public class LevelPathTests
 	public void KillingTheMonsterOfAFightEnteredFromTheMapReturnsToTheMap()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "levelpath_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		StringWriter errors = new StringWriter();
 		try
 		{
 			BootOnTheMap(dataPath);
-			Console.SetError(errors);
+			CaptureErrors(errors);
 			Host.RegisterLevel("combat_level", () =>
 			{
 				BuildLevel().gameObject.AddComponent<LevelLighting>();
@@ -269,7 +266,6 @@ public class LevelPathTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}

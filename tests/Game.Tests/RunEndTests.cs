@@ -79,13 +79,11 @@ public class RunEndTests
 	public void StarvingToDeathEndsTheRunClearsTheSaveAndTheDeathPanelLeadsBackToInit()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "runend_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		try
 		{
 			Host.Reset();
 			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			StringWriter errors = new StringWriter();
-			Console.SetError(errors);
+			StringWriter errors = CaptureErrors();
 			SetUpPost();
 			StartRunTests.StartRun(1);
 			MapLayoutSlot below = Map.Instance.MapLayout.GetSlot(new Vector2(0f, 1f));
@@ -109,7 +107,6 @@ public class RunEndTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}
@@ -118,13 +115,11 @@ public class RunEndTests
 	public void ClimbingPastTheLastLevelWinsActivatesTheTokensAndTheInputScreenLeadsBackToInit()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "runwin_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		try
 		{
 			Host.Reset();
 			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			StringWriter errors = new StringWriter();
-			Console.SetError(errors);
+			StringWriter errors = CaptureErrors();
 			SetUpPost();
 			StartRunTests.StartRun(2);
 			MapLayout first = Map.Instance.MapLayout;
@@ -167,7 +162,6 @@ public class RunEndTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}

@@ -109,13 +109,11 @@ public class StartRunTests
 	public void EnteringTheMapWithNoDungeonDealsANewDungeonAndItsFirstMap()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "startrun_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		try
 		{
 			Host.Reset();
 			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			StringWriter errors = new StringWriter();
-			Console.SetError(errors);
+			StringWriter errors = CaptureErrors();
 			StartRun(1);
 
 			Assert.Single(DungeonManager.Instance.Dungeon.DungeonLevels);
@@ -132,7 +130,6 @@ public class StartRunTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}

@@ -12,7 +12,6 @@ public class StartTests
 	public void FirstBootWritesAProfileAndShowsTheSplashSecondBootLoadsIt()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "start_" + Guid.NewGuid().ToString("N"));
-		TextWriter standardError = Console.Error;
 		try
 		{
 			Host.Reset();
@@ -46,8 +45,7 @@ public class StartTests
 			ProfileManager.Instance.Save();
 
 			Host.Reset();
-			StringWriter errors = new StringWriter();
-			Console.SetError(errors);
+			StringWriter errors = CaptureErrors();
 			Assert.True(Program.Boot(dataPath, TextWriter.Null));
 			Assert.True(Program.Click());
 			Assert.IsType<GameState_Map>(Game.Instance.ActiveGameState);
@@ -58,7 +56,6 @@ public class StartTests
 		}
 		finally
 		{
-			Console.SetError(standardError);
 			EndBoot(dataPath);
 		}
 	}
