@@ -44,56 +44,39 @@ namespace SageInternal
 
         public override float CurrentTime
         {
-            get
-            {
-                float fTime = 0.0f;
-
-                for (int i = 0; i < Nodes.Count; ++i)
-                {
-                    for (int j = 0; j < Nodes[i].Slots.Count; ++j)
-                    {
-                        ISageNodeSlot oSlot = Nodes[i].Slots[j];
-
-                        if (oSlot is SageAnimationClipNodeSlot && (oSlot as SageAnimationClipNodeSlot).AnimState != null)
-                        {
-                            fTime = Mathf.Max(fTime, (oSlot as SageAnimationClipNodeSlot).GetCurrentTime());
-                        }
-                        else if (oSlot is SageBlendGraphStateNodeSlot && (oSlot as SageBlendGraphStateNodeSlot).BlendGraph != null)
-                        {
-                            fTime = Mathf.Max(fTime, (oSlot as SageBlendGraphStateNodeSlot).BlendGraph.CurrentTime);
-                        }
-                    }
-                }
-
-                return fTime;
-            }
+            get { return LongestTime(oClip => oClip.GetCurrentTime(), oGraph => oGraph.CurrentTime); }
         }
 
         public override float MaxTime
         {
-            get
+            get { return LongestTime(oClip => oClip.GetMaxTime(), oGraph => oGraph.MaxTime); }
+        }
+
+        /// <summary>
+        /// The longest time among the clips that have an animation state and the nested blend graphs.
+        /// </summary>
+        private float LongestTime(System.Func<SageAnimationClipNodeSlot, float> a_clipTime, System.Func<ISageBlendGraph, float> a_graphTime)
+        {
+            float fTime = 0.0f;
+
+            for (int i = 0; i < Nodes.Count; ++i)
             {
-                float fTime = 0.0f;
-
-                for (int i = 0; i < Nodes.Count; ++i)
+                for (int j = 0; j < Nodes[i].Slots.Count; ++j)
                 {
-                    for (int j = 0; j < Nodes[i].Slots.Count; ++j)
-                    {
-                        ISageNodeSlot oSlot = Nodes[i].Slots[j];
+                    ISageNodeSlot oSlot = Nodes[i].Slots[j];
 
-                        if (oSlot is SageAnimationClipNodeSlot && (oSlot as SageAnimationClipNodeSlot).AnimState != null)
-                        {
-                            fTime = Mathf.Max(fTime, (oSlot as SageAnimationClipNodeSlot).GetMaxTime());
-                        }
-                        else if (oSlot is SageBlendGraphStateNodeSlot && (oSlot as SageBlendGraphStateNodeSlot).BlendGraph != null)
-                        {
-                            fTime = Mathf.Max(fTime, (oSlot as SageBlendGraphStateNodeSlot).BlendGraph.MaxTime);
-                        }
+                    if (oSlot is SageAnimationClipNodeSlot && (oSlot as SageAnimationClipNodeSlot).AnimState != null)
+                    {
+                        fTime = Mathf.Max(fTime, a_clipTime(oSlot as SageAnimationClipNodeSlot));
+                    }
+                    else if (oSlot is SageBlendGraphStateNodeSlot && (oSlot as SageBlendGraphStateNodeSlot).BlendGraph != null)
+                    {
+                        fTime = Mathf.Max(fTime, a_graphTime((oSlot as SageBlendGraphStateNodeSlot).BlendGraph));
                     }
                 }
-
-                return fTime;
             }
+
+            return fTime;
         }
 
         public override void Start(float startTime)
