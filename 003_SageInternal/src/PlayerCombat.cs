@@ -51,33 +51,29 @@ public class PlayerCombat : MonoBehaviour
 
 	public PlayerCombatCounter GetNextCounter(float a_angle)
 	{
-		PlayerCombatCounter best = null;
-		float bestDelta = float.MaxValue;
-
-		foreach (PlayerCombatCounter counter in m_counters)
-		{
-			float delta = Mathf.Abs(Mathf.DeltaAngle(counter.Direction, a_angle));
-			if (best == null || delta < bestDelta || (delta == bestDelta && counter.LastUseTime < best.LastUseTime))
-			{
-				best = counter;
-				bestDelta = delta;
-			}
-		}
-
-		return best;
+		return Closest(m_counters, a_angle, c => c.Direction, c => c.LastUseTime);
 	}
 
 	public PlayerCombatReflect GetNextReflect(float a_angle)
 	{
-		PlayerCombatReflect best = null;
+		return Closest(m_reflects, a_angle, r => r.Direction, r => r.LastUseTime);
+	}
+
+	/// <summary>
+	/// The move whose direction is closest to the angle; of equally close ones, the least recently
+	/// used.
+	/// </summary>
+	private static T Closest<T>(T[] a_moves, float a_angle, Func<T, float> a_direction, Func<T, float> a_lastUseTime) where T : class
+	{
+		T best = null;
 		float bestDelta = float.MaxValue;
 
-		foreach (PlayerCombatReflect reflect in m_reflects)
+		foreach (T move in a_moves)
 		{
-			float delta = Mathf.Abs(Mathf.DeltaAngle(reflect.Direction, a_angle));
-			if (best == null || delta < bestDelta || (delta == bestDelta && reflect.LastUseTime < best.LastUseTime))
+			float delta = Mathf.Abs(Mathf.DeltaAngle(a_direction(move), a_angle));
+			if (best == null || delta < bestDelta || (delta == bestDelta && a_lastUseTime(move) < a_lastUseTime(best)))
 			{
-				best = reflect;
+				best = move;
 				bestDelta = delta;
 			}
 		}
