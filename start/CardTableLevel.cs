@@ -121,6 +121,9 @@ public static class CardTableLevel
 		Set(map, "m_skipSelectable", Child<UISelectableItem>("Skip", Get<Menu>(map, "m_initialMenu").transform));
 
 		UIManager uiManager = Root<UIManager>("UIManager");
+		Camera camera2D = Child<Camera>("Camera2D", uiManager.transform);
+		camera2D.gameObject.AddComponent<UICamera>();
+		Set(uiManager, "m_camera2D", camera2D);
 		UIDeckBuilder deckBuilder = Child<UIDeckBuilder>("DeckBuilder", uiManager.transform);
 		foreach (Type type in new[] { typeof(DeckBrowser), typeof(CardSetBrowser) })
 		{

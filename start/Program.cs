@@ -1,15 +1,20 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
 /// The host's part of the engine: loads card_table, whose objects then wake and start, runs frames
-/// and prints the states entered and the menus pushed.
+/// and prints the states entered and the menus pushed; then takes the user's commands from standard
+/// input, one a line: "click NAME" (or the item's number in the printed list), "key NAME" (a KeyCode's
+/// name, as the game's key map holds it) and "frames N".
 /// Usage: Start [data folder] [--click]
 /// </summary>
 public static class Program
 {
-	private const int s_maxFrames = 600;
+	private const int s_maxFrames = 1200;
+	private const int s_settleFrames = 30;
 
 	private static TextWriter s_log;
 	private static Menu[] s_menus;
@@ -29,7 +34,20 @@ public static class Program
 				dataPath = arg;
 			}
 		}
-		return Boot(dataPath, Console.Out) && (!click || Click()) ? 0 : 1;
+		if (!Boot(dataPath, Console.Out) || (click && !Click()))
+		{
+			return 1;
+		}
+		PrintClickable();
+		for (string line = Console.In.ReadLine(); line != null && !Host.QuitRequested; line = Console.In.ReadLine())
+		{
+			if (line.Trim().Length > 0)
+			{
+				Command(line);
+				PrintClickable();
+			}
+		}
+		return 0;
 	}
 
 	/// <summary>
@@ -66,6 +84,127 @@ public static class Program
 		s_log.WriteLine("click: " + item.name);
 		item.OnClick();
 		return RunUntil(() => Game.Instance.ActiveGameState != splash);
+	}
+
+	/// <summary>
+	/// Runs one of the user's commands, then frames until the game settles; false if the command
+	/// isn't understood or its item or key isn't there.
+	/// </summary>
+	public static bool Command(string a_line)
+	{
+		s_log.WriteLine("> " + a_line);
+		string[] words = a_line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+		string argument = words.Length > 1 ? words[1].Trim() : "";
+		int count;
+		if (words[0] == "click")
+		{
+			List<UISelectable> items = Clickable();
+			UISelectable item = int.TryParse(argument, out count) && count >= 1 && count <= items.Count ? items[count - 1] : items.Find(a_item => a_item.name == argument);
+			if (item == null)
+			{
+				s_log.WriteLine("no item to click: " + argument);
+				return false;
+			}
+			UICamera.selectedObject = item.gameObject;
+			Host.RunFrames(1);
+			item.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+			if (UICamera.genericEventHandler != null && UICamera.genericEventHandler != item.gameObject)
+			{
+				UICamera.genericEventHandler.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+		else if (words[0] == "key" && argument.Length > 0)
+		{
+			Host.PressKey(argument);
+		}
+		else if (words[0] == "frames" && int.TryParse(argument, out count))
+		{
+			RunUntil(() => --count <= 0);
+			return true;
+		}
+		else
+		{
+			s_log.WriteLine("commands: click NAME|NUMBER, key NAME, frames N");
+			return false;
+		}
+		Settle();
+		return true;
+	}
+
+	/// <summary>
+	/// The items a click reaches now: those of the group that each selection no higher one covers
+	/// offers, active, selectable, clickable and with something that answers the click.
+	/// </summary>
+	public static List<UISelectable> Clickable()
+	{
+		List<UISelectable> items = new List<UISelectable>();
+		foreach (UISelection.Category category in Enum.GetValues(typeof(UISelection.Category)))
+		{
+			UISelection selection = UISelectionManager.GetSelection(category);
+			if (selection != null && selection.IsValid && selection.SelectableGroup != null)
+			{
+				Offered(selection.SelectableGroup, items);
+			}
+		}
+		return items;
+	}
+
+	private static void Offered(UISelectableGroup a_group, List<UISelectable> a_items)
+	{
+		foreach (UISelectable item in a_group.Selectables)
+		{
+			if (item is UISelectableGroup)
+			{
+				Offered((UISelectableGroup)item, a_items);
+			}
+			else if (item != null && item.gameObject.activeInHierarchy && item.IsValid && item.IsSelectable && item.IsClickable && Answers(item) && !a_items.Contains(item))
+			{
+				a_items.Add(item);
+			}
+		}
+	}
+
+	private static bool Answers(UISelectable a_item)
+	{
+		if (a_item.ClickAction != null || a_item.OnClickEvent != null || a_item.selectableProxy != null)
+		{
+			return true;
+		}
+		foreach (MonoBehaviour behaviour in a_item.GetComponents<MonoBehaviour>())
+		{
+			if (!(behaviour is UISelectable) && behaviour.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Runs frames until, for a second, nothing moves and the clickable items stay the same.
+	/// </summary>
+	public static void Settle()
+	{
+		string last = null;
+		int still = 0;
+		RunUntil(() =>
+		{
+			string items = string.Join(",", Clickable().ConvertAll(a_item => a_item.GetInstanceID().ToString()));
+			bool moving = Array.Exists(UnityEngine.Object.FindObjectsOfType<MotionController>(), a_motion => a_motion.IsMoving);
+			still = items == last && !moving ? still + 1 : 0;
+			last = items;
+			return still >= s_settleFrames && items.Length > 0;
+		});
+	}
+
+	private static void PrintClickable()
+	{
+		List<UISelectable> items = Clickable();
+		s_log.WriteLine(items.Count == 0 ? "nothing to click" : "to click:");
+		for (int i = 0; i < items.Count; ++i)
+		{
+			s_log.WriteLine("  " + (i + 1) + " " + items[i].name);
+		}
 	}
 
 	private static bool RunUntil(Func<bool> a_done)

@@ -28,6 +28,8 @@ namespace UnityEngine
 			for (int i = 0; i < a_count; ++i)
 			{
 				Time.BeginFrame(a_deltaTime);
+				Input.s_down.UnionWith(Input.s_pressed);
+				Input.s_pressed.Clear();
 				MonoBehaviour.RunStarts();
 				MonoBehaviour.RunMessage("FixedUpdate");
 				MonoBehaviour.RunMessage("Update");
@@ -43,8 +45,17 @@ namespace UnityEngine
 					}
 				}
 				LoadLevels();
+				Input.s_down.Clear();
 				Time.EndFrame(a_deltaTime);
 			}
+		}
+
+		/// <summary>
+		/// The key of that name (a KeyCode's name, as cInput's key map holds it) is down and held in the next frame.
+		/// </summary>
+		public static void PressKey(string a_name)
+		{
+			Input.s_pressed.Add(a_name);
 		}
 
 		public static void RegisterResource(string a_path, Object a_asset)
@@ -81,6 +92,7 @@ namespace UnityEngine
 			s_levels.Clear();
 			s_levelLoads.Clear();
 			s_destroys.Clear();
+			Input.s_pressed.Clear();
 			s_loading = 0;
 			Time.Reset();
 			PlayerPrefs.DeleteAll();

@@ -1,4 +1,4 @@
-// Stand-in for NGUI (Tasharen's UI library): the UI event camera; keeps the selected object (telling it OnSelect), the generic event handler and the control scheme in use.
+// Stand-in for NGUI (Tasharen's UI library): the UI event camera; keeps the selected object (telling it OnSelect), the generic event handler and the control scheme in use, and sends the selected object OnKey for the cancel and arrow keys pressed.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -12,6 +12,7 @@ public class UICamera : MonoBehaviour
 	public static ControlScheme currentScheme = ControlScheme.Mouse;
 	private static GameObject s_selectedObject;
 	public static GameObject genericEventHandler;
+	private static readonly KeyCode[] s_keys = { KeyCode.Escape, KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.LeftArrow };
 
 	/// <summary>
 	/// Changing the selection tells the old object OnSelect(false) and the new one OnSelect(true).
@@ -34,6 +35,17 @@ public class UICamera : MonoBehaviour
 			if (value != null && value.activeInHierarchy)
 			{
 				value.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+	}
+
+	private void Update()
+	{
+		foreach (KeyCode key in s_keys)
+		{
+			if (s_selectedObject != null && Input.GetKeyDown(key))
+			{
+				s_selectedObject.SendMessage("OnKey", key, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}
