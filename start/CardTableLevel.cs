@@ -6,9 +6,10 @@ using UnityEngine;
 
 /// <summary>
 /// The first scene, card_table, built in code: the objects the scene holds and their serialized
-/// fields, with blank placeholders where the scene had art.
+/// fields, with blank placeholders where the scene had art. The cards and encounters a run deals,
+/// the menus, the inventory and the levels loaded by name are built in the other parts of this class.
 /// </summary>
-public static class CardTableLevel
+public static partial class CardTableLevel
 {
 	public const string LevelName = "card_table";
 
@@ -305,6 +306,17 @@ public static class CardTableLevel
 		Set(floater, "m_selectableGroup", floater.gameObject.AddComponent<UISelectableGroup>());
 		Set(table, "m_tokenFloater", floater);
 
+		BuildMenus(menuManager, uiManager);
+		BuildInventory(menuManager, uiManager);
+		BuildCombat(game, uiManager);
+		DeserializeRoots();
+	}
+
+	/// <summary>
+	/// What loading the scene does for every object built since s_roots was last cleared.
+	/// </summary>
+	private static void DeserializeRoots()
+	{
 		foreach (GameObject root in s_roots)
 		{
 			foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))

@@ -67,6 +67,7 @@ public static class Program
 		buildStamp.InitialiseStamp();
 		Host.RegisterResource(BuildStamp.resourceLocation, buildStamp);
 		Host.RegisterLevel(CardTableLevel.LevelName, CardTableLevel.Build);
+		CardTableLevel.RegisterLevels();
 		Application.LoadLevel(CardTableLevel.LevelName);
 
 		Host.RunFrames(1);
