@@ -7,7 +7,8 @@ using UnityEngine;
 /// <summary>
 /// The player's run stats, collection and equipment records. Gold, food and health changes pass
 /// through the Adjusted handlers, each given the previous handler's result, before they are
-/// applied; the Updated handlers then get the change that was applied.
+/// applied; the Updated handlers then get the change that was applied. A resumed run's saved
+/// values are restored as they are, with no handler run.
 /// </summary>
 public class Player : MonoBehaviour
 {
@@ -130,6 +131,10 @@ public class Player : MonoBehaviour
 		get { return m_gold; }
 		set
 		{
+			if (Restore(ref m_gold, value))
+			{
+				return;
+			}
 			int diff = Adjust(OnGoldAdjusted, value - m_gold);
 			m_gold += diff;
 			if (diff > 0)
@@ -148,6 +153,10 @@ public class Player : MonoBehaviour
 		get { return m_food; }
 		set
 		{
+			if (Restore(ref m_food, value))
+			{
+				return;
+			}
 			int diff = Adjust(OnFoodAdjusted, value - m_food);
 			m_food += diff;
 			if (diff > 0)
@@ -170,6 +179,10 @@ public class Player : MonoBehaviour
 		get { return m_health; }
 		set
 		{
+			if (Restore(ref m_health, value))
+			{
+				return;
+			}
 			float diff = value - m_health;
 			diff += Adjust(OnHealthAdjusted, (int)diff) - (int)diff;
 			float health = m_health;
@@ -381,6 +394,22 @@ public class Player : MonoBehaviour
 		{
 			ProfileManager.Instance.Save();
 		}
+	}
+
+	/// <summary>
+	/// ProfileManager.LoadProgress sets the saved stats after the modifier hand has applied its
+	/// modifiers, in one of the states that resume a saved run. A stat set in those states is the
+	/// saved value: it is taken as it is, with no Adjusted or Updated handler run.
+	/// </summary>
+	private static bool Restore<T>(ref T a_stat, T a_value)
+	{
+		GameState state = Game.Instance.ActiveGameState;
+		if (state is GameState_Init || state is GameState_AlphaSplash || state is GameState_AlphaEnd)
+		{
+			a_stat = a_value;
+			return true;
+		}
+		return false;
 	}
 
 	/// <summary>
