@@ -170,6 +170,7 @@ public class GameState_Level_In : GameState, ITransition
         if (!isShop)
         {
             yield return StartCoroutine(DealCardsIntoWorld());
+            yield return StartCoroutine(WaitForSeconds(UIManager.Instance.CombatHUD.Show()));
         }
 
         yield return StartCoroutine(SpawnEquipment(isShop, transitionedTypes));
