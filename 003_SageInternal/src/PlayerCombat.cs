@@ -93,7 +93,7 @@ public class PlayerCombat : MonoBehaviour
 	{
 		if (a_attack.Tier != null && a_attack.Tier == m_tiers[m_currentTier] && ++m_tierHits >= a_attack.Tier.HitCount)
 		{
-			m_currentTier = (m_currentTier + 1) % m_tiers.Length;
+			m_currentTier = Mathf.Min(m_currentTier + 1, m_tiers.Length - 1);
 			m_tierHits = 0;
 			m_attackIndex = 0;
 		}
