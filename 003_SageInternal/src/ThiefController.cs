@@ -47,8 +47,8 @@ public class ThiefController : AIController
 	}
 
 	/// <summary>
-	/// A killed thief drops its share of the stolen gold and food, and the stolen equipment if it
-	/// carries it.
+	/// A killed thief drops its share of the stolen gold and food; the one carrying the stolen
+	/// equipment drops the equipment alone.
 	/// </summary>
 	private void OnDestroyed(Destroyable a_destroyable, ICombatEffectContainer a_container)
 	{
@@ -57,12 +57,12 @@ public class ThiefController : AIController
 		CombatEncounter encounter = CombatEncounter.Instance;
 		Vector3 position = transform.position;
 
-		if (encounter.StolenGold > 0)
+		if (!m_carriesEquipment && encounter.StolenGold > 0)
 		{
 			LootManager.Instance.SpawnGold(position, encounter.StolenGold);
 		}
 
-		if (encounter.StolenFood > 0)
+		if (!m_carriesEquipment && encounter.StolenFood > 0)
 		{
 			LootManager.Instance.SpawnFood(position, encounter.StolenFood);
 		}
