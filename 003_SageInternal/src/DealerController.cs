@@ -13,7 +13,7 @@ public class DealerController : BossController
 
 	[SerializeField] private int m_maxMonsterSpawners = 3;
 
-	private int m_phase = 1;
+	private int m_phase;
 	private List<MonsterSpawner> m_monsterSpawners = new List<MonsterSpawner>();
 
 	public static DealerController Instance { get { return m_instance; } }

@@ -106,8 +106,8 @@ public class DealerDescriptor : MonoBehaviour
 
     public MonsterCard GetNextMonsterCardPrefab(int a_ignoreLast)
     {
-        // Phase must be 1 to 4; anything else throws NotSupportedException.
-        MonsterCard[] monsterCards = GetMonsterCards(DealerController.Instance.Phase);
+        // Phase must be 0 to 3 (card sets 1 to 4); anything else throws NotSupportedException.
+        MonsterCard[] monsterCards = GetMonsterCards(DealerController.Instance.Phase + 1);
 
         // Least recently used first, never-drawn cards leading; orderby is stable, so ties keep
         // Awake order.
