@@ -28,26 +28,14 @@ public static partial class CardTableLevel
 		CardTemplate template = Prefab<CardTemplate>("CardTemplate");
 		template.gameObject.AddComponent<ColliderProxy>();
 		Set(template, "m_effectSet", template.gameObject.AddComponent<EffectSet>());
-		Encounter defaultEncounter = EncounterPrefab("default_encounter", MapLayoutSlot.Category.Default);
-		Card courtCard = CardPrefab<SpecialEncounterCard>("court_card", template, EncounterPrefab("court_encounter", MapLayoutSlot.Category.Default));
-		Card[] initialCards = new Card[3];
-		for (int i = 0; i < initialCards.Length; ++i)
-		{
-			initialCards[i] = CardPrefab<EncounterCard>("encounter_card_" + (i + 1), template, defaultEncounter);
-		}
-		Card stairCard = CardPrefab<StairCard>("stair_card", template, EncounterPrefab("stair_encounter", MapLayoutSlot.Category.Stairs));
-		Card bossCard = CardPrefab<EncounterCard>("boss_card", template, EncounterPrefab("boss_encounter", MapLayoutSlot.Category.Boss));
-		Card shopCard = CardPrefab<EncounterCard>("shop_card", template, EncounterPrefab("shop_encounter", MapLayoutSlot.Category.Default));
-		CardSet deckChanges = Child<CardSet>("DeckChanges", courtCard.transform);
-		Set(deckChanges, "m_cards", new List<Card> { bossCard });
-		Set(courtCard, "m_deckChanges", deckChanges);
+		BuildCards(template);
 
 		Player player = Prefab<Player>("Player");
 		player.gameObject.AddComponent<DontDestroyOnLoad>();
 		CardSet initialCardSet = Child<CardSet>("InitialCardSet", player.transform);
-		Set(initialCardSet, "m_cards", new List<Card>(initialCards) { courtCard });
+		Set(initialCardSet, "m_cards", s_collection);
 		PlayerLevelSettings levelSettings = player.gameObject.AddComponent<PlayerLevelSettings>();
-		Set(levelSettings, "m_levelInfo", new[] { new PlayerLevelSettings.PlayerLevelInfo { EncounterCardCount = 3, MaxMapSize = 9 } });
+		Set(levelSettings, "m_levelInfo", new[] { new PlayerLevelSettings.PlayerLevelInfo { EncounterCardCount = 3, EquipmentCardCount = 3, MaxMapSize = 9 } });
 		Set(player, "m_initialCardSet", initialCardSet);
 		Set(player, "m_playerLevelSettings", levelSettings);
 		Set(player, "m_startingEquipment", new[] { Child<CardSet>("StartingEquipment", player.transform) });
@@ -199,11 +187,7 @@ public static partial class CardTableLevel
 		InputScreen inputScreen = Child<InputScreen>("InputScreen", uiManager.transform);
 		Selectable(inputScreen, "m_selectable", "ClickToContinue", inputScreen.transform);
 		Set(uiManager, "m_inputScreen", inputScreen);
-		UIDarken darken = Child<UIDarken>("Darken", uiManager.transform);
-		FadeUITexture fade = darken.gameObject.AddComponent<FadeUITexture>();
-		Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
-		Set(darken, "m_fade", fade);
-		Set(uiManager, "m_darken", darken);
+		Set(uiManager, "m_darken", Darken("Darken", uiManager.transform));
 		UIDeathPanel deathPanel = Child<UIDeathPanel>("DeathPanel", uiManager.transform);
 		Set(deathPanel, "m_selectableGroup", Selectable(deathPanel, "m_selectable", "ClickToContinue", deathPanel.transform));
 		Set(deathPanel, "m_tween", Child<UITween>("Tween", deathPanel.transform));
@@ -217,9 +201,6 @@ public static partial class CardTableLevel
 		Set(infoPanel, "m_tween", Child<UITween>("Tween", infoPanel.transform));
 		Set(comparePanel, "m_newPanel", infoPanel);
 		Set(uiManager, "m_comparePanelManager", comparePanel);
-		GameObject encounterEventPanel = Node("EncounterEventPanel", uiManager.transform);
-		encounterEventPanel.SetActive(false);
-		Set(uiManager, "m_encounterEventPanel", encounterEventPanel.AddComponent<UIEncounterEventPanel>());
 
 		MapLayoutSlot slot = (MapLayoutSlot)Container(typeof(MapLayoutSlot), "MapLayoutSlot", null);
 		Host.MarkPrefab(slot.gameObject);
@@ -241,11 +222,11 @@ public static partial class CardTableLevel
 		Set(mapObject, "m_playerCounterPrefab", playerCounter);
 		Set(mapObject, "m_pathfinder", mapObject.gameObject.AddComponent<SimplePathFinder>());
 		Set(mapObject, "m_layoutLocation", Node("LayoutLocation", mapObject.transform).transform);
-		Set(mapObject, "m_stairCardPrefab", stairCard);
-		Set(mapObject, "m_shopCardPrefabs", new[] { new Map.ShopCardDescriptor { Prefab = (EncounterCard)shopCard } });
+		Set(mapObject, "m_stairCardPrefab", s_stairCard);
+		Set(mapObject, "m_shopCardPrefabs", new[] { new Map.ShopCardDescriptor { Prefab = s_shopCard } });
 
 		CardManager cardManager = Root<CardManager>("CardManager");
-		Set(cardManager, "m_cards", new[] { courtCard, initialCards[0], initialCards[1], initialCards[2], stairCard, bossCard, shopCard });
+		Set(cardManager, "m_cards", s_cards.ToArray());
 		Set(cardManager, "m_cardFlightPaths", new[] { new CardManager.CardFlightPath { Name = "move_card_card_container" } });
 		Set(cardManager, "m_drawSpeed", AnimationCurve.Linear(0f, 0.1f, 1f, 0.1f));
 
@@ -268,7 +249,7 @@ public static partial class CardTableLevel
 		Set(zoom, "m_panelTween", Child<UITween>("PanelTween", zoom.transform));
 
 		CourtCardManager courtCardManager = Root<CourtCardManager>("CourtCardManager");
-		Set(courtCardManager, "m_courtCardPrefabs", new[] { courtCard });
+		Set(courtCardManager, "m_courtCardPrefabs", new[] { s_courtCard });
 		CabinetContainer cabinet = (CabinetContainer)Container(typeof(CabinetContainer), "CourtCabinet", courtCardManager.transform);
 		Set(courtCardManager, "m_courtCardContainers", new[] { cabinet });
 		Set(game.GetComponentInChildren<GameState_Cabinet>(), "m_cabinetSelectableGroup", Group(courtCardManager.gameObject, cabinet.gameObject.AddComponent<UISelectableItem>()));
@@ -306,6 +287,7 @@ public static partial class CardTableLevel
 		Set(floater, "m_selectableGroup", floater.gameObject.AddComponent<UISelectableGroup>());
 		Set(table, "m_tokenFloater", floater);
 
+		BuildEncounterUI(uiManager, cardManager, deckManager, template);
 		BuildMenus(menuManager, uiManager);
 		BuildInventory(menuManager, uiManager);
 		BuildCombat(game, uiManager);
@@ -397,6 +379,7 @@ public static partial class CardTableLevel
 	private static Card CardPrefab<T>(string a_id, CardTemplate a_template) where T : Card
 	{
 		T card = Prefab<T>(a_id);
+		s_cards.Add(card);
 		card.gameObject.AddComponent<MotionController>();
 		Set(card, "m_cardData", new CardData(a_id));
 		Set(card, "m_title", a_id);
@@ -425,6 +408,15 @@ public static partial class CardTableLevel
 		UISelectableItem item = Child<UISelectableItem>(a_name, a_parent);
 		Set(a_owner, a_field, item);
 		return Group(a_owner.gameObject, item);
+	}
+
+	private static UIDarken Darken(string a_name, Transform a_parent)
+	{
+		UIDarken darken = Child<UIDarken>(a_name, a_parent);
+		FadeUITexture fade = darken.gameObject.AddComponent<FadeUITexture>();
+		Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
+		Set(darken, "m_fade", fade);
+		return darken;
 	}
 
 	private static void Labels(Component a_owner, params string[] a_fields)

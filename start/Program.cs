@@ -100,7 +100,7 @@ public static class Program
 		if (words[0] == "click")
 		{
 			List<UISelectable> items = Clickable();
-			UISelectable item = int.TryParse(argument, out count) && count >= 1 && count <= items.Count ? items[count - 1] : items.Find(a_item => a_item.name == argument);
+			UISelectable item = int.TryParse(argument, out count) && count >= 1 && count <= items.Count ? items[count - 1] : items.Find(a_item => a_item.name == argument || Caption(a_item) == argument);
 			if (item == null)
 			{
 				s_log.WriteLine("no item to click: " + argument);
@@ -133,36 +133,35 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The items a click reaches now: those of the group that each selection no higher one covers
-	/// offers, active, selectable, clickable and with something that answers the click.
+	/// The items a click reaches now: active items of the groups (or of groups within them) that
+	/// the selections no higher one covers offer, selectable, clickable and with something that
+	/// answers the click.
 	/// </summary>
 	public static List<UISelectable> Clickable()
 	{
-		List<UISelectable> items = new List<UISelectable>();
+		List<UISelectableGroup> groups = new List<UISelectableGroup>();
 		foreach (UISelection.Category category in Enum.GetValues(typeof(UISelection.Category)))
 		{
 			UISelection selection = UISelectionManager.GetSelection(category);
 			if (selection != null && selection.IsValid && selection.SelectableGroup != null)
 			{
-				Offered(selection.SelectableGroup, items);
+				groups.Add(selection.SelectableGroup);
+			}
+		}
+		List<UISelectable> items = new List<UISelectable>();
+		foreach (UISelectable item in UnityEngine.Object.FindObjectsOfType<UISelectable>())
+		{
+			UISelectable group = item.Group;
+			while (group != null && !groups.Contains(group as UISelectableGroup))
+			{
+				group = group.Group;
+			}
+			if (group != null && !(item is UISelectableGroup) && item.IsValid && item.IsSelectable && item.IsClickable && Answers(item))
+			{
+				items.Add(item);
 			}
 		}
 		return items;
-	}
-
-	private static void Offered(UISelectableGroup a_group, List<UISelectable> a_items)
-	{
-		foreach (UISelectable item in a_group.Selectables)
-		{
-			if (item is UISelectableGroup)
-			{
-				Offered((UISelectableGroup)item, a_items);
-			}
-			else if (item != null && item.gameObject.activeInHierarchy && item.IsValid && item.IsSelectable && item.IsClickable && Answers(item) && !a_items.Contains(item))
-			{
-				a_items.Add(item);
-			}
-		}
 	}
 
 	private static bool Answers(UISelectable a_item)
@@ -182,7 +181,8 @@ public static class Program
 	}
 
 	/// <summary>
-	/// Runs frames until, for a second, nothing moves and the clickable items stay the same.
+	/// Runs frames until, for a second, no card moves, no camera blends, nothing waits for time to
+	/// pass and the clickable items stay the same.
 	/// </summary>
 	public static void Settle()
 	{
@@ -191,10 +191,10 @@ public static class Program
 		RunUntil(() =>
 		{
 			string items = string.Join(",", Clickable().ConvertAll(a_item => a_item.GetInstanceID().ToString()));
-			bool moving = Array.Exists(UnityEngine.Object.FindObjectsOfType<MotionController>(), a_motion => a_motion.IsMoving);
-			still = items == last && !moving ? still + 1 : 0;
+			bool moving = Array.Exists(UnityEngine.Object.FindObjectsOfType<MotionController>(), a_motion => a_motion.IsMoving) || (CardCamera.Instance != null && CardCamera.Instance.IsActiveCameraBlending);
+			still = items == last && !moving && !Host.Waiting ? still + 1 : 0;
 			last = items;
-			return still >= s_settleFrames && items.Length > 0;
+			return still >= s_settleFrames;
 		});
 	}
 
@@ -204,8 +204,24 @@ public static class Program
 		s_log.WriteLine(items.Count == 0 ? "nothing to click" : "to click:");
 		for (int i = 0; i < items.Count; ++i)
 		{
-			s_log.WriteLine("  " + (i + 1) + " " + items[i].name);
+			string caption = Caption(items[i]);
+			s_log.WriteLine("  " + (i + 1) + " " + items[i].name + (caption.Length > 0 && caption != items[i].name ? " (" + caption + ")" : ""));
 		}
+	}
+
+	/// <summary>
+	/// The text an item shows: that of its first label with any.
+	/// </summary>
+	private static string Caption(UISelectable a_item)
+	{
+		foreach (UILabel label in a_item.GetComponentsInChildren<UILabel>())
+		{
+			if (!string.IsNullOrEmpty(label.text))
+			{
+				return label.text;
+			}
+		}
+		return "";
 	}
 
 	private static bool RunUntil(Func<bool> a_done)

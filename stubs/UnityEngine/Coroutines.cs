@@ -126,6 +126,11 @@ namespace UnityEngine
 			return coroutine != null ? coroutine.m_done : operation != null ? operation.isDone : Time.time >= m_waitTime;
 		}
 
+		internal static bool Waiting()
+		{
+			return s_all.Exists(a_coroutine => !a_coroutine.m_stopped && a_coroutine.m_wait is WaitForSeconds);
+		}
+
 		internal static void Run(bool a_endOfFrame)
 		{
 			int pass = ++s_pass;

@@ -58,6 +58,11 @@ namespace UnityEngine
 			Input.s_pressed.Add(a_name);
 		}
 
+		/// <summary>
+		/// Whether a coroutine waits for time to pass (WaitForSeconds).
+		/// </summary>
+		public static bool Waiting { get { return Coroutine.Waiting(); } }
+
 		public static void RegisterResource(string a_path, Object a_asset)
 		{
 			Resources.s_assets[a_path] = a_asset;

@@ -1,0 +1,231 @@
+using System.Collections.Generic;
+using Domain.Model.Data;
+using UnityEngine;
+
+public static partial class CardTableLevel
+{
+	public const string ShopLevelName = "shop_level";
+	public const string CombatLevelName = "combat_level";
+	public const string MonsterSpawnerPath = "Spawners/monster";
+	public const string CourtSpawnerPath = "Spawners/court";
+
+	private static readonly List<Card> s_cards = new List<Card>();
+	private static readonly List<Card> s_collection = new List<Card>();
+	private static SpecialEncounterCard s_courtCard;
+	private static Card[] s_initialCards;
+	private static StairCard s_stairCard;
+	private static EncounterCard s_shopCard;
+	private static UpgradeCard s_upgradeCard;
+
+	/// <summary>
+	/// The cards a run deals and the encounters behind them: three encounter cards at a crossroads
+	/// whose choices lead to each of the encounter's jobs, the stairs, the court card and the boss
+	/// card its deck changes bring, and the loot, gear, blessing and monster cards the choices draw.
+	/// </summary>
+	private static void BuildCards(CardTemplate a_template)
+	{
+		s_cards.Clear();
+		s_collection.Clear();
+		FortuneCard food = CardPrefab<FortuneCard>("food_card", a_template, 2);
+		Set(food, "m_type", FortuneCard.FortuneType.Supply);
+		food.EventResults = new List<EncounterEventResult> { StatResult(food.transform, PlayerStatEventResult.PlayerResourceEnum.Food, PlayerStatMetaModifier.PlayerStatEnum.Food, 2f) };
+		MonsterCard monster = CardPrefab<MonsterCard>("monster_card", a_template, 1);
+		Set(monster, "m_aiSpawnerPath", MonsterSpawnerPath);
+		EquipmentCard sword = EquipmentCardPrefab("sword_card", "sword", a_template);
+		EquipmentCard axe = EquipmentCardPrefab("axe_card", "axe", a_template);
+		EquipmentCard mace = EquipmentCardPrefab("mace_card", "mace", a_template);
+		ModifierCard blessing = CardPrefab<ModifierCard>("blessing_card", a_template, 0);
+		blessing.Type = ModifierCard.ModifierType.Blessing;
+		blessing.ModiferPrefab = Prefab<Modifier>("blessing_modifier");
+		GoldMetaModifier doubleGold = Child<GoldMetaModifier>("DoubleGold", blessing.transform);
+		Set(doubleGold, "m_multiplier", 2f);
+		blessing.MetaModifiers = new List<MetaModifier> { doubleGold };
+
+		Encounter crossroads = EncounterPrefab("crossroads_encounter", MapLayoutSlot.Category.Default);
+		EncounterEvent start = StartingEvent(crossroads, "ENCOUNTER_CROSSROADS");
+		PlayerStatEventResult forageGold = StatResult(start.transform, PlayerStatEventResult.PlayerResourceEnum.Gold, PlayerStatMetaModifier.PlayerStatEnum.Gold, 3f);
+		forageGold.WinTokens = true;
+		AddChoice(start, "Forage", forageGold,
+			StatResult(start.transform, PlayerStatEventResult.PlayerResourceEnum.Food, PlayerStatMetaModifier.PlayerStatEnum.Food, 2f),
+			StatResult(start.transform, PlayerStatEventResult.PlayerResourceEnum.Health, PlayerStatMetaModifier.PlayerStatEnum.Health, -1f));
+		Choice gamble = AddChoice(start, "Gamble", StatResult(start.transform, PlayerStatEventResult.PlayerResourceEnum.Gold, PlayerStatMetaModifier.PlayerStatEnum.Gold, 10f));
+		gamble.SuccessResult.CardCount = 2;
+		gamble.FailureResult.CardCount = 1;
+		gamble.FailureResult.ResultText = "Gamble lost";
+		gamble.FailureResult.EncounterEventResults.Add(StatResult(start.transform, PlayerStatEventResult.PlayerResourceEnum.Gold, PlayerStatMetaModifier.PlayerStatEnum.Gold, -1f));
+		ChooseCardEventResult choose = Child<ChooseCardEventResult>("ChooseCard", start.transform);
+		choose.CardType = CardType.Equipment;
+		choose.NumCards = 3;
+		choose.RequiredCards = 1;
+		AddChoice(start, "Search", choose);
+		AddChoice(start, "Arm", Draw(start.transform, sword, axe));
+		AddChoice(start, "Pray", Draw(start.transform, blessing));
+		ShopEventResult shop = Child<ShopEventResult>("Shop", start.transform);
+		Set(shop, "m_scene", SceneOf(shop.transform, ShopLevelName));
+		shop.Stock = new List<Shop.Stock> { Shop.Stock.BuyFood, Shop.Stock.SellItems };
+		shop.BuyFood = new List<Card> { food };
+		AddChoice(start, "Trade", shop);
+		CombatEventResult fight = Child<CombatEventResult>("Combat", start.transform);
+		fight.Scene = SceneOf(fight.transform, CombatLevelName);
+		AddChoice(start, "Fight", Draw(start.transform, monster), fight);
+		AddChoice(start, "Leave", Child<AlphaCompleteEventResult>("AlphaComplete", start.transform));
+		Token crossroadsToken = TokenPrefab("crossroads_token", monster);
+
+		s_initialCards = new Card[3];
+		for (int i = 0; i < s_initialCards.Length; ++i)
+		{
+			s_initialCards[i] = CardPrefab<EncounterCard>("encounter_card_" + (i + 1), a_template, crossroads);
+			Set(s_initialCards[i], "m_tokenPrefabs", new[] { crossroadsToken });
+		}
+
+		s_courtCard = (SpecialEncounterCard)CardPrefab<SpecialEncounterCard>("court_card", a_template, EncounterPrefab("court_encounter", MapLayoutSlot.Category.Default));
+		Set(s_courtCard, "m_aiSpawnerPath", CourtSpawnerPath);
+		Set(s_courtCard, "m_tokenPrefabs", new[] { TokenPrefab("court_token", mace) });
+		Set(s_courtCard, "m_tokenDifficulty", 1);
+		Encounter bossEncounter = EncounterPrefab("boss_encounter", MapLayoutSlot.Category.Boss);
+		EncounterEvent bossEvent = StartingEvent(bossEncounter, "ENCOUNTER_COURT");
+		CombatEventResult bossFight = Child<CombatEventResult>("Combat", bossEvent.transform);
+		bossFight.Scene = SceneOf(bossFight.transform, CombatLevelName);
+		AddChoice(bossEvent, "Face", Draw(bossEvent.transform, s_courtCard), bossFight, Child<CourtCardEventResult>("CourtCard", bossEvent.transform));
+		Card bossCard = CardPrefab<EncounterCard>("boss_card", a_template, bossEncounter);
+		CardSet deckChanges = Child<CardSet>("DeckChanges", s_courtCard.transform);
+		Set(deckChanges, "m_cards", new List<Card> { bossCard });
+		Set(s_courtCard, "m_deckChanges", deckChanges);
+
+		s_stairCard = (StairCard)CardPrefab<StairCard>("stair_card", a_template, EncounterPrefab("stair_encounter", MapLayoutSlot.Category.Stairs));
+		s_shopCard = (EncounterCard)CardPrefab<EncounterCard>("shop_card", a_template, EncounterPrefab("shop_encounter", MapLayoutSlot.Category.Default));
+		s_collection.AddRange(s_initialCards);
+		s_collection.Add(s_courtCard);
+		s_collection.AddRange(new Card[] { sword, axe, mace });
+		s_upgradeCard = (UpgradeCard)CardPrefab<UpgradeCard>("upgrade_card", a_template);
+		Set(s_upgradeCard, "m_upgrades", new Upgrade[0]);
+	}
+
+	private static T CardPrefab<T>(string a_id, CardTemplate a_template, int a_value) where T : Card
+	{
+		T card = (T)CardPrefab<T>(a_id, a_template);
+		Set(card, "m_value", a_value);
+		return card;
+	}
+
+	private static EquipmentCard EquipmentCardPrefab(string a_id, string a_equipment, CardTemplate a_template)
+	{
+		Weapon weapon = Prefab<Weapon>(a_equipment);
+		Set(weapon, "m_type", WeaponType.OneHandedSword);
+		Host.RegisterResource("Equipment/" + a_equipment, weapon);
+		EquipmentCard card = CardPrefab<EquipmentCard>(a_id, a_template, 5);
+		card.EquipmentRef = new EquipmentCard.CachedEquipmentReference { m_equipmentPrefabPath = "Equipment/" + a_equipment };
+		card.EquipmentRef.CacheData(weapon);
+		return card;
+	}
+
+	private static Token TokenPrefab(string a_id, params Card[] a_cardsToAdd)
+	{
+		Token token = Prefab<Token>(a_id);
+		token.gameObject.AddComponent<UISelectableItem>();
+		Set(token, "m_id", a_id);
+		Set(token, "m_effectSet", token.gameObject.AddComponent<EffectSet>());
+		CardSet cardSet = Child<CardSet>("CardsToAdd", token.transform);
+		Set(cardSet, "m_cards", new List<Card>(a_cardsToAdd));
+		Set(token, "m_cardSetToAdd", cardSet);
+		return token;
+	}
+
+	private static EncounterEvent StartingEvent(Encounter a_encounter, string a_text)
+	{
+		EncounterEvent start = Child<EncounterEvent>("Start", a_encounter.transform);
+		start.Text = a_text;
+		a_encounter.Id = a_encounter.name;
+		a_encounter.StartingEvent = start;
+		a_encounter.ChildEvents.Add(start);
+		return start;
+	}
+
+	private static Choice AddChoice(EncounterEvent a_event, string a_text, params EncounterEventResult[] a_results)
+	{
+		Choice choice = Child<Choice>(a_text, a_event.transform);
+		choice.ChoiceText = a_text;
+		choice.SuccessResult.ResultText = a_text + " done";
+		choice.SuccessResult.EncounterEventResults.AddRange(a_results);
+		a_event.Choices.Add(choice);
+		return choice;
+	}
+
+	private static PlayerStatEventResult StatResult(Transform a_parent, PlayerStatEventResult.PlayerResourceEnum a_resource, PlayerStatMetaModifier.PlayerStatEnum a_stat, float a_value)
+	{
+		PlayerStatEventResult result = Child<PlayerStatEventResult>(a_resource + "Result", a_parent);
+		result.PlayerResource = a_resource;
+		result.Operator = PlayerStatEventResult.OperatorEnum.Add;
+		result.Variable1 = new Player.Variable { playerStat = a_stat };
+		result.Variable2 = new Player.Variable { value = a_value };
+		return result;
+	}
+
+	private static DrawSpecificCardEventResult Draw(Transform a_parent, params Card[] a_cards)
+	{
+		DrawSpecificCardEventResult result = Child<DrawSpecificCardEventResult>("Draw", a_parent);
+		Set(result, "m_cardPrefabs", a_cards);
+		return result;
+	}
+
+	private static Scene SceneOf(Transform a_parent, string a_sceneName)
+	{
+		Scene scene = Child<Scene>("Scene", a_parent);
+		Set(scene, "m_sceneName", a_sceneName);
+		return scene;
+	}
+
+	/// <summary>
+	/// The encounter event panel with its choice buttons, the card-choice caption and darken strip,
+	/// and the chance cards a choice with odds deals.
+	/// </summary>
+	private static void BuildEncounterUI(UIManager a_uiManager, CardManager a_cardManager, DeckManager a_deckManager, CardTemplate a_template)
+	{
+		// The panel wakes after its buttons, so the click action it gives the continue button stays.
+		Transform buttons = Node("EncounterEventButtons", a_uiManager.transform).transform;
+		UIChoiceButton defaultButton = ChoiceButton("DefaultChoice", buttons);
+		defaultButton.Selectable.enabled = false;
+		UIChoiceButton continueButton = ChoiceButton("Continue", buttons);
+		GameObject panelObject = Node("EncounterEventPanel", a_uiManager.transform);
+		UIEncounterEventPanel panel = panelObject.AddComponent<UIEncounterEventPanel>();
+		panelObject.AddComponent<TweenPosition>();
+		Labels(panel, "m_encounterEventText", "m_instructionsText");
+		UIChoiceButton choiceButton = ChoiceButton("ChoiceButton", null);
+		Host.MarkPrefab(choiceButton.gameObject);
+		Set(panel, "m_choiceButtonPrefab", choiceButton);
+		Group(panelObject, defaultButton.Selectable).Selectables.Add(continueButton.Selectable);
+		Set(panel, "m_defaultChoiceButton", defaultButton);
+		Set(panel, "m_continueButton", continueButton);
+		Set(panel, "m_choicesTransform", Node("Choices", panel.transform).transform);
+		Set(panel, "m_selectedChoiceTransform", Node("Selected", panel.transform).transform);
+		Set(panel, "m_chanceDisplay", Child<UIChanceDisplay>("Chances", panel.transform));
+		Set(panel, "m_effectSet", Child<EffectSet>("Effects", panel.transform));
+		Set(panel, "m_model", Child<Model>("Model", panel.transform));
+		Set(a_uiManager, "m_encounterEventPanel", panel);
+
+		UICardChoice cardChoice = Child<UICardChoice>("CardChoice", a_uiManager.transform);
+		Set(cardChoice, "m_tween", Child<UITween>("Tween", cardChoice.transform));
+		Labels(cardChoice, "m_text");
+		Set(a_uiManager, "m_cardChoiceUI", cardChoice);
+		Set(a_uiManager, "m_darkenStrip", Darken("DarkenStrip", a_uiManager.transform));
+		foreach (ChanceType type in new[] { ChanceType.Success, ChanceType.HugeSuccess, ChanceType.Failure, ChanceType.HugeFailure })
+		{
+			ChanceCard card = (ChanceCard)CardPrefab<ChanceCard>(type + "Card", a_template);
+			Set(card, "m_chanceType", type);
+			Set(a_cardManager, "m_" + char.ToLower(type.ToString()[0]) + type.ToString().Substring(1) + "Card", card);
+		}
+		CardChoiceContainer choiceContainer = a_deckManager.CardChoiceContainer;
+		Set(choiceContainer, "m_shuffleLayoutPrefab", choiceContainer.LayoutPrefab);
+	}
+
+	private static UIChoiceButton ChoiceButton(string a_name, Transform a_parent)
+	{
+		GameObject gameObject = Node(a_name, a_parent);
+		UIChoiceButton button = gameObject.AddComponent<UIChoiceButton>();
+		Set(button, "m_selectable", gameObject.AddComponent<UISelectableItem>());
+		Labels(button, "m_choiceText", "m_letterText");
+		Set(button, "m_leftArrow", Child<UISprite>("Left", button.transform));
+		Set(button, "m_rightArrow", Child<UISprite>("Right", button.transform));
+		return button;
+	}
+}
