@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class Behaviour : Component
 	{
-		private bool m_enabled = true;
+		[SerializeField] private bool m_enabled = true;
 
 		public bool enabled
 		{

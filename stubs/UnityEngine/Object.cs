@@ -188,15 +188,47 @@ namespace UnityEngine
 				}
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!typeof(Delegate).IsAssignableFrom(field.FieldType))
+					if (IsSerialized(field))
 					{
-						field.SetValue(a_target, Remap(field.GetValue(a_source), a_clones));
+						field.SetValue(a_target, Remap(field.GetValue(a_source), field.GetValue(a_target), a_clones));
 					}
 				}
 			}
 		}
 
-		private static object Remap(object a_value, Dictionary<object, object> a_clones)
+		/// <summary>
+		/// Unity copies only the fields it serializes: public or [SerializeField], not [NonSerialized] or readonly, of a
+		/// type it can serialize. Every other field of a clone keeps what its constructor gave it.
+		/// </summary>
+		private static bool IsSerialized(FieldInfo a_field)
+		{
+			return (a_field.IsPublic || a_field.IsDefined(typeof(SerializeField), false)) && !a_field.IsDefined(typeof(NonSerializedAttribute), false) && !a_field.IsInitOnly && IsSerializable(a_field.FieldType, true);
+		}
+
+		/// <summary>
+		/// Primitives, enums, strings, engine objects, the engine's structs, [Serializable] classes and structs of the
+		/// game (not abstract or generic), and one-dimensional arrays and lists of them. Not dictionaries, queues,
+		/// delegates, interfaces or object.
+		/// </summary>
+		private static bool IsSerializable(Type a_type, bool a_collection)
+		{
+			Type element = a_type.IsArray && a_type.GetArrayRank() == 1 ? a_type.GetElementType() : a_type.IsGenericType && a_type.GetGenericTypeDefinition() == typeof(List<>) ? a_type.GetGenericArguments()[0] : null;
+			if (element != null)
+			{
+				return a_collection && IsSerializable(element, false);
+			}
+			if (a_type.IsPrimitive || a_type.IsEnum || a_type == typeof(string) || typeof(Object).IsAssignableFrom(a_type) || a_type.IsValueType && a_type.Namespace == "UnityEngine")
+			{
+				return true;
+			}
+			return a_type.IsDefined(typeof(SerializableAttribute), false) && !a_type.IsAbstract && !a_type.IsGenericType && !a_type.IsArray && (a_type.Namespace == null || !a_type.Namespace.StartsWith("System"));
+		}
+
+		/// <summary>
+		/// A clone's value for a_value; a serialized object goes into a_existing, the one the clone's constructor
+		/// made, where there is one of its type.
+		/// </summary>
+		private static object Remap(object a_value, object a_existing, Dictionary<object, object> a_clones)
 		{
 			if (a_value == null || a_value is string || a_value.GetType().IsValueType)
 			{
@@ -219,7 +251,7 @@ namespace UnityEngine
 				a_clones[a_value] = copy;
 				for (int i = 0; i < array.Length; ++i)
 				{
-					copy.SetValue(Remap(array.GetValue(i), a_clones), i);
+					copy.SetValue(Remap(array.GetValue(i), null, a_clones), i);
 				}
 				return copy;
 			}
@@ -229,13 +261,14 @@ namespace UnityEngine
 				a_clones[a_value] = copy;
 				foreach (object item in (IList)a_value)
 				{
-					copy.Add(Remap(item, a_clones));
+					copy.Add(Remap(item, null, a_clones));
 				}
 				return copy;
 			}
-			if (type.IsDefined(typeof(SerializableAttribute), false) && (type.Namespace == null || !type.Namespace.StartsWith("System")))
+			if (IsSerializable(type, false))
 			{
-				object copy = RuntimeHelpers.GetUninitializedObject(type);
+				ConstructorInfo constructor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+				object copy = a_existing != null && a_existing != a_value && a_existing.GetType() == type ? a_existing : constructor != null ? constructor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(type);
 				a_clones[a_value] = copy;
 				CopyFields(a_value, copy, a_clones);
 				return copy;

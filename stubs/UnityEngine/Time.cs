@@ -11,6 +11,11 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
 
+		/// <summary>
+		/// The real time between this frame and the last (0 in the first), which NGUI's RealTime gives.
+		/// </summary>
+		internal static float realDeltaTime { get; private set; }
+
 		public static float timeScale
 		{
 			get { return s_timeScale; }
@@ -27,6 +32,7 @@ namespace UnityEngine
 		{
 			time += deltaTime;
 			realtimeSinceStartup += a_step;
+			realDeltaTime = a_step;
 		}
 
 		internal static void Reset()
@@ -35,6 +41,7 @@ namespace UnityEngine
 			time = 0f;
 			deltaTime = 0f;
 			realtimeSinceStartup = 0f;
+			realDeltaTime = 0f;
 			frameCount = 0;
 		}
 	}

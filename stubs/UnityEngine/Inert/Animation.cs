@@ -6,11 +6,11 @@ namespace UnityEngine
 {
 	public class Animation : Behaviour, IEnumerable
 	{
-		private List<AnimationState> m_states = new List<AnimationState>();
-		private AnimationClip m_clip;
-		private WrapMode m_wrapMode = WrapMode.Default;
-		private bool m_playAutomatically = true;
-		private bool m_animatePhysics;
+		[SerializeField] private List<AnimationState> m_states = new List<AnimationState>();
+		[SerializeField] private AnimationClip m_clip;
+		[SerializeField] private WrapMode m_wrapMode = WrapMode.Default;
+		[SerializeField] private bool m_playAutomatically = true;
+		[SerializeField] private bool m_animatePhysics;
 
 		public AnimationClip clip { get { return m_clip; } set { m_clip = value; } }
 		public WrapMode wrapMode { get { return m_wrapMode; } set { m_wrapMode = value; } }

@@ -7,7 +7,7 @@ namespace UnityEngine
 	[Serializable]
 	public class AnimationState
 	{
-		private AnimationClip m_clip;
+		[SerializeField] private AnimationClip m_clip;
 		private bool m_enabled;
 		private float m_weight;
 		private float m_time;
@@ -17,6 +17,10 @@ namespace UnityEngine
 		private WrapMode m_wrapMode = WrapMode.Default;
 		private AnimationBlendMode m_blendMode = AnimationBlendMode.Blend;
 		private List<Transform> m_mixingTransforms = new List<Transform>();
+
+		private AnimationState()
+		{
+		}
 
 		internal AnimationState(AnimationClip a_clip)
 		{

@@ -5,9 +5,9 @@ namespace UnityEngine
 {
 	public class AudioSource : Behaviour
 	{
-		private AudioClip m_clip;
-		private float m_volume = 1f;
-		private float m_pitch = 1f;
+		[SerializeField] private AudioClip m_clip;
+		[SerializeField] private float m_volume = 1f;
+		[SerializeField] private float m_pitch = 1f;
 		private float m_time;
 
 		public AudioClip clip { get { return m_clip; } set { m_clip = value; } }

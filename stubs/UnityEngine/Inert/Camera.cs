@@ -3,13 +3,13 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		private Rect m_pixelRect = new Rect(0f, 0f, Screen.width, Screen.height);
-		private CameraClearFlags m_clearFlags = CameraClearFlags.Skybox;
-		private RenderingPath m_renderingPath = RenderingPath.UsePlayerSettings;
-		private RenderTexture m_targetTexture;
-		private float m_nearClipPlane = 0.3f;
-		private float m_fieldOfView = 60f;
-		private int m_cullingMask = -1;
+		[SerializeField] private Rect m_pixelRect = new Rect(0f, 0f, Screen.width, Screen.height);
+		[SerializeField] private CameraClearFlags m_clearFlags = CameraClearFlags.Skybox;
+		[SerializeField] private RenderingPath m_renderingPath = RenderingPath.UsePlayerSettings;
+		[SerializeField] private RenderTexture m_targetTexture;
+		[SerializeField] private float m_nearClipPlane = 0.3f;
+		[SerializeField] private float m_fieldOfView = 60f;
+		[SerializeField] private int m_cullingMask = -1;
 
 		public Rect pixelRect { get { return m_pixelRect; } set { m_pixelRect = value; } }
 		public CameraClearFlags clearFlags { get { return m_clearFlags; } set { m_clearFlags = value; } }

@@ -3,10 +3,10 @@ namespace UnityEngine
 {
 	public class CapsuleCollider : Collider
 	{
-		private Vector3 m_center;
-		private float m_radius = 0.5f;
-		private float m_height = 2f;
-		private int m_direction = 1;
+		[SerializeField] private Vector3 m_center;
+		[SerializeField] private float m_radius = 0.5f;
+		[SerializeField] private float m_height = 2f;
+		[SerializeField] private int m_direction = 1;
 
 		public Vector3 center { get { return m_center; } set { m_center = value; } }
 		public float radius { get { return m_radius; } set { m_radius = value; } }

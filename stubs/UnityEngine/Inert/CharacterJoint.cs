@@ -3,14 +3,14 @@ namespace UnityEngine
 {
 	public class CharacterJoint : Joint
 	{
-		private SoftJointLimit m_lowTwistLimit;
-		private SoftJointLimit m_highTwistLimit;
-		private SoftJointLimit m_swing1Limit;
-		private SoftJointLimit m_swing2Limit;
-		private JointDrive m_rotationDrive;
-		private Vector3 m_swingAxis = Vector3.up;
-		private Vector3 m_targetAngularVelocity;
-		private Quaternion m_targetRotation = Quaternion.identity;
+		[SerializeField] private SoftJointLimit m_lowTwistLimit;
+		[SerializeField] private SoftJointLimit m_highTwistLimit;
+		[SerializeField] private SoftJointLimit m_swing1Limit;
+		[SerializeField] private SoftJointLimit m_swing2Limit;
+		[SerializeField] private JointDrive m_rotationDrive;
+		[SerializeField] private Vector3 m_swingAxis = Vector3.up;
+		[SerializeField] private Vector3 m_targetAngularVelocity;
+		[SerializeField] private Quaternion m_targetRotation = Quaternion.identity;
 
 		public SoftJointLimit lowTwistLimit { get { return m_lowTwistLimit; } set { m_lowTwistLimit = value; } }
 		public SoftJointLimit highTwistLimit { get { return m_highTwistLimit; } set { m_highTwistLimit = value; } }

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class Cloth : Component
 	{
-		private bool m_enabled = true;
+		[SerializeField] private bool m_enabled = true;
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 	}

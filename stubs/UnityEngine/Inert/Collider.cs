@@ -3,9 +3,9 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		private bool m_enabled = true;
-		private bool m_isTrigger;
-		private PhysicMaterial m_material;
+		[SerializeField] private bool m_enabled = true;
+		[SerializeField] private bool m_isTrigger;
+		[SerializeField] private PhysicMaterial m_material;
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public bool isTrigger { get { return m_isTrigger; } set { m_isTrigger = value; } }

@@ -5,8 +5,8 @@ namespace UnityEngine
 {
 	public class InteractiveCloth : Cloth
 	{
-		private Mesh m_mesh;
-		private List<Collider> m_attachedColliders = new List<Collider>();
+		[SerializeField] private Mesh m_mesh;
+		[SerializeField] private List<Collider> m_attachedColliders = new List<Collider>();
 
 		public Mesh mesh { get { return m_mesh; } set { m_mesh = value; } }
 

@@ -3,11 +3,11 @@ namespace UnityEngine
 {
 	public class Joint : Component
 	{
-		private Rigidbody m_connectedBody;
-		private Vector3 m_anchor;
-		private Vector3 m_axis = Vector3.right;
-		private float m_breakForce = float.PositiveInfinity;
-		private float m_breakTorque = float.PositiveInfinity;
+		[SerializeField] private Rigidbody m_connectedBody;
+		[SerializeField] private Vector3 m_anchor;
+		[SerializeField] private Vector3 m_axis = Vector3.right;
+		[SerializeField] private float m_breakForce = float.PositiveInfinity;
+		[SerializeField] private float m_breakTorque = float.PositiveInfinity;
 
 		public Rigidbody connectedBody { get { return m_connectedBody; } set { m_connectedBody = value; } }
 		public Vector3 anchor { get { return m_anchor; } set { m_anchor = value; } }

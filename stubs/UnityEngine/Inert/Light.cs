@@ -3,9 +3,9 @@ namespace UnityEngine
 {
 	public class Light : Behaviour
 	{
-		private float m_intensity = 1f;
-		private float m_shadowStrength = 1f;
-		private Color m_color = Color.white;
+		[SerializeField] private float m_intensity = 1f;
+		[SerializeField] private float m_shadowStrength = 1f;
+		[SerializeField] private Color m_color = Color.white;
 
 		public float intensity { get { return m_intensity; } set { m_intensity = value; } }
 		public float shadowStrength { get { return m_shadowStrength; } set { m_shadowStrength = value; } }

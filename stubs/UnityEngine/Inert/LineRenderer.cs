@@ -3,10 +3,10 @@ namespace UnityEngine
 {
 	public class LineRenderer : Renderer
 	{
-		private Vector3[] m_positions = new Vector3[2];
-		private Color m_startColor = Color.white;
-		private Color m_endColor = Color.white;
-		private bool m_useWorldSpace = true;
+		[SerializeField] private Vector3[] m_positions = new Vector3[2];
+		[SerializeField] private Color m_startColor = Color.white;
+		[SerializeField] private Color m_endColor = Color.white;
+		[SerializeField] private bool m_useWorldSpace = true;
 
 		public bool useWorldSpace { get { return m_useWorldSpace; } set { m_useWorldSpace = value; } }
 

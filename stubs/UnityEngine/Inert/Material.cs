@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public class Material : Object
 	{
-		private Color m_color = Color.white;
+		[SerializeField] private Color m_color = Color.white;
 		private Dictionary<string, float> m_floats = new Dictionary<string, float>();
 
 		internal Material()

@@ -3,10 +3,10 @@ namespace UnityEngine
 {
 	public class Mesh : Object
 	{
-		private Vector3[] m_vertices = new Vector3[0];
-		private int[] m_triangles = new int[0];
-		private Vector2[] m_uv = new Vector2[0];
-		private Color[] m_colors = new Color[0];
+		[SerializeField] private Vector3[] m_vertices = new Vector3[0];
+		[SerializeField] private int[] m_triangles = new int[0];
+		[SerializeField] private Vector2[] m_uv = new Vector2[0];
+		[SerializeField] private Color[] m_colors = new Color[0];
 
 		public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = (Vector3[])value.Clone(); } }
 		public int[] triangles { get { return (int[])m_triangles.Clone(); } set { m_triangles = (int[])value.Clone(); } }

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class MeshCollider : Collider
 	{
-		private Mesh m_sharedMesh;
+		[SerializeField] private Mesh m_sharedMesh;
 
 		public Mesh sharedMesh { get { return m_sharedMesh; } set { m_sharedMesh = value; } }
 	}

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class MeshFilter : Component
 	{
-		private Mesh m_mesh;
+		[SerializeField] private Mesh m_mesh;
 		private int m_instancedBy;
 
 		public Mesh mesh

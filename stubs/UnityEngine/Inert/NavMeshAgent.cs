@@ -4,12 +4,12 @@ namespace UnityEngine
 	public class NavMeshAgent : Behaviour
 	{
 		private Vector3 m_destination;
-		private float m_speed = 3.5f;
-		private float m_radius = 0.5f;
-		private float m_height = 2f;
-		private int m_walkableMask = -1;
-		private bool m_updateRotation = true;
-		private ObstacleAvoidanceType m_obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
+		[SerializeField] private float m_speed = 3.5f;
+		[SerializeField] private float m_radius = 0.5f;
+		[SerializeField] private float m_height = 2f;
+		[SerializeField] private int m_walkableMask = -1;
+		[SerializeField] private bool m_updateRotation = true;
+		[SerializeField] private ObstacleAvoidanceType m_obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
 
 		public float speed { get { return m_speed; } set { m_speed = value; } }
 		public float radius { get { return m_radius; } set { m_radius = value; } }

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class ParticleEmitter : Component
 	{
-		private bool m_emit = true;
+		[SerializeField] private bool m_emit = true;
 
 		public bool emit { get { return m_emit; } set { m_emit = value; } }
 		public int particleCount { get { return 0; } }

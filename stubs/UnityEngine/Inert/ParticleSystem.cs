@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class ParticleSystem : Component
 	{
-		private bool m_enableEmission = true;
+		[SerializeField] private bool m_enableEmission = true;
 
 		public bool enableEmission { get { return m_enableEmission; } set { m_enableEmission = value; } }
 		public bool isStopped { get { return true; } }

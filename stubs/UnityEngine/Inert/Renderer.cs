@@ -3,10 +3,10 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		private Material[] m_materials = new Material[0];
+		[SerializeField] private Material[] m_materials = new Material[0];
 		private int m_instancedBy;
-		private bool m_enabled = true;
-		private bool m_castShadows = true;
+		[SerializeField] private bool m_enabled = true;
+		[SerializeField] private bool m_castShadows = true;
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public bool castShadows { get { return m_castShadows; } set { m_castShadows = value; } }

@@ -3,14 +3,14 @@ namespace UnityEngine
 {
 	public class Rigidbody : Component
 	{
-		private bool m_isKinematic;
-		private bool m_useGravity = true;
-		private float m_mass = 1f;
-		private float m_drag;
-		private float m_angularDrag = 0.05f;
-		private RigidbodyInterpolation m_interpolation = RigidbodyInterpolation.None;
-		private CollisionDetectionMode m_collisionDetectionMode;
-		private RigidbodyConstraints m_constraints;
+		[SerializeField] private bool m_isKinematic;
+		[SerializeField] private bool m_useGravity = true;
+		[SerializeField] private float m_mass = 1f;
+		[SerializeField] private float m_drag;
+		[SerializeField] private float m_angularDrag = 0.05f;
+		[SerializeField] private RigidbodyInterpolation m_interpolation = RigidbodyInterpolation.None;
+		[SerializeField] private CollisionDetectionMode m_collisionDetectionMode;
+		[SerializeField] private RigidbodyConstraints m_constraints;
 
 		public bool isKinematic { get { return m_isKinematic; } set { m_isKinematic = value; } }
 		public bool useGravity { get { return m_useGravity; } set { m_useGravity = value; } }

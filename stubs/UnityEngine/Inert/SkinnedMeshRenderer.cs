@@ -3,9 +3,9 @@ namespace UnityEngine
 {
 	public class SkinnedMeshRenderer : Renderer
 	{
-		private Transform[] m_bones = new Transform[0];
-		private Transform m_rootBone;
-		private Bounds m_localBounds;
+		[SerializeField] private Transform[] m_bones = new Transform[0];
+		[SerializeField] private Transform m_rootBone;
+		[SerializeField] private Bounds m_localBounds;
 
 		public Transform[] bones { get { return (Transform[])m_bones.Clone(); } set { m_bones = (Transform[])value.Clone(); } }
 		public Transform rootBone { get { return m_rootBone; } set { m_rootBone = value; } }

@@ -4,7 +4,7 @@ namespace UnityEngine
 	[System.Serializable]
 	public class AnimationCurve
 	{
-		private Keyframe[] m_keys;
+		[SerializeField] private Keyframe[] m_keys;
 
 		public AnimationCurve()
 		{
