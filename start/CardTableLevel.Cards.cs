@@ -52,7 +52,7 @@ public static partial class CardTableLevel
 		gamble.SuccessResult.CardCount = 2;
 		gamble.FailureResult.CardCount = 1;
 		gamble.FailureResult.ResultText = "Gamble lost";
-		gamble.FailureResult.EncounterEventResults.Add(StatResult(start.transform, PlayerStatEventResult.PlayerResourceEnum.Gold, PlayerStatMetaModifier.PlayerStatEnum.Gold, -1f));
+		gamble.FailureResult.EncounterEventResults.Add(StatResult(start.transform, PlayerStatEventResult.PlayerResourceEnum.Food, PlayerStatMetaModifier.PlayerStatEnum.Food, -1f));
 		ChooseCardEventResult choose = Child<ChooseCardEventResult>("ChooseCard", start.transform);
 		choose.CardType = CardType.Equipment;
 		choose.NumCards = 3;
@@ -80,7 +80,7 @@ public static partial class CardTableLevel
 
 		s_courtCard = (SpecialEncounterCard)CardPrefab<SpecialEncounterCard>("court_card", a_template, EncounterPrefab("court_encounter", MapLayoutSlot.Category.Default));
 		Set(s_courtCard, "m_aiSpawnerPath", CourtSpawnerPath);
-		Set(s_courtCard, "m_tokenPrefabs", new[] { TokenPrefab("court_token", mace) });
+		Set(s_courtCard, "m_tokenPrefabs", new[] { TokenPrefab("court_token", s_initialCards[0]) });
 		Set(s_courtCard, "m_tokenDifficulty", 1);
 		Encounter bossEncounter = EncounterPrefab("boss_encounter", MapLayoutSlot.Category.Boss);
 		EncounterEvent bossEvent = StartingEvent(bossEncounter, "ENCOUNTER_COURT");
@@ -177,7 +177,8 @@ public static partial class CardTableLevel
 
 	/// <summary>
 	/// The encounter event panel with its choice buttons, the card-choice caption and darken strip,
-	/// and the chance cards a choice with odds deals.
+	/// the chance cards a choice with odds deals, and the stat hand's cards and the text floating
+	/// from them.
 	/// </summary>
 	private static void BuildEncounterUI(UIManager a_uiManager, CardManager a_cardManager, DeckManager a_deckManager, CardTemplate a_template)
 	{
@@ -214,8 +215,31 @@ public static partial class CardTableLevel
 			Set(card, "m_chanceType", type);
 			Set(a_cardManager, "m_" + char.ToLower(type.ToString()[0]) + type.ToString().Substring(1) + "Card", card);
 		}
+		HealthCardTemplate healthTemplate = Prefab<HealthCardTemplate>("HealthCardTemplate");
+		healthTemplate.gameObject.AddComponent<ColliderProxy>();
+		Set(healthTemplate, "m_effectSet", healthTemplate.gameObject.AddComponent<EffectSet>());
+		UITexture art = Child<UITexture>("Art", healthTemplate.transform);
+		art.material = Host.NewMaterial("health_art");
+		Set(healthTemplate, "m_art", art);
+		Labels(healthTemplate, "m_counter", "m_maxHealth");
+		HealthStatCard health = CardPrefab<HealthStatCard>("health_stat_card", a_template, 0);
+		Set(health, "m_cardTemplatePrefab", healthTemplate);
+		Set(health, "m_cardTemplate2DPrefab", healthTemplate);
+		Set(a_deckManager.PlayerStatHand, "m_statCards", new StatCard[] { CardPrefab<GoldStatCard>("gold_stat_card", a_template, 0), CardPrefab<FoodStatCard>("food_stat_card", a_template, 0), health });
+		FloatingTextManager floatingTextManager = Root<FloatingTextManager>("FloatingTextManager");
+		FloatingText floatingText = Prefab<FloatingText>("FloatingText");
+		floatingText.gameObject.AddComponent<UILabel>();
+		Set(floatingTextManager, "m_floatingTextPrefab", floatingText);
+		List<FloatingText.Configuration> configurations = new List<FloatingText.Configuration>();
+		foreach (FloatingText.Category category in System.Enum.GetValues(typeof(FloatingText.Category)))
+		{
+			configurations.Add(new FloatingText.Configuration { Category = category, Color = Color.white, Duration = 1f, Scale = 1f });
+		}
+		Set(floatingTextManager, "m_floatingTextConfig", configurations.ToArray());
 		CardChoiceContainer choiceContainer = a_deckManager.CardChoiceContainer;
 		Set(choiceContainer, "m_shuffleLayoutPrefab", choiceContainer.LayoutPrefab);
+		Set(choiceContainer, "m_selectableGroup", choiceContainer.gameObject.AddComponent<UISelectableGroup>());
+		Set(choiceContainer, "m_cardsSelectable", true);
 	}
 
 	private static UIChoiceButton ChoiceButton(string a_name, Transform a_parent)

@@ -28,6 +28,7 @@ public static partial class CardTableLevel
 		CardTemplate template = Prefab<CardTemplate>("CardTemplate");
 		template.gameObject.AddComponent<ColliderProxy>();
 		Set(template, "m_effectSet", template.gameObject.AddComponent<EffectSet>());
+		Labels(template, "m_counter");
 		BuildCards(template);
 
 		Player player = Prefab<Player>("Player");
@@ -39,6 +40,8 @@ public static partial class CardTableLevel
 		Set(player, "m_initialCardSet", initialCardSet);
 		Set(player, "m_playerLevelSettings", levelSettings);
 		Set(player, "m_startingEquipment", new[] { Child<CardSet>("StartingEquipment", player.transform) });
+		Set(player, "m_startingFood", 3);
+		Set(Container(typeof(CardContainer), "EncounterCards", player.transform), "m_cardType", typeof(EncounterCard).Name);
 
 		MenuManager menuManager = Root<MenuManager>("MenuManager");
 		List<MenuStack> stacks = new List<MenuStack>();
@@ -113,6 +116,7 @@ public static partial class CardTableLevel
 		Camera camera2D = Child<Camera>("Camera2D", uiManager.transform);
 		camera2D.gameObject.AddComponent<UICamera>();
 		Set(uiManager, "m_camera2D", camera2D);
+		Set(uiManager, "m_camera3D", Child<Camera>("Camera3D", uiManager.transform));
 		UIDeckBuilder deckBuilder = Child<UIDeckBuilder>("DeckBuilder", uiManager.transform);
 		foreach (Type type in new[] { typeof(DeckBrowser), typeof(CardSetBrowser) })
 		{
@@ -194,6 +198,9 @@ public static partial class CardTableLevel
 		Set(deathPanel, "m_contextText", Child<UILabel>("Context", deathPanel.transform));
 		Set(deathPanel, "m_cardContainer", Container(typeof(CardContainer), "DeathCard", deathPanel.transform));
 		Set(deathPanel, "m_deathCardPrefab", CardPrefab<DeathCard>("death_card", template));
+		Set(deathPanel, "m_healthString", "DEATH_HEALTH");
+		Set(deathPanel, "m_foodString", "DEATH_FOOD");
+		Set(deathPanel, "m_forfeitString", "DEATH_FORFEIT");
 		Set(uiManager, "m_deathPanel", deathPanel);
 		ComparePanelManager comparePanel = Child<ComparePanelManager>("ComparePanel", uiManager.transform);
 		UICardInfoPanel infoPanel = Child<UICardInfoPanel>("New", comparePanel.transform);
@@ -252,7 +259,9 @@ public static partial class CardTableLevel
 		Set(courtCardManager, "m_courtCardPrefabs", new[] { s_courtCard });
 		CabinetContainer cabinet = (CabinetContainer)Container(typeof(CabinetContainer), "CourtCabinet", courtCardManager.transform);
 		Set(courtCardManager, "m_courtCardContainers", new[] { cabinet });
-		Set(game.GetComponentInChildren<GameState_Cabinet>(), "m_cabinetSelectableGroup", Group(courtCardManager.gameObject, cabinet.gameObject.AddComponent<UISelectableItem>()));
+		UISelectableGroup cabinetGroup = Group(courtCardManager.gameObject, cabinet.gameObject.AddComponent<UISelectableItem>());
+		Set(game.GetComponentInChildren<GameState_Cabinet>(), "m_cabinetSelectableGroup", cabinetGroup);
+		Set(uiManager, "m_startOptions", StartOptions(uiManager.transform, deckManager.StartingDeck.LayoutPrefab, cabinetGroup));
 		Set(courtCardManager, "m_cabinetAnimation", courtCardManager.gameObject.AddComponent<Animation>());
 		Set(courtCardManager, "m_cabinetOpenAnimation", "cabinet_open");
 		Set(courtCardManager, "m_cabinetCloseAnimation", "cabinet_close");
@@ -339,6 +348,67 @@ public static partial class CardTableLevel
 		GameObject gameObject = Node(a_name, null);
 		Host.MarkPrefab(gameObject);
 		return gameObject.AddComponent<T>();
+	}
+
+	/// <summary>
+	/// The cabinet's start options: start the run or alter the deck, the court card's panels and
+	/// the title screen that leads to the deck builder.
+	/// </summary>
+	private static StartOptions StartOptions(Transform a_parent, CardContainerLayout a_layout, UISelectableGroup a_cabinetGroup)
+	{
+		StartOptions startOptions = Child<StartOptions>("StartOptions", a_parent);
+		UISelectableGroup group = startOptions.gameObject.AddComponent<UISelectableGroup>();
+		Set(startOptions, "m_selectableGroup", group);
+		Set(startOptions, "m_startButton", StartOptionButton("Start", group));
+		Set(startOptions, "m_alterDeckButton", StartOptionButton("AlterDeck", group));
+		StartOptionsContainer container = Child<StartOptionsContainer>("Container", startOptions.transform);
+		Set(container, "m_layoutPrefab", a_layout);
+		Set(container, "m_cardsSelectable", true);
+		Set(container, "m_selectableGroup", a_cabinetGroup);
+		foreach (string position in new[] { "m_leftPosition", "m_rightPosition", "m_alterationsPosition" })
+		{
+			Set(container, position, Node(position.Substring(2), container.transform).transform);
+		}
+		Set(container, "m_courtCardPanel", InfoPanel<CourtCardLorePanel>("CourtCardPanel", startOptions.transform, "m_titleLabel", "m_descriptionLabel", "m_loreLabel"));
+		Set(container, "m_lorePanel", InfoPanel<CourtCardLorePanel>("LorePanel", startOptions.transform, "m_titleLabel", "m_descriptionLabel", "m_loreLabel"));
+		Set(container, "m_upgradePanel", InfoPanel<UpgradeCardInfoPanel>("UpgradePanel", startOptions.transform, "m_titleLabel", "m_descriptionLabel"));
+		Set(container, "m_shadow", Child<UISprite>("Shadow", startOptions.transform));
+		Set(startOptions, "m_container", container);
+
+		GameObject titleObject = Node("TitleScreen", startOptions.transform);
+		titleObject.SetActive(false);
+		TitleScreen title = titleObject.AddComponent<TitleScreen>();
+		UITexture texture = titleObject.AddComponent<UITexture>();
+		FadeUITexture fade = titleObject.AddComponent<FadeUITexture>();
+		Set(fade, "m_texture", texture);
+		Set(title, "m_uiTexture", texture);
+		Set(title, "materials", new Material[1]);
+		Set(title, "m_fade", fade);
+		Selectable(title, "m_selectable", "ClickToContinue", titleObject.transform);
+		title.Selectable.gameObject.AddComponent<BoxCollider>();
+		Set(startOptions, "m_titleScreen", title);
+		return startOptions;
+	}
+
+	private static StartOptionButton StartOptionButton(string a_name, UISelectableGroup a_group)
+	{
+		StartOptionButton button = Child<StartOptionButton>(a_name, a_group.transform);
+		button.gameObject.AddComponent<BoxCollider>();
+		UISelectableItem selectable = button.gameObject.AddComponent<UISelectableItem>();
+		a_group.Selectables.Add(selectable);
+		a_group.InitialSelection = a_group.InitialSelection ?? selectable;
+		Set(button, "m_selectable", selectable);
+		Set(button, "m_selectedSprite", Child<UISprite>("Selected", button.transform));
+		Set(button, "m_unselectedSprite", Child<UISprite>("Unselected", button.transform));
+		return button;
+	}
+
+	private static T InfoPanel<T>(string a_name, Transform a_parent, params string[] a_labels) where T : CourtCardInfoPanel
+	{
+		T panel = Child<T>(a_name, a_parent);
+		Set(panel, "m_background", panel.gameObject.AddComponent<UISprite>());
+		Labels(panel, a_labels);
+		return panel;
 	}
 
 	private static Encounter EncounterPrefab(string a_name, MapLayoutSlot.Category a_category)

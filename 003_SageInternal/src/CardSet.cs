@@ -52,9 +52,12 @@ public class CardSet : MonoBehaviour
         get { return m_cards; }
     }
 
+    /// <summary>
+    /// The containers its owner keeps beside it, such as where the deck shows added cards by type.
+    /// </summary>
     public IEnumerable<CardContainer> CardContainers
     {
-        get { return GetComponentsInChildren<CardContainer>(true); }
+        get { return transform.parent.GetComponentsInChildren<CardContainer>(true); }
     }
 
     /// <summary>

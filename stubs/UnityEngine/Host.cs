@@ -63,6 +63,16 @@ namespace UnityEngine
 		/// </summary>
 		public static bool Waiting { get { return Coroutine.Waiting(); } }
 
+		/// <summary>
+		/// A material asset, as the editor's project holds one.
+		/// </summary>
+		public static Material NewMaterial(string a_name)
+		{
+			Material material = new Material();
+			material.name = a_name;
+			return material;
+		}
+
 		public static void RegisterResource(string a_path, Object a_asset)
 		{
 			Resources.s_assets[a_path] = a_asset;

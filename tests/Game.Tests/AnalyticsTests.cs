@@ -37,7 +37,8 @@ public class AnalyticsTests
 			Host.RunFrames(2);
 			Game.Instance.SetActiveGameState<GameState_DeckBuilder>();
 			Host.RunFrames(2);
-			string[] startingDeck = Player.Instance.PlayerDeckData.EncounterDeckData.Select(d => "dungeon:startingDeck:encounter:" + d.Id).ToArray();
+			PlayerDeckData decks = Player.Instance.PlayerDeckData;
+			string[] startingDeck = decks.EncounterDeckData.Select(d => "dungeon:startingDeck:encounter:" + d.Id).Concat(decks.EquipmentDeckData.Select(d => "dungeon:startingDeck:treasure:" + d.Id)).ToArray();
 			Assert.NotEmpty(startingDeck);
 			Assert.Equal(new[] { "dungeon:start" }.Concat(startingDeck).Concat(new[] { "dungeon:start", "dungeon:attempt_5" }), Events(output));
 			Assert.Equal(5, PlayerPrefs.GetInt("dungeonAttempts", 0));

@@ -1,58 +1,47 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static TestGame;
 
 public class AttractTests
 {
-	static void Click(UISelectable a_selectable)
-	{
-		a_selectable.OnClick();
-	}
-
 	[Fact]
-	public void ANewProfilesDealGoesToTheStartingDeckAndTheRevealedCourtCardStartsTheRun()
+	public void ANewProfilesDealRevealsTheCourtCardWhoseClickDealsANewDungeonAndItsFirstMap()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "attract_" + Guid.NewGuid().ToString("N"));
-		StringWriter errors = new StringWriter();
 		try
 		{
-			Host.Reset();
-			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			CaptureErrors(errors);
+			Relaunch(dataPath);
+			StringWriter errors = CaptureErrors();
 			Assert.True(Program.Click());
 			Assert.IsType<GameState_Attract>(Game.Instance.ActiveGameState);
 			int collection = Player.Instance.CardSet.Cards.Count;
-			Host.RunFrames(5);
+			Program.Settle();
 			Assert.Equal(collection, DeckManager.Instance.AttractContainer.Cards.Count);
 
-			Click(UnityEngine.Object.FindObjectOfType<AttractScreen>().Selectable);
-			InputScreen inputScreen = UIManager.Instance.InputScreen;
-			UISelectableGroup continueGroup = inputScreen.GetComponent<UISelectableGroup>();
-			Assert.True(RunUntil(() => UISelectionManager.Instance.LockedGroup == continueGroup));
+			Click("Deal");
 			Assert.Empty(DeckManager.Instance.AttractContainer.Cards);
 			Assert.Equal(collection, DeckManager.Instance.StartingDeck.Cards.Count);
+			Assert.Same(UIManager.Instance.InputScreen.GetComponent<UISelectableGroup>(), UISelectionManager.Instance.LockedGroup);
 
-			Click(continueGroup.InitialSelection);
-			ZoomContainer zoom = DeckManager.Instance.ZoomContainer;
-			Assert.True(RunUntil(() => zoom.Cards.Count == 1));
-			Card courtCard = zoom.TopCard;
-			Assert.Same(CourtCardManager.Instance.CurrentCourtCard.CardData.Id, courtCard.CardData.Id);
+			Click("ClickToContinue");
+			Card courtCard = DeckManager.Instance.ZoomContainer.Cards.Single();
+			Assert.Equal("court_card", courtCard.CardData.Id);
 
-			Assert.True(RunUntil(() => !courtCard.MotionController.IsMoving));
-			Assert.DoesNotContain("Exception", errors.ToString());
-			Click(courtCard.Selectable);
-			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Map));
-			Assert.Contains(courtCard, DeckManager.Instance.StartingDeck.Cards);
-
-			Assert.True(RunUntil(() => Map.Instance.MapLayout != null && Map.Instance.PlayerCounter.CurrentSlot == Map.Instance.MapLayout.Entry));
+			Click("court_card");
+			Assert.IsType<GameState_Map>(Game.Instance.ActiveGameState);
 			MapLayout layout = Map.Instance.MapLayout;
 			Assert.Single(DungeonManager.Instance.Dungeon.DungeonLevels);
-			Assert.Equal(3, layout.Slots.Count);
-			Assert.All(layout.Slots, s => Assert.NotNull(s.TopCard));
 			Assert.IsType<StairCard>(layout.Entry.TopCard);
-			Assert.Contains(layout.Slots, s => s.TopCard.CardData.Id == "boss_card");
+			Assert.StartsWith("encounter_card_", layout.GetSlot(new Vector2(0f, 1f)).TopCard.CardData.Id);
+			Assert.Equal("boss_card", layout.GetSlot(new Vector2(1f, 0f)).TopCard.CardData.Id);
+			Assert.Equal(2, DeckManager.Instance.EncounterDeck.Cards.Count);
+			Assert.Same(layout.Entry, Map.Instance.PlayerCounter.CurrentSlot);
+			Assert.Equal(1, Player.Instance.LevelAttempts);
+			Assert.Same(Map.Instance.SelectableGroup, UISelectionManager.Primary.SelectableGroup);
+			Assert.NotNull(ProfileUtils.LoadPlayerProfile().SaveData);
 			Assert.True(!errors.ToString().Contains("Exception"), errors.ToString());
 		}
 		finally

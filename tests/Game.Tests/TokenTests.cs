@@ -49,7 +49,7 @@ public class TokenTests
 			Assert.False(first, "the first card of that id was removed");
 			Assert.Equal(2, collection.Cards.Count(c => c.CardData.Id == prefabToAdd.CardData.Id));
 			Assert.False(second.CardData.Pinned);
-			Assert.Equal(5, ProfileManager.Instance.Profile.CardSetData.CardData.Count);
+			Assert.Equal(collection.Cards.Count, ProfileManager.Instance.Profile.CardSetData.CardData.Count);
 		}
 		finally
 		{
