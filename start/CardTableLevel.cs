@@ -52,6 +52,7 @@ public static partial class CardTableLevel
 		Set(player, "m_playerLevelSettings", levelSettings);
 		Set(player, "m_startingEquipment", new[] { Child<CardSet>("StartingEquipment", player.transform) });
 
+		UIManager uiManager = Root<UIManager>("UIManager");
 		MenuManager menuManager = Root<MenuManager>("MenuManager");
 		List<MenuStack> stacks = new List<MenuStack>();
 		foreach (MenuManager.StackPriority priority in Enum.GetValues(typeof(MenuManager.StackPriority)))
@@ -121,7 +122,6 @@ public static partial class CardTableLevel
 		GameState_Map map = game.GetComponentInChildren<GameState_Map>();
 		Set(map, "m_skipSelectable", Child<UISelectableItem>("Skip", Get<Menu>(map, "m_initialMenu").transform));
 
-		UIManager uiManager = Root<UIManager>("UIManager");
 		Camera camera2D = Child<Camera>("Camera2D", uiManager.transform);
 		camera2D.gameObject.AddComponent<UICamera>();
 		Set(uiManager, "m_camera2D", camera2D);

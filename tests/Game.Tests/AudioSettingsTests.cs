@@ -1,6 +1,9 @@
+using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class AudioSettingsTests
 {
@@ -9,6 +12,32 @@ public class AudioSettingsTests
 		SoundChannel channel = new SoundChannel();
 		typeof(SoundChannel).GetField("m_type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(channel, a_type);
 		return channel;
+	}
+
+	[Fact]
+	public void TheAudioScreenOpensFromPauseItsButtonSelectsItsControlsAndCancelReturnsToTheButton()
+	{
+		string dataPath = Path.Combine(Path.GetTempPath(), "audio_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			PauseMenuTests.BootToPause(dataPath);
+			Click("settings");
+			Menu audioMenu = PauseMenuTests.Open(MenuManager.StackPriority.Secondary);
+			Assert.Equal("AudioMenu", audioMenu.name);
+			Assert.Equal("Audio", UISelectionManager.Secondary.SelectedObject.name);
+
+			Click("Audio");
+			UISelectableItem[] controls = Get<UISelectableItem[]>(audioMenu.GetComponentInChildren<AudioScreen>(), "m_controls");
+			Assert.Contains(UISelectionManager.Secondary.SelectedObject, controls);
+
+			Key("Escape");
+			Assert.Equal("Audio", UISelectionManager.Secondary.SelectedObject.name);
+			Assert.Equal(PauseMenuManager.State.StateName.Audio, MenuManager.Instance.PauseMenuManager.CurrentState.Name);
+		}
+		finally
+		{
+			EndBoot(dataPath);
+		}
 	}
 
 	[Fact]

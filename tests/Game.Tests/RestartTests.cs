@@ -1,32 +1,30 @@
 using System;
 using System.IO;
-using Domain.Model.Data;
-using UnityEngine;
 using Xunit;
 using static TestGame;
 
 public class RestartTests
 {
 	[Fact]
-	public void ResettingTheProfileDeletesItReloadsTheTableAndStartsANewOne()
+	public void ResettingTheProfileFromPauseDeletesItReloadsTheTableAndStartsANewOne()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "restart_" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			Host.Reset();
-			Assert.True(Program.Boot(dataPath, TextWriter.Null));
+			PauseMenuTests.BootToPause(dataPath);
 			Game oldGame = Game.Instance;
-			ProfileData oldProfile = ProfileManager.Instance.Profile;
-			string oldCard = oldProfile.CardSetData.CardData[0].InstanceId;
+			string oldCard = ProfileManager.Instance.Profile.CardSetData.CardData[0].InstanceId;
+			Click("settings");
+			Click("ResetProfile");
+			Assert.Equal("ResetProfileMenu", PauseMenuTests.Open(MenuManager.StackPriority.Secondary).name);
 
-			Game.Instance.Restart();
-			Assert.False(ProfileUtils.HasPlayerProfile);
-			Assert.True(RunUntil(() => Game.Instance != null && Game.Instance != oldGame && Game.Instance.ActiveGameState is GameState_AlphaSplash));
-
+			StringWriter errors = CaptureErrors();
+			Click("Reset");
 			Assert.False(oldGame);
+			Assert.IsType<GameState_AlphaSplash>(Game.Instance.ActiveGameState);
+			Assert.Contains("No PlayerProfile found", errors.ToString());
 			Assert.True(ProfileUtils.HasPlayerProfile);
-			ProfileData newProfile = ProfileUtils.LoadPlayerProfile();
-			Assert.NotEqual(oldCard, newProfile.CardSetData.CardData[0].InstanceId);
+			Assert.NotEqual(oldCard, ProfileUtils.LoadPlayerProfile().CardSetData.CardData[0].InstanceId);
 		}
 		finally
 		{
