@@ -43,6 +43,7 @@ public static partial class CardTableLevel
 		Set(player, "m_startingFood", 3);
 		Set(Container(typeof(CardContainer), "EncounterCards", player.transform), "m_cardType", typeof(EncounterCard).Name);
 
+		UIManager uiManager = Root<UIManager>("UIManager");
 		MenuManager menuManager = Root<MenuManager>("MenuManager");
 		List<MenuStack> stacks = new List<MenuStack>();
 		foreach (MenuManager.StackPriority priority in Enum.GetValues(typeof(MenuManager.StackPriority)))
@@ -112,7 +113,6 @@ public static partial class CardTableLevel
 		GameState_Map map = game.GetComponentInChildren<GameState_Map>();
 		Set(map, "m_skipSelectable", Child<UISelectableItem>("Skip", Get<Menu>(map, "m_initialMenu").transform));
 
-		UIManager uiManager = Root<UIManager>("UIManager");
 		Camera camera2D = Child<Camera>("Camera2D", uiManager.transform);
 		camera2D.gameObject.AddComponent<UICamera>();
 		Set(uiManager, "m_camera2D", camera2D);
