@@ -17,6 +17,12 @@ public static partial class CardTableLevel
 
 	private const int s_tokenBones = 3;
 
+	private static readonly Dictionary<string, string> s_navBarPresses = new Dictionary<string, string>
+	{
+		{ "m_aButton", "AButtonPress" }, { "m_bButton", "BButtonPress" }, { "m_xButton", "XButtonPress" }, { "m_yButton", "YButtonPress" },
+		{ "m_startButton", "StartButtonPress" }, { "m_selectButton", "SelectButtonPress" }, { "m_lButton", "LeftBumperPress" }, { "m_rButton", "RightBumperPress" },
+	};
+
 	private static readonly List<GameObject> s_roots = new List<GameObject>();
 	private static readonly Dictionary<Type, CardContainerLayout> s_layouts = new Dictionary<Type, CardContainerLayout>();
 
@@ -43,7 +49,6 @@ public static partial class CardTableLevel
 		Set(player, "m_startingFood", 3);
 		Set(Container(typeof(CardContainer), "EncounterCards", player.transform), "m_cardType", typeof(EncounterCard).Name);
 
-		UIManager uiManager = Root<UIManager>("UIManager");
 		MenuManager menuManager = Root<MenuManager>("MenuManager");
 		List<MenuStack> stacks = new List<MenuStack>();
 		foreach (MenuManager.StackPriority priority in Enum.GetValues(typeof(MenuManager.StackPriority)))
@@ -113,6 +118,7 @@ public static partial class CardTableLevel
 		GameState_Map map = game.GetComponentInChildren<GameState_Map>();
 		Set(map, "m_skipSelectable", Child<UISelectableItem>("Skip", Get<Menu>(map, "m_initialMenu").transform));
 
+		UIManager uiManager = Root<UIManager>("UIManager");
 		Camera camera2D = Child<Camera>("Camera2D", uiManager.transform);
 		camera2D.gameObject.AddComponent<UICamera>();
 		Set(uiManager, "m_camera2D", camera2D);
@@ -534,7 +540,15 @@ public static partial class CardTableLevel
 			if (field.FieldType == typeof(NavBar.NavBarButton))
 			{
 				GameObject button = Node(field.Name.Substring(2), gameObject.transform);
+				button.SetActive(false);
 				field.SetValue(navBar, new NavBar.NavBarButton { Group = button.transform, Label = Child<UILabel>("Label", button.transform) });
+				string press;
+				if (s_navBarPresses.TryGetValue(field.Name, out press))
+				{
+					UIButtonMessage message = button.AddComponent<UIButtonMessage>();
+					message.target = gameObject;
+					message.functionName = press;
+				}
 			}
 		}
 		return navBar;

@@ -99,15 +99,18 @@ public static class Program
 		int count;
 		if (words[0] == "click")
 		{
-			List<UISelectable> items = Clickable();
-			UISelectable item = int.TryParse(argument, out count) && count >= 1 && count <= items.Count ? items[count - 1] : items.Find(a_item => a_item.name == argument || Caption(a_item) == argument);
+			List<Component> items = Clickable();
+			Component item = int.TryParse(argument, out count) && count >= 1 && count <= items.Count ? items[count - 1] : items.Find(a_item => a_item.name == argument || Caption(a_item) == argument);
 			if (item == null)
 			{
 				s_log.WriteLine("no item to click: " + argument);
 				return false;
 			}
-			UICamera.selectedObject = item.gameObject;
-			Host.RunFrames(1);
+			if (item is UISelectable)
+			{
+				UICamera.selectedObject = item.gameObject;
+				Host.RunFrames(1);
+			}
 			item.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 			if (UICamera.genericEventHandler != null && UICamera.genericEventHandler != item.gameObject)
 			{
@@ -135,9 +138,9 @@ public static class Program
 	/// <summary>
 	/// The items a click reaches now: active items of the groups (or of groups within them) that
 	/// the selections no higher one covers offer, selectable, clickable and with something that
-	/// answers the click.
+	/// answers the click; then the buttons of the nav bars showing.
 	/// </summary>
-	public static List<UISelectable> Clickable()
+	public static List<Component> Clickable()
 	{
 		List<UISelectableGroup> groups = new List<UISelectableGroup>();
 		foreach (UISelection.Category category in Enum.GetValues(typeof(UISelection.Category)))
@@ -148,7 +151,7 @@ public static class Program
 				groups.Add(selection.SelectableGroup);
 			}
 		}
-		List<UISelectable> items = new List<UISelectable>();
+		List<Component> items = new List<Component>();
 		foreach (UISelectable item in UnityEngine.Object.FindObjectsOfType<UISelectable>())
 		{
 			UISelectable group = item.Group;
@@ -159,6 +162,13 @@ public static class Program
 			if (group != null && !(item is UISelectableGroup) && item.IsValid && item.IsSelectable && item.IsClickable && Answers(item))
 			{
 				items.Add(item);
+			}
+		}
+		foreach (UIButtonMessage button in UnityEngine.Object.FindObjectsOfType<UIButtonMessage>())
+		{
+			if (button.transform.parent.GetComponent<Transition>().AutoShow)
+			{
+				items.Add(button);
 			}
 		}
 		return items;
@@ -200,7 +210,7 @@ public static class Program
 
 	private static void PrintClickable()
 	{
-		List<UISelectable> items = Clickable();
+		List<Component> items = Clickable();
 		s_log.WriteLine(items.Count == 0 ? "nothing to click" : "to click:");
 		for (int i = 0; i < items.Count; ++i)
 		{
@@ -212,7 +222,7 @@ public static class Program
 	/// <summary>
 	/// The text an item shows: that of its first label with any.
 	/// </summary>
-	private static string Caption(UISelectable a_item)
+	private static string Caption(Component a_item)
 	{
 		foreach (UILabel label in a_item.GetComponentsInChildren<UILabel>())
 		{

@@ -1,4 +1,4 @@
-// Stand-in for NGUI (Tasharen's UI library): the UI event camera; keeps the selected object (telling it OnSelect), the generic event handler and the control scheme in use, and sends the selected object OnKey for the cancel and arrow keys pressed.
+// Stand-in for NGUI (Tasharen's UI library): the UI event camera; keeps the selected object (telling it OnSelect), the generic event handler and the control scheme in use, and sends the object selected when the frame began OnKey for the cancel and arrow keys pressed.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -13,6 +13,7 @@ public class UICamera : MonoBehaviour
 	private static GameObject s_selectedObject;
 	public static GameObject genericEventHandler;
 	private static readonly KeyCode[] s_keys = { KeyCode.Escape, KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.LeftArrow };
+	private GameObject m_keyTarget;
 
 	/// <summary>
 	/// Changing the selection tells the old object OnSelect(false) and the new one OnSelect(true).
@@ -39,14 +40,22 @@ public class UICamera : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// A key pressed this frame goes to the object that was selected when the frame began.
+	/// </summary>
 	private void Update()
 	{
 		foreach (KeyCode key in s_keys)
 		{
-			if (s_selectedObject != null && Input.GetKeyDown(key))
+			if (m_keyTarget != null && Input.GetKeyDown(key))
 			{
-				s_selectedObject.SendMessage("OnKey", key, SendMessageOptions.DontRequireReceiver);
+				m_keyTarget.SendMessage("OnKey", key, SendMessageOptions.DontRequireReceiver);
 			}
 		}
+	}
+
+	private void LateUpdate()
+	{
+		m_keyTarget = s_selectedObject;
 	}
 }
