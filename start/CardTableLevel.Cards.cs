@@ -216,6 +216,7 @@ public static partial class CardTableLevel
 		}
 		CardChoiceContainer choiceContainer = a_deckManager.CardChoiceContainer;
 		Set(choiceContainer, "m_shuffleLayoutPrefab", choiceContainer.LayoutPrefab);
+		SelectableCards(choiceContainer, null);
 	}
 
 	private static UIChoiceButton ChoiceButton(string a_name, Transform a_parent)

@@ -1,11 +1,170 @@
+using System;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class CardTableLevel
 {
 	/// <summary>
-	/// The inventory screen, its paperdoll and the upgrade menu.
+	/// The inventory screen, its paperdoll and the upgrade menu; the compare panels' old panel and
+	/// the equip prompt a zoomed piece of gear shows; the trait of the sword and the axe, with its
+	/// tutorial dialogue; the stat hand's cards.
 	/// </summary>
 	private static void BuildInventory(MenuManager a_menuManager, UIManager a_uiManager)
 	{
+		ComparePanelManager comparePanel = a_uiManager.ComparePanelManager;
+		UICardInfoPanel oldPanel = Child<UICardInfoPanel>("Old", comparePanel.transform);
+		Labels(oldPanel, "m_name", "m_stat", "m_value", "m_description");
+		Set(oldPanel, "m_tween", Child<UITween>("Tween", oldPanel.transform));
+		Set(comparePanel, "m_oldPanel", oldPanel);
+		EquipPrompt prompt = Child<EquipPrompt>("EquipPrompt", a_uiManager.transform);
+		Transition promptTransition = prompt.gameObject.AddComponent<Transition>();
+		Set(promptTransition, "m_autoShow", false);
+		Set(prompt, "m_transition", promptTransition);
+		Labels(prompt, "m_label");
+		Set(a_uiManager, "m_equipPrompt", prompt);
+		// A zoomed equipment card names the mouse buttons of its inputs; the controls screen's
+		// bindings (BuildMenus) hold these, and these stand only until they do.
+		if (Get<UIInputSprite.Binding[]>(a_uiManager, "m_inputBindings") == null)
+		{
+			Set(a_uiManager, "m_inputBindings", new[]
+			{
+				new UIInputSprite.Binding { InputName = "Mouse0", ButtonString = "INPUT_MOUSE_LEFT" },
+				new UIInputSprite.Binding { InputName = "Mouse1", ButtonString = "INPUT_MOUSE_RIGHT" },
+			});
+		}
+
+		EquipmentTemplate trait = Prefab<EquipmentTemplate>("StunTrait");
+		TraitInfo traitInfo = trait.gameObject.AddComponent<TraitInfo>();
+		Set(traitInfo, "m_name", "TRAIT_STUN");
+		Set(traitInfo, "m_tutorialId", "TUTORIAL_TRAIT_STUN");
+		TraitTutorialDialogue dialogue = Prefab<TraitTutorialDialogue>("TraitTutorialDialogue");
+		Set(dialogue, "m_priority", MenuManager.StackPriority.Dialogue);
+		Set(dialogue, "m_instantiatedOnDemand", true);
+		UISelectableItem ok = Child<UISelectableItem>("OK", dialogue.transform);
+		ok.SelectionCategory = UISelection.Category.Dialogue;
+		Group(dialogue.gameObject, ok);
+		Set(dialogue, "m_optionOK", ok);
+		Labels(dialogue, "m_nextLabel");
+		Set(traitInfo, "m_dialoguePrefab", dialogue);
+		// The sword's and the axe's trait: the first to be zoomed runs its tutorial.
+		foreach (string equipment in new[] { "sword", "axe" })
+		{
+			Set(Resources.Load("Equipment/" + equipment), "m_traitTemplatePrefabs", new[] { trait });
+		}
+
+		Set(a_menuManager, "m_upgradeMenu", Menu("UpgradeMenu", a_menuManager.transform));
+		Camera paperdollCamera = Child<Camera>("PaperdollCamera", a_uiManager.transform);
+		Set(a_uiManager, "m_paperdollCamera", paperdollCamera);
+		Menu menu = Get<Menu>(UnityEngine.Object.FindObjectOfType<GameState_Inventory>(), "m_initialMenu");
+		Transform root = Node("Inventory", a_uiManager.transform).transform;
+		InventoryPanelManager manager = root.gameObject.AddComponent<InventoryPanelManager>();
+		PaperdollPanel paperdollPanel = Widgets(Child<PaperdollPanel>("PaperdollPanel", root));
+		InventoryPanel inventoryPanel = Child<InventoryPanel>("InventoryPanel", root);
+		Set(manager, "m_paperdollPanel", paperdollPanel);
+		Set(manager, "m_inventoryPanel", inventoryPanel);
+
+		Paperdoll paperdoll = Child<Paperdoll>("Paperdoll", root);
+		paperdoll.gameObject.AddComponent<Model>();
+		Set(paperdoll, "m_inventory", paperdoll.gameObject.AddComponent<Inventory>());
+		InventoryContextPanel contextPanel = Child<InventoryContextPanel>("Context", root);
+		Set(contextPanel, "m_container", Container(typeof(CardContainer), "ContextCards", contextPanel.transform));
+		Set(contextPanel, "m_cardInfo", Widgets(Child<InventoryCardInfo>("CardInfo", contextPanel.transform)));
+		UpgradeCardPanel upgradePanel = Child<UpgradeCardPanel>("Upgrades", root);
+		Set(upgradePanel, "m_container", Container(typeof(CardContainer), "UpgradeCards", upgradePanel.transform));
+		PaperdollSlot slot = (PaperdollSlot)Container(typeof(PaperdollSlot), "PaperdollSlot", null);
+		Host.MarkPrefab(slot.gameObject);
+		slot.gameObject.AddComponent<UISelectableItem>();
+		Widgets(slot);
+		CardContainer cameraContainer = Container(typeof(CardContainer), "CameraContainer", null);
+		Host.MarkPrefab(cameraContainer.gameObject);
+		Set(slot, "m_cameraContainerPrefab", cameraContainer);
+		Set(slot, "m_lightPrefab", Prefab<Light>("SlotLight"));
+		Set(paperdollPanel, "m_menu", menu);
+		Set(paperdollPanel, "m_paperdoll", paperdoll);
+		Set(paperdollPanel, "m_nodePrefab", slot);
+		Set(paperdollPanel, "m_nodeTransform", paperdollPanel.transform);
+		Set(paperdollPanel, "m_selectableGroup", paperdollPanel.gameObject.AddComponent<UISelectableGroup>());
+		Set(paperdollPanel, "m_inventoryPanel", inventoryPanel);
+		Set(paperdollPanel, "m_contextPanel", contextPanel);
+		Set(paperdollPanel, "m_upgradeCardPanel", upgradePanel);
+		foreach (string name in new[] { "statContainer", "upgradeContainer", "offscreenStatContainer", "offscreenUpgradesContainer" })
+		{
+			Set(paperdollPanel, "m_" + name, Container(typeof(CardContainer), name, paperdollPanel.transform));
+		}
+		Set(paperdollPanel, "m_backingLightTransform", Node("BackingLight", paperdollCamera.transform).transform);
+
+		// A group for each of the paperdoll's categories, whose slots put their cards in it.
+		InventoryCategoryData.Category[] categories = (InventoryCategoryData.Category[])Enum.GetValues(typeof(InventoryCategoryData.Category));
+		InventoryGroup[] groups = new InventoryGroup[categories.Length];
+		for (int i = 0; i < categories.Length; ++i)
+		{
+			groups[i] = Child<InventoryGroup>(categories[i].ToString(), inventoryPanel.transform);
+			Set(groups[i], "m_category", categories[i]);
+			Set(groups[i], "m_clippingPanel", groups[i].gameObject.AddComponent<UIPanel>());
+			UISelectableGroup selectableGroup = groups[i].gameObject.AddComponent<UISelectableGroup>();
+			Set(groups[i], "m_selectableGroup", selectableGroup);
+			InventorySlotContainer slotContainer = SelectableCards((InventorySlotContainer)Container(typeof(InventorySlotContainer), "Slot", groups[i].transform), selectableGroup);
+			slotContainer.gameObject.AddComponent<UISelectableItem>();
+			Set(groups[i], "m_inventorySlots", new[] { slotContainer });
+		}
+		Set(inventoryPanel, "m_menu", menu);
+		Set(inventoryPanel, "m_paperdollPanel", paperdollPanel);
+		Set(inventoryPanel, "m_groups", groups);
+		Set(inventoryPanel, "m_inspectContainer", SelectableCards(Container(typeof(InventoryInspectContainer), "Inspect", inventoryPanel.transform), null));
+		Set(a_uiManager, "m_inventoryPanelManager", manager);
+		BuildStatHand();
+	}
+
+	/// <summary>
+	/// The gold, food and health cards the stat hand deals itself, whose counters pulse and float
+	/// the change of their stat. The inventory opens with them in the hand.
+	/// </summary>
+	private static void BuildStatHand()
+	{
+		CardTemplate template = Get<CardTemplate>(s_courtCard, "m_cardTemplatePrefab");
+		Set(template, "m_counter", Child<UILabel>("Counter", template.transform));
+		HealthCardTemplate healthTemplate = Prefab<HealthCardTemplate>("HealthCardTemplate");
+		healthTemplate.gameObject.AddComponent<ColliderProxy>();
+		Set(healthTemplate, "m_effectSet", healthTemplate.gameObject.AddComponent<EffectSet>());
+		Labels(healthTemplate, "m_counter", "m_maxHealth");
+		UITexture art = Child<UITexture>("Art", healthTemplate.transform);
+		art.material = art.gameObject.AddComponent<MeshRenderer>().material;
+		Set(healthTemplate, "m_art", art);
+		Card health = CardPrefab<HealthStatCard>("health_stat_card", template);
+		Set(health, "m_cardTemplatePrefab", healthTemplate);
+		Set(health, "m_cardTemplate2DPrefab", healthTemplate);
+		StatCard gold = (StatCard)CardPrefab<GoldStatCard>("gold_stat_card", template);
+		StatCard food = (StatCard)CardPrefab<FoodStatCard>("food_stat_card", template);
+		Set(UnityEngine.Object.FindObjectOfType<DeckManager>().PlayerStatHand, "m_statCards", new[] { gold, food, (StatCard)health });
+
+		FloatingTextManager floatingText = Root<FloatingTextManager>("FloatingTextManager");
+		Set(floatingText, "m_floatingTextPrefab", Prefab<UILabel>("FloatingText").gameObject.AddComponent<FloatingText>());
+		FloatingText.Category[] categories = (FloatingText.Category[])Enum.GetValues(typeof(FloatingText.Category));
+		Set(floatingText, "m_floatingTextConfig", Array.ConvertAll(categories, a_category => new FloatingText.Configuration { Category = a_category, Color = Color.white, Duration = 1f, Scale = 1f }));
+	}
+
+	/// <summary>
+	/// Lets the container's cards be selected and clicked in a_group, or in a group of its own.
+	/// </summary>
+	private static T SelectableCards<T>(T a_container, UISelectableGroup a_group) where T : CardContainer
+	{
+		Set(a_container, "m_selectableGroup", a_group != null ? a_group : a_container.gameObject.AddComponent<UISelectableGroup>());
+		Set(a_container, "m_cardsSelectable", true);
+		return a_container;
+	}
+
+	/// <summary>
+	/// Blank widgets in the behaviour's own empty label, sprite and panel fields.
+	/// </summary>
+	private static T Widgets<T>(T a_behaviour) where T : MonoBehaviour
+	{
+		foreach (FieldInfo field in typeof(T).GetFields(s_fieldFlags))
+		{
+			if ((field.FieldType == typeof(UILabel) || field.FieldType == typeof(UISprite) || field.FieldType == typeof(UIPanel)) && field.GetValue(a_behaviour) == null)
+			{
+				field.SetValue(a_behaviour, Node(field.Name.Substring(2), a_behaviour.transform).AddComponent(field.FieldType));
+			}
+		}
+		return a_behaviour;
 	}
 }

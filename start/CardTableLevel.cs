@@ -27,6 +27,7 @@ public static partial class CardTableLevel
 
 		CardTemplate template = Prefab<CardTemplate>("CardTemplate");
 		template.gameObject.AddComponent<ColliderProxy>();
+		template.gameObject.AddComponent<UIPanel>();
 		Set(template, "m_effectSet", template.gameObject.AddComponent<EffectSet>());
 		BuildCards(template);
 
@@ -113,6 +114,7 @@ public static partial class CardTableLevel
 		Camera camera2D = Child<Camera>("Camera2D", uiManager.transform);
 		camera2D.gameObject.AddComponent<UICamera>();
 		Set(uiManager, "m_camera2D", camera2D);
+		Set(uiManager, "m_camera3D", Child<Camera>("Camera3D", uiManager.transform));
 		UIDeckBuilder deckBuilder = Child<UIDeckBuilder>("DeckBuilder", uiManager.transform);
 		foreach (Type type in new[] { typeof(DeckBrowser), typeof(CardSetBrowser) })
 		{

@@ -7,63 +7,28 @@ using static TestGame;
 
 public class ChooseCardTests
 {
-	/// <summary>
-	/// The card-choice caption and the darken strip behind a zoomed choice.
-	/// </summary>
-	static UILabel AddCardChoiceUI()
-	{
-		UIManager ui = UIManager.Instance;
-		UICardChoice cardChoice = Child<UICardChoice>("CardChoice", ui.transform);
-		UILabel text = Child<UILabel>("Text", cardChoice.transform);
-		Set(cardChoice, "m_tween", Child<UITween>("Tween", cardChoice.transform));
-		Set(cardChoice, "m_text", text);
-		Set(ui, "m_cardChoiceUI", cardChoice);
-		UIDarken strip = Child<UIDarken>("DarkenStrip", ui.transform);
-		FadeUITexture fade = strip.gameObject.AddComponent<FadeUITexture>();
-		Set(fade, "m_texture", strip.gameObject.AddComponent<UITexture>());
-		Set(strip, "m_fade", fade);
-		Set(ui, "m_darkenStrip", strip);
-		return text;
-	}
-
 	[Fact]
 	public void PickingOneOfTheDrawnCardsKeepsItAndDiscardsTheRest()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "choosecard_" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			Host.Reset();
-			BootToMap(dataPath);
-			EquipTests.AddZoomScene();
-			UILabel caption = AddCardChoiceUI();
+			PlayToMap(dataPath);
+			Click("MapLayoutSlot (0, 1)");
+			Click("1");
+			Click("Search");
+			Click("Continue");
 			DeckManager deckManager = DeckManager.Instance;
-			foreach (string id in new[] { "sword", "axe", "mace" })
-			{
-				CardManager.Instance.BuildCard(EquipTests.Prefab(id), deckManager.EquipmentDeck);
-			}
-			ChooseCardEventResult result = new GameObject("Choose").AddComponent<ChooseCardEventResult>();
-			result.CardType = CardType.Equipment;
-			result.NumCards = 3;
-			result.RequiredCards = 1;
-			bool applied = false;
-			result.OnResultApplied = r => applied = true;
 			CardChoiceContainer choice = deckManager.CardChoiceContainer;
+			Assert.Equal(3, choice.Cards.Count);
+			Assert.Equal("MENU_CHOOSE_CARD_TO_KEEP", Get<UILabel>(UIManager.Instance.CardChoiceUI, "m_text").text);
+			Card[] others = choice.Cards.Where(a_card => a_card.CardData.Id != "mace_card").ToArray();
 
-			result.Apply();
-			Assert.True(RunUntil(() => choice.Cards.Count == 3 && UISelectionManager.Instance.SelectableGroup == choice.SelectableGroup));
-			Assert.Equal("MENU_CHOOSE_CARD_TO_KEEP", caption.text);
-			Card kept = choice.Cards[1];
-			Card[] others = choice.Cards.Where(c => c != kept).ToArray();
-			PauseMenuTests.Click(kept.Selectable);
-			Assert.True(RunUntil(() => deckManager.ZoomContainer.Cards.Contains(kept)));
-			Host.RunFrames(30);
-			PauseMenuTests.Click(kept.Selectable);
-			Assert.True(RunUntil(() => applied));
-			Host.RunFrames(30);
-
-			Assert.Equal(new[] { kept }, deckManager.PlayerEquipmentHand.Cards);
+			Click("mace_card");
+			Click("mace_card");
+			Assert.Equal("mace_card", deckManager.PlayerEquipmentHand.Cards.Single().CardData.Id);
 			Assert.Empty(choice.Cards);
-			Assert.All(others, c => Assert.Same(deckManager.GetDiscardDeck(c), c.Container));
+			Assert.All(others, a_card => Assert.Same(deckManager.GetDiscardDeck(a_card), a_card.Container));
 		}
 		finally
 		{
@@ -79,8 +44,6 @@ public class ChooseCardTests
 		{
 			Host.Reset();
 			BootToMap(dataPath);
-			EquipTests.AddZoomScene();
-			AddCardChoiceUI();
 			DeckManager deckManager = DeckManager.Instance;
 			foreach (string id in new[] { "rat", "bat", "imp" })
 			{
