@@ -219,7 +219,7 @@ public static partial class CardTableLevel
 		healthTemplate.gameObject.AddComponent<ColliderProxy>();
 		Set(healthTemplate, "m_effectSet", healthTemplate.gameObject.AddComponent<EffectSet>());
 		UITexture art = Child<UITexture>("Art", healthTemplate.transform);
-		art.material = Host.NewMaterial("health_art");
+		art.material = art.gameObject.AddComponent<MeshRenderer>().material;
 		Set(healthTemplate, "m_art", art);
 		Labels(healthTemplate, "m_counter", "m_maxHealth");
 		HealthStatCard health = CardPrefab<HealthStatCard>("health_stat_card", a_template, 0);
@@ -238,8 +238,7 @@ public static partial class CardTableLevel
 		Set(floatingTextManager, "m_floatingTextConfig", configurations.ToArray());
 		CardChoiceContainer choiceContainer = a_deckManager.CardChoiceContainer;
 		Set(choiceContainer, "m_shuffleLayoutPrefab", choiceContainer.LayoutPrefab);
-		Set(choiceContainer, "m_selectableGroup", choiceContainer.gameObject.AddComponent<UISelectableGroup>());
-		Set(choiceContainer, "m_cardsSelectable", true);
+		SelectableCards(choiceContainer, null);
 	}
 
 	private static UIChoiceButton ChoiceButton(string a_name, Transform a_parent)

@@ -33,6 +33,7 @@ public static partial class CardTableLevel
 
 		CardTemplate template = Prefab<CardTemplate>("CardTemplate");
 		template.gameObject.AddComponent<ColliderProxy>();
+		template.gameObject.AddComponent<UIPanel>();
 		Set(template, "m_effectSet", template.gameObject.AddComponent<EffectSet>());
 		Labels(template, "m_counter");
 		BuildCards(template);

@@ -106,11 +106,8 @@ public static class Program
 				s_log.WriteLine("no item to click: " + argument);
 				return false;
 			}
-			if (item is UISelectable)
-			{
-				UICamera.selectedObject = item.gameObject;
-				Host.RunFrames(1);
-			}
+			item.gameObject.SendMessage("OnHover", true, SendMessageOptions.DontRequireReceiver);
+			Host.RunFrames(1);
 			item.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 			if (UICamera.genericEventHandler != null && UICamera.genericEventHandler != item.gameObject)
 			{
