@@ -138,6 +138,10 @@ public static partial class CardTableLevel
 			}
 			Set(deckBuilder, type == typeof(DeckBrowser) ? "m_deckBrowser" : "m_cardSetBrowser", browser);
 		}
+		UISelectableGroup deckGroup = Get<UISelectableGroup>(Get<CardContainer>(deckBuilder, "m_deckBrowser"), "m_selectableGroup");
+		UISelectableGroup cardSetGroup = Get<UISelectableGroup>(Get<CardContainer>(deckBuilder, "m_cardSetBrowser"), "m_selectableGroup");
+		deckGroup.selectOnRight = cardSetGroup;
+		cardSetGroup.selectOnLeft = deckGroup;
 		Set(deckBuilder, "m_cardSetLeftContainer", Container(typeof(CardContainer), "CardSetLeft", deckBuilder.transform));
 		Set(deckBuilder, "m_cardSetRightContainer", Container(typeof(CardContainer), "CardSetRight", deckBuilder.transform));
 		Set(deckBuilder, "m_light", Child<Light>("Light", deckBuilder.transform));

@@ -7,8 +7,8 @@ using UnityEngine;
 /// <summary>
 /// The host's part of the engine: loads card_table, whose objects then wake and start, runs frames
 /// and prints the states entered and the menus pushed; then takes the user's commands from standard
-/// input, one a line: "click NAME" (or the item's number in the printed list), "key NAME" (a KeyCode's
-/// name, as the game's key map holds it) and "frames N".
+/// input, one a line: "click NAME" (or the item's number in the printed list), "hover NAME" (the
+/// mouse rests on it), "key NAME" (a KeyCode's name, as the game's key map holds it) and "frames N".
 /// Usage: Start [data folder] [--click]
 /// </summary>
 public static class Program
@@ -18,6 +18,7 @@ public static class Program
 
 	private static TextWriter s_log;
 	private static Menu[] s_menus;
+	private static Game s_game;
 
 	public static int Main(string[] a_args)
 	{
@@ -70,8 +71,9 @@ public static class Program
 		CardTableLevel.RegisterLevels();
 		Application.LoadLevel(CardTableLevel.LevelName);
 
+		s_game = null;
 		Host.RunFrames(1);
-		Game.Instance.OnGameStateEntered += a_state => s_log.WriteLine("state: " + a_state.GetType().Name);
+		Watch();
 		return RunUntil(() => Game.Instance.ActiveGameState is GameState_AlphaSplash);
 	}
 
@@ -97,21 +99,25 @@ public static class Program
 		string[] words = a_line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 		string argument = words.Length > 1 ? words[1].Trim() : "";
 		int count;
-		if (words[0] == "click")
+		if (words[0] == "click" || words[0] == "hover")
 		{
 			List<Component> items = Clickable();
 			Component item = int.TryParse(argument, out count) && count >= 1 && count <= items.Count ? items[count - 1] : items.Find(a_item => a_item.name == argument || Caption(a_item) == argument);
 			if (item == null)
 			{
-				s_log.WriteLine("no item to click: " + argument);
+				s_log.WriteLine("no item to " + words[0] + ": " + argument);
 				return false;
 			}
 			item.gameObject.SendMessage("OnHover", true, SendMessageOptions.DontRequireReceiver);
-			Host.RunFrames(1);
-			item.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
-			if (UICamera.genericEventHandler != null && UICamera.genericEventHandler != item.gameObject)
+			if (words[0] == "click")
 			{
-				UICamera.genericEventHandler.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+				UISelectableItem selectable = item as UISelectableItem;
+				RunUntil(() => selectable == null || !selectable.IsInMotion);
+				item.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+				if (UICamera.genericEventHandler != null && UICamera.genericEventHandler != item.gameObject)
+				{
+					UICamera.genericEventHandler.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+				}
 			}
 		}
 		else if (words[0] == "key" && argument.Length > 0)
@@ -125,7 +131,7 @@ public static class Program
 		}
 		else
 		{
-			s_log.WriteLine("commands: click NAME|NUMBER, key NAME, frames N");
+			s_log.WriteLine("commands: click NAME|NUMBER, hover NAME|NUMBER, key NAME, frames N");
 			return false;
 		}
 		Settle();
@@ -231,16 +237,29 @@ public static class Program
 		return "";
 	}
 
+	/// <summary>
+	/// Prints the states the game enters, that of a reloaded card table too.
+	/// </summary>
+	private static void Watch()
+	{
+		if (Game.Instance != null && !ReferenceEquals(Game.Instance, s_game))
+		{
+			s_game = Game.Instance;
+			s_game.OnGameStateEntered += a_state => s_log.WriteLine("state: " + a_state.GetType().Name);
+		}
+	}
+
 	private static bool RunUntil(Func<bool> a_done)
 	{
 		for (int frame = 0; frame < s_maxFrames && !Host.QuitRequested; ++frame)
 		{
 			Host.RunFrames(1);
+			Watch();
 			for (int i = 0; i < s_menus.Length; ++i)
 			{
 				MenuManager.StackPriority priority = (MenuManager.StackPriority)i;
 				Menu menu = MenuManager.Instance.CurrentMenu(priority);
-				if (menu != s_menus[i])
+				if (!ReferenceEquals(menu, s_menus[i]))
 				{
 					s_menus[i] = menu;
 					s_log.WriteLine("menu: " + priority + " " + (menu != null ? menu.name : "(none)"));

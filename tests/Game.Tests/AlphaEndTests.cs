@@ -7,21 +7,25 @@ using static TestGame;
 public class AlphaEndTests
 {
 	[Fact]
-	public void AnAlphaCompleteResultRoutesTheNextInitToTheEndScreenOnce()
+	public void AnAlphaCompleteResultShowsTheEndScreenAfterTheRunOnceWhoseClickGoesOnToAttract()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "alphaend_" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			Host.Reset();
-			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			new GameObject("Result").AddComponent<AlphaCompleteEventResult>().Apply();
+			PlayToEncounter(dataPath);
+			Click("Leave");
+			Click("Continue");
+			Assert.True(GameState_AlphaEnd.AlphaComplete);
 
-			Game.Instance.SetActiveGameState<GameState_Init>();
-			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_AlphaEnd));
+			Key("Escape");
+			Click("forfeit");
+			Click("OK");
+			Click("ClickToContinue");
+			Assert.IsType<GameState_AlphaEnd>(Game.Instance.ActiveGameState);
 			Assert.False(GameState_AlphaEnd.AlphaComplete);
 
-			Game.Instance.SetActiveGameState<GameState_Init>();
-			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Attract));
+			Click("ClickToContinue");
+			Assert.IsType<GameState_Attract>(Game.Instance.ActiveGameState);
 		}
 		finally
 		{

@@ -29,7 +29,7 @@ public class InventoryTests
 
 			PaperdollSlot slot = Program.Clickable().Select(a_item => a_item.GetComponent<PaperdollSlot>()).Single(a_slot => a_slot != null && a_slot.CategoryData.category == InventoryCategoryData.Category.Weapon);
 			Assert.Equal("axe_card", slot.TopCard.CardData.Id);
-			Click((Program.Clickable().IndexOf(slot.Selectable) + 1).ToString());
+			Click(slot.Selectable);
 			Click("sword_card");
 			Assert.IsType<InventoryInspectContainer>(Program.Clickable().Single(a_item => a_item.GetComponent<Card>() != null).GetComponent<Card>().Container);
 			Click("sword_card");

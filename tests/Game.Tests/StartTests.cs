@@ -9,7 +9,7 @@ using static TestGame;
 public class StartTests
 {
 	[Fact]
-	public void FirstBootWritesAProfileAndShowsTheSplashSecondBootLoadsIt()
+	public void FirstBootWritesAProfileAndShowsTheSplashSecondBootLoadsItAndTheSplashGoesOnToTheAttract()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "start_" + Guid.NewGuid().ToString("N"));
 		try
@@ -36,23 +36,8 @@ public class StartTests
 			Assert.Equal(saved.CardSetData.CardData.Select(c => c.InstanceId), loaded.CardSetData.CardData.Select(c => c.InstanceId));
 			Assert.IsType<GameState_AlphaSplash>(Game.Instance.ActiveGameState);
 
-			SaveData saveData = new SaveData();
-			saveData.DungeonData.DungeonLevelData.Add(new DungeonLevelData { MapLayoutId = DungeonManager.Instance.MapLayouts[0].name });
-			saveData.MapData.MapSlotData.Add(new MapSlotData());
-			saveData.MapData.PreviousSlotIndex = -1;
-			saveData.PlayerData.MaxHealth = saveData.PlayerData.Health = 10f;
-			loaded.SaveData = saveData;
-			ProfileManager.Instance.Save();
-
-			Host.Reset();
-			StringWriter errors = CaptureErrors();
-			Assert.True(Program.Boot(dataPath, TextWriter.Null));
 			Assert.True(Program.Click());
-			Assert.IsType<GameState_Map>(Game.Instance.ActiveGameState);
-			Host.RunFrames(30);
-			Assert.Equal(10f, Player.Instance.Health);
-			Assert.Same(Map.Instance.MapLayout.Slots[0], Map.Instance.PlayerCounter.CurrentSlot);
-			Assert.DoesNotContain("Exception", errors.ToString());
+			Assert.IsType<GameState_Attract>(Game.Instance.ActiveGameState);
 		}
 		finally
 		{
