@@ -37,4 +37,37 @@ public class ProfileTests
 			EndBoot(dataPath);
 		}
 	}
+
+	[Fact]
+	public void ResumingASavedRunWithABlessingInTheModifierHandGivesBackTheSavedStats()
+	{
+		string dataPath = Path.Combine(Path.GetTempPath(), "resume_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			PlayToEncounter(dataPath);
+			Click("Pray");
+			Click("Continue");
+			Click("blessing_card");
+			Player.Instance.Gold += 5;
+			Click("MapLayoutSlot (0, 0)");
+			Assert.Equal(10, Player.Instance.Gold);
+			PlayerData saved = ProfileUtils.LoadPlayerProfile().SaveData.PlayerData;
+			int updates = 0;
+
+			Relaunch(dataPath);
+			Player.Instance.OnGoldUpdated += a_gold => ++updates;
+			Assert.True(Program.Click());
+			Program.Settle();
+
+			Assert.Single(DeckManager.Instance.PlayerModifierHand.Cards);
+			Assert.Equal(new[] { saved.Gold, saved.Food, (int)saved.Health }, new[] { Player.Instance.Gold, Player.Instance.Food, (int)Player.Instance.Health });
+			Assert.Equal(0, updates);
+			Player.Instance.Gold += 5;
+			Assert.Equal(saved.Gold + 10, Player.Instance.Gold);
+		}
+		finally
+		{
+			EndBoot(dataPath);
+		}
+	}
 }
