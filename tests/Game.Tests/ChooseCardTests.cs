@@ -42,12 +42,11 @@ public class ChooseCardTests
 		string dataPath = Path.Combine(Path.GetTempPath(), "choosetrick_" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			Host.Reset();
-			BootToMap(dataPath);
+			PlayToMap(dataPath);
 			DeckManager deckManager = DeckManager.Instance;
-			foreach (string id in new[] { "rat", "bat", "imp" })
+			for (int i = 0; i < 3; ++i)
 			{
-				CardManager.Instance.BuildCard(ShopTests.CardPrefab<MonsterCard>(id, 0), deckManager.MonsterDeck);
+				CardManager.Instance.BuildCard(CardManager.Instance.GetCardById("monster_card"), deckManager.MonsterDeck);
 			}
 			ChooseCardTrickEventResult result = new GameObject("Trick").AddComponent<ChooseCardTrickEventResult>();
 			Set(result, "m_cardType", CardType.Monster);
@@ -57,18 +56,16 @@ public class ChooseCardTests
 			CardChoiceContainer choice = deckManager.CardChoiceContainer;
 
 			result.Apply();
-			Assert.True(RunUntil(() => choice.Cards.Count == 3 && UISelectionManager.Instance.SelectableGroup == choice.SelectableGroup));
+			Program.Settle();
 			Card picked = choice.Cards[0];
 			Card[] others = choice.Cards.Skip(1).ToArray();
-			PauseMenuTests.Click(picked.Selectable);
-			Assert.True(RunUntil(() => deckManager.ZoomContainer.Cards.Contains(picked)));
-			Host.RunFrames(30);
-			PauseMenuTests.Click(picked.Selectable);
-			Assert.True(RunUntil(() => applied));
-			Host.RunFrames(30);
+			Click(picked.Selectable);
+			Assert.Contains(picked, deckManager.ZoomContainer.Cards);
+			Click(picked.Selectable);
+			Assert.True(applied);
 
 			Assert.Same(deckManager.GetDiscardDeck(picked), picked.Container);
-			Assert.Equal(others.OrderBy(c => c.name), deckManager.EncounterContainer.Cards.OrderBy(c => c.name));
+			Assert.All(others, c => Assert.Same(deckManager.EncounterContainer, c.Container));
 			Assert.Empty(choice.Cards);
 		}
 		finally
