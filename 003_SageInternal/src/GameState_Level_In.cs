@@ -177,6 +177,8 @@ public class GameState_Level_In : GameState, ITransition
 
         DeckManager.Instance.EncounterContainer.Hide();
 
+        // The encounter panel locked the selection on its continue button; Level_Play selects the shop.
+        UISelectionManager.Instance.UnlockGroup();
         Game.Instance.SetActiveGameState<GameState_Level_Play>();
     }
 
