@@ -195,15 +195,16 @@ public class GameState_Level_In : GameState, ITransition
 
     /// <summary>
     /// The encounter card flies to the player spawn and each monster card to its spawner, which the
-    /// card creates on landing. A court card reveals its own spawner first, so monsters start at 1.
+    /// card creates on landing. A court card reveals its own spawner first, so monsters start at 1;
+    /// it is the one revealed wherever it lies, as CombatEventResult puts its spawner first.
     /// </summary>
     IEnumerator DealCardsIntoWorld()
     {
         LevelManager levelManager = LevelManager.Instance;
         List<Card> cards = new List<Card>(DeckManager.Instance.EncounterContainer.Cards);
 
-        EncounterCard encounterCard = cards.Find(c => c is EncounterCard) as EncounterCard;
-        SpecialEncounterCard specialEncounterCard = encounterCard as SpecialEncounterCard;
+        SpecialEncounterCard specialEncounterCard = cards.Find(c => c is SpecialEncounterCard) as SpecialEncounterCard;
+        EncounterCard encounterCard = specialEncounterCard ?? cards.Find(c => c is EncounterCard) as EncounterCard;
 
         encounterCard.DealIntoWorld(this);
         yield return StartCoroutine(WaitForSeconds(levelManager.EncounterCardDealTime));
