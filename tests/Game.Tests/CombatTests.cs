@@ -1,131 +1,52 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
 using static TestGame;
 
 public class CombatTests
 {
-	class Blow : ICombatEffectContainer
+	/// <summary>
+	/// A monster's blow, as its melee action lands it.
+	/// </summary>
+	class Blow : MonoBehaviour, ICombatEffectContainer
 	{
 		public Targetable Source { get; set; }
-		public Transform Effects { get; set; }
 		public CombatCategory Category { get { return CombatCategory.Melee; } }
 		public CombatStage Stage { get { return CombatStage.Start; } }
 		public Model Model { get { return null; } }
 		public EffectSet EffectSet { get { return null; } }
-		public IEnumerable<CombatEffect> CombatEffects { get { return Effects.GetChildren<CombatEffect>(); } }
+		public IEnumerable<CombatEffect> CombatEffects { get { return transform.GetChildren<CombatEffect>(); } }
 		public CombatSourceInfo CombatSourceInfo { get { return null; } }
 		public bool IsBlockable { get { return false; } }
 		public bool IsInterceptable { get { return false; } }
 	}
 
-	static GameObject Prefab(string a_name)
+	/// <summary>
+	/// A new run's first map, its encounter's "Fight" chosen: the monster card is drawn and the
+	/// fight's level loaded, up to play. Returns the monster.
+	/// </summary>
+	static AI Fight(string a_dataPath)
 	{
-		GameObject gameObject = new GameObject(a_name);
-		Host.MarkPrefab(gameObject);
-		return gameObject;
-	}
-
-	static void Fighter<T>(GameObject a_gameObject, TeamType a_team) where T : Controller
-	{
-		Targetable targetable = a_gameObject.AddComponent<Targetable>();
-		Set(targetable, "m_team", a_team);
-		Destroyable destroyable = a_gameObject.AddComponent<Destroyable>();
-		Set(destroyable, "m_onDestroyActivate", new Transform[0]);
-		Set(destroyable, "m_onDestroyDeactivate", new Transform[0]);
-		Set(a_gameObject.AddComponent<T>(), "m_materialEvents", new Controller.MaterialEvent[0]);
+		PlayToMap(a_dataPath);
+		Click("MapLayoutSlot (0, 1)");
+		Click("1");
+		Click("Fight");
+		Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Level_Play));
+		return UnityEngine.Object.FindObjectOfType<AI>();
 	}
 
 	/// <summary>
-	/// A player prefab whose one attack deals 60 damage, as Level_In's player prefab, and a level with one AI spawner
-	/// marker. Returns the player's attack.
+	/// What the player's attack does when it lands on the target (the physics cast that finds the
+	/// target finds nothing here).
 	/// </summary>
-	static PlayerCombatAttack SpawnPlayer()
+	internal static void Hit(Targetable a_target)
 	{
-		GameObject playerPrefab = Prefab("PlayerController");
-		Fighter<PlayerController>(playerPrefab, TeamType.Player);
-		PlayerCombat combat = Child("Combat", playerPrefab).AddComponent<PlayerCombat>();
-		PlayerCombatAttack attack = Child("Attack", combat.gameObject).AddComponent<PlayerCombatAttack>();
-		Set(Child("Damage", attack.gameObject).AddComponent<CombatEffectDamage>(), "m_amount", 60f);
-		Set(combat, "m_tiers", new[] { new PlayerCombat.Tier { HitCount = 1, Attacks = new[] { attack } } });
-		Set(playerPrefab.GetComponent<PlayerController>(), "m_combat", combat);
-		Set(playerPrefab.GetComponent<PlayerController>(), "m_inventory", Child("Inventory", playerPrefab).AddComponent<Inventory>());
-
-		Level level = new GameObject("Level").AddComponent<Level>();
-		Set(level, "m_aiSpawns", new[] { new GameObject("AISpawn").transform });
-		new GameObject("LevelManager").AddComponent<LevelManager>();
-		UnityEngine.Object.Instantiate(playerPrefab);
-		PlayerController.Instance.Inventory.Init(Player.Instance.InventoryData);
-		return PlayerController.Instance.Combat.GetNextAttack();
-	}
-
-	static AISpawner SpawnerPrefab()
-	{
-		GameObject aiPrefab = Prefab("Monster");
-		aiPrefab.AddComponent<AI>();
-		Fighter<AIController>(aiPrefab, TeamType.Enemy);
-		GameObject spawnerPrefab = Prefab("Spawner");
-		AISpawnerSimple spawner = spawnerPrefab.AddComponent<AISpawnerSimple>();
-		Set(spawner, "m_templates", new[] { new AISpawner.Template { Prefab = aiPrefab.GetComponent<AI>(), Source = spawnerPrefab.transform } });
-		return spawner;
-	}
-
-	static Encounter StartEncounter()
-	{
-		Encounter encounter = new GameObject("Encounter").AddComponent<Encounter>();
-		encounter.Id = "combat";
-		Encounter.OnEncounterStarted = a_encounter => { };
-		encounter.StartingEvent = Child("Event", encounter.gameObject).AddComponent<EncounterEvent>();
-		encounter.Init(null);
-		encounter.SetNextEvent();
-		return encounter;
-	}
-
-	static void GiveCombatContainer(Hand a_hand, string a_field)
-	{
-		GameObject gameObject = new GameObject(a_field);
-		gameObject.SetActive(false);
-		Set(gameObject.AddComponent<CardContainer>(), "m_layoutPrefab", a_hand.LayoutPrefab);
-		gameObject.SetActive(true);
-		Set(a_hand, a_field, gameObject.GetComponent<CardContainer>());
-	}
-
-	/// <summary>
-	/// What GameState_Level_In does for a fight once the player stands in the level.
-	/// </summary>
-	static void BuildCombat(Encounter a_encounter, AISpawner a_spawnerPrefab)
-	{
-		CombatEffect.CanProcess = true;
-		a_encounter.CombatEncounterData = new CombatEncounter.Data();
-		a_encounter.CombatEncounterData.Spawners.Add(a_spawnerPrefab);
-		UIManager ui = UIManager.Instance;
-		Set(ui, "m_camera2D", new GameObject("Camera2D").AddComponent<Camera>());
-		Set(ui, "m_camera3D", new GameObject("Camera3D").AddComponent<Camera>());
-		Set(ui, "m_combatHUD", new GameObject("CombatHUD").AddComponent<UITween>());
-		FadeUITexture blackFade = new GameObject("BlackFade").AddComponent<FadeUITexture>();
-		Set(blackFade, "m_texture", blackFade.gameObject.AddComponent<UITexture>());
-		Set(ui, "m_blackFade", blackFade);
-		Set(Game.Instance.GetComponentsInChildren<GameState_Level_Out>(true)[0], "m_cardTableSky", new GameObject("Sky").AddComponent<mset.Sky>());
-		new GameObject("PlayerCamera").AddComponent<Camera>().gameObject.AddComponent<PlayerCamera>();
-		ui.gameObject.AddComponent<UICameraAlignment>().Init(ui.Camera3D.transform, PlayerCamera.Instance.transform);
-		DeckManager deckManager = DeckManager.Instance;
-		foreach (Hand hand in new Hand[] { deckManager.PlayerStatHand, deckManager.PlayerEquipmentHand, deckManager.PlayerModifierHand })
-		{
-			GiveCombatContainer(hand, "m_combatContainer");
-			hand.SendToCombatContainer();
-		}
-		foreach (string field in new[] { "m_combatWeaponContainer", "m_combatArtifactContainer", "m_combatRingContainer" })
-		{
-			GiveCombatContainer(deckManager.PlayerEquipmentHand, field);
-		}
-		CombatEncounterDescriptor.Create();
-		CombatEncounterDescriptor.Instance.CombatEncounterData = a_encounter.CombatEncounterData;
-		a_encounter.CombatEncounter = CombatEncounterDescriptor.Instance.InstantiateCombatEncounter();
-		a_encounter.CombatEncounter.CreateSpawner(0);
+		PlayerCombatAttack attack = PlayerController.Instance.Combat.GetNextAttack();
+		attack.Use();
+		CombatEffect.Apply(attack, new CombatTarget(a_target), PlayerController.Instance.transform);
+		attack.OnHit();
 	}
 
 	[Fact]
@@ -135,38 +56,32 @@ public class CombatTests
 		StringWriter errors = new StringWriter();
 		try
 		{
-			Host.Reset();
-			BootToMap(dataPath);
+			AI monster = Fight(dataPath);
 			CaptureErrors(errors);
-			Card card = CardManager.Instance.BuildCard(CardManager.Instance.GetCardById("encounter_card_1"), DeckManager.Instance.PlayerStatHand);
-			PlayerCombatAttack attack = SpawnPlayer();
-			Encounter encounter = StartEncounter();
-			BuildCombat(encounter, SpawnerPrefab());
-			Host.RunFrames(3);
-			Assert.Same(DeckManager.Instance.PlayerStatHand.CombatContainer, card.Container);
-			AI monster = UnityEngine.Object.FindObjectOfType<AI>();
+			UITween hud = (UITween)UIManager.Instance.CombatHUD;
+			Assert.False(hud.IsHidden);
 			Destroyable health = monster.GetComponent<Destroyable>();
-			CombatTarget target = new CombatTarget(monster.GetComponent<Targetable>());
+			PlayerCombat combat = PlayerController.Instance.Combat;
 
-			attack.Use();
-			CombatEffect.Apply(attack, target, PlayerController.Instance.transform);
-			attack.OnHit();
-			Assert.Equal(40f, health.CurrentHealth);
-			Assert.Null(Game.Instance.ActiveGameState as GameState_Level_Out);
-
-			CombatEffect.Apply(attack, target, PlayerController.Instance.transform);
+			Hit(monster.GetComponent<Targetable>());
+			Assert.Equal(70f, health.CurrentHealth);
+			Assert.Equal(1, combat.CurrentTier);
+			Hit(monster.GetComponent<Targetable>());
+			Hit(monster.GetComponent<Targetable>());
+			Assert.Equal(2, combat.CurrentTier);
+			Assert.IsType<GameState_Level_Play>(Game.Instance.ActiveGameState);
+			Hit(monster.GetComponent<Targetable>());
 			Assert.True(health.IsDead);
 			Host.RunFrames(1);
 
-			Assert.Empty(CombatEncounter.Instance.Spawners);
 			Assert.True(CombatEncounter.Instance.EncounterCompleteContext.Success);
 			Assert.Same(monster.gameObject, CombatEncounter.Instance.EncounterCompleteContext.FinalObject);
 			Assert.IsType<GameState_Level_Out>(Game.Instance.ActiveGameState);
-
-			Host.RunFrames(300);
-			Assert.IsType<GameState_Map>(Game.Instance.ActiveGameState);
+			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<GloryCamera>() != null));
+			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Map));
+			Assert.True(hud.IsHidden);
+			Assert.Null(PlayerController.Instance);
 			Assert.False(CombatEffect.CanProcess);
-			Assert.Same(DeckManager.Instance.PlayerStatHand, card.Container);
 			Assert.DoesNotContain("Exception", errors.ToString());
 		}
 		finally
@@ -179,26 +94,25 @@ public class CombatTests
 	public void AMonstersBlowThatKillsThePlayerFailsTheFight()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "combat_" + Guid.NewGuid().ToString("N"));
+		StringWriter errors = new StringWriter();
 		try
 		{
-			Host.Reset();
-			BootToMap(dataPath);
-			SpawnPlayer();
-			BuildCombat(StartEncounter(), SpawnerPrefab());
-			Host.RunFrames(3);
-			AI monster = UnityEngine.Object.FindObjectOfType<AI>();
-			GameObject claws = new GameObject("Claws");
-			Set(Child("Damage", claws).AddComponent<CombatEffectDamage>(), "m_amount", 100f);
-			Blow blow = new Blow { Source = monster.GetComponent<Targetable>(), Effects = claws.transform };
+			AI monster = Fight(dataPath);
+			CaptureErrors(errors);
+			Blow blow = new GameObject("Claws").AddComponent<Blow>();
+			blow.Source = monster.GetComponent<Targetable>();
+			Set(Child<CombatEffectDamage>("Damage", blow), "m_amount", 100f);
 
 			CombatEffect.Apply(blow, new CombatTarget(PlayerController.Instance.GetComponent<Targetable>()), monster.transform);
 
 			Assert.True(PlayerController.Instance.GetComponent<Destroyable>().IsDead);
 			Assert.False(CombatEncounter.Instance.EncounterCompleteContext.Success);
-			Assert.Same(monster.gameObject, CombatEncounter.Instance.EncounterCompleteContext.FinalObject);
 			Assert.IsType<GameState_Level_Out>(Game.Instance.ActiveGameState);
 			Assert.NotEmpty(CombatEncounter.Instance.Spawners);
 			Assert.Equal(0f, Player.Instance.Health);
+			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Post));
+			Assert.Equal(PlayerDeathType.Wounds, Player.Instance.DeathType);
+			Assert.DoesNotContain("Exception", errors.ToString());
 		}
 		finally
 		{

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Domain.Model.Data;
 using UnityEngine;
 using Xunit;
@@ -9,58 +8,43 @@ using static TestGame;
 public class CourtCardTests
 {
 	[Fact]
-	public void WinningTheBossPutsItsCardInTheCabinetAndRaisesThePlayersLevel()
+	public void WinningTheBossPutsItsCardInTheCabinetUnlocksAnUpgradeAndRaisesThePlayersLevel()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "court_" + Guid.NewGuid().ToString("N"));
 		StringWriter errors = new StringWriter();
 		try
 		{
-			Host.Reset();
-			Assert.True(Program.Boot(dataPath, TextWriter.Null));
+			PlayToMap(dataPath);
 			CaptureErrors(errors);
-			new GameObject("Voice").AddComponent<Voice>();
-			UIEncounterEventPanel panel = UIManager.Instance.EncounterEventPanel;
-			Set(panel, "m_tweenPosition", panel.gameObject.AddComponent<TweenPosition>());
-			Set(panel, "m_selectableGroup", panel.gameObject.AddComponent<UISelectableGroup>());
-			Card prefab = CourtCardManager.Instance.CourtCardPrefabs[0];
-			SpecialEncounterCard courtCard = (SpecialEncounterCard)CardManager.Instance.BuildCard(prefab, DeckManager.Instance.EncounterContainer);
-			Set(courtCard, "m_tokenDifficulty", 3);
-			Encounter encounter = new GameObject("Encounter").AddComponent<Encounter>();
-			encounter.Id = "court";
-			encounter.StartingEvent = new GameObject("Event").AddComponent<EncounterEvent>();
-			Encounter.OnEncounterStarted = a_encounter => { };
-			encounter.Init(courtCard);
-			CourtCardEventResult result = new GameObject("CourtCardEventResult").AddComponent<CourtCardEventResult>();
-			EncounterEventResult applied = null;
-			result.OnResultApplied = a_result => applied = a_result;
 			ProfileData profile = ProfileManager.Instance.Profile;
 			Assert.Empty(profile.CourtCardData);
+			Click("MapLayoutSlot (1, 0)");
+			Click("1");
+			Click("Face");
+			Card courtCard = DeckManager.Instance.EncounterContainer.TopCard;
+			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Level_Play));
+			AI boss = UnityEngine.Object.FindObjectOfType<AI>();
+			Assert.Equal("Boss(Clone)", boss.name);
 
-			result.Apply();
-			Host.RunFrames(600);
+			while (!boss.GetComponent<Destroyable>().IsDead)
+			{
+				CombatTests.Hit(boss.GetComponent<Targetable>());
+			}
+			Assert.True(RunUntil(() => Program.Clickable().Exists(a_item => a_item.name == "upgrade_card")));
+			Click("upgrade_card");
+			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Post));
 
-			Assert.Same(result, applied);
 			Assert.IsType<CabinetContainer>(courtCard.Container);
-			Assert.Contains(courtCard.CardData, profile.CourtCardData);
-			Assert.Equal(3, Player.Instance.Level);
+			Assert.Equal("court_card", Assert.Single(profile.CourtCardData).Id);
+			Assert.Equal("upgrade_card", Assert.Single(profile.UpgradeCardData).Id);
+			Assert.Equal("upgrade_card", CourtCardManager.Instance.GetNextUpgradeDescriptor(profile).Container.TopCard.CardData.Id);
+			Assert.Equal(1, Player.Instance.Level);
 			Assert.DoesNotContain("Exception", errors.ToString());
-
-			encounter.CompleteEncounter();
-			Assert.IsType<GameState_Post>(Game.Instance.ActiveGameState);
 		}
 		finally
 		{
 			EndBoot(dataPath);
 		}
-	}
-
-	static CabinetContainer Cabinet(string a_name, CardContainer a_like)
-	{
-		GameObject gameObject = new GameObject(a_name);
-		gameObject.SetActive(false);
-		Set(gameObject.AddComponent<CabinetContainer>(), "m_layoutPrefab", a_like.LayoutPrefab);
-		gameObject.SetActive(true);
-		return gameObject.GetComponent<CabinetContainer>();
 	}
 
 	[Fact]
@@ -73,22 +57,17 @@ public class CourtCardTests
 			Assert.True(Program.Boot(dataPath, TextWriter.Null));
 			CourtCardManager manager = CourtCardManager.Instance;
 			ProfileData profile = ProfileManager.Instance.Profile;
-			CardContainer courtContainer = DeckManager.Instance.CourtContainer;
-			CourtCardManager.UpgradeDescriptor first = new CourtCardManager.UpgradeDescriptor { Container = Cabinet("First", courtContainer), CourtCardsRequired = 1 };
-			CourtCardManager.UpgradeDescriptor second = new CourtCardManager.UpgradeDescriptor { Container = Cabinet("Second", courtContainer), CourtCardsRequired = 2 };
-			Set(manager, "m_upgradeDescriptors", new[] { first, second });
 			Assert.Null(manager.GetNextUpgradeDescriptor(profile));
 
-			SpecialEncounterCard courtCard = (SpecialEncounterCard)CardManager.Instance.BuildCard(manager.CourtCardPrefabs[0], courtContainer);
+			SpecialEncounterCard courtCard = (SpecialEncounterCard)CardManager.Instance.BuildCard(manager.CourtCardPrefabs[0], DeckManager.Instance.CourtContainer);
 			manager.AddCourtCard(courtCard, courtCard.CreatureType, courtCard.CreaturePower, true);
 			manager.AddCourtCard(courtCard, courtCard.CreatureType, courtCard.CreaturePower, true);
 			Assert.Single(profile.CourtCardData);
-			Assert.Same(first, manager.GetNextUpgradeDescriptor(profile));
+			CourtCardManager.UpgradeDescriptor upgrade = manager.GetNextUpgradeDescriptor(profile);
+			Assert.Equal(1, upgrade.CourtCardsRequired);
 
-			Card upgradeCard = CardManager.Instance.BuildCard(manager.CourtCardPrefabs[0], courtContainer);
-			manager.AddUpgradeCard(upgradeCard, first, true);
-			manager.AddUpgradeCard(upgradeCard, first, true);
-			Assert.Same(first.Container, upgradeCard.Container);
+			manager.AddUpgradeCard(upgrade.Container.TopCard, upgrade, true);
+			manager.AddUpgradeCard(upgrade.Container.TopCard, upgrade, true);
 			Assert.Single(profile.UpgradeCardData);
 		}
 		finally

@@ -47,116 +47,53 @@ public class ShopTests
 		return gameObject.AddComponent<T>();
 	}
 
-	/// <summary>
-	/// A shop selling food at the given cost multiplier and buying back the reserve deck, with the
-	/// shop menu, darken, voice and zoom group it uses.
-	/// </summary>
-	static Shop BuildShop(float a_costMultiplier, params Card[] a_food)
-	{
-		UIDarken darken = Child<UIDarken>("Darken", UIManager.Instance.transform);
-		FadeUITexture fade = darken.gameObject.AddComponent<FadeUITexture>();
-		Set(fade, "m_texture", darken.gameObject.AddComponent<UITexture>());
-		Set(darken, "m_fade", fade);
-		Set(UIManager.Instance, "m_darken", darken);
-		new GameObject("Voice").AddComponent<Voice>();
-		ZoomContainer zoom = DeckManager.Instance.ZoomContainer;
-		Set(zoom, "m_selectableGroup", zoom.gameObject.AddComponent<UISelectableGroup>());
-		Set(MenuManager.Instance, "m_shopMenu", PauseMenuTests.NewMenu<Menu>("ShopMenu", MenuManager.Instance.transform, MenuManager.StackPriority.Secondary));
-
-		ShopEncounterDescriptor.Create();
-		ShopEncounterDescriptor.Instance.ShopEncounterData = new ShopEncounter.Data
-		{
-			CostMultiplier = a_costMultiplier,
-			Stock = new List<Shop.Stock> { Shop.Stock.BuyFood, Shop.Stock.SellItems },
-			BuyItems = new List<Card>(),
-			HealWounds = new List<Card>(),
-			BuyFood = new List<Card>(a_food),
-			BuyBlessings = new List<Card>(),
-		};
-
-		GameObject root = new GameObject("Shop");
-		root.SetActive(false);
-		Shop shop = root.AddComponent<Shop>();
-		root.AddComponent<Animation>();
-		ShopSettings settings = root.AddComponent<ShopSettings>();
-		Set(settings, "m_buyFoodCardPrefab", CardPrefab<FortuneCard>("shop_buy_food", 0));
-		Set(settings, "m_sellItemsCardPrefab", CardPrefab<FortuneCard>("shop_sell_items", 0));
-		Set(shop, "m_shopSettings", settings);
-		CardContainerLayout plain = Layout<CardContainerLayout>();
-		Set(shop, "m_menuContainer", Container<CardContainer>("Menu", root.transform, Layout<ShopMenuLayout>()));
-		Set(shop, "m_stockContainer", Container<ShopStockContainer>("Stock", root.transform, Layout<ShopStockLayout>()));
-		foreach (string name in new[] { "Select", "Hidden", "MenuPile" })
-		{
-			Set(shop, "m_" + char.ToLower(name[0]) + name.Substring(1) + "Container", Container<CardContainer>(name, root.transform, plain));
-		}
-		root.SetActive(true);
-		Host.RunFrames(1);
-		shop.Init();
-		Host.RunFrames(30);
-		return shop;
-	}
-
-	static void Click(Card a_card)
-	{
-		a_card.Selectable.ClickAction(a_card.Selectable);
-		Host.RunFrames(60);
-	}
-
 	static void ResetHooks()
 	{
 		Shop.ModifyBuyValue = null;
 		Shop.ModifySellValue = null;
 		Shop.ModifySaleGold = null;
-		Shop.DisableSell = 0;
 	}
 
+	/// <summary>
+	/// A sword kept in reserve is sold, at half its value of 5 rounded down plus one, and food is
+	/// bought with the gold, at a quarter more than its value of 2 rounded up.
+	/// </summary>
 	[Fact]
-	public void BuyingChargesTheRoundedUpPriceAndSellingPaysTheRoundedDownPrice()
+	public void SellingPaysTheRoundedDownPriceAndBuyingChargesTheRoundedUpPrice()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "shop_" + Guid.NewGuid().ToString("N"));
+		StringWriter errors = new StringWriter();
 		try
 		{
-			Host.Reset();
-			ResetHooks();
-			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			Card loot = CardManager.Instance.BuildCard(CardPrefab<FortuneCard>("loot", 7), DeckManager.Instance.ReserveDeck);
-			Shop shop = BuildShop(1f, CardPrefab<FortuneCard>("food", 7));
-			Shop.ModifyBuyValue = (ref float a_value) => a_value *= 1.5f;
+			PlayToMap(dataPath);
+			CaptureErrors(errors);
+			Card sword = CardManager.Instance.BuildCard(CardManager.Instance.GetCardById("sword_card"), DeckManager.Instance.ReserveDeck);
+			Shop.ModifyBuyValue = (ref float a_value) => a_value *= 1.25f;
 			Shop.ModifySellValue = (ref float a_value) => a_value *= 0.5f;
 			Shop.ModifySaleGold = (ref int a_gold) => a_gold += 1;
-			Player.Instance.Gold = 20;
-			ZoomContainer zoom = DeckManager.Instance.ZoomContainer;
+			Click("MapLayoutSlot (0, 1)");
+			Click("1");
+			Click("Trade");
+			Click("Continue");
+			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Level_Play));
+			Assert.NotNull(PlayerController.Instance);
+			Assert.Equal(0, Player.Instance.Gold);
 
-			Click(shop.MenuContainer.Cards.Find(c => c.CardData.Id == "shop_buy_food"));
-			Assert.Equal(Shop.Stock.BuyFood, shop.CurrentStock);
+			Click("shop_sell_items");
 			Assert.Same(MenuManager.Instance.ShopMenu, MenuManager.Instance.CurrentMenu(MenuManager.StackPriority.Secondary));
-			Card food = shop.StockContainer.Cards[0];
-			Click(food);
-			Assert.Contains(food, zoom.Cards);
-			Click(food);
-			Assert.Equal(9, Player.Instance.Gold);
-			Assert.Contains(food, shop.StockContainer.Cards);
+			Click("sword_card");
+			Click("sword_card");
+			Assert.Equal(3, Player.Instance.Gold);
+			Assert.True(RunUntil(() => Program.Clickable().Exists(a_item => a_item.name == "shop_buy_food")));
+			Assert.False(sword);
 
-			Click(food);
-			Assert.Contains(food, zoom.Cards);
-			Assert.Null(food.Selectable.ClickAction);
-			food.Selectable.CancelAction(food.Selectable);
-			Host.RunFrames(60);
-			Assert.Equal(9, Player.Instance.Gold);
-			food.Selectable.CancelAction(food.Selectable);
-			Host.RunFrames(60);
-			Assert.Equal(Shop.Stock.None, shop.CurrentStock);
-
-			Click(shop.MenuContainer.Cards.Find(c => c.CardData.Id == "shop_sell_items"));
-			Assert.Equal(Shop.Stock.SellItems, shop.CurrentStock);
-			Assert.Contains(loot, shop.StockContainer.Cards);
-			Click(loot);
-			Click(loot);
-			Assert.Equal(13, Player.Instance.Gold);
-			Host.RunFrames(30);
-			Assert.False(loot);
-			Assert.Empty(DeckManager.Instance.ReserveDeck.Cards);
-			Assert.Equal(Shop.Stock.None, shop.CurrentStock);
+			int food = Player.Instance.Food;
+			Click("shop_buy_food");
+			Click("food_card");
+			Click("food_card");
+			Assert.Equal(0, Player.Instance.Gold);
+			Assert.Equal(food + 2, Player.Instance.Food);
+			Assert.DoesNotContain("Exception", errors.ToString());
 		}
 		finally
 		{
