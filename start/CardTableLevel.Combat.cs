@@ -29,7 +29,6 @@ public static partial class CardTableLevel
 		Set(levelOut, "m_gloryCameraPrefab", Prefab<GloryCamera>("GloryCamera"));
 		Set(levelOut, "m_deathCameraPrefab", Prefab<GloryCamera>("DeathCamera"));
 
-		Set(a_uiManager, "m_camera3D", Child<Camera>("Camera3D", a_uiManager.transform));
 		Set(a_uiManager, "m_combatHUD", Child<UITween>("CombatHUD", a_uiManager.transform));
 		FadeUITexture blackFade = Child<FadeUITexture>("BlackFade", a_uiManager.transform);
 		Set(blackFade, "m_texture", blackFade.gameObject.AddComponent<UITexture>());
@@ -79,7 +78,6 @@ public static partial class CardTableLevel
 		Set(s_courtCard, "m_camera", courtReveal);
 
 		CourtCardManager courtCardManager = RootOf<CourtCardManager>();
-		Set(a_uiManager, "m_startOptions", StartOptions(a_uiManager, courtCardManager.GetComponent<UISelectableGroup>()));
 		Animation upgradeObject = Child<Animation>("UpgradeObject", courtCardManager.transform);
 		AnimationState move = upgradeObject["move"];
 		Set(courtCardManager, "m_upgradeDescriptors", new[]
@@ -114,54 +112,6 @@ public static partial class CardTableLevel
 		Set(combat, "m_tiers", tiers.ToArray());
 		Set(controller, "m_combat", combat);
 		return controller;
-	}
-
-	/// <summary>
-	/// The cabinet's examine panel, where the court card event result shows the upgrade card a
-	/// won court unlocks: the examined card's container with its info panels, and the start
-	/// options' buttons it hides.
-	/// </summary>
-	private static StartOptions StartOptions(UIManager a_uiManager, UISelectableGroup a_cabinetGroup)
-	{
-		StartOptions startOptions = Child<StartOptions>("StartOptions", a_uiManager.transform);
-		UISelectableGroup group = startOptions.gameObject.AddComponent<UISelectableGroup>();
-		Set(startOptions, "m_selectableGroup", group);
-		foreach (string name in new[] { "Start", "AlterDeck" })
-		{
-			StartOptionButton button = Child<StartOptionButton>(name, startOptions.transform);
-			button.gameObject.AddComponent<BoxCollider>();
-			UISelectableItem item = button.gameObject.AddComponent<UISelectableItem>();
-			group.Selectables.Add(item);
-			Set(button, "m_selectable", item);
-			Set(button, "m_selectedSprite", Child<UISprite>("Selected", button.transform));
-			Set(button, "m_unselectedSprite", Child<UISprite>("Unselected", button.transform));
-			Set(startOptions, "m_" + char.ToLower(name[0]) + name.Substring(1) + "Button", button);
-		}
-		group.InitialSelection = group.Selectables[0];
-		StartOptionsContainer container = (StartOptionsContainer)Container(typeof(StartOptionsContainer), "Container", startOptions.transform);
-		Set(container, "m_cardsSelectable", true);
-		Set(container, "m_selectableGroup", a_cabinetGroup);
-		foreach (string name in new[] { "m_leftPosition", "m_rightPosition", "m_alterationsPosition" })
-		{
-			Set(container, name, Node(name.Substring(2), startOptions.transform).transform);
-		}
-		Set(container, "m_courtCardPanel", InfoPanel<CourtCardLorePanel>("CourtCardPanel", startOptions.transform));
-		Set(container, "m_lorePanel", InfoPanel<CourtCardLorePanel>("LorePanel", startOptions.transform));
-		UpgradeCardInfoPanel upgradePanel = Child<UpgradeCardInfoPanel>("UpgradePanel", startOptions.transform);
-		Set(upgradePanel, "m_background", upgradePanel.gameObject.AddComponent<UISprite>());
-		Labels(upgradePanel, "m_titleLabel", "m_descriptionLabel");
-		Set(container, "m_upgradePanel", upgradePanel);
-		Set(container, "m_shadow", Child<UISprite>("Shadow", startOptions.transform));
-		Set(startOptions, "m_container", container);
-		return startOptions;
-	}
-
-	private static T InfoPanel<T>(string a_name, Transform a_parent) where T : CourtCardLorePanel
-	{
-		T panel = Child<T>(a_name, a_parent);
-		Set(panel, "m_background", panel.gameObject.AddComponent<UISprite>());
-		Labels(panel, "m_titleLabel", "m_descriptionLabel", "m_loreLabel");
-		return panel;
 	}
 
 	private static T Fighter<T>(string a_name, TeamType a_team) where T : Controller

@@ -197,7 +197,9 @@ public static partial class CardTableLevel
 		Set(evaluation, "m_selectableGroup", Selectable(evaluation, "m_selectable", "Back", evaluation.transform));
 		Set(deckBuilder, "m_evaluatePanel", evaluation);
 		Set(uiManager, "m_deckBuilder", deckBuilder);
-		Set(uiManager, "m_primaryNavBar", NavBar<MainNavBar>("PrimaryNavBar", uiManager.transform));
+		MainNavBar primaryNavBar = NavBar<MainNavBar>("PrimaryNavBar", uiManager.transform);
+		Set(primaryNavBar, "m_activeInShop", true);
+		Set(uiManager, "m_primaryNavBar", primaryNavBar);
 		Set(uiManager, "m_handsTween", Child<UITween>("Hands", uiManager.transform));
 		InputScreen inputScreen = Child<InputScreen>("InputScreen", uiManager.transform);
 		Selectable(inputScreen, "m_selectable", "ClickToContinue", inputScreen.transform);

@@ -108,11 +108,22 @@ public static class Program
 				s_log.WriteLine("no item to " + words[0] + ": " + argument);
 				return false;
 			}
+			UISelectableItem selectable = item as UISelectableItem;
+			Func<bool> still = () => selectable == null || !selectable.IsInMotion;
+			if (!still())
+			{
+				RunUntil(still);
+			}
+			// The game can drop its selection and leave NGUI's camera on the item; the mouse
+			// coming back onto it selects it again.
+			if (selectable != null && UICamera.selectedObject == item.gameObject && selectable.Selection.SelectedObject != selectable)
+			{
+				UICamera.selectedObject = null;
+			}
 			item.gameObject.SendMessage("OnHover", true, SendMessageOptions.DontRequireReceiver);
 			if (words[0] == "click")
 			{
-				UISelectableItem selectable = item as UISelectableItem;
-				RunUntil(() => selectable == null || !selectable.IsInMotion);
+				RunUntil(still);
 				item.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 				if (UICamera.genericEventHandler != null && UICamera.genericEventHandler != item.gameObject)
 				{

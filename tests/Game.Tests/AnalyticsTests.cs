@@ -70,7 +70,7 @@ public class AnalyticsTests
 		try
 		{
 			Console.SetOut(output);
-			BootToMap(dataPath);
+			PlayToMap(dataPath);
 
 			Encounter encounter = new GameObject("cave").AddComponent<Encounter>();
 			encounter.Id = "cave";
