@@ -98,7 +98,6 @@ public static partial class CardTableLevel
 		s_collection.Add(s_courtCard);
 		s_collection.AddRange(new Card[] { sword, axe, mace });
 		s_upgradeCard = (UpgradeCard)CardPrefab<UpgradeCard>("upgrade_card", a_template);
-		Set(s_upgradeCard, "m_upgrades", new Upgrade[0]);
 	}
 
 	private static T CardPrefab<T>(string a_id, CardTemplate a_template, int a_value) where T : Card
@@ -215,13 +214,11 @@ public static partial class CardTableLevel
 			Set(card, "m_chanceType", type);
 			Set(a_cardManager, "m_" + char.ToLower(type.ToString()[0]) + type.ToString().Substring(1) + "Card", card);
 		}
-		HealthCardTemplate healthTemplate = Prefab<HealthCardTemplate>("HealthCardTemplate");
-		healthTemplate.gameObject.AddComponent<ColliderProxy>();
-		Set(healthTemplate, "m_effectSet", healthTemplate.gameObject.AddComponent<EffectSet>());
+		HealthCardTemplate healthTemplate = Template<HealthCardTemplate>("HealthCardTemplate");
 		UITexture art = Child<UITexture>("Art", healthTemplate.transform);
 		art.material = art.gameObject.AddComponent<MeshRenderer>().material;
 		Set(healthTemplate, "m_art", art);
-		Labels(healthTemplate, "m_counter", "m_maxHealth");
+		Labels(healthTemplate, "m_maxHealth");
 		HealthStatCard health = CardPrefab<HealthStatCard>("health_stat_card", a_template, 0);
 		Set(health, "m_cardTemplatePrefab", healthTemplate);
 		Set(health, "m_cardTemplate2DPrefab", healthTemplate);

@@ -200,10 +200,8 @@ public static partial class CardTableLevel
 
 	private static CardContainer ShopContainer(Type a_type, string a_name, Transform a_parent, CardContainerLayout a_layout)
 	{
-		CardContainer container = Container(a_type, a_name, a_parent);
+		CardContainer container = SelectableCards(Container(a_type, a_name, a_parent), null);
 		Set(container, "m_layoutPrefab", a_layout);
-		Set(container, "m_selectableGroup", container.gameObject.AddComponent<UISelectableGroup>());
-		Set(container, "m_cardsSelectable", true);
 		return container;
 	}
 

@@ -12,10 +12,7 @@ public static partial class CardTableLevel
 	private static void BuildInventory(MenuManager a_menuManager, UIManager a_uiManager)
 	{
 		ComparePanelManager comparePanel = a_uiManager.ComparePanelManager;
-		UICardInfoPanel oldPanel = Child<UICardInfoPanel>("Old", comparePanel.transform);
-		Labels(oldPanel, "m_name", "m_stat", "m_value", "m_description");
-		Set(oldPanel, "m_tween", Child<UITween>("Tween", oldPanel.transform));
-		Set(comparePanel, "m_oldPanel", oldPanel);
+		Set(comparePanel, "m_oldPanel", CardInfoPanel("Old", comparePanel.transform));
 		EquipPrompt prompt = Child<EquipPrompt>("EquipPrompt", a_uiManager.transform);
 		Transition promptTransition = prompt.gameObject.AddComponent<Transition>();
 		Set(promptTransition, "m_autoShow", false);
@@ -26,13 +23,7 @@ public static partial class CardTableLevel
 		TraitInfo traitInfo = trait.gameObject.AddComponent<TraitInfo>();
 		Set(traitInfo, "m_name", "TRAIT_STUN");
 		Set(traitInfo, "m_tutorialId", "TUTORIAL_TRAIT_STUN");
-		TraitTutorialDialogue dialogue = Prefab<TraitTutorialDialogue>("TraitTutorialDialogue");
-		Set(dialogue, "m_priority", MenuManager.StackPriority.Dialogue);
-		Set(dialogue, "m_instantiatedOnDemand", true);
-		UISelectableItem ok = Child<UISelectableItem>("OK", dialogue.transform);
-		ok.SelectionCategory = UISelection.Category.Dialogue;
-		Group(dialogue.gameObject, ok);
-		Set(dialogue, "m_optionOK", ok);
+		TraitTutorialDialogue dialogue = DialoguePrefab<TraitTutorialDialogue>("TraitTutorialDialogue", "OK");
 		Labels(dialogue, "m_nextLabel");
 		Set(traitInfo, "m_dialoguePrefab", dialogue);
 		// The sword's and the axe's trait: the first to be zoomed runs its tutorial.

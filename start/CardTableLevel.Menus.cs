@@ -19,8 +19,8 @@ public static partial class CardTableLevel
 	/// </summary>
 	private static void BuildMenus(MenuManager a_menuManager, UIManager a_uiManager)
 	{
-		Set(a_menuManager, "m_defaultOneButtonDialogue", DialoguePrefab("OneButtonDialogue", "OK"));
-		Set(a_menuManager, "m_defaultTwoButtonDialogue", DialoguePrefab("TwoButtonDialogue", "OK", "Cancel"));
+		Set(a_menuManager, "m_defaultOneButtonDialogue", DialoguePrefab<Dialogue>("OneButtonDialogue", "OK"));
+		Set(a_menuManager, "m_defaultTwoButtonDialogue", DialoguePrefab<Dialogue>("TwoButtonDialogue", "OK", "Cancel"));
 
 		List<UIInputSprite.Binding> bindings = new List<UIInputSprite.Binding>();
 		for (int i = 1; i < s_keyMap.Length; i += 2)
@@ -83,9 +83,9 @@ public static partial class CardTableLevel
 	/// <summary>
 	/// A dialogue prefab made on demand, with a body label and one item for each option (OK, Cancel).
 	/// </summary>
-	private static Dialogue DialoguePrefab(string a_name, params string[] a_options)
+	private static T DialoguePrefab<T>(string a_name, params string[] a_options) where T : Dialogue
 	{
-		Dialogue dialogue = Prefab<Dialogue>(a_name);
+		T dialogue = Prefab<T>(a_name);
 		Set(dialogue, "m_priority", MenuManager.StackPriority.Dialogue);
 		Set(dialogue, "m_instantiatedOnDemand", true);
 		Set(dialogue, "m_body", Child<UILabel>("Body", dialogue.transform));

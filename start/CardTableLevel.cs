@@ -31,11 +31,8 @@ public static partial class CardTableLevel
 		s_roots.Clear();
 		s_layouts.Clear();
 
-		CardTemplate template = Prefab<CardTemplate>("CardTemplate");
-		template.gameObject.AddComponent<ColliderProxy>();
+		CardTemplate template = Template<CardTemplate>("CardTemplate");
 		template.gameObject.AddComponent<UIPanel>();
-		Set(template, "m_effectSet", template.gameObject.AddComponent<EffectSet>());
-		Labels(template, "m_counter");
 		BuildCards(template);
 
 		Player player = Prefab<Player>("Player");
@@ -216,10 +213,7 @@ public static partial class CardTableLevel
 		Set(deathPanel, "m_forfeitString", "DEATH_FORFEIT");
 		Set(uiManager, "m_deathPanel", deathPanel);
 		ComparePanelManager comparePanel = Child<ComparePanelManager>("ComparePanel", uiManager.transform);
-		UICardInfoPanel infoPanel = Child<UICardInfoPanel>("New", comparePanel.transform);
-		Labels(infoPanel, "m_name", "m_stat", "m_value", "m_description");
-		Set(infoPanel, "m_tween", Child<UITween>("Tween", infoPanel.transform));
-		Set(comparePanel, "m_newPanel", infoPanel);
+		Set(comparePanel, "m_newPanel", CardInfoPanel("New", comparePanel.transform));
 		Set(uiManager, "m_comparePanelManager", comparePanel);
 
 		MapLayoutSlot slot = (MapLayoutSlot)Container(typeof(MapLayoutSlot), "MapLayoutSlot", null);
@@ -493,6 +487,26 @@ public static partial class CardTableLevel
 		return Group(a_owner.gameObject, item);
 	}
 
+	/// <summary>
+	/// A card template prefab with its collider, effects and counter.
+	/// </summary>
+	private static T Template<T>(string a_name) where T : CardTemplate
+	{
+		T template = Prefab<T>(a_name);
+		template.gameObject.AddComponent<ColliderProxy>();
+		Set(template, "m_effectSet", template.gameObject.AddComponent<EffectSet>());
+		Labels(template, "m_counter");
+		return template;
+	}
+
+	private static UICardInfoPanel CardInfoPanel(string a_name, Transform a_parent)
+	{
+		UICardInfoPanel panel = Child<UICardInfoPanel>(a_name, a_parent);
+		Labels(panel, "m_name", "m_stat", "m_value", "m_description");
+		Set(panel, "m_tween", Child<UITween>("Tween", panel.transform));
+		return panel;
+	}
+
 	private static UIDarken Darken(string a_name, Transform a_parent)
 	{
 		UIDarken darken = Child<UIDarken>(a_name, a_parent);
@@ -647,7 +661,7 @@ public static partial class CardTableLevel
 	{
 		foreach (FieldInfo field in Fields(a_target.GetType()))
 		{
-			if (field.IsInitOnly || field.IsNotSerialized || !(field.IsPublic || field.IsDefined(typeof(SerializeField), false)) || field.GetValue(a_target) != null)
+			if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false) || !(field.IsPublic || field.IsDefined(typeof(SerializeField), false)) || field.GetValue(a_target) != null)
 			{
 				continue;
 			}

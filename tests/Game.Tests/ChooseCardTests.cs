@@ -13,9 +13,7 @@ public class ChooseCardTests
 		string dataPath = Path.Combine(Path.GetTempPath(), "choosecard_" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			PlayToMap(dataPath);
-			Click("MapLayoutSlot (0, 1)");
-			Click("1");
+			PlayToEncounter(dataPath);
 			Click("Search");
 			Click("Continue");
 			DeckManager deckManager = DeckManager.Instance;

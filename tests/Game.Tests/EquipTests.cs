@@ -8,13 +8,11 @@ using static TestGame;
 public class EquipTests
 {
 	/// <summary>
-	/// From the map, the crossroads' Arm choice: the sword, zoomed first, runs the trait tutorial
+	/// In the crossroads, the Arm choice: the sword, zoomed first, runs the trait tutorial
 	/// (OK closes it) and equips into the empty slot; the axe, clicked, brings up the compare prompt.
 	/// </summary>
 	internal static void Arm()
 	{
-		Click("MapLayoutSlot (0, 1)");
-		Click("1");
 		Click("Arm");
 		Click("Continue");
 		Click("OK");
@@ -28,7 +26,7 @@ public class EquipTests
 		string dataPath = Path.Combine(Path.GetTempPath(), "equip_" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			PlayToMap(dataPath);
+			PlayToEncounter(dataPath);
 			Arm();
 			DeckManager deckManager = DeckManager.Instance;
 			UIManager ui = UIManager.Instance;
@@ -56,9 +54,7 @@ public class EquipTests
 		string dataPath = Path.Combine(Path.GetTempPath(), "blessing_" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			PlayToMap(dataPath);
-			Click("MapLayoutSlot (0, 1)");
-			Click("1");
+			PlayToEncounter(dataPath);
 			Click("Pray");
 			Click("Continue");
 			Click("blessing_card");

@@ -12,7 +12,7 @@ public class InventoryTests
 		string dataPath = Path.Combine(Path.GetTempPath(), "inventory_" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			PlayToMap(dataPath);
+			PlayToEncounter(dataPath);
 			EquipTests.Arm();
 			Click("axe_card");
 			DeckManager deckManager = DeckManager.Instance;

@@ -12,9 +12,7 @@ public class TraitTutorialTests
 		string dataPath = Path.Combine(Path.GetTempPath(), "trait_" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			PlayToMap(dataPath);
-			Click("MapLayoutSlot (0, 1)");
-			Click("1");
+			PlayToEncounter(dataPath);
 			Click("Arm");
 			Click("Continue");
 			Assert.IsType<TraitTutorialDialogue>(MenuManager.Instance.CurrentMenu(MenuManager.StackPriority.Dialogue));
