@@ -211,21 +211,46 @@ namespace UnityEngine
 			m_components.Remove(a_component);
 		}
 
+		/// <summary>
+		/// As Unity does: OnDisable on the whole hierarchy before any OnDestroy, and a parent destroyed before its children.
+		/// </summary>
 		internal void DestroyHierarchy()
 		{
 			if (m_destroyed)
 			{
 				return;
 			}
+			DisableHierarchy();
+			DestroyComponents();
+			m_transform.SetParent(null);
+		}
+
+		private void DisableHierarchy()
+		{
+			foreach (Component component in m_components.ToArray())
+			{
+				MonoBehaviour behaviour = component as MonoBehaviour;
+				if (behaviour != null)
+				{
+					behaviour.Disable();
+				}
+			}
 			foreach (Transform child in m_transform.Children)
 			{
-				child.gameObject.DestroyHierarchy();
+				child.gameObject.DisableHierarchy();
 			}
+		}
+
+		private void DestroyComponents()
+		{
 			foreach (Component component in m_components.ToArray())
 			{
 				RemoveComponent(component);
 			}
-			m_transform.SetParent(null);
+			foreach (Transform child in m_transform.Children)
+			{
+				child.gameObject.DestroyComponents();
+			}
 			m_destroyed = true;
 			s_all.Remove(this);
 		}

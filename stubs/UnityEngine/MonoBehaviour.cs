@@ -117,7 +117,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal void Destroyed()
+		internal void Disable()
 		{
 			if (m_running)
 			{
@@ -125,6 +125,11 @@ namespace UnityEngine
 				s_running.Remove(this);
 				Call("OnDisable");
 			}
+		}
+
+		internal void Destroyed()
+		{
+			Disable();
 			if (m_awoken)
 			{
 				Call("OnDestroy");

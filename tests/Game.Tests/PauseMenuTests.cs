@@ -24,24 +24,38 @@ public class PauseMenuTests
 	}
 
 	[Fact]
-	public void EscapePausesForfeitOnConfirmKillsThePlayerAndExitQuitsOnlyOnConfirm()
+	public void EscapePausesForfeitingAFightOnConfirmKillsThePlayerAndExitQuitsOnlyOnConfirm()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "pause_" + Guid.NewGuid().ToString("N"));
 		try
 		{
 			PlayToMap(dataPath);
+			StringWriter errors = CaptureErrors();
 			Key("Escape");
 			Assert.Equal("PauseMenu", Open(MenuManager.StackPriority.Secondary).name);
 			Assert.True(MenuManager.Instance.Paused);
 			Assert.Equal(0f, Time.timeScale);
+			Key("Escape");
+			Assert.Null(Open(MenuManager.StackPriority.Secondary));
 
+			TestGame.Click("MapLayoutSlot (0, 1)");
+			TestGame.Click("1");
+			TestGame.Click("Fight");
+			Key("Escape");
+			Assert.IsType<GameState_Level_Pause>(Game.Instance.ActiveGameState);
 			TestGame.Click("forfeit");
 			TestGame.Click("OK");
+			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Post));
+			Program.Settle();
 			Assert.True(Player.Instance.Forfeit);
 			Assert.Equal(PlayerDeathType.Forfeit, Player.Instance.DeathType);
-			Assert.IsType<GameState_Post>(Game.Instance.ActiveGameState);
+			Assert.Null(ProfileUtils.LoadPlayerProfile().SaveData);
 			Assert.Null(Open(MenuManager.StackPriority.Dialogue));
 			Assert.Null(Open(MenuManager.StackPriority.Secondary));
+
+			TestGame.Click("ClickToContinue");
+			Assert.IsType<GameState_Attract>(Game.Instance.ActiveGameState);
+			Assert.True(!errors.ToString().Contains("Exception"), errors.ToString());
 
 			Key("Escape");
 			TestGame.Click("exit");
