@@ -100,7 +100,7 @@ namespace UnityEngine
 			Input.s_pressed.Clear();
 			s_loading = 0;
 			Time.Reset();
-			PlayerPrefs.DeleteAll();
+			PlayerPrefs.Forget();
 			QuitRequested = false;
 			Application.loadedLevelName = "";
 		}

@@ -7,7 +7,7 @@ using static TestGame;
 public class TraitTutorialTests
 {
 	[Fact]
-	public void TheFirstZoomOfATraitRunsItsTutorialOnce()
+	public void TheFirstZoomOfATraitRunsItsTutorialOnceAndNotAgainOnTheNextLaunch()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "trait_" + Guid.NewGuid().ToString("N"));
 		try
@@ -24,6 +24,16 @@ public class TraitTutorialTests
 			Click("sword_card");
 			Assert.Null(MenuManager.Instance.CurrentMenu(MenuManager.StackPriority.Dialogue));
 			Assert.Contains(DeckManager.Instance.ZoomContainer.Cards, a_card => a_card.CardData.Id == "axe_card");
+
+			Relaunch(dataPath);
+			Assert.True(Program.Click());
+			Program.Settle();
+			Click("MapLayoutSlot (0, 1)");
+			Click("1");
+			Click("Arm");
+			Click("Continue");
+			Assert.Null(MenuManager.Instance.CurrentMenu(MenuManager.StackPriority.Dialogue));
+			Assert.Equal(1, PlayerPrefs.GetInt("TUTORIAL_TRAIT_STUN"));
 		}
 		finally
 		{
