@@ -35,6 +35,7 @@ namespace UnityEngine
 				MonoBehaviour.RunMessage("Update");
 				Coroutine.Run(false);
 				MonoBehaviour.RunInvocations();
+				Animation.Advance(Time.deltaTime);
 				MonoBehaviour.RunMessage("LateUpdate");
 				Coroutine.Run(true);
 				foreach (KeyValuePair<Object, float> destroy in s_destroys.ToArray())
@@ -66,6 +67,22 @@ namespace UnityEngine
 		public static void RegisterResource(string a_path, Object a_asset)
 		{
 			Resources.s_assets[a_path] = a_asset;
+		}
+
+		/// <summary>
+		/// The clip's length, as its keys give it in Unity.
+		/// </summary>
+		public static void SetClipLength(AnimationClip a_clip, float a_length)
+		{
+			a_clip.m_length = a_length;
+		}
+
+		/// <summary>
+		/// An event of the clip: at a_time, a_functionName is called on the animated object with a_parameter.
+		/// </summary>
+		public static void AddClipEvent(AnimationClip a_clip, float a_time, string a_functionName, string a_parameter)
+		{
+			a_clip.m_events.Add(new AnimationEvent { m_time = a_time, m_functionName = a_functionName, stringParameter = a_parameter });
 		}
 
 		public static void RegisterLevel(string a_name, Action a_build)

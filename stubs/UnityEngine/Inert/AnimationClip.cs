@@ -1,7 +1,0 @@
-// Stand-in for the Unity engine (UnityEngine.dll): AnimationClip, a named clip with no keys.
-namespace UnityEngine
-{
-	public class AnimationClip : Object
-	{
-	}
-}
