@@ -76,6 +76,9 @@ public class StartOptions : MonoBehaviour
 			return false;
 		}
 		CardManager.Instance.DealCard(m_container, m_container, m_resumeCard);
+		// The deal put this container in the card's history; going back takes the card to the one
+		// it came from, as Card.Back drops its own deal's entry.
+		m_resumeCard.History.RemoveAt(m_resumeCard.History.Count - 1);
 		return true;
 	}
 

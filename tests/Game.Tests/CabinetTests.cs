@@ -71,4 +71,30 @@ public class CabinetTests
 			EndBoot(dataPath);
 		}
 	}
+
+	[Fact]
+	public void GoingBackFromTheStartOptionsAfterTheDeckBuilderReturnsTheCardToTheCabinet()
+	{
+		string dataPath = Path.Combine(Path.GetTempPath(), "cabinet_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			ConfirmCourtCard(dataPath);
+			StringWriter errors = CaptureErrors();
+			Card card = UIManager.Instance.StartOptions.Container.TopCard;
+			Click("AlterDeck");
+			Click("ClickToContinue");
+			Click("bButton");
+			Click("OK");
+			Assert.IsType<GameState_Cabinet>(Game.Instance.ActiveGameState);
+
+			Hover("Start");
+			Click("bButton");
+			Assert.IsType<CabinetContainer>(card.Container);
+			Assert.DoesNotContain("Exception", errors.ToString());
+		}
+		finally
+		{
+			EndBoot(dataPath);
+		}
+	}
 }
