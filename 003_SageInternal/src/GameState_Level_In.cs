@@ -150,14 +150,18 @@ public class GameState_Level_In : GameState, ITransition
         }
 
         // Equipment and modifier changes stay blocked while the hands move to their combat
-        // containers, as GameState_Level_Out does on the way back.
+        // containers, as GameState_Level_Out does on the way back; a shop keeps the hands, as it
+        // sells from them and the inventory opens on them.
         DeckManager deckManager = DeckManager.Instance;
         List<Type> transitionedTypes = GetTransitionedEquipmentTypes(deckManager.PlayerEquipmentHand.Cards);
         deckManager.PlayerEquipmentHand.BlockEquipmentChanges = true;
         deckManager.PlayerModifierHand.BlockModifierEffects = true;
-        deckManager.PlayerStatHand.SendToCombatContainer();
-        deckManager.PlayerEquipmentHand.SendToCombatContainer();
-        deckManager.PlayerModifierHand.SendToCombatContainer();
+        if (!isShop)
+        {
+            deckManager.PlayerStatHand.SendToCombatContainer();
+            deckManager.PlayerEquipmentHand.SendToCombatContainer();
+            deckManager.PlayerModifierHand.SendToCombatContainer();
+        }
 
         yield return StartCoroutine(UIManager.Instance.BlackFade.Fade(false));
 

@@ -69,4 +69,39 @@ public class ShopTests
 			EndBoot(dataPath);
 		}
 	}
+
+	[Fact]
+	public void TheInventoryOpensAndClosesInTheShopWhoseStockIsThenSoldAndBought()
+	{
+		string dataPath = Path.Combine(Path.GetTempPath(), "shop_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			PlayToMap(dataPath);
+			StringWriter errors = CaptureErrors();
+			CardManager.Instance.BuildCard(CardManager.Instance.GetCardById("mace_card"), DeckManager.Instance.ReserveDeck);
+			Click("MapLayoutSlot (0, 1)");
+			Click("1");
+			Click("Trade");
+			Click("Continue");
+			Key("I");
+			Assert.IsType<GameState_Inventory>(Game.Instance.ActiveGameState);
+			Click("bButton");
+			Assert.IsType<GameState_Level_Play>(Game.Instance.ActiveGameState);
+
+			Click("shop_sell_items");
+			Click("mace_card");
+			Click("mace_card");
+			Assert.True(RunUntil(() => Program.Clickable().Exists(a_item => a_item.name == "shop_buy_food")));
+			int food = Player.Instance.Food;
+			Click("shop_buy_food");
+			Click("food_card");
+			Click("food_card");
+			Assert.Equal(food + 2, Player.Instance.Food);
+			Assert.DoesNotContain("Exception", errors.ToString());
+		}
+		finally
+		{
+			EndBoot(dataPath);
+		}
+	}
 }
