@@ -97,6 +97,10 @@ public class GameState_Level_In : GameState, ITransition
         bool isShop = encounter.ShopEncounterData != null;
 
         DeckManager.Instance.ChanceContainer.Hide();
+        // The event panel is away for the level and GameState_Map shows it again; nothing is
+        // selected until Level_Play.
+        UIManager.Instance.EncounterEventPanel.Hide(false, false);
+        UISelectionManager.Instance.BlockSelection();
 
         yield return StartCoroutine(UIManager.Instance.BlackFade.Fade(true));
 
@@ -181,7 +185,7 @@ public class GameState_Level_In : GameState, ITransition
 
         DeckManager.Instance.EncounterContainer.Hide();
 
-        // The encounter panel locked the selection on its continue button; Level_Play selects the shop.
+        // Selection was blocked on the way in; Level_Play selects the shop.
         UISelectionManager.Instance.UnlockGroup();
         Game.Instance.SetActiveGameState<GameState_Level_Play>();
     }

@@ -60,6 +60,7 @@ public class CombatTests
 			CaptureErrors(errors);
 			UITween hud = (UITween)UIManager.Instance.CombatHUD;
 			Assert.False(hud.IsHidden);
+			Assert.DoesNotContain(Program.Clickable(), a_item => a_item.name == "Continue");
 			Destroyable health = monster.GetComponent<Destroyable>();
 			PlayerCombat combat = PlayerController.Instance.Combat;
 
