@@ -88,23 +88,20 @@ public class UIManager : MonoBehaviour
 		UICamera.genericEventHandler = gameObject;
 	}
 
-	private void Start()
-	{
-		Game.Instance.OnGameStateEntered += OnGameStateEntered;
-	}
-
 	private void OnDestroy()
 	{
 		m_instance = null;
 	}
 
 	/// <summary>
-	/// On the map, and in a shop, the nav bar's select button (the inventory key) opens the
-	/// inventory; elsewhere it has no action.
+	/// On the map with no encounter under way, and in a shop, the nav bar's select button (the
+	/// inventory key) opens the inventory, as closing it returns to one of those two; elsewhere it
+	/// has no action.
 	/// </summary>
-	private void OnGameStateEntered(GameState a_state)
+	private void Update()
 	{
-		bool inventory = a_state is GameState_Map || (a_state is GameState_Level_Play && Shop.Instance != null);
+		GameState state = Game.Instance.ActiveGameState;
+		bool inventory = (state is GameState_Map && Encounter.Instance == null) || (state is GameState_Level_Play && Shop.Instance != null);
 		m_primaryNavBar.SelectButton.Action = inventory ? () => m_inventoryPanelManager.OpenInventory() : (System.Action)null;
 	}
 

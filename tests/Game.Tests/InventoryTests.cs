@@ -47,4 +47,21 @@ public class InventoryTests
 			EndBoot(dataPath);
 		}
 	}
+
+	[Fact]
+	public void TheInventoryKeyLeavesAnEncounterUnderWayWithItsChoices()
+	{
+		string dataPath = Path.Combine(Path.GetTempPath(), "inventory_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			PlayToEncounter(dataPath);
+			Key("I");
+			Assert.IsType<GameState_Map>(Game.Instance.ActiveGameState);
+			Click("Forage");
+		}
+		finally
+		{
+			EndBoot(dataPath);
+		}
+	}
 }
