@@ -363,6 +363,16 @@ public class CardContainer : MonoBehaviour
 		AddCard( a_card, m_cards.Count, m_cardPositionFlightPath );
 	}
 
+	/// <summary>
+	/// A card that joins the player's collection, as a token's card does: this container takes it
+	/// and the player's card set keeps it, which the profile saves.
+	/// </summary>
+	public void Add( Card a_card )
+	{
+		AddCard( a_card );
+		DeckManager.Instance.DeckCardSet.AddCard( a_card, true );
+	}
+
 	public void AddCard( Card a_card, int a_index )
 	{
 		AddCard( a_card, a_index, m_cardPositionFlightPath );

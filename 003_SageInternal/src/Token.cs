@@ -163,7 +163,7 @@ public class Token : MonoBehaviour
 
 					cardInstance.CardData.ParentTokenId = m_id;
                     GameObject containerObject = encounterCardContainer.gameObject;
-                    containerObject.GetComponent<CardContainer>().AddCard(cardInstance);
+                    containerObject.GetComponent<CardContainer>().Add(cardInstance);
 
 					// Monsters go to the end of the local deck list and equipment to the front.
 					// Any other kind is destroyed.

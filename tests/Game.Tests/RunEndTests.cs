@@ -32,6 +32,7 @@ public class RunEndTests
 			CardContainer added = Player.Instance.CardSet.CardContainers.Single(c => c.CardType == typeof(EncounterCard));
 			Assert.Contains(added.Cards, c => c.CardData.Id == "monster_card" && c.CardData.ParentTokenId == "crossroads_token");
 			Assert.Null(ProfileUtils.LoadPlayerProfile().SaveData);
+			Assert.Contains(ProfileUtils.LoadPlayerProfile().CardSetData.CardData, d => d.Id == "monster_card" && d.ParentTokenId == "crossroads_token");
 			Assert.Null(Map.Instance.MapLayout);
 			Assert.Equal("DEATH_FOOD", Get<UILabel>(UIManager.Instance.DeathPanel, "m_contextText").text);
 
