@@ -257,11 +257,13 @@ public class Player : MonoBehaviour
 	private void Awake()
 	{
 		m_instance = this;
+		Encounter.OnEncounterStarted += OnEncounterStarted;
 	}
 
 	private void OnDestroy()
 	{
 		m_instance = null;
+		Encounter.OnEncounterStarted -= OnEncounterStarted;
 	}
 
 	/// <summary>
@@ -385,6 +387,14 @@ public class Player : MonoBehaviour
 		{
 			tokens.Add(a_token.Id);
 		}
+	}
+
+	/// <summary>
+	/// Each encounter entered in the run counts once; the run's save keeps the count.
+	/// </summary>
+	private void OnEncounterStarted(Encounter a_encounter)
+	{
+		EncounterCounter += 1;
 	}
 
 	private void OnCardSetModified(CardSet a_cardSet)

@@ -66,7 +66,6 @@ public class AnalyticsTests
 		string dataPath = Path.Combine(Path.GetTempPath(), "analytics_" + Guid.NewGuid().ToString("N"));
 		TextWriter standardOutput = Console.Out;
 		StringWriter output = new StringWriter();
-		Encounter.OnEncounterStartedHandler started = Encounter.OnEncounterStarted;
 		try
 		{
 			Console.SetOut(output);
@@ -79,7 +78,6 @@ public class AnalyticsTests
 			encounter.ChildEvents.Add(first);
 			encounter.ChildEvents.Add(second);
 			encounter.StartingEvent = first;
-			Encounter.OnEncounterStarted = a_encounter => { };
 			encounter.Init((EncounterCard)CardManager.Instance.GetCardById("encounter_card_1"));
 			Choice choice = second.gameObject.AddComponent<Choice>();
 			choice.Index = 1;
@@ -92,7 +90,7 @@ public class AnalyticsTests
 			string[] expected =
 			{
 				"dungeon:failure:gold_40",
-				"dungeon:failure:encounter_count_" + player.EncounterCounter,
+				"dungeon:failure:encounter_count_1",
 				"dungeon:failure:level_" + DungeonManager.Instance.Dungeon.LevelIndex,
 				"dungeon:failure:total:gold_" + player.TotalGold / 10 * 10,
 				"dungeon:failure:total:food_" + player.TotalFood / 10 * 10,
@@ -110,7 +108,6 @@ public class AnalyticsTests
 		finally
 		{
 			Console.SetOut(standardOutput);
-			Encounter.OnEncounterStarted = started;
 			EndBoot(dataPath);
 		}
 	}
