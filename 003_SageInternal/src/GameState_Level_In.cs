@@ -97,6 +97,10 @@ public class GameState_Level_In : GameState, ITransition
         bool isShop = encounter.ShopEncounterData != null;
 
         DeckManager.Instance.ChanceContainer.Hide();
+        // The event panel is away for the level and GameState_Map shows it again; nothing is
+        // selected until Level_Play.
+        UIManager.Instance.EncounterEventPanel.Hide(false, false);
+        UISelectionManager.Instance.BlockSelection();
 
         yield return StartCoroutine(UIManager.Instance.BlackFade.Fade(true));
 
@@ -150,14 +154,18 @@ public class GameState_Level_In : GameState, ITransition
         }
 
         // Equipment and modifier changes stay blocked while the hands move to their combat
-        // containers, as GameState_Level_Out does on the way back.
+        // containers, as GameState_Level_Out does on the way back; a shop keeps the hands, as it
+        // sells from them and the inventory opens on them.
         DeckManager deckManager = DeckManager.Instance;
         List<Type> transitionedTypes = GetTransitionedEquipmentTypes(deckManager.PlayerEquipmentHand.Cards);
         deckManager.PlayerEquipmentHand.BlockEquipmentChanges = true;
         deckManager.PlayerModifierHand.BlockModifierEffects = true;
-        deckManager.PlayerStatHand.SendToCombatContainer();
-        deckManager.PlayerEquipmentHand.SendToCombatContainer();
-        deckManager.PlayerModifierHand.SendToCombatContainer();
+        if (!isShop)
+        {
+            deckManager.PlayerStatHand.SendToCombatContainer();
+            deckManager.PlayerEquipmentHand.SendToCombatContainer();
+            deckManager.PlayerModifierHand.SendToCombatContainer();
+        }
 
         yield return StartCoroutine(UIManager.Instance.BlackFade.Fade(false));
 
@@ -177,7 +185,7 @@ public class GameState_Level_In : GameState, ITransition
 
         DeckManager.Instance.EncounterContainer.Hide();
 
-        // The encounter panel locked the selection on its continue button; Level_Play selects the shop.
+        // Selection was blocked on the way in; Level_Play selects the shop.
         UISelectionManager.Instance.UnlockGroup();
         Game.Instance.SetActiveGameState<GameState_Level_Play>();
     }
