@@ -152,7 +152,7 @@ public static class Program
 	/// <summary>
 	/// The items a click reaches now: active items of the groups (or of groups within them) that
 	/// the selections no higher one covers offer, selectable, clickable and with something that
-	/// answers the click; then the buttons of the nav bars showing.
+	/// answers the click or the cancel; then the buttons of the nav bars showing.
 	/// </summary>
 	public static List<Component> Clickable()
 	{
@@ -190,7 +190,7 @@ public static class Program
 
 	private static bool Answers(UISelectable a_item)
 	{
-		if (a_item.ClickAction != null || a_item.OnClickEvent != null || a_item.selectableProxy != null)
+		if (a_item.ClickAction != null || a_item.OnClickEvent != null || a_item.CancelAction != null || a_item.selectableProxy != null)
 		{
 			return true;
 		}
@@ -206,7 +206,8 @@ public static class Program
 
 	/// <summary>
 	/// Runs frames until, for a second, no card moves, no camera blends, nothing waits for time to
-	/// pass and the clickable items stay the same.
+	/// pass, some selection offers a group (none does while the game waits for something, such as
+	/// a sold card's burn) and the clickable items stay the same.
 	/// </summary>
 	public static void Settle()
 	{
@@ -216,7 +217,8 @@ public static class Program
 		{
 			string items = string.Join(",", Clickable().ConvertAll(a_item => a_item.GetInstanceID().ToString()));
 			bool moving = Array.Exists(UnityEngine.Object.FindObjectsOfType<MotionController>(), a_motion => a_motion.IsMoving) || (CardCamera.Instance != null && CardCamera.Instance.IsActiveCameraBlending);
-			still = items == last && !moving && !Host.Waiting ? still + 1 : 0;
+			bool offered = Array.Exists(UnityEngine.Object.FindObjectsOfType<UISelection>(), a_selection => a_selection.SelectableGroup != null);
+			still = items == last && !moving && offered && !Host.Waiting ? still + 1 : 0;
 			last = items;
 			return still >= s_settleFrames;
 		});

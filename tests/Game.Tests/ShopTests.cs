@@ -43,7 +43,7 @@ public class ShopTests
 			Click("mace_card");
 			Click("mace_card");
 			Assert.Equal(3, Player.Instance.Gold);
-			Assert.True(RunUntil(() => Program.Clickable().Exists(a_item => a_item.name == "shop_buy_food")));
+			Assert.Contains(Program.Clickable(), a_item => a_item.name == "shop_buy_food");
 			Assert.False(mace);
 
 			int food = Player.Instance.Food;
