@@ -11,16 +11,17 @@ public static partial class CardTableLevel
 
 	private static readonly List<Card> s_cards = new List<Card>();
 	private static readonly List<Card> s_collection = new List<Card>();
-	private static SpecialEncounterCard s_courtCard;
+	private static SpecialEncounterCard[] s_courtCards;
 	private static Card[] s_initialCards;
 	private static StairCard s_stairCard;
 	private static EncounterCard s_shopCard;
 	private static UpgradeCard s_upgradeCard;
 
 	/// <summary>
-	/// The cards a run deals and the encounters behind them: three encounter cards at a crossroads
-	/// whose choices lead to each of the encounter's jobs, the stairs, the court card and the boss
-	/// card its deck changes bring, and the loot, gear, blessing and monster cards the choices draw.
+	/// The cards a run deals and the encounters behind them: four encounter cards at a crossroads
+	/// whose choices lead to each of the encounter's jobs, the stairs, whose encounter leads to the
+	/// next level, two court cards and the boss cards their deck changes bring, and the loot, gear,
+	/// blessing and monster cards the choices draw.
 	/// </summary>
 	private static void BuildCards(CardTemplate a_template)
 	{
@@ -31,9 +32,10 @@ public static partial class CardTableLevel
 		food.EventResults = new List<EncounterEventResult> { StatResult(food.transform, PlayerStatEventResult.PlayerResourceEnum.Food, PlayerStatMetaModifier.PlayerStatEnum.Food, 2f) };
 		MonsterCard monster = CardPrefab<MonsterCard>("monster_card", a_template, 1);
 		Set(monster, "m_aiSpawnerPath", MonsterSpawnerPath);
-		EquipmentCard sword = EquipmentCardPrefab("sword_card", "sword", a_template);
-		EquipmentCard axe = EquipmentCardPrefab("axe_card", "axe", a_template);
-		EquipmentCard mace = EquipmentCardPrefab("mace_card", "mace", a_template);
+		EquipmentCard sword = EquipmentCardPrefab<Weapon>("sword_card", "sword", a_template);
+		EquipmentCard axe = EquipmentCardPrefab<Weapon>("axe_card", "axe", a_template);
+		EquipmentCard mace = EquipmentCardPrefab<Weapon>("mace_card", "mace", a_template);
+		EquipmentCard shield = EquipmentCardPrefab<Shield>("shield_card", "shield", a_template);
 		ModifierCard blessing = CardPrefab<ModifierCard>("blessing_card", a_template, 0);
 		blessing.Type = ModifierCard.ModifierType.Blessing;
 		blessing.ModiferPrefab = Prefab<Modifier>("blessing_modifier");
@@ -42,6 +44,7 @@ public static partial class CardTableLevel
 		blessing.MetaModifiers = new List<MetaModifier> { doubleGold };
 
 		Encounter crossroads = EncounterPrefab("crossroads_encounter", MapLayoutSlot.Category.Default);
+		crossroads.Categories = Encounter.Category.Token | Encounter.Category.Equipment | Encounter.Category.Supply | Encounter.Category.Health | Encounter.Category.Blessing | Encounter.Category.Chance | Encounter.Category.Combat;
 		EncounterEvent start = StartingEvent(crossroads, "ENCOUNTER_CROSSROADS");
 		PlayerStatEventResult forageGold = StatResult(start.transform, PlayerStatEventResult.PlayerResourceEnum.Gold, PlayerStatMetaModifier.PlayerStatEnum.Gold, 3f);
 		forageGold.WinTokens = true;
@@ -71,32 +74,30 @@ public static partial class CardTableLevel
 		AddChoice(start, "Leave", Child<AlphaCompleteEventResult>("AlphaComplete", start.transform));
 		Token crossroadsToken = TokenPrefab("crossroads_token", monster);
 
-		s_initialCards = new Card[3];
+		s_initialCards = new Card[4];
 		for (int i = 0; i < s_initialCards.Length; ++i)
 		{
 			s_initialCards[i] = CardPrefab<EncounterCard>("encounter_card_" + (i + 1), a_template, crossroads);
 			Set(s_initialCards[i], "m_tokenPrefabs", new[] { crossroadsToken });
 		}
 
-		s_courtCard = (SpecialEncounterCard)CardPrefab<SpecialEncounterCard>("court_card", a_template, EncounterPrefab("court_encounter", MapLayoutSlot.Category.Default));
-		Set(s_courtCard, "m_aiSpawnerPath", CourtSpawnerPath);
-		Set(s_courtCard, "m_tokenPrefabs", new[] { TokenPrefab("court_token", s_initialCards[0]) });
-		Set(s_courtCard, "m_tokenDifficulty", 1);
-		Encounter bossEncounter = EncounterPrefab("boss_encounter", MapLayoutSlot.Category.Boss);
-		EncounterEvent bossEvent = StartingEvent(bossEncounter, "ENCOUNTER_COURT");
-		CombatEventResult bossFight = Child<CombatEventResult>("Combat", bossEvent.transform);
-		bossFight.Scene = SceneOf(bossFight.transform, CombatLevelName);
-		AddChoice(bossEvent, "Face", Draw(bossEvent.transform, s_courtCard), bossFight, Child<CourtCardEventResult>("CourtCard", bossEvent.transform));
-		Card bossCard = CardPrefab<EncounterCard>("boss_card", a_template, bossEncounter);
-		CardSet deckChanges = Child<CardSet>("DeckChanges", s_courtCard.transform);
-		Set(deckChanges, "m_cards", new List<Card> { bossCard });
-		Set(s_courtCard, "m_deckChanges", deckChanges);
+		// A won court card's token brings the next court card into the collection in its place.
+		s_courtCards = new[] { CourtCardPrefab("", 1, a_template), CourtCardPrefab("_2", 2, a_template) };
+		Token courtToken = TokenPrefab("court_token", s_initialCards[0], s_courtCards[1]);
+		CardSet wonCourtCard = Child<CardSet>("CardsToRemove", courtToken.transform);
+		Set(wonCourtCard, "m_cards", new List<Card> { s_courtCards[0] });
+		Set(courtToken, "m_cardSetToRemove", wonCourtCard);
+		Set(s_courtCards[0], "m_tokenPrefabs", new[] { courtToken });
+		Set(s_courtCards[1], "m_tokenPrefabs", new[] { TokenPrefab("court_token_2", s_initialCards[0]) });
 
-		s_stairCard = (StairCard)CardPrefab<StairCard>("stair_card", a_template, EncounterPrefab("stair_encounter", MapLayoutSlot.Category.Stairs));
+		Encounter stairEncounter = EncounterPrefab("stair_encounter", MapLayoutSlot.Category.Stairs);
+		EncounterEvent stairEvent = StartingEvent(stairEncounter, "ENCOUNTER_STAIRS");
+		AddChoice(stairEvent, "Descend", Child<ExitMapEventResult>("ExitMap", stairEvent.transform));
+		s_stairCard = (StairCard)CardPrefab<StairCard>("stair_card", a_template, stairEncounter);
 		s_shopCard = (EncounterCard)CardPrefab<EncounterCard>("shop_card", a_template, EncounterPrefab("shop_encounter", MapLayoutSlot.Category.Default));
 		s_collection.AddRange(s_initialCards);
-		s_collection.Add(s_courtCard);
-		s_collection.AddRange(new Card[] { sword, axe, mace });
+		s_collection.Add(s_courtCards[0]);
+		s_collection.AddRange(new Card[] { sword, axe, mace, shield });
 		s_upgradeCard = (UpgradeCard)CardPrefab<UpgradeCard>("upgrade_card", a_template);
 	}
 
@@ -107,15 +108,39 @@ public static partial class CardTableLevel
 		return card;
 	}
 
-	private static EquipmentCard EquipmentCardPrefab(string a_id, string a_equipment, CardTemplate a_template)
+	private static EquipmentCard EquipmentCardPrefab<T>(string a_id, string a_equipment, CardTemplate a_template) where T : Equipment
 	{
-		Weapon weapon = Prefab<Weapon>(a_equipment);
-		Set(weapon, "m_type", WeaponType.OneHandedSword);
-		Host.RegisterResource("Equipment/" + a_equipment, weapon);
+		T equipment = Prefab<T>(a_equipment);
+		if (equipment is Weapon)
+		{
+			Set(equipment, "m_type", WeaponType.OneHandedSword);
+		}
+		Host.RegisterResource("Equipment/" + a_equipment, equipment);
 		EquipmentCard card = CardPrefab<EquipmentCard>(a_id, a_template, 5);
 		card.EquipmentRef = new EquipmentCard.CachedEquipmentReference { m_equipmentPrefabPath = "Equipment/" + a_equipment };
-		card.EquipmentRef.CacheData(weapon);
+		card.EquipmentRef.CacheData(equipment);
 		return card;
+	}
+
+	/// <summary>
+	/// A court card with its boss card in its deck changes: the boss card's encounter draws the
+	/// court card and fights its boss in the combat level; winning raises the player to a_difficulty.
+	/// </summary>
+	private static SpecialEncounterCard CourtCardPrefab(string a_suffix, int a_difficulty, CardTemplate a_template)
+	{
+		SpecialEncounterCard courtCard = (SpecialEncounterCard)CardPrefab<SpecialEncounterCard>("court_card" + a_suffix, a_template, EncounterPrefab("court_encounter" + a_suffix, MapLayoutSlot.Category.Default));
+		Set(courtCard, "m_aiSpawnerPath", CourtSpawnerPath);
+		Set(courtCard, "m_tokenDifficulty", a_difficulty);
+		Encounter bossEncounter = EncounterPrefab("boss_encounter" + a_suffix, MapLayoutSlot.Category.Boss);
+		bossEncounter.Categories = Encounter.Category.Combat;
+		EncounterEvent bossEvent = StartingEvent(bossEncounter, "ENCOUNTER_COURT");
+		CombatEventResult bossFight = Child<CombatEventResult>("Combat", bossEvent.transform);
+		bossFight.Scene = SceneOf(bossFight.transform, CombatLevelName);
+		AddChoice(bossEvent, "Face", Draw(bossEvent.transform, courtCard), bossFight, Child<CourtCardEventResult>("CourtCard", bossEvent.transform));
+		CardSet deckChanges = Child<CardSet>("DeckChanges", courtCard.transform);
+		Set(deckChanges, "m_cards", new List<Card> { CardPrefab<EncounterCard>("boss_card" + a_suffix, a_template, bossEncounter) });
+		Set(courtCard, "m_deckChanges", deckChanges);
+		return courtCard;
 	}
 
 	private static Token TokenPrefab(string a_id, params Card[] a_cardsToAdd)

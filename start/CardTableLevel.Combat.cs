@@ -75,16 +75,21 @@ public static partial class CardTableLevel
 		courtReveal.gameObject.AddComponent<Camera>();
 		Animation revealAnimation = courtReveal.gameObject.AddComponent<Animation>();
 		revealAnimation.clip = revealAnimation["court_reveal"].clip;
-		Set(s_courtCard, "m_camera", courtReveal);
+		foreach (SpecialEncounterCard courtCard in s_courtCards)
+		{
+			Set(courtCard, "m_camera", courtReveal);
+		}
 
 		CourtCardManager courtCardManager = RootOf<CourtCardManager>();
 		Animation upgradeObject = Child<Animation>("UpgradeObject", courtCardManager.transform);
 		AnimationState move = upgradeObject["move"];
+		CabinetContainer upgradeCabinet = (CabinetContainer)Container(typeof(CabinetContainer), "UpgradeCabinet", courtCardManager.transform);
+		courtCardManager.GetComponent<UISelectableGroup>().Selectables.Add(upgradeCabinet.gameObject.AddComponent<UISelectableItem>());
 		Set(courtCardManager, "m_upgradeDescriptors", new[]
 		{
 			new CourtCardManager.UpgradeDescriptor
 			{
-				Container = (CabinetContainer)Container(typeof(CabinetContainer), "UpgradeCabinet", courtCardManager.transform),
+				Container = upgradeCabinet,
 				CardPrefab = s_upgradeCard,
 				CourtCardsRequired = 1,
 				Object = upgradeObject,

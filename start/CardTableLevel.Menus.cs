@@ -136,7 +136,7 @@ public static partial class CardTableLevel
 	}
 
 	/// <summary>
-	/// A settings screen's controls, which its menu button's right arrow moves to.
+	/// A settings screen's controls, linked up and down, which its menu button's right arrow moves to.
 	/// </summary>
 	private static UISelectableItem[] SettingsControls(SettingsScreen a_screen, params string[] a_names)
 	{
@@ -145,6 +145,11 @@ public static partial class CardTableLevel
 		for (int i = 0; i < a_names.Length; ++i)
 		{
 			controls[i] = GroupItem(group, a_names[i], a_screen.transform);
+			if (i > 0)
+			{
+				controls[i].selectOnUp = controls[i - 1];
+				controls[i - 1].selectOnDown = controls[i];
+			}
 		}
 		group.InitialSelection.selectOnRight = controls[0];
 		Set(a_screen, "m_controls", controls);

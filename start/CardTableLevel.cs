@@ -40,7 +40,7 @@ public static partial class CardTableLevel
 		CardSet initialCardSet = Child<CardSet>("InitialCardSet", player.transform);
 		Set(initialCardSet, "m_cards", s_collection);
 		PlayerLevelSettings levelSettings = player.gameObject.AddComponent<PlayerLevelSettings>();
-		Set(levelSettings, "m_levelInfo", new[] { new PlayerLevelSettings.PlayerLevelInfo { EncounterCardCount = 3, EquipmentCardCount = 3, MaxMapSize = 9 } });
+		Set(levelSettings, "m_levelInfo", new[] { new PlayerLevelSettings.PlayerLevelInfo { EncounterCardCount = 4, EquipmentCardCount = 3, MaxMapSize = 9 } });
 		Set(player, "m_initialCardSet", initialCardSet);
 		Set(player, "m_playerLevelSettings", levelSettings);
 		Set(player, "m_startingEquipment", new[] { Child<CardSet>("StartingEquipment", player.transform) });
@@ -225,6 +225,7 @@ public static partial class CardTableLevel
 		{
 			MapLayout("map_layout_1", slot, MapLayoutSlot.Category.Default),
 			MapLayout("map_layout_3", slot, MapLayoutSlot.Category.Default, MapLayoutSlot.Category.Default, MapLayoutSlot.Category.Boss | MapLayoutSlot.Category.Stairs),
+			MapLayout("map_layout_3b", slot, MapLayoutSlot.Category.Default, MapLayoutSlot.Category.Default, MapLayoutSlot.Category.Boss | MapLayoutSlot.Category.Stairs),
 		});
 		Set(dungeonManager, "m_dungeonPrefab", Prefab<Dungeon>("Dungeon"));
 
@@ -263,10 +264,12 @@ public static partial class CardTableLevel
 		Set(zoom, "m_panelTween", Child<UITween>("PanelTween", zoom.transform));
 
 		CourtCardManager courtCardManager = Root<CourtCardManager>("CourtCardManager");
-		Set(courtCardManager, "m_courtCardPrefabs", new[] { s_courtCard });
+		Set(courtCardManager, "m_courtCardPrefabs", s_courtCards);
 		CabinetContainer cabinet = (CabinetContainer)Container(typeof(CabinetContainer), "CourtCabinet", courtCardManager.transform);
-		Set(courtCardManager, "m_courtCardContainers", new[] { cabinet });
+		CabinetContainer nextCabinet = (CabinetContainer)Container(typeof(CabinetContainer), "CourtCabinet2", courtCardManager.transform);
+		Set(courtCardManager, "m_courtCardContainers", new[] { cabinet, nextCabinet });
 		UISelectableGroup cabinetGroup = Group(courtCardManager.gameObject, cabinet.gameObject.AddComponent<UISelectableItem>());
+		cabinetGroup.Selectables.Add(nextCabinet.gameObject.AddComponent<UISelectableItem>());
 		Set(game.GetComponentInChildren<GameState_Cabinet>(), "m_cabinetSelectableGroup", cabinetGroup);
 		Set(uiManager, "m_startOptions", StartOptions(uiManager.transform, deckManager.StartingDeck.LayoutPrefab, cabinetGroup));
 		Set(courtCardManager, "m_cabinetAnimation", courtCardManager.gameObject.AddComponent<Animation>());
@@ -280,6 +283,7 @@ public static partial class CardTableLevel
 			fixedCamera.gameObject.AddComponent<Camera>();
 			Set(cardCamera, "m_" + name + "Camera", fixedCamera);
 		}
+		Child<Camera>("VideoCamera", cardCamera.transform).gameObject.AddComponent<VideoCamera>();
 
 		Model dealerModel = Prefab<Model>("DealerModel");
 		Animated<Dealer_GameController>(dealerModel, "DealerAnimStateMachine", Enum.GetNames(typeof(Dealer.Animation)));

@@ -33,11 +33,11 @@ public class AttractTests
 			Click("court_card");
 			Assert.IsType<GameState_Map>(Game.Instance.ActiveGameState);
 			MapLayout layout = Map.Instance.MapLayout;
-			Assert.Single(DungeonManager.Instance.Dungeon.DungeonLevels);
+			Assert.Equal(2, DungeonManager.Instance.Dungeon.DungeonLevels.Count);
 			Assert.IsType<StairCard>(layout.Entry.TopCard);
 			Assert.StartsWith("encounter_card_", layout.GetSlot(new Vector2(0f, 1f)).TopCard.CardData.Id);
-			Assert.Equal("boss_card", layout.GetSlot(new Vector2(1f, 0f)).TopCard.CardData.Id);
-			Assert.Equal(2, DeckManager.Instance.EncounterDeck.Cards.Count);
+			Assert.IsType<StairCard>(layout.GetSlot(new Vector2(1f, 0f)).TopCard);
+			Assert.Equal(4, DeckManager.Instance.EncounterDeck.Cards.Count);
 			Assert.Same(layout.Entry, Map.Instance.PlayerCounter.CurrentSlot);
 			Assert.Equal(1, Player.Instance.LevelAttempts);
 			Assert.Same(Map.Instance.SelectableGroup, UISelectionManager.Primary.SelectableGroup);

@@ -28,7 +28,9 @@ public class AudioSettingsTests
 
 			Click("Audio");
 			UISelectableItem[] controls = Get<UISelectableItem[]>(audioMenu.GetComponentInChildren<AudioScreen>(), "m_controls");
-			Assert.Contains(UISelectionManager.Secondary.SelectedObject, controls);
+			Assert.Same(controls[0], UISelectionManager.Secondary.SelectedObject);
+			Key("DownArrow");
+			Assert.Same(controls[1], UISelectionManager.Secondary.SelectedObject);
 
 			Key("Escape");
 			Assert.Equal("Audio", UISelectionManager.Secondary.SelectedObject.name);

@@ -20,6 +20,10 @@ public class CourtCardTests
 			Assert.Empty(profile.CourtCardData);
 			Click("MapLayoutSlot (1, 0)");
 			Click("1");
+			Click("Descend");
+			Click("Continue");
+			Click("MapLayoutSlot (1, 0)");
+			Click("1");
 			Click("Face");
 			Card courtCard = DeckManager.Instance.EncounterContainer.TopCard;
 			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Level_Play));

@@ -24,7 +24,7 @@ public class DeckBuilderTests
 			Assert.Equal(0, deckData.EncounterDeckDiscrepency);
 
 			CardSet cardSet = UIManager.Instance.DeckBuilder.GetComponentInChildren<CardSet>();
-			Card left = cardSet.Cards.Single();
+			Card left = cardSet.Cards.OfType<EncounterCard>().Single();
 			Assert.DoesNotContain(deckData.EncounterDeckData, d => d.InstanceId == left.CardData.InstanceId);
 			Player.Instance.CardSet.Cards.First(c => c.CardData.InstanceId == left.CardData.InstanceId).CardData.Pinned = true;
 			UIManager.Instance.DeckBuilder.InitPlayerDecks();
@@ -33,10 +33,10 @@ public class DeckBuilderTests
 
 			Host.RunFrames(1);
 			cardSet = UIManager.Instance.DeckBuilder.GetComponentInChildren<CardSet>();
-			Assert.Empty(cardSet.Cards);
+			Assert.Empty(cardSet.Cards.OfType<EncounterCard>());
 			deckData.RemoveFromDeckData(deckData.EncounterDeckData[0], deckData.EncounterDeckData, cardSet);
 			Assert.Equal(0, deckData.EncounterDeckDiscrepency);
-			Assert.Single(cardSet.Cards);
+			Assert.Single(cardSet.Cards.OfType<EncounterCard>());
 		}
 		finally
 		{
@@ -63,8 +63,21 @@ public class DeckBuilderTests
 			UISelectableGroup modeGroup = deckBuilder.Modes[0].Container.Selectable.Group;
 			Assert.Same(modeGroup, UISelectionManager.Instance.LockedGroup);
 
+			DeckBuilderMode equipment = deckBuilder.Modes.OfType<EquipmentDeckBuilderMode>().Single();
+			Click(equipment.Container.Selectable);
+			Card shield = deckBuilder.CardSetBrowser.Cards.Single();
+			Key("RightArrow");
+			Click(shield.Selectable);
+			Hover(deckBuilder.DeckBrowser.Cards[0].Selectable);
+			Key("PageDown");
+			Assert.Equal(1, deckBuilder.DeckBrowser.BookmarkIndex);
+			Click(shield.Selectable);
+			Hover(deckBuilder.DeckBrowser.Cards[0].Selectable);
+			Click("bButton");
+
 			DeckBuilderMode encounters = deckBuilder.Modes.OfType<EncounterDeckBuilderMode>().Single();
 			Click(encounters.Container.Selectable);
+			Assert.Contains(deckBuilder.GetComponentInChildren<EvaluationPanel>().GetComponentsInChildren<EvaluationCategoryBar>(), a_bar => Get<UILabel>(a_bar, "m_label").text != "0");
 			Assert.Equal(encounters.CardLimit, deckBuilder.DeckBrowser.Cards.Count);
 			Card added = deckBuilder.CardSetBrowser.Cards.Single();
 			Card removed = deckBuilder.DeckBrowser.Cards[0];

@@ -8,7 +8,7 @@ using static TestGame;
 public class ExploreMapTests
 {
 	[Fact]
-	public void MovesEatFoodHealTheHurtThenStarveAndTheSavedMapResumesWhereTheCounterStands()
+	public void MovesEatFoodHealTheHurtThenStarveTheSavedMapResumesWhereTheCounterStandsAndTheExitStairsDealTheNextLevel()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "explore_" + Guid.NewGuid().ToString("N"));
 		try
@@ -44,6 +44,13 @@ public class ExploreMapTests
 			Assert.Equal(9f, Player.Instance.Health);
 			Assert.Equal(0, Player.Instance.Food);
 			Assert.Equal(3, Player.Instance.Gold);
+
+			Click("MapLayoutSlot (1, 0)");
+			Click("1");
+			Click("Descend");
+			Click("Continue");
+			Assert.Equal(1, DungeonManager.Instance.Dungeon.LevelIndex);
+			Assert.Equal("boss_card", Map.Instance.MapLayout.GetSlot(new Vector2(1f, 0f)).TopCard.CardData.Id);
 			Assert.DoesNotContain("Exception", errors.ToString());
 		}
 		finally
