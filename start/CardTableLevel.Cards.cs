@@ -72,6 +72,7 @@ public static partial class CardTableLevel
 		fight.Scene = SceneOf(fight.transform, CombatLevelName);
 		AddChoice(start, "Fight", Draw(start.transform, monster), fight);
 		AddChoice(start, "Leave", Child<AlphaCompleteEventResult>("AlphaComplete", start.transform));
+		AddChoice(start, "Scout", Child<SpiceCardEventResult>("SpiceCard", start.transform));
 		Token crossroadsToken = TokenPrefab("crossroads_token", monster);
 
 		s_initialCards = new Card[4];
@@ -97,7 +98,7 @@ public static partial class CardTableLevel
 		s_shopCard = (EncounterCard)CardPrefab<EncounterCard>("shop_card", a_template, EncounterPrefab("shop_encounter", MapLayoutSlot.Category.Default));
 		s_collection.AddRange(s_initialCards);
 		s_collection.Add(s_courtCards[0]);
-		s_collection.AddRange(new Card[] { sword, axe, mace, shield });
+		s_collection.AddRange(new Card[] { sword, axe, mace, shield, food });
 		s_upgradeCard = (UpgradeCard)CardPrefab<UpgradeCard>("upgrade_card", a_template);
 	}
 

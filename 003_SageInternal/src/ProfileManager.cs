@@ -194,9 +194,8 @@ public class ProfileManager : MonoBehaviour, IGlobalSingleton
             {
                 MapSlotCardData mapSlotCardData = new MapSlotCardData();
                 mapSlotCardData.CardData = card.CardData;
-                // Every card in a map slot is treated as an EncounterCard; any other card type
-                // makes this cast null and throws.
-                mapSlotCardData.Complete = (card as EncounterCard).Complete;
+                // Only an encounter card completes; loot beneath it is saved as not complete.
+                mapSlotCardData.Complete = card is EncounterCard && (card as EncounterCard).Complete;
                 mapSlotData.MapSlotCardData.Add(mapSlotCardData);
             }
 
@@ -344,6 +343,8 @@ public class ProfileManager : MonoBehaviour, IGlobalSingleton
             foreach(MapSlotCardData cardData in slotData.MapSlotCardData)
             {
                 EncounterCard encounterCard = cm.BuildCard(cardData.CardData, slot, true) as EncounterCard;
+                // Loot beneath the encounter card has no completion to restore.
+                if (encounterCard == null) continue;
                 encounterCard.Complete = cardData.Complete;
                 // A completed card is darkened unless it can repeat, except at the entry slot
                 // where completed cards are always darkened.

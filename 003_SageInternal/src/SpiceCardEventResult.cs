@@ -44,8 +44,8 @@ public class SpiceCardEventResult : SpiceEventResult
     /// </summary>
     private void OnUnzoom(Card a_card, MapLayoutSlot a_targetSlot)
     {
-        // base.Apply runs only after the card has been dealt onto the slot.
-        CardManager.Instance.DealCard(a_card.Container, a_targetSlot, a_card);
+        // base.Apply runs only after the card has been dealt beneath the slot's card.
+        CardManager.Instance.DealCard(a_card.Container, a_targetSlot, a_card, 0);
 
         base.Apply();
     }

@@ -8,7 +8,7 @@ using static TestGame;
 public class ExploreMapTests
 {
 	[Fact]
-	public void MovesEatFoodHealTheHurtThenStarveTheSavedMapResumesWhereTheCounterStandsAndTheExitStairsDealTheNextLevel()
+	public void MovesEatFoodHealTheHurtThenStarveTheSavedMapResumesWhereTheCounterStandsAndTheExitStairsDealTheNextLevelWhereScoutedLootIsTaken()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "explore_" + Guid.NewGuid().ToString("N"));
 		try
@@ -51,6 +51,20 @@ public class ExploreMapTests
 			Click("Continue");
 			Assert.Equal(1, DungeonManager.Instance.Dungeon.LevelIndex);
 			Assert.Equal("boss_card", Map.Instance.MapLayout.GetSlot(new Vector2(1f, 0f)).TopCard.CardData.Id);
+
+			// Scouting puts a food card beneath the boss card, which the saved run keeps; stepping
+			// there zooms it and taking it gives its 2 food, less the 1 the move eats.
+			Click("MapLayoutSlot (0, 1)");
+			Click("1");
+			Click("Scout");
+			Click("Continue");
+			Relaunch(dataPath);
+			Assert.True(Program.Click());
+			Program.Settle();
+			Click("MapLayoutSlot (0, 0)");
+			Click("MapLayoutSlot (1, 0)");
+			Click("food_card");
+			Assert.Equal(1, Player.Instance.Food);
 			Assert.DoesNotContain("Exception", errors.ToString());
 		}
 		finally
