@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Domain.Model.Data;
 using UnityEngine;
@@ -16,6 +17,8 @@ public static partial class CardTableLevel
 	private const BindingFlags s_fieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 	private const int s_tokenBones = 3;
+	private const float s_dealerClipLength = 0.5f;
+	private const float s_dealerReactionLength = 4f;
 
 	private static readonly Dictionary<string, string> s_navBarPresses = new Dictionary<string, string>
 	{
@@ -286,7 +289,11 @@ public static partial class CardTableLevel
 		Child<Camera>("VideoCamera", cardCamera.transform).gameObject.AddComponent<VideoCamera>();
 
 		Model dealerModel = Prefab<Model>("DealerModel");
-		Animated<Dealer_GameController>(dealerModel, "DealerAnimStateMachine", Enum.GetNames(typeof(Dealer.Animation)));
+		foreach (AnimationState state in Animated<Dealer_GameController>(dealerModel, "DealerAnimStateMachine", Enum.GetNames(typeof(Dealer.Animation))))
+		{
+			// The dealer's reactions to a won court card play while the level closes.
+			Host.SetClipLength(state.clip, state.name.StartsWith("Reaction") ? s_dealerReactionLength : s_dealerClipLength);
+		}
 		Set(Root<Dealer>("Dealer"), "m_modelPrefab", dealerModel);
 
 		Root<Voice>("Voice");
@@ -529,20 +536,30 @@ public static partial class CardTableLevel
 	}
 
 	/// <summary>
-	/// A clip for each animation and for the library's "Idle", and a controller of type T running a
-	/// library built from them.
+	/// A controller of type T running a library whose graph "Default" starts on "Idle" and plays
+	/// each of a_animations (a graph "Move" plays a_moves after its first), with the float variables
+	/// a_variables, and a clip for each of their states.
 	/// </summary>
-	private static void Animated<T>(Model a_model, string a_library, IEnumerable<string> a_animations) where T : SageController
+	private static Animation Animated<T>(Model a_model, string a_library, IEnumerable<string> a_animations, string[] a_variables = null, string[] a_moves = null) where T : SageController
 	{
-		Animation animation = a_model.gameObject.AddComponent<Animation>();
-		foreach (string name in a_animations)
+		Dictionary<string, List<string>> graphs = new Dictionary<string, List<string>> { { "Default", new List<string> { "Idle" } } };
+		graphs["Default"].AddRange(a_animations.Where(a_animation => a_animation != "Idle"));
+		if (a_moves != null)
 		{
-			AnimationState state = animation[name];
+			graphs["Move"] = new List<string>(a_moves);
 		}
-		AnimationState idle = animation["Idle"];
+		Animation animation = a_model.gameObject.AddComponent<Animation>();
+		foreach (List<string> states in graphs.Values)
+		{
+			foreach (string name in states)
+			{
+				AnimationState state = animation[name];
+			}
+		}
 		a_model.m_animator = a_model.gameObject.AddComponent<T>();
-		a_model.m_animator.libraryAsset = SageLibraries.Build(a_library, a_animations);
+		a_model.m_animator.libraryAsset = SageLibraries.Build(a_library, graphs, a_variables ?? new string[0]);
 		a_model.gameObject.AddComponent<AnimatorEvents>();
+		return animation;
 	}
 
 	private static UISelectableGroup Group(GameObject a_gameObject, UISelectable a_item)

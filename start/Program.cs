@@ -206,8 +206,9 @@ public static class Program
 
 	/// <summary>
 	/// Runs frames until, for a second, no card moves, no camera blends, nothing waits for time to
-	/// pass, some selection offers a group (none does while the game waits for something, such as
-	/// a sold card's burn) and the clickable items stay the same.
+	/// pass and the clickable items stay the same, with some to click and a selection offering a
+	/// group (neither is so while the game plays on by itself, such as a sold card's burn or the
+	/// close of a level); or, in a fight, which keys play, until a second has passed.
 	/// </summary>
 	public static void Settle()
 	{
@@ -217,8 +218,9 @@ public static class Program
 		{
 			string items = string.Join(",", Clickable().ConvertAll(a_item => a_item.GetInstanceID().ToString()));
 			bool moving = Array.Exists(UnityEngine.Object.FindObjectsOfType<MotionController>(), a_motion => a_motion.IsMoving) || (CardCamera.Instance != null && CardCamera.Instance.IsActiveCameraBlending);
-			bool offered = Array.Exists(UnityEngine.Object.FindObjectsOfType<UISelection>(), a_selection => a_selection.SelectableGroup != null);
-			still = items == last && !moving && offered && !Host.Waiting ? still + 1 : 0;
+			bool offered = items.Length > 0 && Array.Exists(UnityEngine.Object.FindObjectsOfType<UISelection>(), a_selection => a_selection.SelectableGroup != null);
+			bool fight = Game.Instance.ActiveGameState is GameState_Level_Play && CombatEncounter.Instance != null;
+			still = items == last && !moving && (offered || fight) && !Host.Waiting ? still + 1 : 0;
 			last = items;
 			return still >= s_settleFrames;
 		});

@@ -2,33 +2,41 @@ using System.Collections.Generic;
 using SageInternal;
 
 /// <summary>
-/// The Sage library assets the scene's controllers use, in their plainest form: a state graph
-/// "Default", active from the start, whose state "Idle" is left for a state per animation by a
-/// trigger of the same name and comes back when that state's clip ends.
+/// The Sage library assets the scene's controllers use, in their plainest form: state graphs active
+/// from the start, each of whose first state is left for each of its other states by a trigger of
+/// the same name and comes back when that state's clip ends, and the float variables the game sets.
 /// </summary>
 public static class SageLibraries
 {
-	private const string s_idle = "Idle";
-
-	public static SageLibraryAsset Build(string a_name, IEnumerable<string> a_animations)
+	/// <summary>
+	/// A library of a state graph for each entry of a_graphs (its name, then its states, the first
+	/// of which it starts in) and of a float variable for each of a_variables.
+	/// </summary>
+	public static SageLibraryAsset Build(string a_name, IDictionary<string, List<string>> a_graphs, IEnumerable<string> a_variables)
 	{
 		ISageLibrary library = SageFactory.CreateLibrary(false);
-		SageStateGraph graph = (SageStateGraph)SageFactory.CreateGraph(library, SageGraphType.State);
-		graph.Name = "Default";
-		graph.StartActive = true;
-		graph.InitialState = s_idle;
-		ISageNodeSlot idle = State(graph, s_idle);
-		foreach (string animation in a_animations)
+		foreach (KeyValuePair<string, List<string>> states in a_graphs)
 		{
-			ISageNodeSlot state = idle;
-			if (animation != s_idle)
+			SageStateGraph graph = (SageStateGraph)SageFactory.CreateGraph(library, SageGraphType.State);
+			graph.Name = states.Key;
+			graph.StartActive = true;
+			graph.InitialState = states.Value[0];
+			ISageNodeSlot initial = null;
+			foreach (string animation in states.Value)
 			{
-				state = State(graph, animation);
-				SageFactory.CreateNodeLink(SageNodeLinkType.Base, state.Outputs[0], idle.Inputs[0]);
+				ISageNodeSlot state = State(graph, animation);
+				if (initial == null)
+				{
+					initial = state;
+				}
+				else
+				{
+					SageFactory.CreateNodeLink(SageNodeLinkType.Base, state.Outputs[0], initial.Inputs[0]);
+				}
+				SageTriggerNodeSlot trigger = (SageTriggerNodeSlot)SageFactory.CreateNode(graph, SageNodeType.Trigger).Slots[0];
+				trigger.TriggerName = animation;
+				SageFactory.CreateNodeLink(SageNodeLinkType.Base, trigger.Outputs[0], state.Inputs[0]);
 			}
-			SageTriggerNodeSlot trigger = (SageTriggerNodeSlot)SageFactory.CreateNode(graph, SageNodeType.Trigger).Slots[0];
-			trigger.TriggerName = animation;
-			SageFactory.CreateNodeLink(SageNodeLinkType.Base, trigger.Outputs[0], state.Inputs[0]);
 		}
 
 		SageLibraryAsset asset = new SageLibraryAsset();
@@ -36,6 +44,13 @@ public static class SageLibraries
 		SageLibraryConfig config = library.WriteToConfig();
 		asset.Config.LibraryConfig = config.LibraryConfig;
 		asset.Config.StateGraphConfigs.AddRange(config.StateGraphConfigs);
+		foreach (string variable in a_variables)
+		{
+			SageVariableConfig variableConfig = new SageVariableConfig();
+			variableConfig.VariableConfig.Ints.Set("VariableType", (int)SageVariableType.Float);
+			variableConfig.VariableConfig.Strings.Set("Name", variable);
+			asset.Config.VariableConfigs.Add(variableConfig);
+		}
 		return asset;
 	}
 
