@@ -90,6 +90,11 @@ public static partial class CardTableLevel
 		Set(courtToken, "m_cardSetToRemove", wonCourtCard);
 		Set(s_courtCards[0], "m_tokenPrefabs", new[] { courtToken });
 		Set(s_courtCards[1], "m_tokenPrefabs", new[] { TokenPrefab("court_token_2", s_initialCards[0]) });
+		// The boss card bets its court card's token, which winning the boss wins.
+		foreach (SpecialEncounterCard courtCard in s_courtCards)
+		{
+			Set(courtCard.DeckChanges.Cards[0], "m_tokenPrefabs", courtCard.TokenPrefabs);
+		}
 
 		Encounter stairEncounter = EncounterPrefab("stair_encounter", MapLayoutSlot.Category.Stairs);
 		EncounterEvent stairEvent = StartingEvent(stairEncounter, "ENCOUNTER_STAIRS");
@@ -137,7 +142,9 @@ public static partial class CardTableLevel
 		EncounterEvent bossEvent = StartingEvent(bossEncounter, "ENCOUNTER_COURT");
 		CombatEventResult bossFight = Child<CombatEventResult>("Combat", bossEvent.transform);
 		bossFight.Scene = SceneOf(bossFight.transform, CombatLevelName);
-		AddChoice(bossEvent, "Face", Draw(bossEvent.transform, courtCard), bossFight, Child<CourtCardEventResult>("CourtCard", bossEvent.transform));
+		CourtCardEventResult collect = Child<CourtCardEventResult>("CourtCard", bossEvent.transform);
+		collect.WinTokens = true;
+		AddChoice(bossEvent, "Face", Draw(bossEvent.transform, courtCard), bossFight, collect);
 		CardSet deckChanges = Child<CardSet>("DeckChanges", courtCard.transform);
 		Set(deckChanges, "m_cards", new List<Card> { CardPrefab<EncounterCard>("boss_card" + a_suffix, a_template, bossEncounter) });
 		Set(courtCard, "m_deckChanges", deckChanges);

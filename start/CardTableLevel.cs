@@ -299,13 +299,16 @@ public static partial class CardTableLevel
 		Root<Voice>("Voice");
 		Model tableModel = Root<Model>("CardTable");
 		List<string> tableAnimations = new List<string>(Enum.GetNames(typeof(CardTable.Animation)));
-		foreach (CardTable.Animation animation in new[] { CardTable.Animation.BetToken, CardTable.Animation.BetTokenMany, CardTable.Animation.LoseToken, CardTable.Animation.LoseAllTokens })
+		List<Model.AttachNode> tokenBones = new List<Model.AttachNode>();
+		for (int bone = 1; bone <= s_tokenBones; ++bone)
 		{
-			for (int bone = 1; bone <= s_tokenBones; ++bone)
+			foreach (CardTable.Animation animation in new[] { CardTable.Animation.BetToken, CardTable.Animation.BetTokenMany, CardTable.Animation.LoseToken, CardTable.Animation.LoseAllTokens })
 			{
 				tableAnimations.Add(animation.ToString() + bone);
 			}
+			tokenBones.Add(new Model.AttachNode { Name = "Token" + bone, Transform = Node("Token" + bone, tableModel.transform).transform });
 		}
+		Set(tableModel, "m_attachNodes", tokenBones.ToArray());
 		Animated<CardTable_GameController>(tableModel, "CardTableAnimStateMachine", tableAnimations);
 		CardTable table = tableModel.gameObject.AddComponent<CardTable>();
 		TokenFloater floater = Child<TokenFloater>("TokenFloater", table.transform);

@@ -8,7 +8,7 @@ using static TestGame;
 public class CourtCardTests
 {
 	[Fact]
-	public void WinningTheBossPutsItsCardInTheCabinetUnlocksAnUpgradeAndRaisesThePlayersLevel()
+	public void WinningTheBossByKeysPutsItsCardInTheCabinetUnlocksAnUpgradeRaisesThePlayersLevelAndItsTokenBringsTheNextCourtCard()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "court_" + Guid.NewGuid().ToString("N"));
 		StringWriter errors = new StringWriter();
@@ -26,23 +26,29 @@ public class CourtCardTests
 			Click("1");
 			Click("Face");
 			Card courtCard = DeckManager.Instance.EncounterContainer.TopCard;
-			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Level_Play));
 			AI boss = UnityEngine.Object.FindObjectOfType<AI>();
 			Assert.Equal("Boss(Clone)", boss.name);
 
-			while (!boss.GetComponent<Destroyable>().IsDead)
+			while (Game.Instance.ActiveGameState is GameState_Level_Play)
 			{
-				CombatTests.Hit(boss.GetComponent<Targetable>());
+				Key("Mouse0");
 			}
-			Assert.True(RunUntil(() => Program.Clickable().Exists(a_item => a_item.name == "upgrade_card")));
+			Assert.True(boss == null);
+			Assert.IsType<GameState_Map>(Game.Instance.ActiveGameState);
 			Click("upgrade_card");
-			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Post));
+			Assert.IsType<GameState_Post>(Game.Instance.ActiveGameState);
 
 			Assert.IsType<CabinetContainer>(courtCard.Container);
 			Assert.Equal("court_card", Assert.Single(profile.CourtCardData).Id);
 			Assert.Equal("upgrade_card", Assert.Single(profile.UpgradeCardData).Id);
 			Assert.Equal("upgrade_card", CourtCardManager.Instance.GetNextUpgradeDescriptor(profile).Container.TopCard.CardData.Id);
 			Assert.Equal(1, Player.Instance.Level);
+			Click("court_token(Clone)");
+			Click("ClickToContinue");
+			Click("Deal");
+			Click("ClickToContinue");
+			Assert.IsType<GameState_Cabinet>(Game.Instance.ActiveGameState);
+			Assert.Equal("court_card_2", CourtCardManager.Instance.CurrentCourtCard.CardData.Id);
 			Assert.DoesNotContain("Exception", errors.ToString());
 		}
 		finally
