@@ -35,6 +35,7 @@ public static partial class CardTableLevel
 		Set(levelIn, "m_cardTableSky", sky);
 		Set(levelOut, "m_cardTableSky", sky);
 		Set(levelIn, "m_playerControllerPrefab", PlayerControllerPrefab());
+		Set(Get<Menu>(a_game.GetComponentInChildren<GameState_Level_Pause>(), "m_initialMenu"), "m_pauseOnOpen", true);
 		Set(levelOut, "m_gloryCameraPrefab", Prefab<GloryCamera>("GloryCamera"));
 		Set(levelOut, "m_deathCameraPrefab", Prefab<GloryCamera>("DeathCamera"));
 

@@ -78,7 +78,8 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A user's click on the splash's click-to-continue, then frames until the next state.
+	/// A user's click on the splash's click-to-continue, then frames until the next state and
+	/// until the game settles in it.
 	/// </summary>
 	public static bool Click()
 	{
@@ -86,7 +87,12 @@ public static class Program
 		UISelectable item = splash.GetComponent<UISelectableGroup>().InitialSelection;
 		s_log.WriteLine("click: " + item.name);
 		item.OnClick();
-		return RunUntil(() => Game.Instance.ActiveGameState != splash);
+		if (!RunUntil(() => Game.Instance.ActiveGameState != splash))
+		{
+			return false;
+		}
+		Settle();
+		return true;
 	}
 
 	/// <summary>

@@ -60,7 +60,6 @@ public class ExploreMapTests
 			Click("Continue");
 			Relaunch(dataPath);
 			Assert.True(Program.Click());
-			Program.Settle();
 			Click("MapLayoutSlot (0, 0)");
 			Click("MapLayoutSlot (1, 0)");
 			Click("food_card");

@@ -43,6 +43,7 @@ public class PauseMenuTests
 			TestGame.Click("Fight");
 			Key("Escape");
 			Assert.IsType<GameState_Level_Pause>(Game.Instance.ActiveGameState);
+			Assert.Equal(0f, Time.timeScale);
 			TestGame.Click("forfeit");
 			TestGame.Click("OK");
 			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Post));

@@ -57,7 +57,6 @@ public class ProfileTests
 			Relaunch(dataPath);
 			Player.Instance.OnGoldUpdated += a_gold => ++updates;
 			Assert.True(Program.Click());
-			Program.Settle();
 
 			Assert.Single(DeckManager.Instance.PlayerModifierHand.Cards);
 			Assert.Equal(new[] { saved.Gold, saved.Food, (int)saved.Health }, new[] { Player.Instance.Gold, Player.Instance.Food, (int)Player.Instance.Health });

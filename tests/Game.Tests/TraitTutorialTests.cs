@@ -27,7 +27,6 @@ public class TraitTutorialTests
 
 			Relaunch(dataPath);
 			Assert.True(Program.Click());
-			Program.Settle();
 			Click("MapLayoutSlot (0, 1)");
 			Click("1");
 			Click("Arm");
