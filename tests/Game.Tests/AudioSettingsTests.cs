@@ -43,20 +43,29 @@ public class AudioSettingsTests
 	}
 
 	[Fact]
-	public void AChannelVolumeIsKeptUnderItsOwnKeyAndReadBackByTheNextChannel()
+	public void AChannelVolumeIsKeptUnderItsOwnKeyAndReadBackAfterARelaunch()
 	{
-		Host.Reset();
-		Channel(SoundChannel.Type.Music).Volume = 0.25f;
-		Channel(SoundChannel.Type.Voice).Volume = 0.5f;
+		string dataPath = Path.Combine(Path.GetTempPath(), "audio_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			Host.Reset();
+			Host.DataPath = dataPath;
+			Channel(SoundChannel.Type.Music).Volume = 0.25f;
+			Channel(SoundChannel.Type.Voice).Volume = 0.5f;
+			Host.Reset();
 
-		SoundChannel music = Channel(SoundChannel.Type.Music);
-		music.Init();
-		SoundChannel ambience = Channel(SoundChannel.Type.Ambience);
-		ambience.Init();
+			SoundChannel music = Channel(SoundChannel.Type.Music);
+			music.Init();
+			SoundChannel ambience = Channel(SoundChannel.Type.Ambience);
+			ambience.Init();
 
-		Assert.Equal(0.25f, PlayerPrefs.GetFloat("audioMusic", 1f));
-		Assert.Equal(0.25f, music.Volume);
-		Assert.Equal(1f, ambience.Volume);
-		Host.Reset();
+			Assert.Equal(0.25f, PlayerPrefs.GetFloat("audioMusic", 1f));
+			Assert.Equal(0.25f, music.Volume);
+			Assert.Equal(1f, ambience.Volume);
+		}
+		finally
+		{
+			EndBoot(dataPath);
+		}
 	}
 }
