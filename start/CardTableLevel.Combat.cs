@@ -156,7 +156,7 @@ public static partial class CardTableLevel
 	/// </summary>
 	private static AI Monster(string a_name)
 	{
-		AIController controller = Fighter<AIController>(a_name, TeamType.Enemy, a_name + "AnimStateMachine", s_monsterAnimations, new[] { "AttackSpeed", "MoveSpeed" }, null, s_monsterClipLength);
+		AIController controller = Fighter<AIController>(a_name, TeamType.Enemy, a_name + "AnimStateMachine", s_monsterAnimations, new[] { "AttackSpeed" }, null, s_monsterClipLength);
 		Transform actions = Get<ActionTree>(BehaviourTree(a_name + "BehaviourTree", controller), "m_defaultActionTree").transform;
 		Action<ActionTargetAI>("Target", actions).Categories = 0;
 		ActionMeleeAI melee = Action<ActionMeleeAI>("Melee", actions);
@@ -167,9 +167,9 @@ public static partial class CardTableLevel
 	}
 
 	/// <summary>
-	/// A fighter of a_team: targetable and destroyable, an actor that moves on the navmesh, and a
-	/// model whose Sage controller plays a clip of a_clipLength for each of its states (a strike
-	/// passes its point of no return a quarter in and lands halfway).
+	/// A fighter of a_team: targetable and destroyable, with a navmesh agent, effects and a model
+	/// whose Sage controller plays a clip of a_clipLength for each of its states (a strike passes
+	/// its point of no return a quarter in and lands halfway).
 	/// </summary>
 	private static T Fighter<T>(string a_name, TeamType a_team, string a_library, string[] a_animations, string[] a_variables, string[] a_moves, float a_clipLength) where T : Controller
 	{

@@ -344,7 +344,10 @@ public class ProfileManager : MonoBehaviour, IGlobalSingleton
             {
                 EncounterCard encounterCard = cm.BuildCard(cardData.CardData, slot, true) as EncounterCard;
                 // Loot beneath the encounter card has no completion to restore.
-                if (encounterCard == null) continue;
+                if (encounterCard == null)
+                {
+                    continue;
+                }
                 encounterCard.Complete = cardData.Complete;
                 // A completed card is darkened unless it can repeat, except at the entry slot
                 // where completed cards are always darkened.

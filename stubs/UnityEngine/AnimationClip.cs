@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.dll): AnimationClip, a named clip with no keys, of the length and with
-// the events the host gives it (Host.SetClip); none by default.
+// the events the host gives it (Host.SetClipLength, Host.AddClipEvent); none by default.
 using System.Collections.Generic;
 
 namespace UnityEngine
