@@ -351,10 +351,12 @@ public class Player : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The token's id goes into the profile when the token is activated.
+	/// The token leaves the card table's bone for the player's side, which keeps it through level
+	/// loads; its id goes into the profile when the token is activated.
 	/// </summary>
 	public void CollectToken(Token a_token)
 	{
+		a_token.transform.parent = transform;
 		m_tokens.Add(a_token);
 		a_token.OnActivate += OnTokenActivated;
 	}

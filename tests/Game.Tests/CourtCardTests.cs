@@ -18,6 +18,11 @@ public class CourtCardTests
 			CaptureErrors(errors);
 			ProfileData profile = ProfileManager.Instance.Profile;
 			Assert.Empty(profile.CourtCardData);
+			Click("MapLayoutSlot (0, 1)");
+			Click("1");
+			Click("Forage");
+			Click("Continue");
+			Click("MapLayoutSlot (0, 0)");
 			Click("MapLayoutSlot (1, 0)");
 			Click("1");
 			Click("Descend");
@@ -43,8 +48,13 @@ public class CourtCardTests
 			Assert.Equal("upgrade_card", Assert.Single(profile.UpgradeCardData).Id);
 			Assert.Equal("upgrade_card", CourtCardManager.Instance.GetNextUpgradeDescriptor(profile).Container.TopCard.CardData.Id);
 			Assert.Equal(1, Player.Instance.Level);
+			Click("crossroads_token(Clone)");
 			Click("court_token(Clone)");
 			Click("ClickToContinue");
+			string[] collection = ProfileUtils.LoadPlayerProfile().CardSetData.CardData.ConvertAll(d => d.Id).ToArray();
+			Assert.Contains("monster_card", collection);
+			Assert.Contains("court_card_2", collection);
+			Assert.DoesNotContain("court_card", collection);
 			Click("Deal");
 			Click("ClickToContinue");
 			Assert.IsType<GameState_Cabinet>(Game.Instance.ActiveGameState);
