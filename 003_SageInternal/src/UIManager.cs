@@ -94,14 +94,16 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// On the map with no encounter under way, and in a shop, the nav bar's select button (the
-	/// inventory key) opens the inventory, as closing it returns to one of those two; elsewhere it
-	/// has no action.
+	/// On the map with no encounter under way, and in a shop showing its own menu, the nav bar's
+	/// select button (the inventory key) opens the inventory, as closing it returns to one of those
+	/// two; elsewhere, as over the shop's stock list, whose menu refuses the inventory's, it has no
+	/// action.
 	/// </summary>
 	private void Update()
 	{
 		GameState state = Game.Instance.ActiveGameState;
-		bool inventory = (state is GameState_Map && Encounter.Instance == null) || (state is GameState_Level_Play && Shop.Instance != null);
+		MenuManager menuManager = MenuManager.Instance;
+		bool inventory = (state is GameState_Map && Encounter.Instance == null) || (state is GameState_Level_Play && Shop.Instance != null && !menuManager.StackContains(menuManager.ShopMenu));
 		m_primaryNavBar.SelectButton.Action = inventory ? () => m_inventoryPanelManager.OpenInventory() : (System.Action)null;
 	}
 

@@ -71,7 +71,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void TheInventoryOpensAndClosesInTheShopWhoseStockIsThenSoldAndBought()
+	public void TheInventoryOpensAndClosesInTheShopButNotOverItsStockWhichIsThenSoldAndBought()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "shop_" + Guid.NewGuid().ToString("N"));
 		try
@@ -89,6 +89,8 @@ public class ShopTests
 			Assert.IsType<GameState_Level_Play>(Game.Instance.ActiveGameState);
 
 			Click("shop_sell_items");
+			Key("I");
+			Assert.IsType<GameState_Level_Play>(Game.Instance.ActiveGameState);
 			Click("mace_card");
 			Click("mace_card");
 			Assert.True(RunUntil(() => Program.Clickable().Exists(a_item => a_item.name == "shop_buy_food")));
