@@ -100,6 +100,8 @@ public static partial class CardTableLevel
 		EncounterEvent stairEvent = StartingEvent(stairEncounter, "ENCOUNTER_STAIRS");
 		AddChoice(stairEvent, "Descend", Child<ExitMapEventResult>("ExitMap", stairEvent.transform));
 		s_stairCard = (StairCard)CardPrefab<StairCard>("stair_card", a_template, stairEncounter);
+		// The exit stairs are offered again after a Continue; Map never re-examines the entrance.
+		Set(s_stairCard, "m_canRepeat", true);
 		s_shopCard = (EncounterCard)CardPrefab<EncounterCard>("shop_card", a_template, EncounterPrefab("shop_encounter", MapLayoutSlot.Category.Default));
 		s_collection.AddRange(s_initialCards);
 		s_collection.Add(s_courtCards[0]);

@@ -8,7 +8,7 @@ using static TestGame;
 public class ExploreMapTests
 {
 	[Fact]
-	public void MovesEatFoodHealTheHurtThenStarveTheSavedMapResumesWhereTheCounterStandsAndTheExitStairsDealTheNextLevelWhereScoutedLootIsTaken()
+	public void MovesEatFoodHealTheHurtThenStarveTheSavedMapResumesWhereTheCounterStandsAndTheExitStairsOfferedAgainAfterAContinueDealTheNextLevelWhereScoutedLootIsTaken()
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "explore_" + Guid.NewGuid().ToString("N"));
 		try
@@ -45,6 +45,10 @@ public class ExploreMapTests
 			Assert.Equal(0, Player.Instance.Food);
 			Assert.Equal(3, Player.Instance.Gold);
 
+			Click("MapLayoutSlot (1, 0)");
+			Click("1");
+			Click("Continue");
+			Click("MapLayoutSlot (0, 0)");
 			Click("MapLayoutSlot (1, 0)");
 			Click("1");
 			Click("Descend");
