@@ -132,6 +132,8 @@ public static partial class CardTableLevel
 			Set(browser, "m_deckBuilder", deckBuilder);
 			Set(browser, "m_selectableGroup", browser.gameObject.AddComponent<UISelectableGroup>());
 			Set(browser, "m_cardsSelectable", true);
+			// CardBrowser.GoTo selects the bookmark's card while the layout moves it.
+			Set(browser, "m_cardsSelectableInMotion", true);
 			if (type == typeof(CardSetBrowser))
 			{
 				Set(browser, "m_markerManager", Child<CategoryMarkerManager>("Markers", browser.transform));

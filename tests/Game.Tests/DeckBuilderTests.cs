@@ -71,6 +71,12 @@ public class DeckBuilderTests
 			Hover(deckBuilder.DeckBrowser.Cards[0].Selectable);
 			Key("PageDown");
 			Assert.Equal(1, deckBuilder.DeckBrowser.BookmarkIndex);
+			Assert.Same(shield.gameObject, UICamera.selectedObject);
+			Assert.Contains(Program.Clickable(), a_item => a_item.name == "aButton");
+			Key("PageUp");
+			Assert.Equal(0, deckBuilder.DeckBrowser.BookmarkIndex);
+			Assert.Same(deckBuilder.DeckBrowser.Cards[0].gameObject, UICamera.selectedObject);
+			Assert.Contains(Program.Clickable(), a_item => a_item.name == "aButton");
 			Click(shield.Selectable);
 			Hover(deckBuilder.DeckBrowser.Cards[0].Selectable);
 			Click("bButton");
