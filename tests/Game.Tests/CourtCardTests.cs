@@ -14,12 +14,10 @@ public class CourtCardTests
 		StringWriter errors = new StringWriter();
 		try
 		{
-			PlayToMap(dataPath);
+			PlayToEncounter(dataPath);
 			CaptureErrors(errors);
 			ProfileData profile = ProfileManager.Instance.Profile;
 			Assert.Empty(profile.CourtCardData);
-			Click("MapLayoutSlot (0, 1)");
-			Click("1");
 			Click("Forage");
 			Click("Continue");
 			Click("MapLayoutSlot (0, 0)");
