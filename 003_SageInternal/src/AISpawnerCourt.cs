@@ -102,8 +102,8 @@ public class AISpawnerCourt : AISpawner
 			m_courtTrigger.OnTriggered += OnCourtTrigger;
 		}
 		
-		// The trigger activates only when this is the last spawner and no AI of its own is alive.
-		if ( CombatEncounter.Instance.Spawners.Count == 1 && m_ai.Count == 0 )
+		// The trigger activates only when this is the last spawner, every template has spawned and no AI of its own is alive.
+		if ( CombatEncounter.Instance.Spawners.Count == 1 && m_ai.Count == 0 && m_deadAI.Count == m_templates.Length )
 		{
 			m_courtTrigger.IsActive = true;
 		}
@@ -136,7 +136,7 @@ public class AISpawnerCourt : AISpawner
 
 	void OnOtherSpawnerComplete( AISpawner a_spawner )
 	{
-		if ( CombatEncounter.Instance.Spawners.Count == 1 && m_ai.Count == 0 )
+		if ( CombatEncounter.Instance.Spawners.Count == 1 && m_ai.Count == 0 && m_deadAI.Count == m_templates.Length )
 		{
 			m_courtTrigger.IsActive = true;
 		}
