@@ -27,6 +27,7 @@ public class AISpawnerGoal : AISpawner
     private readonly List<AI> m_initialAI = new List<AI>();
     private readonly List<AI> m_deadInitialAI = new List<AI>();
     private readonly List<AI> m_selfAI = new List<AI>();
+    private Destroyable m_parentDestroyable;
 
     #region Properties
 
@@ -39,6 +40,7 @@ public class AISpawnerGoal : AISpawner
     private void Start()
     {
         var destroyable = ObjectUtils.GetParent<Destroyable>(transform);
+        m_parentDestroyable = destroyable;
         if (destroyable != null)
         {
             destroyable.OnDestroyed += OnDestroyed;
@@ -98,6 +100,11 @@ public class AISpawnerGoal : AISpawner
             }
         }
         m_deadInitialAI.Clear();
+
+        if (m_parentDestroyable != null)
+        {
+            m_parentDestroyable.OnDestroyed -= OnDestroyed;
+        }
 
         base.OnDestroy();
     }
