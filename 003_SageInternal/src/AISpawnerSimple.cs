@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Spawns every template once, in order, after m_delay and spaced by m_interval. It completes when
-/// its live list becomes empty.
+/// every template has spawned and its live list becomes empty.
 /// </summary>
 public class AISpawnerSimple : AISpawner
 {
@@ -73,9 +73,8 @@ public class AISpawnerSimple : AISpawner
         m_ai.Remove(ai);
         m_deadAI.Add(ai);
 
-        // This can fire before all templates have spawned if every AI spawned so far dies during
-        // an interval.
-        if (m_ai.Count == 0)
+        // This only fires once every template has spawned and every spawned AI is dead.
+        if (m_ai.Count == 0 && m_deadAI.Count == m_templates.Length)
         {
             Complete(a_destroyable.gameObject, a_container);
         }
