@@ -21,6 +21,8 @@ public class AISpawnerSurvival : AISpawner
     private int m_currentIndex;
     private bool m_isSpawning;
     private bool m_spawningStopped;
+    private GameObject m_lastDestroyedObject;
+    private ICombatEffectContainer m_lastDestroyedContainer;
     private readonly List<AI> m_ai = new List<AI>();
     private readonly List<AI> m_deadAI = new List<AI>();
 
@@ -64,6 +66,11 @@ public class AISpawnerSurvival : AISpawner
     private void StopSpawning()
     {
         m_spawningStopped = true;
+
+        if (m_ai.Count == 0 && m_lastDestroyedObject != null)
+        {
+            Complete(m_lastDestroyedObject, m_lastDestroyedContainer);
+        }
     }
 
     #region Destroyable
@@ -76,6 +83,8 @@ public class AISpawnerSurvival : AISpawner
         var ai = a_destroyable.GetComponent<AI>();
         m_ai.Remove(ai);
         m_deadAI.Add(ai);
+        m_lastDestroyedObject = a_destroyable.gameObject;
+        m_lastDestroyedContainer = a_container;
 
         // Before time runs out, a death triggers a refill toward m_goal. After it, deaths only
         // count toward completion.
