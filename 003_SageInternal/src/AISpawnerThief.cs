@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Each thief leaves the live list either by dying or by escaping. When none remain, the encounter
-/// completes.
+/// Each thief leaves the live list either by dying or by escaping. When none remain after the last
+/// spawn, the encounter completes.
 /// </summary>
 public class AISpawnerThief: AISpawner
 {
@@ -14,6 +14,7 @@ public class AISpawnerThief: AISpawner
     private float m_interval;
 
     private readonly List<AI> m_ai = new List<AI>();
+    private bool m_allSpawned;
 
     #region Properties
 
@@ -40,7 +41,7 @@ public class AISpawnerThief: AISpawner
 
         m_ai.Remove(a_destroyable.GetComponent<AI>());
 
-        if (m_ai.Count == 0)
+        if (m_ai.Count == 0 && m_allSpawned)
         {
             Complete(a_destroyable.gameObject, a_container);
         }
@@ -53,7 +54,7 @@ public class AISpawnerThief: AISpawner
 
         m_ai.Remove(a_controller.GetComponent<AI>());
 
-        if (m_ai.Count == 0)
+        if (m_ai.Count == 0 && m_allSpawned)
         {
             // An escape leaves no death object or effect container, so Complete gets nulls.
             Complete(null, null);
@@ -92,6 +93,10 @@ public class AISpawnerThief: AISpawner
             controller.Init();
 
             m_ai.Add(ai);
+            if (i == m_templates.Length - 1)
+            {
+                m_allSpawned = true;
+            }
             yield return new WaitForSeconds(m_interval);
         }
     }
