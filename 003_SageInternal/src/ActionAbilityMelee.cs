@@ -180,7 +180,10 @@ public class ActionAbilityMelee : Action, IActionResult, IActionTarget, IActionT
 
 		m_lastDistance = distance;
 		
-		Animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		SageController animator = Animator;
+		if (animator != null) {
+			animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		}
 
 		return true;
 	}
