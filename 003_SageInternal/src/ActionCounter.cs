@@ -401,6 +401,8 @@ public class ActionCounter : Action,
     {
         var animator = Animator;
         animator.SetStateExitedDelegate("Default", "CounterFail", null);
+
+        m_hasReachedPointOfNoReturn = false;
     }
 
     private void CompleteMelee()
