@@ -158,9 +158,11 @@ public class ActionDashAI : Action, IActionAICombat, IActionCondition, IActionPa
         if (m_trail)
             OnTrailStop();
 
-        // Stops Move, PlayAntic and any pause coroutine, so an antic cut short can leave the
-        // animator's global speed wherever it was.
+        // Stops Move, PlayAntic and any pause coroutine, then restores the animator's global
+        // speed, which an antic or pause cut short would otherwise leave changed.
         StopAllCoroutines();
+        if (animator != null)
+            animator.SetGlobalSpeed(1f);
         base.Complete();
     }
 
