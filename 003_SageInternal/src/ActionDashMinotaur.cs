@@ -159,6 +159,10 @@ public class ActionDashMinotaur : Action, IActionAICombat, IActionCondition, IAc
         OnParryWindowClose();
 
         m_lastDistance = 0f;
+        if (animator != null)
+        {
+            animator.SetGlobalSpeed(1f);
+        }
         m_isPlayingAntic = false;
 
         StopAllCoroutines();
