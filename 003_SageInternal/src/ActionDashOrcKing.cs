@@ -147,11 +147,15 @@ public class ActionDashOrcKing : Action, IActionAICombat, IActionCondition, IAct
         OnParryWindowClose();
         m_parryTime = null;    
 		m_lastDistance = 0.0f;
+		if (animator != null)
+		{
+			animator.SetGlobalSpeed(1.0f);
+		}
 		m_isPlayingAntic = false;
 		m_wasBlockable = false;
         
-		// Stops PlayAntic too, so the animator's global speed is left as it was if the action ends
-		// mid antic.
+		// Stops PlayAntic too; the animator's global speed is restored above, since PlayAntic may
+		// not have restored it yet.
 		StopAllCoroutines();
 		
 		CancelInvoke();
