@@ -158,6 +158,12 @@ public class ActionDashRatmanKing :
 		
 		m_hasHit = false;
 		
+		// Restores the animator speed an antic left slowed, as PlayAntic is stopped below before it can.
+		if (animator != null)
+		{
+			animator.SetGlobalSpeed(1.0f);
+		}
+		
 		m_isPlayingAntic = false;
 		
 		// Stops a trail still running so its effect is not left on.
