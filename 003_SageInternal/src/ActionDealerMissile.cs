@@ -82,9 +82,11 @@ public class ActionDealerMissile : Action, IActionReflect, ICombatEffectContaine
             if (a_time.HasValue && a_time.Value < m_reflectTime) {
                 if (!m_preparingToReflect) {
                     m_projectile.Reflect(Targetable);
+                    m_preparingToReflect = true;
                 }
             } else if (m_preparingToReflect) {
                 m_projectile.CancelReflect(Targetable);
+                m_preparingToReflect = false;
             }
         }
         return true;
@@ -187,6 +189,7 @@ public class ActionDealerMissile : Action, IActionReflect, ICombatEffectContaine
 
     public void OnReflect(CombatProxyProjectile a_projectile) {
         m_reflectCount++;
+        m_preparingToReflect = false;
         Controller.EffectSet.Trigger("reflect", Controller.Model);
         Animator.SendMessage("Trigger", m_animationReflect);
     }
