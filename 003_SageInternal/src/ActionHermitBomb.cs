@@ -50,6 +50,8 @@ public class ActionHermitBomb : Action, ICombatEffectContainer
 	/// The original setting is stored so Complete can restore it.
 	/// </summary>
 	private ObstacleAvoidanceType m_oldObstacleAvoidanceType = ObstacleAvoidanceType.NoObstacleAvoidance;
+	private float m_oldBlockAngle = 0.0f;
+	private bool m_oldForceBlock = false;
 	private Transform m_bomb = null;
 	private int m_bombsToThrow = 0;
 
@@ -88,6 +90,8 @@ public class ActionHermitBomb : Action, ICombatEffectContainer
 		agent.obstacleAvoidanceType = ObstacleAvoidanceType.NoObstacleAvoidance;
 
 		var controller = Controller;
+		m_oldBlockAngle = controller.BlockAngle;
+		m_oldForceBlock = controller.ForceBlock;
 		// A block angle of 360 with ForceBlock covers attacks from every direction while the
 		// action runs.
 		controller.BlockAngle = 360.0f;
@@ -129,6 +133,19 @@ public class ActionHermitBomb : Action, ICombatEffectContainer
 	public override void Complete()
 	{
 		Targetable.enabled = true;
+
+		CancelInvoke("Throw");
+		CancelInvoke("StartThrow");
+
+		if (m_bomb != null)
+		{
+			ObjectUtils.Destroy(m_bomb.gameObject);
+			m_bomb = null;
+		}
+
+		var controller = Controller;
+		controller.BlockAngle = m_oldBlockAngle;
+		controller.ForceBlock = m_oldForceBlock;
 
 		var agent = NavMeshAgent;
 		agent.Stop();
@@ -276,6 +293,7 @@ public class ActionHermitBomb : Action, ICombatEffectContainer
 		// m_bomb is set by the "pickup" event, so this requires a pickup event to have fired
 		// before the throw event.
 		ObjectUtils.Destroy(m_bomb.gameObject);
+		m_bomb = null;
 	}
 
 	public Targetable Source { get { return Targetable; } }
