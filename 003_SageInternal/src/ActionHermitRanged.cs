@@ -41,6 +41,8 @@ public class ActionHermitRanged : Action, ICombatEffectContainer
     private Vector3 m_targetPosition;
     private bool m_isParryWindowOpen;
     private bool m_isPlayingAntic;
+    private float m_previousBlockAngle;
+    private bool m_previousForceBlock;
 
 
     //----------------
@@ -103,6 +105,8 @@ public class ActionHermitRanged : Action, ICombatEffectContainer
         }
 
         HermitController controller = Controller;
+        m_previousBlockAngle = controller.BlockAngle;
+        m_previousForceBlock = controller.ForceBlock;
         // A 360 degree block angle means the hermit blocks from every direction during the attack.
         controller.BlockAngle = 360.0f;
         controller.ForceBlock = true;
@@ -129,6 +133,8 @@ public class ActionHermitRanged : Action, ICombatEffectContainer
         }
 
         Controller.OnHit -= OnHitTarget;
+        Controller.BlockAngle = m_previousBlockAngle;
+        Controller.ForceBlock = m_previousForceBlock;
 
         OnParryWindowClose();
         m_isPlayingAntic = false;
