@@ -172,11 +172,14 @@ public class ActionHit : Action
 	public override void Complete()
 	{
 		SageController animator = Animator;
-		if (animator != null && !IgnoreAnimation)
+		if (animator != null)
 		{
 			// Restores normal speed in case the slowdown coroutine is stopped below before
 			// resetting it.
 			animator.SetGlobalSpeed(1f);
+		}
+		if (animator != null && !IgnoreAnimation)
+		{
 			animator.SetStateExitedDelegate(m_animationStateMachine, m_animation, null);
 			if (m_waitForTransitionAnimation)
 			{
