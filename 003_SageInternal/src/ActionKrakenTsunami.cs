@@ -70,6 +70,7 @@ public class ActionKrakenTsunami : Action, ICombatEffectContainer
 
 	public override void Complete()
 	{
+		CancelInvoke("GotoNextState");
 		SageController animator = Animator;
 		if (animator != null)
 		{
