@@ -166,6 +166,8 @@ public class ActionMelee : Action, IActionResult, IActionTarget, IActionTransiti
 			float idealSeparation = m_attack.IdealSeparation + (m_target.UseRadiusInCombat ? m_target.Radius : 0f);
 			if (idealSeparation < distance) {
 				m_distanceToTravel = Mathf.Min(distance - idealSeparation, m_attack.Range - m_attack.IdealSeparation);
+			} else {
+				m_distanceToTravel = 0f;
 			}
 		}
 
