@@ -179,12 +179,15 @@ public class ActionMeleeBanditQueen : Action, IActionAICombat, IActionCondition,
 
 		m_lastDistance = 0.0f;
 
+		if (animator != null)
+			animator.SetGlobalSpeed(1.0f);
+
 		m_isPlayingAntic = false;
 
 		m_moveIndex = 0;
 
-		// Ends a PlayAntic coroutine that is still waiting, but that coroutine then never sets the
-		// global speed back to 1.
+		// Ends a PlayAntic coroutine that is still waiting; the global speed is set back to 1
+		// above, since that coroutine no longer does it.
 		StopAllCoroutines();
 		CancelInvoke();
 
@@ -248,7 +251,7 @@ public class ActionMeleeBanditQueen : Action, IActionAICombat, IActionCondition,
 
 	private void OnHit()
 	{
-		CombatEffect.Apply(this, new CombatTarget(Targetable), Actor.transform);
+		CombatEffect.Apply(this, new CombatTarget(m_target), Actor.transform);
 		// The parry window ends when the hit lands.
 		OnParryWindowClose();
 	}
