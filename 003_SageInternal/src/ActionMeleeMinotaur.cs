@@ -287,7 +287,7 @@ public class ActionMeleeMinotaur : Action, IActionAICombat, IActionTarget, IComb
 
 	private void OnHit()
 	{
-		CombatEffect.Apply(this, new CombatTarget(Targetable), Actor.transform);
+		CombatEffect.Apply(this, new CombatTarget(m_target), Actor.transform);
 	}
 
 	private void OnParryWindowOpen()
