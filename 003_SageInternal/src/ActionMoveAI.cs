@@ -1424,10 +1424,11 @@ public class ActionMoveAI : Action
 		// within three radii; with an empty allowed mask nothing happens and the state is kept.
 		if (Time.time >= m_nextStepTime || nearby.Any())
 		{
-			// m_stepIndices is static and shared by every instance; the loop below always drains
-			// it to empty (or returns after one pick), so it holds no leftovers between calls.
+			// m_stepIndices is static and shared by every instance; it is cleared before each
+			// fill, so it holds no leftovers between calls.
 			// Each bit 0..3 is tried once in random order, so a random allowed step is chosen
 			// without bias.
+			m_stepIndices.Clear();
 			m_stepIndices.Add(0);
 			m_stepIndices.Add(1);
 			m_stepIndices.Add(2);
@@ -1668,6 +1669,9 @@ public class ActionMoveAI : Action
 
 	private void OnTurnExit()
 	{
-		SetIdle(false);
+		if (m_currentState == State.IdleTurn)
+		{
+			SetIdle(false);
+		}
 	}
 }
