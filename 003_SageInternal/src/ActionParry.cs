@@ -75,14 +75,16 @@ public class ActionParry : ActionHit, IActionTarget, ICombatEffectContainer
 		// Use type-specific effect suffix if possible, then fall back on generic effect
 		// if no type-specific variation
 		CombatSourceInfo typeInfo = stimulus.Effect.Container.CombatSourceInfo;
-		// Both the suffixed effect and the generic "parry" fire when a suffix exists; the generic
-		// one always fires.
+		// The suffixed effect fires when a suffix exists; otherwise the generic "parry" fires.
 		if(typeInfo != null && !string.IsNullOrEmpty(typeInfo.ParryEffectSuffix))
 		{
 			string parryEffect = "parry" + typeInfo.ParryEffectSuffix;
 			defence.Trigger(parryEffect, defenceModel);
 		}
-		defence.Trigger("parry", defenceModel);
+		else
+		{
+			defence.Trigger("parry", defenceModel);
+		}
 
 		// When the shield took the effects, the body still plays its own generic parry so both
 		// react.
