@@ -143,7 +143,7 @@ public class ActionRangedRatmanQueenReaction : Action
 						// rather than on top of it.
 						if (distanceToTarget - deltaDistance <= m_pullSeparation)
 						{
-							deltaMovement = -m_direction * Mathf.Max(0f, m_pullSeparation - distanceToTarget);
+							deltaMovement = -m_direction * Mathf.Max(0f, distanceToTarget - m_pullSeparation);
 							this.Stop();
 						}
 						this.NavMeshAgent.Move(deltaMovement);
