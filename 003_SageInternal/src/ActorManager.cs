@@ -28,11 +28,12 @@ public class ActorManager : MonoBehaviour
     private void Start()
     {
         // Catches actors enabled before this manager existed; ones enabled after Awake also
-        // register themselves, so duplicates are possible.
+        // register themselves, so those already listed are skipped.
         Actor[] actors = FindObjectsOfType(typeof(Actor)) as Actor[];
         for (int i = 0; i < actors.Length; ++i)
         {
-            Add(actors [i]);
+            if (!m_actors.Contains(actors [i]))
+                Add(actors [i]);
         }
     }
 
@@ -65,7 +66,7 @@ public class ActorManager : MonoBehaviour
 
     public void Remove(Actor a_actor)
     {
-        // Removes only the first occurrence, so an actor added twice stays listed once.
+        // Each actor is listed once (Start skips those already added), so this unlists it.
         bool result = m_actors.Remove(a_actor);
     }
 }
