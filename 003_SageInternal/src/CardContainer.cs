@@ -390,7 +390,8 @@ public class CardContainer : MonoBehaviour
 		a_card.gameObject.SetActive( !m_cardsDisabled );
 
 		// Store a reference to the card
-		m_cards.Insert( Mathf.Min( a_index, m_cards.Count ), a_card );
+		a_index = Mathf.Min( a_index, m_cards.Count );
+		m_cards.Insert( a_index, a_card );
 
 		// Configure the card's selectable
 		a_card.Selectable.IsSelectable = m_cardsSelectable;
