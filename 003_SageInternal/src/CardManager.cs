@@ -590,7 +590,7 @@ public class CardManager : MonoBehaviour
 	public IEnumerator DealCards<T>(CardContainer a_from, CardContainer a_to, bool a_instant = false) 
     {
 		// The count matches the exact runtime type only, so subclasses of T are not counted.
-		yield return StartCoroutine(DealCards(a_from, a_to, a_from.Cards.Where(c => c.GetType() == typeof(T)).Count(), a_instant));
+		yield return StartCoroutine(DealCards<T>(a_from, a_to, a_from.Cards.Where(c => c.GetType() == typeof(T)).Count(), a_instant));
 	}
 
 	public Card FakeDeal(CardContainer a_from, CardContainer a_to, CardData a_cardData)
