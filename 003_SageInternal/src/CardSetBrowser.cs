@@ -49,9 +49,9 @@ public class CardSetBrowser : CardBrowser
         base.RemoveCard(a_card);
         
         Bookmark bookmark = GetBookmark(a_card);
-        // Destroys the marker once no remaining card matches the bookmark. Assumes GetBookmark
-        // never returns null here, unlike AddCard which checks.
-        if (m_cards.FirstOrDefault(card => bookmark.Check(card)) == null)
+        // Destroys the marker once no remaining card matches the bookmark. A card without a
+        // bookmark has no marker, as in AddCard.
+        if (bookmark != null && m_cards.FirstOrDefault(card => bookmark.Check(card)) == null)
         {
             m_markerManager.DestroyMarker(bookmark);
         }
