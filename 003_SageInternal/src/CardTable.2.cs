@@ -44,9 +44,9 @@ public class CardTable : AnimatedProp
 		{
 			Token token = a_tokens[i];
 			Transform targetNode = null;
-			// Looks for the first free attach node among the first Count nodes. A token that finds
-			// none is parented to null.
-			for(int j = 0; j < a_tokens.Count; ++j)
+			// Looks for the first free attach node among as many nodes as there will be tokens on the
+			// table after this bet. A token that finds none is parented to null.
+			for(int j = 0; j < m_betTokens.Count + a_tokens.Count - i; ++j)
 			{
 				int boneIndex = j + 1;
 				Transform attachNode = Model.FindAttachNode(tokenAttachNodePrefix + boneIndex);
