@@ -294,6 +294,11 @@ public class CardTemplate : Model
                 {
                     // A non-null material is set at once; the alpha set by an earlier fade is not
                     // restored here.
+                    if(m_tokenTween != null)
+                    {
+                        m_tokenTween.destroy();
+                        m_tokenTween = null;
+                    }
                     action.Invoke(null);
                 }
 
