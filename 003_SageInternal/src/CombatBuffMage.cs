@@ -39,6 +39,11 @@ public class CombatBuffMage : CombatBuff
 
 		ActionBlock runningAction = actor.GetRunningAction<ActionBlock>();
 
+		if (runningAction != null)
+		{
+			m_applyTime = null;
+		}
+
 		if ((runningAction != null) && m_applied)
 		{
 			m_applied = false;
