@@ -354,6 +354,7 @@ public abstract class CombatEffect : MonoBehaviour
 							// Recursion passes the original target and loses the interception, the
 							// blocked flag and the block breaker. The group's children re-run
 							// interception and blocking themselves.
+							a_effectCount++;
 							Apply(group, a_target, context.Origin, ref a_effectMask, ref a_effectCount);
 						}
 					}
@@ -389,6 +390,7 @@ public abstract class CombatEffect : MonoBehaviour
 				{
 					// A group's children consume slots only when the group's bit is set. This
 					// matches Apply only when the container contents are unchanged since Apply.
+					a_effectCount++;
 					Revert(group, context.Target, a_effectMask, ref a_effectCount);
 				}
 			}
