@@ -277,8 +277,8 @@ public class CombatEncounter : MonoBehaviour
 			}
 
 			// Calculate how much is stolen per spawner
-			m_stolenFood = Mathf.Max(m_data.MinFoodStolen, totalFoodStolen/totalThieves);
-			m_stolenGold = Mathf.Max(m_data.MinGoldStolen, totalGoldStolen/totalThieves);
+			m_stolenFood = Mathf.Max(m_data.MinFoodStolen, totalFoodStolen/Mathf.Max(1, totalThieves));
+			m_stolenGold = Mathf.Max(m_data.MinGoldStolen, totalGoldStolen/Mathf.Max(1, totalThieves));
 		}
 
 		// Apply passive combat upgrades
