@@ -35,7 +35,7 @@ public class CombatFilterFromEquipment : CombatFilter
                 // A weapon accepts tiered attacks and attacks that sit under a counter.
                 return playerCombatAttack.Tier != null || playerCombatAttack.transform.parent.GetComponent<PlayerCombatCounter>() != null;
             }
-            else if (container.Category == CombatCategory.Ability)
+            else if (container != null && container.Category == CombatCategory.Ability)
             {
                 return true;
             }
@@ -52,7 +52,7 @@ public class CombatFilterFromEquipment : CombatFilter
         }
         else if (m_equipment is Artifact)
         {
-            if (container.Category == CombatCategory.Artifact)
+            if (container != null && container.Category == CombatCategory.Artifact)
             {
                 return true;
             }
