@@ -44,7 +44,7 @@ public abstract class CombatModifier : MonoBehaviour
 			Targetable a_targetable = a_modifier.GetEntity(a_source, a_target);
 			b = a_modifier.GetValue(a_targetable);
 		}
-		switch (a_modifier.m_mode)
+		switch (a_modifier != null ? a_modifier.m_mode : CombatModifier.Mode.Add)
 		{
 		case CombatModifier.Mode.Multiply:
 			a_value *= b;
