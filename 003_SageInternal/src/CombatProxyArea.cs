@@ -25,6 +25,7 @@ public class CombatProxyArea : CombatProxy
     float m_colliderSize;
     bool m_pendingDisengage;
     bool m_isExpiring;
+    bool m_activated;
     List<Targetable> m_delayedActivationTargets = new List<Targetable>();
     List<Targetable> m_targets = new List<Targetable>();
     List<ProxyTarget> m_areaTargets = new List<ProxyTarget>();
@@ -56,10 +57,10 @@ public class CombatProxyArea : CombatProxy
             return;
         }
 
-        // This check holds on every frame after the delay, but the pending list is cleared on the
-        // first pass, so later passes only retrigger the activate effect.
-        if (m_activationDelay > 0f && Time.time - m_time > m_activationDelay)
+        // Activation runs once after the delay; the pending list is cleared on that pass.
+        if (m_activationDelay > 0f && !m_activated && Time.time - m_time > m_activationDelay)
         {
+            m_activated = true;
             TriggerActivateEffect();
             foreach (Targetable target in m_delayedActivationTargets)
             {
@@ -91,6 +92,7 @@ public class CombatProxyArea : CombatProxy
                 if (target.Targetable)
                 {
                     target.EffectMask = ApplyEffects(new CombatTarget(target.Targetable), transform);
+                    m_areaTargets[i] = target;
                 }
             }
         }
@@ -171,6 +173,7 @@ public class CombatProxyArea : CombatProxy
     protected override void OnEngage()
     {
         m_time = Time.time;
+        m_activated = false;
         // The first interval application comes one interval after engaging, not on the first
         // frame.
         m_nextApplyTime = Time.time + m_applyInterval;
