@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 
@@ -29,6 +30,7 @@ public class CombatProxyLob : CombatProxy
     private int m_collisionMask;
     private int m_actorLayer;
     private bool m_isExpiring;
+    private readonly HashSet<Collider> m_hitColliders = new HashSet<Collider>();
 
     protected override void Awake()
     {
@@ -78,12 +80,13 @@ public class CombatProxyLob : CombatProxy
                 {
                     // Ignore the closest non-target.
                     Targetable targetable = TargetUtils.GetTargetable(hit.Collider);
-                    if (targetable != null && IsTarget(targetable) == true)
+                    bool isNewHit = m_hitColliders.Add(hit.Collider);
+                    if (isNewHit && targetable != null && IsTarget(targetable) == true)
                     {
                         // We hit an actual target, so apply the effect to that.
                         ApplyEffects(new CombatTarget(targetable), transform);
                     }
-                    else
+                    else if (isNewHit)
                     {
                         // Otherwise we hit a general obstacle, so apply the effect to that.
                         ApplyEffects(new CombatTarget(Targetable, transform.position), transform);
@@ -119,6 +122,7 @@ public class CombatProxyLob : CombatProxy
 
     protected override void OnEngage()
     {
+        m_hitColliders.Clear();
         Vector3 pos = transform.position;
         // A live target is aimed at its transform origin, not its aim transform, so the arc lands
         // at the target's feet.
