@@ -354,8 +354,8 @@ public class CombatProxyProjectile : CombatProxy
     }
 
     /// <summary>
-    /// A reflect target is always hit. After a reflect, only the new Target counts, which also
-    /// bypasses the already-hit and ducking checks.
+    /// A reflect target is always hit. After a reflect, only the new Target counts, once, which
+    /// also bypasses the ducking check.
     /// </summary>
     private bool IsTarget(Targetable a_target)
     {
@@ -366,7 +366,7 @@ public class CombatProxyProjectile : CombatProxy
         }
         if(m_isReflected == true)
         {
-            if(a_target == Target.Targetable)
+            if(a_target == Target.Targetable && m_targets.Contains(a_target) == false)
             {
                 return true;
             }
