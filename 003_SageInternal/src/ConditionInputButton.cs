@@ -66,8 +66,8 @@ public class ConditionInputButton : Condition
 				break;
 			
 			case ButtonState.Released:
-				// Released reads the time since the press, the same as Pressed.
-				predicate = InputManager.Instance.GetTimeSinceButtonPressed(m_button) <= m_timeToConsider;
+				// Released reads the time since the release event, as Pressed reads the press event.
+				predicate = InputManager.Instance.GetTimeSinceButtonReleased(m_button) <= m_timeToConsider;
 				if (m_consumeEvents)
 					InputManager.Instance.ButtonConsumer.SetObjectToConsumeButtonRelease(m_button, BehaviourUtils.GetAction(this));
 				break;
