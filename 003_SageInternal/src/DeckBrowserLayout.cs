@@ -30,10 +30,10 @@ public class DeckBrowserLayout : CardBrowserLayout
         if (index >= startIndex && index < (startIndex + m_pageSize))
             return new UnityEngine.Vector3(px, py, pz) + m_positionOffset;
         int num = index - startIndex;
-        // Cards after the page subtract m_pageSize so that the first card past the page gets an
-        // off-screen step of 1-m_pageSize rather than 1.
+        // Cards after the page subtract m_pageSize - 1 so that the first card past the page gets an
+        // off-screen step of 1.
         if (num > 0)
-            return new UnityEngine.Vector3(px, py, pz) + m_positionOffset + m_offScreenSpacing * (num - m_pageSize);
+            return new UnityEngine.Vector3(px, py, pz) + m_positionOffset + m_offScreenSpacing * (num - m_pageSize + 1);
         else
             return new UnityEngine.Vector3(px, py, pz) + m_positionOffset + m_offScreenSpacing * num;
     }
