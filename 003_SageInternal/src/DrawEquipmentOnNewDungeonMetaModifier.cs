@@ -32,7 +32,10 @@ public class DrawEquipmentOnNewDungeonMetaModifier : MetaModifier
         System.Type type = Equipment.GetTypeFromEquipmentType(equipmentType);
         // The check is equipment prefab type assignable from the wanted type, the reverse of the
         // usual check.
-        EquipmentCard card = CardManager.Instance.GetCardFromDeck(DeckManager.Instance.EquipmentDeck, c => typeof(EquipmentCard).IsAssignableFrom(c.GetType()) && (c as EquipmentCard).EquipmentPrefab.GetType().IsAssignableFrom(type)).Card as EquipmentCard;
+        var cardInDeck = CardManager.Instance.GetCardFromDeck(DeckManager.Instance.EquipmentDeck, c => typeof(EquipmentCard).IsAssignableFrom(c.GetType()) && (c as EquipmentCard).EquipmentPrefab.GetType().IsAssignableFrom(type));
+        if (cardInDeck == null)
+            yield break;
+        EquipmentCard card = cardInDeck.Card as EquipmentCard;
 
         DeckManager.Instance.ZoomContainer.ZoomCard(card, card.Container, OnZoomContinue, null);
         while (m_waitingForZoom)
