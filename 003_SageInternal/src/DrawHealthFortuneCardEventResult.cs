@@ -84,9 +84,9 @@ public class DrawHealthFortuneCardEventResult : DrawCardEventResult
                 break;
         }
 
-        // Unlike the other draw results, used cards are not excluded here, so the same card can be
+        // As in the other draw results, used cards are excluded here, so the same card is not
         // returned more than once.
-        DrawCardInfo drawCardInfo = CardManager.Instance.GetCardFromDeck(container, c => CheckCard(c));
+        DrawCardInfo drawCardInfo = CardManager.Instance.GetCardFromDeck(container, c => CheckCard(c) && !m_usedCards.Contains(c));
 
         if (drawCardInfo != null)
         {
