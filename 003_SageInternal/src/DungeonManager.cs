@@ -112,7 +112,7 @@ public class DungeonManager : MonoBehaviour
             {
                 // Re-filtered each pass because the remaining need shrinks; only maps with more
                 // than 2 nodes that do not overshoot what is left are kept.
-                filteredMaps = filteredMaps.Where(m => m.FilledNodes.Count > 2 && m.FilledNodes.Count - 1 < cardCount - slotCount).ToList();
+                filteredMaps = filteredMaps.Where(m => m.FilledNodes.Count > 2 && m.FilledNodes.Count - 2 <= cardCount - slotCount).ToList();
                 if (filteredMaps.Count > 0)
                 {
                     int index = UnityEngine.Random.Range(0, filteredMaps.Count);
