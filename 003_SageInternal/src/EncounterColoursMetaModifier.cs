@@ -32,10 +32,12 @@ public class EncounterColoursMetaModifier : MetaModifier
             MapLayoutSlot slot = Map.Instance.MapLayout.LastSelectedSlot;
             if (slot != null)
             {
-                // A negative proximity makes InProximity false for every slot; this overwrites the
-                // serialized value, so a later Apply starts from -1.
+                // A negative proximity makes InProximity false for every slot; the serialized
+                // value is put back afterwards, so a later Apply starts from it.
+                int proximity = m_proximity;
                 m_proximity = -1;
                 OnMove(slot);
+                m_proximity = proximity;
             }
         }
         Map.Instance.PlayerCounter.OnMoveEvent -= OnMove;
