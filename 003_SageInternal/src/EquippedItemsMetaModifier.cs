@@ -45,6 +45,12 @@ public abstract class EquippedItemsMetaModifier : MetaModifier
                 OnCardRemoved(modifierCard);
             }
         }
+
+        if (m_wasEquipped)
+        {
+            OnUnequipped();
+            m_wasEquipped = false;
+        }
     }
 
     private void OnCardAdded(Card a_card)
