@@ -17,7 +17,10 @@ public class ExplorersHelmetMetaModifier : MetaModifier
     {
         Map.Instance.OnFillMapLayoutEnd.Add(OnFillMapLayout);
         Map.Instance.OnExamineEncounterCard += OnExamineEncounterCard;
-        OnFillMapLayout(Map.Instance.MapLayout);
+        if (Map.Instance.MapLayout != null)
+        {
+            StartCoroutine(OnFillMapLayout(Map.Instance.MapLayout));
+        }
     }
 
     public override void Revert()
@@ -45,9 +48,9 @@ public class ExplorersHelmetMetaModifier : MetaModifier
         bool visited = true;
         foreach (MapLayoutSlot slot in Map.Instance.MapLayout.Slots)
         {
-            // Every other slot must hold a completed encounter card; a slot whose top card is not
-            // an EncounterCard throws here.
-            visited &= slot == a_slot || (slot.TopCard as EncounterCard).Complete;
+            // Every other slot holding an encounter card must have it completed; a slot whose top card is not
+            // an EncounterCard does not block the reward.
+            visited &= slot == a_slot || !(slot.TopCard is EncounterCard) || ((EncounterCard)slot.TopCard).Complete;
         }
 
         if (visited && !m_triggered)
