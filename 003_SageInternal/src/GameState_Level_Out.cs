@@ -81,10 +81,9 @@ public class GameState_Level_Out : GameState
 			{
 				yield return StartCoroutine(WatchFinalObjectDestruction(encounterCompleteContext));
 			}
-			else if (Player.Instance.Health <= 0.0f)
+			else if (encounterCompleteContext != null && Player.Instance.Health <= 0.0f)
 			{
-				// This branch reads the context without a null check, so a dead player with no
-				// completion context would throw here.
+				// A dead player with no completion context skips the death camera and waits below.
 				encounterCompleteContext.FinalObject =
 					PlayerController.Instance.gameObject;
 
