@@ -26,8 +26,7 @@ public class HandLayout : CardContainerLayout
     private int m_startingOffset;
 
     /// <summary>
-    /// -1 means no card is zoomed. The stored value excludes the starting offset, but
-    /// BringToFrontStart stores an index that already includes it.
+    /// -1 means no card is zoomed. The stored value excludes the starting offset.
     /// </summary>
     private int m_zoomedCardIndex = -1;
     public int StartingOffset { set { m_startingOffset = value; } }
@@ -95,7 +94,7 @@ public class HandLayout : CardContainerLayout
 
     public void BringToFrontStart(Card a_card, List<Card> a_cards)
     {
-        m_zoomedCardIndex = a_cards.IndexOf(a_card) + m_startingOffset;
+        m_zoomedCardIndex = a_cards.IndexOf(a_card);
     }
 
     public void BringToFrontStop(Card a_card, List<Card> a_cards)
