@@ -16,7 +16,7 @@ public class InventoryContextSpreadLayout : CardContainerLayout
         float angle = this.m_radius;
         float rotationAngle = this.GetCardTargetRotation(a_card, a_cards).eulerAngles.y;
 
-        float px = angle * -Mathf.Sin(rotationAngle * Mathf.Deg2Rad) + this.m_cardSpacing.x * index;
+        float px = angle * -Mathf.Sin((index % 2 == 0 ? -rotationAngle : rotationAngle) * Mathf.Deg2Rad) + this.m_cardSpacing.x * index;
         // Mirrors even-indexed cards across X so they fall on the opposite side from the odd ones.
         if (index % 2 == 0)
         {
