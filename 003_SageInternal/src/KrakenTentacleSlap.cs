@@ -34,6 +34,8 @@ public class KrakenTentacleSlap : MonoBehaviour, ICombatEffectContainer
     [SerializeField]
     private float m_timeBeforeAttack = 3f;
 
+    private AnimatorEvents m_animatorEvents;
+
     // Returns the Targetable component for this context
     private Targetable Targetable
     {
@@ -65,6 +67,7 @@ public class KrakenTentacleSlap : MonoBehaviour, ICombatEffectContainer
         // Destroy self once the attack state is exited
         animator.SetStateExitedDelegate("Default", this.m_animationAttack, new SageStateExitedDelegate(this.OnAnimationExit));
         AnimatorEvents item = AnimatorEvents.Get(animator);
+        m_animatorEvents = item;
         // Registered before Attack can fire, so no "hit" event is missed.
         item.OnAnimationEvent += new AnimatorEvents.AnimationEventDelegate(this.OnAnimationEvent);
 
@@ -81,6 +84,14 @@ public class KrakenTentacleSlap : MonoBehaviour, ICombatEffectContainer
     private void OnAnimationExit()
     {
         ObjectUtils.Destroy(base.gameObject);
+    }
+
+    private void OnDestroy()
+    {
+        if (m_animatorEvents != null)
+        {
+            m_animatorEvents.OnAnimationEvent -= new AnimatorEvents.AnimationEventDelegate(this.OnAnimationEvent);
+        }
     }
 
     // Apply hit on the attack state's "hit" event
