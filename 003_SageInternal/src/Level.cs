@@ -326,11 +326,11 @@ public class Level : MonoBehaviour
         m_navGridSizeX = Mathf.FloorToInt((max.x - min.x) / m_navGridSpacing);
         m_navGridSizeZ = Mathf.FloorToInt((max.z - min.z) / m_navGridSpacing);
 
-        int halfSizeX = m_navGridSizeX / 2;
-        int halfSizeZ = m_navGridSizeZ / 2;
+        float halfSizeX = m_navGridSizeX * 0.5f;
+        float halfSizeZ = m_navGridSizeZ * 0.5f;
 
         // Centres the whole cells within the bounds; e.g. width 9 with spacing 2 gives 4 cells
-        // starting 1 inside min.x.
+        // starting 0.5 inside min.x.
         m_navGridStartX = min.x + (max.x - min.x) * 0.5f - halfSizeX * m_navGridSpacing;
         m_navGridStartZ = min.z + (max.z - min.z) * 0.5f - halfSizeZ * m_navGridSpacing;
     }
