@@ -628,6 +628,7 @@ public class Map : MonoBehaviour
         if(Player.Instance.Health <= 0f)
         {
            Player.Instance.Die(PlayerDeathType.Wounds);
+           yield break;
         }
 
         // If the encounter ended without completing, the slot is activated again so the player
