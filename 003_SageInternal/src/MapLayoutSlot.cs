@@ -96,8 +96,9 @@ public class MapLayoutSlot : CardContainer
 			{
 				return false;
 			}
-			// Assumes the top card is an EncounterCard; any other card type makes this throw.
-			return (TopCard as EncounterCard).Complete;
+			// Only an EncounterCard can be complete; any other card type counts as not complete.
+			EncounterCard encounterCard = TopCard as EncounterCard;
+			return encounterCard != null && encounterCard.Complete;
 		}
 	}
 
@@ -135,7 +136,7 @@ public class MapLayoutSlot : CardContainer
 				// The player may select only an unlocked slot that is the last selected slot or
 				// one step next to it.
 				this.Selectable.IsSelectable = this.IsUnlocked && (this.IsNextTo(Map.Instance.MapLayout.LastSelectedSlot) || this == Map.Instance.MapLayout.LastSelectedSlot);
-				TopCard.CardTemplate.Highlight = UISelectionManager.Instance.SelectedObject != TopCard.Selectable && this.IsUnlocked && !(TopCard as EncounterCard).Complete;
+				TopCard.CardTemplate.Highlight = UISelectionManager.Instance.SelectedObject != TopCard.Selectable && this.IsUnlocked && !this.IsComplete;
 			}
 			else
 			{
