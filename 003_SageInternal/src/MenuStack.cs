@@ -170,6 +170,10 @@ public class MenuStack
 
             // The top menu is not destroyed here; SetTransitionFinished handles it as the outgoing
             // menu.
+            if (CurrentMenu() != popTo)
+            {
+                m_stack.RemoveAt(m_stack.Count - 1);
+            }
             while (CurrentMenu() != popTo)
             {
                 if (m_stack[m_stack.Count - 1].InstantiatedOnDemand)
