@@ -269,9 +269,9 @@ public class MotionController : MonoBehaviour
 
         if (m_parent != null)
         {
-            // With a parent, the target rotation is combined as parent rotation times the inverse
-            // of the given rotation.
-            targetRot = m_parent.rotation * Quaternion.Inverse(targetRot);
+            // With a parent, the target rotation is combined as parent rotation times the given
+            // rotation.
+            targetRot = m_parent.rotation * targetRot;
         }
 
         Quaternion rot = Quaternion.Slerp(m_fromRotation, targetRot, a_t);
