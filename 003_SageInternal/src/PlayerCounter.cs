@@ -56,7 +56,7 @@ public class PlayerCounter : MonoBehaviour
 		
 		yield return StartCoroutine( MoveTo( a_slot.transform.position ) );
 		
-		if ( !initialMove ) 
+		if ( !initialMove && m_effectSet != null ) 
 			m_effectSet.Trigger( "MoveFinish", m_model );
 		
 		m_moveCounter++;
