@@ -101,7 +101,7 @@ public class Pool : MonoBehaviour
             child.position = a_position;
             child.rotation = a_rotation;
             // Scale is reset because a child of the pool may hold a scale from its last use.
-            child.localScale = Vector3.one;
+            child.localScale = PrefabTransform.localScale;
         }
         child.gameObject.SetActive(true);
         PoolItem comp = child.GetComponent<PoolItem>();
