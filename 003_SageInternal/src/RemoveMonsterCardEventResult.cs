@@ -16,8 +16,8 @@ public class RemoveMonsterCardEventResult : EncounterEventResult {
 		if (m_num > 0) {
 			m_counter = m_num;
 			var monsterCards = DeckManager.Instance.EncounterContainer.Cards.Where(c => typeof(MonsterCard).IsAssignableFrom(c.GetType()));
-			// The first prompt's argument is m_num, while later prompts pass the number already
-			// discarded.
+			// The first prompt's argument is m_num, while later prompts pass the number still
+			// to discard.
 			var arg = new CardChoiceContainer.CardChoiceData() {
 				text = m_num > 1 ? "MENU_DISCARD_MONSTERS" : "MENU_DISCARD_MONSTER",
 				textArgs = new object[] { m_num },
@@ -55,10 +55,10 @@ public class RemoveMonsterCardEventResult : EncounterEventResult {
 			UISelectionManager.Instance.UnlockGroup();
 			base.Apply();
 		} else {
-			string text = m_num > 1 ? "MENU_DISCARD_MONSTERS" : "MENU_DISCARD_MONSTER";
+			string text = m_counter > 1 ? "MENU_DISCARD_MONSTERS" : "MENU_DISCARD_MONSTER";
 
-			// Example: with m_num 3, after one discard this shows 1.
-			object[] args = new object[] { m_num - m_counter };
+			// Example: with m_num 3, after one discard this shows 2.
+			object[] args = new object[] { m_counter };
 
 			DeckManager.Instance.CardChoiceContainer.RepositionCards();
 
