@@ -157,6 +157,9 @@ public class ReplaceItemEventResult : EncounterEventResult
             CardManager.Instance.DealCard(card.Container, DeckManager.Instance.PlayerEquipmentHand, card);
         }
 
+        m_replacementCards.Clear();
+        m_oldCards.Clear();
+
         // The handler unsubscribes itself, so it runs once even though the event is static and
         // shared by every encounter.
         Encounter.OnEncounterComplete -= OnEncounterComplete;
