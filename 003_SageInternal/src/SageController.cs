@@ -244,7 +244,7 @@ public class SageController : UnityEngine.MonoBehaviour
         }
         else if (oAnimComponent != null)
         {
-            this.gameObject.animation.wrapMode = WrapMode.Loop;
+            oAnimComponent.wrapMode = WrapMode.Loop;
             m_oLibraryRuntime.AnimTarget = oAnimComponent;
         }
         else
