@@ -212,7 +212,7 @@ namespace SageInternal
 
                     EnableAnimState();
 
-                    SetAnimState(0.0f, FinalSpeed, (BlendGraph.TopParentStateGraph != null ? BlendGraph.TopParentStateGraph.Layer : 0), (BlendGraph.TopParentStateGraph != null ? BlendGraph.TopParentStateGraph.BlendMode : AnimationBlendMode.Blend), WrapMode, false);
+                    SetAnimState(0.0f, FinalSpeed, (BlendGraph != null && BlendGraph.TopParentStateGraph != null ? BlendGraph.TopParentStateGraph.Layer : 0), (BlendGraph != null && BlendGraph.TopParentStateGraph != null ? BlendGraph.TopParentStateGraph.BlendMode : AnimationBlendMode.Blend), WrapMode, false);
 
                     // Reverse playback starts from the clip's end.
                     if (LocalSpeed < 0.0f)
