@@ -235,7 +235,7 @@ namespace SageInternal
             base.OnInputValueChanged(source, portIndex, value);
 
             // The weight is forwarded to the nested graph. The value must be a boxed float.
-            if (portIndex == 0 && Inputs.Count > 0 && Inputs[0].VariableType == SageVariableType.Float)
+            if (BlendGraph != null && portIndex == 0 && Inputs.Count > 0 && Inputs[0].VariableType == SageVariableType.Float)
             {
                 BlendGraph.InputWeight = (float)value;
             }
