@@ -1000,7 +1000,7 @@ namespace SageInternal
 				
 				// Any string entry whose key contains "guid" (any case) is treated as an
 				// identifier. Other string entries are left untouched.
-				if ( pair.Key.ToLower().Contains("guid") )
+				if ( pair.Key.ToLower().Contains("guid") && pair.Value != null )
 				{
 					// The shared mapping makes the same old id map to the same new id everywhere
 					// in one pass, so cross-references stay consistent. Example: two entries
