@@ -410,8 +410,8 @@ namespace SageInternal
                     OnVariableRemoved(variable);
                 }
 
-                // It is the library's Editor, not the variable's, that is cleared here.
-                library.Editor = null;
+                // The variable's Editor is cleared here.
+                variable.Editor = null;
 
                 return true;
             }
