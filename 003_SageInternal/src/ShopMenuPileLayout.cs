@@ -76,7 +76,7 @@ public class ShopMenuPileLayout : CardContainerLayout
 
         int index = a_cards.IndexOf(a_card);
         if (index > 0)
-            rotation = GetCardTargetRotation(a_cards[index - 1], a_cards).eulerAngles + this.m_rotationOffsets[index - 1].eulerAngles + this.m_rotation;
+            rotation = base.GetCardTargetRotation(a_cards[index - 1], a_cards).eulerAngles + this.m_rotationOffsets[index - 1].eulerAngles + this.m_rotation;
 
         float randX = UnityEngine.Random.Range(-this.m_randomRotationOffset.x, this.m_randomRotationOffset.x);
         float randY = UnityEngine.Random.Range(-this.m_randomRotationOffset.y, this.m_randomRotationOffset.y);
