@@ -110,7 +110,7 @@ public class SoundEffectController : EffectController
     {
         m_hasPlayed = true;
         m_audioSource.Play();
-        StartCoroutine(FadeIn());
+        StartCoroutine("FadeIn");
     }
 
     private IEnumerator FadeIn()
