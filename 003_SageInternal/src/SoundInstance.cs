@@ -83,11 +83,12 @@ public class SoundInstance : MonoBehaviour
 		{
 			if(value)
 			{
-				m_wasPlaying = AudioSource.isPlaying;
+				m_wasPlaying = m_wasPlaying || AudioSource.isPlaying;
 				AudioSource.Pause();
 			}
 			else if(m_wasPlaying)
 			{
+				m_wasPlaying = false;
 				AudioSource.Play();
 			}
 		}
