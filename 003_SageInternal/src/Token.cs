@@ -362,7 +362,7 @@ public class Token : MonoBehaviour
 
 	private void OnSelected(UISelectable a_selectable, bool a_selected)
 	{
-		if(a_selected)
+		if(a_selected && m_effectSet != null)
 		{
             m_effectSet.Trigger("glow_start", Model);
 		}
