@@ -64,6 +64,10 @@ public class TrailWorldSpace : MonoBehaviour
 	private Spline m_splineA = new Spline();
 	private Spline m_splineB = new Spline();
 	
+	/// sampled points kept so the splines can be rebuilt when the oldest is dropped
+	private List<Vector3> m_pointsA = new List<Vector3>();
+	private List<Vector3> m_pointsB = new List<Vector3>();
+	
 	/// accompanying frame times for point a and point b
 	private List<float> m_trailTime = new List<float>();
 	
@@ -84,6 +88,8 @@ public class TrailWorldSpace : MonoBehaviour
 		m_splineA = new Spline();
 		m_splineB = new Spline();
 		m_trailTime.Clear();
+		m_pointsA.Clear();
+		m_pointsB.Clear();
 		m_mesh.Clear();
 	}
 	
@@ -92,15 +98,28 @@ public class TrailWorldSpace : MonoBehaviour
 		// push a new set of points in every m_sampleInterval
 		if (parentTransform && Time.fixedTime - m_lastSampleTime >= m_sampleInterval)
 		{
-			// Samples keep growing past m_maxSamples; only the first m_maxSamples are drawn.
-			if (m_trailTime.Count == m_maxSamples)
+			// Once m_maxSamples is reached, the oldest sample is dropped to keep the newest ones.
+			if (m_trailTime.Count >= m_maxSamples)
 			{
-				Debug.LogWarning("TrailWorldSpace has sampled more points than geometry allows", this);
+				m_trailTime.RemoveAt(0);
+				m_pointsA.RemoveAt(0);
+				m_pointsB.RemoveAt(0);
+				m_splineA = new Spline();
+				m_splineB = new Spline();
+				for (int k = 0; k < m_pointsA.Count; ++k)
+				{
+					m_splineA.Add(m_pointsA[k]);
+					m_splineB.Add(m_pointsB[k]);
+				}
 			}
 			
 			m_lastSampleTime = Time.fixedTime;
-			m_splineA.Add(parentTransform.TransformPoint(pointA));
-			m_splineB.Add(parentTransform.TransformPoint(pointB));
+			Vector3 newPointA = parentTransform.TransformPoint(pointA);
+			Vector3 newPointB = parentTransform.TransformPoint(pointB);
+			m_pointsA.Add(newPointA);
+			m_pointsB.Add(newPointB);
+			m_splineA.Add(newPointA);
+			m_splineB.Add(newPointB);
 			m_trailTime.Add(Time.time);
 		}
 		
