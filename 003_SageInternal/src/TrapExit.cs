@@ -19,6 +19,7 @@ public class TrapExit : MonoBehaviour
 
     private TrapExitDelegate m_onComplete;
     private bool m_isComplete;
+    private bool m_isStarted;
 
     public TrapExitDelegate OnComplete
     {
@@ -37,8 +38,9 @@ public class TrapExit : MonoBehaviour
 	private void OnTriggerEnter(Collider a_other)
 	{
         Targetable target = TargetUtils.GetTargetable( a_other );
-        if( target != null && target.Team == TeamType.Player )
+        if( !m_isStarted && target != null && target.Team == TeamType.Player )
         {
+            m_isStarted = true;
             StartCoroutine( Complete() );
         }
 	}
