@@ -26,9 +26,11 @@ public class UIGridSelectableGroup : UISelectableGroup
     {
         base.Add(a_selectable, a_index);
 		
-		// Only the added index is relinked. Items after an insert point keep their old links until
-		// the next Remove relinks the whole list.
-		SetSelectable(a_index);
+		// Every item is relinked, so items after an insert point pick up their new neighbours.
+		for(int i = 0; i < m_selectables.Count; i++)
+		{
+			SetSelectable(i);
+		}
 		
 		if(m_selectables.Count == 1)
 		{
@@ -89,9 +91,8 @@ public class UIGridSelectableGroup : UISelectableGroup
     		selectable.selectOnRight = null;
     	}
     	
-    	// Taking the row modulo Rows resets up-links at each block of Rows rows. With Rows left at
-    	// 1, row is always 0 and no item links upward, although down-links still form.
-    	int row = (a_index / m_columns) % m_rows;
+    	// Row of the item in the whole grid, so every item below the first row links upward.
+    	int row = a_index / m_columns;
     	
     	//up
 		if(row > 0 && a_index - m_columns >= 0)
