@@ -18,7 +18,7 @@ public class UIListSelectableGroup : UISelectableGroup
 		
 		// Add relinks only the new item's neighbours, which keeps neighbour pairs consistent as
 		// items append at the end.
-		SetSelectable(a_index);
+		SetSelectable(Mathf.Min(a_index, m_selectables.Count - 1));
 		
 		if(m_selectables.Count == 1)
 		{
