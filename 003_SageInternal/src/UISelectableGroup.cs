@@ -71,8 +71,8 @@ public class UISelectableGroup : UISelectable
 	{
 		base.Awake();
 		// Serialized children are wired here, so items set in the inspector need no Add call; the
-		// loop variable is UISelectableItem, so every serialized entry is expected to be one.
-		foreach(UISelectableItem item in m_selectables)
+		// loop variable is UISelectable, so any serialized selectable, including a group, is wired.
+		foreach(UISelectable item in m_selectables)
 		{
 			OnSelectableAdded(item);
 		}
