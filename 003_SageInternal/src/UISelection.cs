@@ -240,8 +240,15 @@ public class UISelection : MonoBehaviour
 			UISelectableGroup selectableGroup = m_history[m_history.Count - 1];
 			
 			m_history.RemoveAt(m_history.Count - 1);
+			int historyCount = m_history.Count;
 			
 			SetSelectableGroup(selectableGroup, true, a_lock);
+			
+			// going back must not record the group being left.
+			if (m_history.Count > historyCount)
+			{
+				m_history.RemoveAt(m_history.Count - 1);
+			}
 		}
 	}
 	
