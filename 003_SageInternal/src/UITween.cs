@@ -141,6 +141,7 @@ public class UITween : IUITween
 
         // Hide with m_deactivateOnHide leaves the GameObject inactive, so it is reactivated before
         // sliding back.
+        this.CancelInvoke("Deactivate");
         this.Activate();
 
         // This stops any running show or hide so that two tweens never drive localPosition at
@@ -212,6 +213,12 @@ public class UITween : IUITween
         if (m_debug)
         {
             Debug.Log("SnapShow "+gameObject.name);
+        }
+
+        if (this.m_deactivateOnHide)
+        {
+            this.CancelInvoke("Deactivate");
+            this.Activate();
         }
 
         this.transform.localPosition = this.m_localPositionShow;
