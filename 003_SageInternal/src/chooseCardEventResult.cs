@@ -72,6 +72,7 @@ public class ChooseCardEventResult : DrawCardEventResult
 		m_setModifiers.Add(OnAddToEncounter);
 		// Sets the number of draws for this apply; GetNextDrawCardInfo counts it down.
 		m_drawCardCounter = m_numCards;
+		m_choiceCounter = 0;
 		
 		base.Apply();
 	}
