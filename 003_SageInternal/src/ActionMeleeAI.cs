@@ -220,7 +220,10 @@ public class ActionMeleeAI : Action, IActionAICombat, IActionParry, IActionResul
 			MoveToProgress(moveProgress);
 		}
 
-		Animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		SageController animator = Animator;
+		if (animator != null) {
+			animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		}
 
 		return true;
 	}

@@ -151,7 +151,11 @@ public class ActionMeleeBanditQueen : Action, IActionAICombat, IActionCondition,
 			MoveToProgress(progress);
 		}
 
-		Animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		SageController animator = Animator;
+		if (animator != null)
+		{
+			animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		}
 
 		return true;
 	}

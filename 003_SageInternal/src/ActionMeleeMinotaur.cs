@@ -118,7 +118,11 @@ public class ActionMeleeMinotaur : Action, IActionAICombat, IActionTarget, IComb
 				actorTransform.rotation = Quaternion.RotateTowards(original, desired, rate);
 		}
 
-		Animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		SageController animator = Animator;
+		if (animator != null)
+		{
+			animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		}
 
 		return true;
 	}

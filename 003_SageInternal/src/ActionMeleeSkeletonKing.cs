@@ -215,7 +215,11 @@ public class ActionMeleeSkeletonKing : Action, IActionAICombat, IActionTarget, I
 		MoveToProgress(moveProgress);
 		
 		// Update AttackSpeed in case they buffed themselves while we're standing here charging it up
-		Animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		SageController animator = Animator;
+		if(animator != null)
+		{
+			animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		}
 
 		return true;
 	}

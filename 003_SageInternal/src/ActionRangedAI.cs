@@ -153,7 +153,11 @@ public class ActionRangedAI : Action, IActionAICombat, IActionCondition, IAction
 		}
 
 		// Adjust the animation speed with external values
-        Animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		SageController animator = Animator;
+		if(animator != null)
+		{
+			animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		}
 
 		return true;
 	}
