@@ -363,6 +363,10 @@ public class ActionCounter : Action,
                     distance - attackRange,
                     Controller.Combat.DefaultAttackRange - m_counter.IdealSeparation);
             }
+            else
+            {
+                m_distanceToTravel = 0f;
+            }
         }
 
         float moveDuration = m_counter.MoveFrames / 30.0f;
