@@ -113,6 +113,7 @@ public class CombatProxyLightning : CombatProxy
                 if (target.Targetable)
                 {
                     target.EffectMask = ApplyEffects(new CombatTarget(target.Targetable), transform);
+                    m_targets[i] = target;
                     // In interval mode the bolt ends once any interval reaches an enemy.
                     if ((Effect.Source != null) && Effect.Source.IsEnemy(target.Targetable))
                     {

@@ -95,6 +95,7 @@ public class CombatProxyTrail : CombatProxy
 					// Reapplying overwrites the stored mask, so a later revert undoes only the
 					// last application's effects.
 					proxyTarget.EffectMask = ApplyEffects(new CombatTarget(proxyTarget.Targetable), base.transform);
+					m_targets[i] = proxyTarget;
 				}
 			}
 		}
