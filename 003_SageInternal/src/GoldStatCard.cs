@@ -47,7 +47,10 @@ public class GoldStatCard : StatCard
 			FloatingText floatingText = FloatingTextManager.Instance.Create(category, position);
 			// Negative values carry their own minus sign, so only gains get a plus.
 			string a_string = ((a_diff <= 0) ? string.Empty : "+");
-			floatingText.Text = a_string + a_diff;
+			if (floatingText != null)
+			{
+				floatingText.Text = a_string + a_diff;
+			}
 			string a_eventName = ((a_diff <= 0) ? "gold_use" : "gold_gain");
 			m_cardTemplate.EffectSet.Trigger(a_eventName, m_cardTemplate);
 			m_cardTemplate.PulseCounter();

@@ -73,7 +73,10 @@ public class HealthStatCard : StatCard
 		FloatingText.Category category = FloatingText.Category.HealthStat;
 		FloatingText floatingText = FloatingTextManager.Instance.Create(category, position);
 		string text = ((a_diff <= 0) ? string.Empty : "+");
-		floatingText.Text = text + a_diff;
+		if (floatingText != null)
+		{
+			floatingText.Text = text + a_diff;
+		}
 		if (a_diff != 0)
 		{
 			string a_eventName = ((a_diff <= 0) ? "health_lose" : "health_gain");
@@ -89,7 +92,10 @@ public class HealthStatCard : StatCard
 		FloatingText floatingText = FloatingTextManager.Instance.Create(category, position);
 		string text = ((a_diff <= 0) ? string.Empty : "+");
 		// Prefixed with the max-health label to tell it apart from ordinary health changes.
-		floatingText.Text = UIUtils.GetString("FORTUNE_CATEGORY_MAXHEALTH") + " " + text + a_diff;
+		if (floatingText != null)
+		{
+			floatingText.Text = UIUtils.GetString("FORTUNE_CATEGORY_MAXHEALTH") + " " + text + a_diff;
+		}
 		if (a_diff != 0)
 		{
 			string a_eventName = ((a_diff <= 0) ? "maxhealth_lose" : "maxhealth_gain");
