@@ -76,7 +76,7 @@ public class FlareEffectController : EffectController
 
     private void Play()
     {
-        StartCoroutine(FadeIn());
+        StartCoroutine("FadeIn");
 
         if (m_duration > 0.0f)
         {
