@@ -118,7 +118,11 @@ public class ActionMeleeMinotaur : Action, IActionAICombat, IActionTarget, IComb
 				actorTransform.rotation = Quaternion.RotateTowards(original, desired, rate);
 		}
 
-		Animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		SageController animator = Animator;
+		if (animator != null)
+		{
+			animator.SetFloat("AttackSpeed", Controller.CalculateAttackSpeed());
+		}
 
 		return true;
 	}
@@ -287,7 +291,7 @@ public class ActionMeleeMinotaur : Action, IActionAICombat, IActionTarget, IComb
 
 	private void OnHit()
 	{
-		CombatEffect.Apply(this, new CombatTarget(Targetable), Actor.transform);
+		CombatEffect.Apply(this, new CombatTarget(m_target), Actor.transform);
 	}
 
 	private void OnParryWindowOpen()
