@@ -113,9 +113,9 @@ public class ActionHit : Action
 		SageController animator = controller.Animator;
 		if (animator != null && !IgnoreAnimation)
 		{
-			float value = stimulusHit.CalculateAngle(controller.transform);
+			float hitAngle = stimulusHit.CalculateAngle(controller.transform);
 			animator.SetFloat("Hit", 0f);
-			animator.SetFloat("HitDirection", value);
+			animator.SetFloat("HitDirection", hitAngle);
 			animator.SendMessage("Trigger", m_animation);
 			animator.SetStateExitedDelegate(m_animationStateMachine, m_animation, OnAnimationExit);
 			if (!string.IsNullOrEmpty(m_transitionAnimation))
@@ -141,30 +141,30 @@ public class ActionHit : Action
 		}
 		// Progress is not clamped, so it exceeds 1 if the animation outlasts m_duration; e.g. 0.75
 		// s into a 0.5 s hit gives 1.5, and the curves are sampled past their end.
-		float num = (Time.time - m_time) / m_duration;
+		float progress = (Time.time - m_time) / m_duration;
 		SageController animator = Animator;
 		if (animator != null)
 		{
-			animator.SetFloat("Hit", num);
+			animator.SetFloat("Hit", progress);
 		}
 		UnityEngine.NavMeshAgent navMeshAgent = NavMeshAgent;
-		Transform transform = navMeshAgent.transform;
+		Transform agentTransform = navMeshAgent.transform;
 		if (!m_ignoreMoving)
 		{
-			float num2 = m_translationCurve.Evaluate(num);
+			float translation = m_translationCurve.Evaluate(progress);
 			// Target is absolute from m_origin, so Move receives only the remaining offset each
 			// frame; e.g. curve 0.5 with distance 1 puts the actor 0.5 units back.
-			Vector3 vector = m_origin + m_direction * (num2 * m_distance);
-			Vector3 amount = vector - transform.position;
+			Vector3 targetPosition = m_origin + m_direction * (translation * m_distance);
+			Vector3 amount = targetPosition - agentTransform.position;
 			navMeshAgent.Move(amount);
 		}
 		if (!m_ignoreFacing)
 		{
-			float num3 = m_rotationCurve.Evaluate(num);
+			float twist = m_rotationCurve.Evaluate(progress);
 			// Faces against the hit direction, then twists by the curve value times m_angle
 			// degrees.
-			Quaternion rotation = Quaternion.LookRotation(-m_direction) * Quaternion.Euler(0f, num3 * m_angle, 0f);
-			transform.rotation = rotation;
+			Quaternion rotation = Quaternion.LookRotation(-m_direction) * Quaternion.Euler(0f, twist * m_angle, 0f);
+			agentTransform.rotation = rotation;
 		}
 		return true;
 	}

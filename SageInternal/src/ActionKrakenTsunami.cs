@@ -41,7 +41,7 @@ public class ActionKrakenTsunami : Action, ICombatEffectContainer
 
 	CombatCategory ICombatEffectContainer.Category => CombatCategory.Ability;
 
-	CombatStage ICombatEffectContainer.Stage => default(CombatStage);
+	CombatStage ICombatEffectContainer.Stage => CombatStage.None;
 
 	private KrakenController Controller => base.Actor.GetComponent<KrakenController>();
 
@@ -154,21 +154,21 @@ public class ActionKrakenTsunami : Action, ICombatEffectContainer
 	private void OnAppear()
 	{
 		Transform[] tsunamiLocations = KrakenDescriptor.Instance.TsunamiLocations;
-		Transform transform = tsunamiLocations[Random.Range(0, tsunamiLocations.Length)];
-		Transform transform2 = Controller.transform;
+		Transform tsunamiLocation = tsunamiLocations[Random.Range(0, tsunamiLocations.Length)];
+		Transform krakenTransform = Controller.transform;
 		// Original pose is saved so OnDisappear can put the kraken back.
-		m_position = transform2.position;
-		m_rotation = transform2.rotation;
+		m_position = krakenTransform.position;
+		m_rotation = krakenTransform.rotation;
 		// The kraken teleports to the chosen location.
-		transform2.position = transform.position;
-		transform2.rotation = transform.rotation;
+		krakenTransform.position = tsunamiLocation.position;
+		krakenTransform.rotation = tsunamiLocation.rotation;
 	}
 
 	private void OnDisappear()
 	{
-		Transform transform = Controller.transform;
-		transform.position = m_position;
-		transform.rotation = m_rotation;
+		Transform krakenTransform = Controller.transform;
+		krakenTransform.position = m_position;
+		krakenTransform.rotation = m_rotation;
 	}
 
 	private void OnVulnerableStart()

@@ -1443,7 +1443,7 @@ public class ActionMoveAI : Action
 
 				// Bit index maps back to the flag: 0 -> Left, 1 -> Right, 2 -> Forward, 3 ->
 				// Backward, matching the Step enum values.
-				Step eachStep = (Step)((int)1 << bit);
+				Step eachStep = (Step)(1 << bit);
 				
 				if ((step & eachStep) != 0)
 				{
