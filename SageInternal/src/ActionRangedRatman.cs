@@ -96,19 +96,19 @@ public class ActionRangedRatman : Action, IActionAICombat, IActionTarget
 		}
 		
 		// Turn to face the target
-		Transform t			= Actor.transform;
-		Vector3 translation	= m_target.transform.position - t.position;
+		Transform actorTransform	= Actor.transform;
+		Vector3 translation			= m_target.transform.position - actorTransform.position;
 		translation.y		= 0.0f;
 		translation.Normalize();
 		
 		if(translation.sqrMagnitude > 0.0f)
 		{
 			Quaternion look			= Quaternion.LookRotation(translation);
-			Quaternion rotation		= t.rotation;
+			Quaternion rotation		= actorTransform.rotation;
 			float rate				= m_rotationRate * Time.deltaTime;
 			if(rate != 0.0f)
 			{
-				t.rotation = Quaternion.RotateTowards(rotation, look, rate);
+				actorTransform.rotation = Quaternion.RotateTowards(rotation, look, rate);
 			}
 		}
 		

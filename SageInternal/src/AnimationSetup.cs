@@ -12,8 +12,8 @@ public class AnimationSetup : MonoBehaviour
 
 	private void Start()
 	{
-		Transform[] componentsInChildren = m_root.GetComponentsInChildren<Transform>();
-		AddTransforms(componentsInChildren);
+		Transform[] childTransforms = m_root.GetComponentsInChildren<Transform>();
+		AddTransforms(childTransforms);
 	}
 
 	/// <summary>
@@ -22,11 +22,11 @@ public class AnimationSetup : MonoBehaviour
 	/// </summary>
 	public void AddTransforms(Transform[] a_transforms)
 	{
-		foreach (AnimationState item in base.animation)
+		foreach (AnimationState state in base.animation)
 		{
 			for (int i = 0; i < a_transforms.Length; i++)
 			{
-				item.AddMixingTransform(a_transforms[i]);
+				state.AddMixingTransform(a_transforms[i]);
 			}
 		}
 		m_transforms.AddRange(a_transforms);
@@ -40,19 +40,19 @@ public class AnimationSetup : MonoBehaviour
 	{
 		for (int i = 0; i < a_transforms.Length; i++)
 		{
-			Transform transform = a_transforms[i];
-			int num = m_transforms.IndexOf(transform);
-			if (num != -1)
+			Transform mixingTransform = a_transforms[i];
+			int index = m_transforms.IndexOf(mixingTransform);
+			if (index != -1)
 			{
-				m_workingTransforms.Add(transform);
-				m_transforms.RemoveAt(num);
+				m_workingTransforms.Add(mixingTransform);
+				m_transforms.RemoveAt(index);
 			}
 		}
-		foreach (AnimationState item in base.animation)
+		foreach (AnimationState state in base.animation)
 		{
 			for (int j = 0; j < m_workingTransforms.Count; j++)
 			{
-				item.RemoveMixingTransform(m_workingTransforms[j]);
+				state.RemoveMixingTransform(m_workingTransforms[j]);
 			}
 		}
 		m_workingTransforms.Clear();

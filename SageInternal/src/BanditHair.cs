@@ -15,10 +15,10 @@ public class BanditHair : MonoBehaviour
 	{
 		// A full look from m_all or a hair and face pair is drawn together. The pair covers the
 		// larger of the two lengths, e.g. 3 full, 2 hair, 4 face gives 3 in 7 for a full look.
-		int num = Random.Range(0, m_all.Length + Mathf.Max(m_hair.Length, m_face.Length));
-		if (num < m_all.Length)
+		int lookIndex = Random.Range(0, m_all.Length + Mathf.Max(m_hair.Length, m_face.Length));
+		if (lookIndex < m_all.Length)
 		{
-			GameObject allObject = m_all[num];
+			GameObject allObject = m_all[lookIndex];
 			if (allObject != null)
 			{
 				allObject.SetActive(true);
