@@ -86,12 +86,12 @@ public class CardBrowser : CardContainer
 			// Returns the nearest earlier bookmark that matches at least one card, or -1.
 			if (m_bookmarkIndex > 0)
 			{
-				for (int num = m_bookmarkIndex - 1; num >= 0; num--)
+				for (int i = m_bookmarkIndex - 1; i >= 0; i--)
 				{
-					Bookmark bookmark = m_currentBookmarks[num];
+					Bookmark bookmark = m_currentBookmarks[i];
 					if (Cards.Any((Card c) => bookmark.Check(c)))
 					{
-						return num;
+						return i;
 					}
 				}
 			}

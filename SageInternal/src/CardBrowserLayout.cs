@@ -71,16 +71,16 @@ public class CardBrowserLayout : CardContainerLayout
 
         // On-page cards are centered around zero. With page size 5 the slots are -2..2 spacings.
         if (index >= startIndex && index < (startIndex + m_pageSize))
-            return m_cardSpacing * (float)(index - startIndex - (m_pageSize - 1) * 0.5f);
+            return m_cardSpacing * (index - startIndex - (m_pageSize - 1) * 0.5f);
         else
         {
             // Off-page cards continue from just past the page edge and then step by
-            // m_offScreenSpacing per card of distance. num is positive after the page and zero or
-            // negative before it.
-            int num = index - startIndex;
-            if(num > 0)
-                return m_cardSpacing * (m_pageSize - (m_pageSize - 1) * 0.5f) + m_offScreenSpacing * (float)(num);
-            return m_cardSpacing * (-1f - (m_pageSize - 1) * 0.5f) + m_offScreenSpacing * (float)(num);
+            // m_offScreenSpacing per card of distance. fromPageStart is positive after the page and
+            // zero or negative before it.
+            int fromPageStart = index - startIndex;
+            if(fromPageStart > 0)
+                return m_cardSpacing * (m_pageSize - (m_pageSize - 1) * 0.5f) + m_offScreenSpacing * (float)(fromPageStart);
+            return m_cardSpacing * (-1f - (m_pageSize - 1) * 0.5f) + m_offScreenSpacing * (float)(fromPageStart);
         }
     }
 
@@ -100,18 +100,18 @@ public class CardBrowserLayout : CardContainerLayout
         // The page start is captured before the selection changes so the edge checks compare
         // against the old window.
         base.OnCardSelected(a_card, a_cards, a_selected);
-        int index = this.PageStartIndex;
+        int startIndex = this.PageStartIndex;
         if (a_selected)
         {
             this.SetSelectionIndex(a_cards.IndexOf(a_card), a_cards);
             // Only a one-step shift happens here. This is enough when selection moves one card at
             // a time, but a larger jump leaves the selection off-page; use GoTo for jumps.
-            if (this.m_selectionIndex >= index + this.m_pageSize)
+            if (this.m_selectionIndex >= startIndex + this.m_pageSize)
             {
                 this.m_pageStartIndex += 1;
                 this.m_isDirty = true;
             }
-            else if (this.m_selectionIndex < index)
+            else if (this.m_selectionIndex < startIndex)
             {
                 this.m_pageStartIndex--;
                 this.m_isDirty = true;

@@ -25,11 +25,11 @@ public class CardSetModificationLayout : CardContainerLayout
         int column = index % this.columns;
 
         Vector3 localPosition = Vector3.zero;
-        float num = (row % 2) * this.m_cardSpacing.x * 0.5F;
-        // For example, 3 columns at x spacing 2 gives num2 = 2, so the columns sit at -2, 0 and 2
-        // before the row shift.
-        float num2 = ((float)this.columns - 1f) / 2f * this.m_cardSpacing.x;
-        localPosition.x = this.m_cardSpacing.x * column + num - num2;
+        float rowShift = (row % 2) * this.m_cardSpacing.x * 0.5F;
+        // For example, 3 columns at x spacing 2 gives halfWidth = 2, so the columns sit at -2, 0
+        // and 2 before the row shift.
+        float halfWidth = ((float)this.columns - 1f) / 2f * this.m_cardSpacing.x;
+        localPosition.x = this.m_cardSpacing.x * column + rowShift - halfWidth;
         localPosition.z = this.m_cardSpacing.z * -row;
         return localPosition;
     }
