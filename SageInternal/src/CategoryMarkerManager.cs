@@ -66,8 +66,8 @@ public class CategoryMarkerManager : MonoBehaviour {
 			// The range is clamped to the cards that exist. For example, with PageStartIndex 8,
 			// PageSize 6 and 10 cards, indices 8 and 9 are scanned.
 			int startIndex = Mathf.Max( 0, a_layout.PageStartIndex );
-			int endIndex = a_layout.PageSize;
-			for( int i=startIndex; i<Mathf.Min( a_layout.PageStartIndex + endIndex, a_cards.Count ); i++ )
+			int pageSize = a_layout.PageSize;
+			for( int i=startIndex; i<Mathf.Min( a_layout.PageStartIndex + pageSize, a_cards.Count ); i++ )
 			{
 				Card card = a_cards[i];
 

@@ -18,7 +18,7 @@ public class ClothAttachment : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		if ((bool)m_clothInstance)
+		if (m_clothInstance)
 		{
 			// Cloth simulation is stopped while the game is paused at time scale 0.
 			m_clothInstance.enabled = !(Time.timeScale == 0f);
@@ -31,7 +31,7 @@ public class ClothAttachment : MonoBehaviour
 	/// </summary>
 	private void OnDestroy()
 	{
-		if ((bool)m_clothInstance)
+		if (m_clothInstance)
 		{
 			Object.Destroy(m_clothInstance.gameObject);
 		}
@@ -41,18 +41,18 @@ public class ClothAttachment : MonoBehaviour
 	{
 		// Init must be called with the model holding the bone; without the bone or its collider, a
 		// warning is logged and the cloth may not exist or stays unattached.
-		Transform transform = ObjectUtils.FindChild(parentModel, m_attachTo);
-		if (transform != null)
+		Transform bone = ObjectUtils.FindChild(parentModel, m_attachTo);
+		if (bone != null)
 		{
-			m_clothInstance = Object.Instantiate(m_clothParams, transform.position, transform.rotation) as InteractiveCloth;
-			m_clothInstance.transform.parent = transform;
+			m_clothInstance = Object.Instantiate(m_clothParams, bone.position, bone.rotation) as InteractiveCloth;
+			m_clothInstance.transform.parent = bone;
 			m_clothInstance.mesh = m_clothMesh;
 			ClothRenderer clothRenderer = m_clothInstance.gameObject.AddComponent<ClothRenderer>();
 			clothRenderer.material = m_clothMaterial;
-			Collider collider = transform.collider;
-			if (collider != null)
+			Collider boneCollider = bone.collider;
+			if (boneCollider != null)
 			{
-				m_clothInstance.AttachToCollider(collider);
+				m_clothInstance.AttachToCollider(boneCollider);
 			}
 			else
 			{

@@ -18,7 +18,7 @@ public abstract class CombatEffectModifier : CombatEffect
   }
 
   [SerializeField]
-  private Transform m_filters = (Transform) null;
+  private Transform m_filters = null;
   [SerializeField]
   private bool m_ignoreShowCard;
 
@@ -42,7 +42,7 @@ public abstract class CombatEffectModifier : CombatEffect
   {
     get
     {
-      return ObjectUtils.GetChildren<CombatFilter>((UnityEngine.Object) this.m_filters != (UnityEngine.Object) null ? this.m_filters : this.transform);
+      return ObjectUtils.GetChildren<CombatFilter>(this.m_filters != null ? this.m_filters : this.transform);
     }
   }
 
@@ -51,16 +51,14 @@ public abstract class CombatEffectModifier : CombatEffect
   /// </summary>
   public void AddObserver(Targetable a_targetable, CombatEffectModifier.ModifyEventDelegate a_onModifyEvent)
   {
-    CombatEffectModifier.Observer observer1 = this.m_observers.FirstOrDefault<CombatEffectModifier.Observer>((Func<CombatEffectModifier.Observer, bool>) (o => (UnityEngine.Object) o.Targetable == (UnityEngine.Object) a_targetable));
-    if (observer1 == null)
+    CombatEffectModifier.Observer observer = this.m_observers.FirstOrDefault<CombatEffectModifier.Observer>(o => o.Targetable == a_targetable);
+    if (observer == null)
     {
-      CombatEffectModifier.Observer observer2 = new CombatEffectModifier.Observer();
-      CombatEffectModifier.Observer observer3 = observer2;
-      observer3.Targetable = a_targetable;
-      observer1 = observer2;
-      this.m_observers.Add(observer1);
+      observer = new CombatEffectModifier.Observer();
+      observer.Targetable = a_targetable;
+      this.m_observers.Add(observer);
     }
-    observer1.OnModifyEvent += a_onModifyEvent;
+    observer.OnModifyEvent += a_onModifyEvent;
   }
 
   /// <summary>
@@ -68,7 +66,7 @@ public abstract class CombatEffectModifier : CombatEffect
   /// </summary>
   public void RemoveObserver(Targetable a_targetable, CombatEffectModifier.ModifyEventDelegate a_onModifyEvent)
   {
-    CombatEffectModifier.Observer observer = this.m_observers.FirstOrDefault<CombatEffectModifier.Observer>((Func<CombatEffectModifier.Observer, bool>) (o => (UnityEngine.Object) o.Targetable == (UnityEngine.Object) a_targetable));
+    CombatEffectModifier.Observer observer = this.m_observers.FirstOrDefault<CombatEffectModifier.Observer>(o => o.Targetable == a_targetable);
     if (observer == null)
       return;
     observer.OnModifyEvent -= a_onModifyEvent;
@@ -147,7 +145,7 @@ public abstract class CombatEffectModifier : CombatEffect
 
   public override string ToString()
   {
-    return string.Format("Modifies {0} by {1} when {2}", (object) this.Name, (object) this.Modifier.ToString(), (object) string.Join(", ", this.Filters.Select<CombatFilter, string>((Func<CombatFilter, string>) (f => f.ToString())).ToArray<string>()));
+    return string.Format("Modifies {0} by {1} when {2}", this.Name, this.Modifier.ToString(), string.Join(", ", this.Filters.Select<CombatFilter, string>(f => f.ToString()).ToArray<string>()));
   }
 
   public delegate void ModifyEventDelegate(
