@@ -121,9 +121,9 @@ public class CombatEffectProxy : CombatEffect, ICombatEffectContainer
     {
       if (this.m_useTemplateProxy)
       {
-        AIController component = this.Source.GetComponent<AIController>();
-        if ((UnityEngine.Object) component != (UnityEngine.Object) null)
-          return component.DefaultProxy;
+        AIController aiController = this.Source.GetComponent<AIController>();
+        if (aiController != null)
+          return aiController.DefaultProxy;
       }
       else
         return this.m_proxy;
@@ -135,7 +135,7 @@ public class CombatEffectProxy : CombatEffect, ICombatEffectContainer
   {
     get
     {
-      return ObjectUtils.GetChildren<CombatFilter>((UnityEngine.Object) this.m_filters != (UnityEngine.Object) null ? this.m_filters : this.transform);
+      return ObjectUtils.GetChildren<CombatFilter>(this.m_filters != null ? this.m_filters : this.transform);
     }
   }
 
@@ -148,7 +148,7 @@ public class CombatEffectProxy : CombatEffect, ICombatEffectContainer
     int count = filters.Count<CombatFilter>();
     for (int index = 0; index < count; ++index)
     {
-      if (!filters.ElementAt<CombatFilter>(index).DoCheck((ICombatEffectContainer) this, a_target))
+      if (!filters.ElementAt<CombatFilter>(index).DoCheck(this, a_target))
         return false;
     }
     return true;
@@ -159,45 +159,45 @@ public class CombatEffectProxy : CombatEffect, ICombatEffectContainer
     base.Apply(a_context);
     // The proxy spawn point and facing are resolved once here, so every copy in the loop below
     // starts from the same pose.
-    Vector3 a_position;
-    Quaternion a_rotation;
-    Transform a_transform;
-    this.GetProxyInfo(a_context.Target, a_context.Origin, out a_position, out a_rotation, out a_transform);
-    float num1 = (float) ((double) this.m_spread.y - (double) this.m_spread.x);
-    float num2 = 0.0f;
-    Vector3 vector3 = new Vector3(this.m_offsetX.y - this.m_offsetX.x, this.m_offsetY.y - this.m_offsetY.x, this.m_offsetZ.y - this.m_offsetZ.x);
-    Vector3 zero = Vector3.zero;
+    Vector3 position;
+    Quaternion rotation;
+    Transform attachTransform;
+    this.GetProxyInfo(a_context.Target, a_context.Origin, out position, out rotation, out attachTransform);
+    float spreadRange = this.m_spread.y - this.m_spread.x;
+    float spreadStep = 0.0f;
+    Vector3 offsetRange = new Vector3(this.m_offsetX.y - this.m_offsetX.x, this.m_offsetY.y - this.m_offsetY.x, this.m_offsetZ.y - this.m_offsetZ.x);
+    Vector3 offsetStep = Vector3.zero;
     // With one copy the spread and offset steps stay zero, so it sits at spread.x and the .x
     // offsets; this also avoids dividing by zero.
     if (this.m_quantity > 1)
     {
       // Steps are spaced so the first copy lands on .x and the last on .y; e.g. quantity 3 and
       // spread (-30, 30) gives yaw -30, 0, 30.
-      float num3 = 1f / (float) (this.m_quantity - 1);
-      num2 = num1 * num3;
-      zero = new Vector3(vector3.x * num3, vector3.y * num3, vector3.z * num3);
+      float stepFraction = 1f / (float) (this.m_quantity - 1);
+      spreadStep = spreadRange * stepFraction;
+      offsetStep = new Vector3(offsetRange.x * stepFraction, offsetRange.y * stepFraction, offsetRange.z * stepFraction);
     }
     for (int index = 0; index < this.m_quantity; ++index)
     {
       // ProxyPrefab throws when a template proxy is requested but the source has no AIController.
-      CombatProxy combatProxy = UnityEngine.Object.Instantiate((UnityEngine.Object) this.ProxyPrefab, a_position, a_rotation) as CombatProxy;
+      CombatProxy combatProxy = UnityEngine.Object.Instantiate(this.ProxyPrefab, position, rotation) as CombatProxy;
       // An empty layer name falls back to the "Proxy" layer.
       ObjectUtils.SetLayerRecursively(combatProxy.gameObject, LayerMask.NameToLayer(string.IsNullOrEmpty(this.m_layer) ? "Proxy" : this.m_layer));
-      float num3 = this.m_offsetX.x + zero.x * (float) index;
-      float num4 = this.m_offsetY.x + zero.y * (float) index;
-      float num5 = this.m_offsetZ.x + zero.z * (float) index;
+      float offsetX = this.m_offsetX.x + offsetStep.x * (float) index;
+      float offsetY = this.m_offsetY.x + offsetStep.y * (float) index;
+      float offsetZ = this.m_offsetZ.x + offsetStep.z * (float) index;
       // Translate with no space argument moves in the proxy's local space, so offsets follow the
       // rotation set at spawn.
-      combatProxy.transform.Translate(num3, num4, num5);
-      float angle = this.m_spread.x + num2 * (float) index;
+      combatProxy.transform.Translate(offsetX, offsetY, offsetZ);
+      float angle = this.m_spread.x + spreadStep * (float) index;
       // The spread turns about the proxy's own up axis; a zero angle skips the extra LookAt.
-      if ((double) angle != 0.0)
+      if (angle != 0.0f)
       {
         Vector3 direction = Quaternion.AngleAxis(angle, combatProxy.transform.up) * combatProxy.transform.forward;
         combatProxy.transform.LookAt(combatProxy.transform.position + direction);
       }
       if (this.m_isAttached)
-        combatProxy.Attach(a_transform, this.m_node);
+        combatProxy.Attach(attachTransform, this.m_node);
       combatProxy.Engage(this, a_context.Target, a_context.Origin);
       // Count grows by one per spawned proxy on every application and is never reset here.
       ++this.m_count;
@@ -212,74 +212,74 @@ public class CombatEffectProxy : CombatEffect, ICombatEffectContainer
   {
     a_position = a_target.Position;
     a_rotation = Quaternion.identity;
-    a_transform = (Transform) null;
-    Transform transform = (Transform) null;
+    a_transform = null;
+    Transform placementTransform = null;
     switch (this.m_placement)
     {
       case Placement.Origin:
-        transform = a_origin;
+        placementTransform = a_origin;
         break;
       case Placement.Source:
-        transform = this.Source.transform;
+        placementTransform = this.Source.transform;
         break;
       case Placement.Target:
-        if ((UnityEngine.Object) a_target.Targetable != (UnityEngine.Object) null)
+        if (a_target.Targetable != null)
         {
-          transform = a_target.Targetable.transform;
+          placementTransform = a_target.Targetable.transform;
           break;
         }
         break;
     }
-    a_transform = transform;
+    a_transform = placementTransform;
     // A named node swaps the attach transform for that node on the placement object's model, when
     // a model is found.
-    if (!string.IsNullOrEmpty(this.m_node) && (UnityEngine.Object) a_transform != (UnityEngine.Object) null)
+    if (!string.IsNullOrEmpty(this.m_node) && a_transform != null)
     {
       Model model = ModelUtils.GetModel<Transform>(a_transform);
-      if ((UnityEngine.Object) model != (UnityEngine.Object) null)
+      if (model != null)
         a_transform = model.FindAttachNode(this.m_node);
     }
     // The useObject flags pick single axes from the placement object instead of the node, e.g.
     // node height but object X and Z.
-    if ((UnityEngine.Object) a_transform != (UnityEngine.Object) null && (UnityEngine.Object) transform != (UnityEngine.Object) null)
+    if (a_transform != null && placementTransform != null)
     {
-      a_position.x = this.m_useObjectX ? transform.position.x : a_transform.position.x;
-      a_position.y = this.m_useObjectY ? transform.position.y : a_transform.position.y;
-      a_position.z = this.m_useObjectZ ? transform.position.z : a_transform.position.z;
+      a_position.x = this.m_useObjectX ? placementTransform.position.x : a_transform.position.x;
+      a_position.y = this.m_useObjectY ? placementTransform.position.y : a_transform.position.y;
+      a_position.z = this.m_useObjectZ ? placementTransform.position.z : a_transform.position.z;
     }
     if (this.m_aimAtTarget)
     {
-      Vector3 b = a_target.Position;
-      if ((UnityEngine.Object) a_target.Targetable != (UnityEngine.Object) null)
-        b = a_target.Targetable.AimTransform.position;
-      Vector3 forward = (b - a_position).normalized;
+      Vector3 aimPoint = a_target.Position;
+      if (a_target.Targetable != null)
+        aimPoint = a_target.Targetable.AimTransform.position;
+      Vector3 forward = (aimPoint - a_position).normalized;
       // When the aim point coincides with the spawn point the normalized vector is zero, so the
       // placement object's forward is used instead.
-      if ((UnityEngine.Object) transform != (UnityEngine.Object) null && (double) forward.magnitude < 0.100000001490116)
-        forward = transform.forward;
+      if (placementTransform != null && forward.magnitude < 0.1f)
+        forward = placementTransform.forward;
       a_rotation = Quaternion.LookRotation(forward);
     }
-    else if ((UnityEngine.Object) a_transform != (UnityEngine.Object) null && (UnityEngine.Object) transform != (UnityEngine.Object) null)
-      a_rotation = this.m_useIdentityRotation ? Quaternion.identity : (this.m_useObjectRotation ? transform.rotation : a_transform.rotation);
+    else if (a_transform != null && placementTransform != null)
+      a_rotation = this.m_useIdentityRotation ? Quaternion.identity : (this.m_useObjectRotation ? placementTransform.rotation : a_transform.rotation);
     // Clearing axes happens before the random jitter, so jitter still applies to a cleared axis.
     if (this.m_clearPitch || this.m_clearYaw || this.m_clearRoll)
     {
       Vector3 eulerAngles = a_rotation.eulerAngles;
       a_rotation = Quaternion.Euler(!this.m_clearPitch ? eulerAngles.x : 0.0f, !this.m_clearYaw ? eulerAngles.y : 0.0f, this.m_clearRoll ? 0.0f : eulerAngles.z);
     }
-    float x = UnityEngine.Random.Range(this.m_randomPitch.x, this.m_randomPitch.y);
-    float num1 = UnityEngine.Random.Range(this.m_randomYaw.x, this.m_randomYaw.y);
-    float num2 = UnityEngine.Random.Range(this.m_randomRoll.x, this.m_randomRoll.y);
-    Quaternion quaternion = Quaternion.Euler(x, num1, num2);
+    float pitch = UnityEngine.Random.Range(this.m_randomPitch.x, this.m_randomPitch.y);
+    float yaw = UnityEngine.Random.Range(this.m_randomYaw.x, this.m_randomYaw.y);
+    float roll = UnityEngine.Random.Range(this.m_randomRoll.x, this.m_randomRoll.y);
+    Quaternion jitter = Quaternion.Euler(pitch, yaw, roll);
     // Jitter is multiplied on the left, so it rotates about world axes rather than the proxy's
     // local axes.
-    a_rotation = quaternion * a_rotation;
+    a_rotation = jitter * a_rotation;
   }
 
   public override string ToString()
   {
-    string[] array = this.CombatEffects.Select<CombatEffect, string>((Func<CombatEffect, string>) (e => e.ToString())).ToArray<string>();
-    return string.Format("{0}: {1}", (object) this.ProxyPrefab.ToString(), (object) string.Join(", ", array));
+    string[] effectNames = this.CombatEffects.Select<CombatEffect, string>(e => e.ToString()).ToArray<string>();
+    return string.Format("{0}: {1}", this.ProxyPrefab.ToString(), string.Join(", ", effectNames));
   }
 
   public Model Model
