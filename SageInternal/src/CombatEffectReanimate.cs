@@ -15,16 +15,16 @@ public class CombatEffectReanimate : CombatEffect
   protected override void Apply(CombatEffect.ApplyContext a_context)
   {
     Targetable targetable = a_context.Target.Targetable;
-    if ((Object) targetable == (Object) null)
+    if (targetable == null)
       return;
-    Destroyable component = targetable.GetComponent<Destroyable>();
-    if ((Object) component == (Object) null || !this.TestChance(targetable))
+    Destroyable destroyable = targetable.GetComponent<Destroyable>();
+    if (destroyable == null || !this.TestChance(targetable))
       return;
-    float a_delay = this.m_delay;
-    AIController component1 = targetable.GetComponent<AIController>();
-    if ((Object) component1 != (Object) null)
-      component1.ModifyReanimateDelay?.Invoke(this.Container, targetable, ref a_delay);
-    component.Reanimate(a_delay);
+    float delay = this.m_delay;
+    AIController aiController = targetable.GetComponent<AIController>();
+    if (aiController != null)
+      aiController.ModifyReanimateDelay?.Invoke(this.Container, targetable, ref delay);
+    destroyable.Reanimate(delay);
   }
 
   private bool TestChance(Targetable a_target)
@@ -32,18 +32,18 @@ public class CombatEffectReanimate : CombatEffect
     // Any positive DisableReanimate count blocks all reanimation.
     if (CombatEffectReanimate.DisableReanimate > 0)
       return false;
-    int num = 0;
-    Actor component = a_target.GetComponent<Actor>();
-    if ((Object) component != (Object) null)
-      num = component.BehaviourLevel;
+    int behaviourLevel = 0;
+    Actor actor = a_target.GetComponent<Actor>();
+    if (actor != null)
+      behaviourLevel = actor.BehaviourLevel;
     // The chance array is indexed by the actor's behaviour level, or 0 without an Actor, so it
     // needs an entry for every level used.
-    float a_chance = this.m_reanimateChance[num];
-    AIController component1 = a_target.GetComponent<AIController>();
-    if ((Object) component1 != (Object) null)
-      component1.ModifyReanimateChance?.Invoke(this.Container, a_target, ref a_chance);
+    float chance = this.m_reanimateChance[behaviourLevel];
+    AIController aiController = a_target.GetComponent<AIController>();
+    if (aiController != null)
+      aiController.ModifyReanimateChance?.Invoke(this.Container, a_target, ref chance);
     // A chance of 1 or more always succeeds without consuming a random value.
-    return (double) a_chance >= 1.0 || (double) a_chance > (double) Random.value;
+    return chance >= 1f || chance > Random.value;
   }
 
   public override string ToString()

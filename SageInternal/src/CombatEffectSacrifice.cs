@@ -7,23 +7,23 @@ public class CombatEffectSacrifice : CombatEffect
 
   protected override void Apply(CombatEffect.ApplyContext a_context)
   {
-    Destroyable component = this.Source.GetComponent<Destroyable>();
-    if (!((Object) component != (Object) null))
+    Destroyable destroyable = this.Source.GetComponent<Destroyable>();
+    if (destroyable == null)
       return;
     // Damage scales with max health; e.g. ratio 0.25 on 200 max health deals 50 to the source
     // itself.
-    float num = this.m_ratio * component.CalculateMaxHealth();
+    float amount = this.m_ratio * destroyable.CalculateMaxHealth();
     // A zero amount skips the damage call entirely.
-    if ((double) num == 0.0)
+    if (amount == 0.0f)
       return;
     Destroyable.Damage damage = new Destroyable.Damage();
     damage.Container = this.Container;
-    damage.Amount = num;
-    component.ApplyDamage(damage);
+    damage.Amount = amount;
+    destroyable.ApplyDamage(damage);
   }
 
   public override string ToString()
   {
-    return "Deals " + (float) ((double) this.m_ratio * 100.0) + "% of max health as damage to self";
+    return "Deals " + this.m_ratio * 100f + "% of max health as damage to self";
   }
 }

@@ -7,21 +7,21 @@ public class CombatEffectStun : CombatEffect
 
   protected override void Apply(CombatEffect.ApplyContext a_context)
   {
-    if ((Object) a_context.Target.Targetable == (Object) null)
+    if (a_context.Target.Targetable == null)
       return;
-    Controller component = a_context.Target.Targetable.GetComponent<Controller>();
-    if ((Object) component == (Object) null)
+    Controller targetController = a_context.Target.Targetable.GetComponent<Controller>();
+    if (targetController == null)
       return;
     // The source's outgoing modifiers run first, then the target's incoming ones, so both shape
     // the final duration in that order.
-    float a_value = this.m_duration;
+    float duration = this.m_duration;
     ICombatEffectContainer container = this.Container;
     Targetable source = container.Source;
-    Controller component1 = source.GetComponent<Controller>();
-    if ((Object) component1 != (Object) null)
-      component1.ModifyStunDurationOut?.Invoke(container, a_context.Target.Targetable, ref a_value);
-    component.ModifyStunDurationIn?.Invoke(container, a_context.Target.Targetable, ref a_value);
-    component.Stun(this.Container, a_value);
+    Controller sourceController = source.GetComponent<Controller>();
+    if (sourceController != null)
+      sourceController.ModifyStunDurationOut?.Invoke(container, a_context.Target.Targetable, ref duration);
+    targetController.ModifyStunDurationIn?.Invoke(container, a_context.Target.Targetable, ref duration);
+    targetController.Stun(this.Container, duration);
   }
 
   public override string ToString()
