@@ -32,7 +32,7 @@ public class CombatEquipmentHandLayout : CardContainerLayout
         {
             // Counts the non-weapon, non-artifact cards after this one in the list. The last such
             // card lands at m_otherOffset and earlier ones step away by spacing.
-            int num = 0;
+            int laterOtherCount = 0;
             for (int i = a_cards.Count - 1; i >= 0; i--)
             {
                 Card card = a_cards[i];
@@ -42,17 +42,17 @@ public class CombatEquipmentHandLayout : CardContainerLayout
                 }
                 else
                 {
-                    var equipmentCard2 = card as EquipmentCard;
-                    if (equipmentCard2.EquipmentType != typeof(Weapon))
+                    var laterEquipmentCard = card as EquipmentCard;
+                    if (laterEquipmentCard.EquipmentType != typeof(Weapon))
                     {
-                        if (equipmentCard2.EquipmentType != typeof(Artifact))
+                        if (laterEquipmentCard.EquipmentType != typeof(Artifact))
                         {
-                            num++;
+                            laterOtherCount++;
                         }
                     }
                 }
             }
-            return this.m_otherOffset + this.m_cardSpacing * (float)num;
+            return this.m_otherOffset + this.m_cardSpacing * (float)laterOtherCount;
         }
     }
 }

@@ -31,7 +31,7 @@ public class CombatModifierArea : CombatModifier
 
 	protected override float GetValue(Targetable a_targetable)
 	{
-		int num = 0;
+		int total = 0;
 		List<CombatProxyArea> allAreas = CombatProxyArea.AllAreas;
 		for (int i = 0; i < allAreas.Count; i++)
 		{
@@ -39,31 +39,30 @@ public class CombatModifierArea : CombatModifier
 			// The implicit bool check also skips destroyed Unity objects still held in the list.
 			if (combatProxyArea && combatProxyArea.Effect == this.m_proxyEffect)
 			{
-				CombatModifierArea.Count count = this.m_count;
-				if (count != CombatModifierArea.Count.Instances)
+				if (this.m_count != CombatModifierArea.Count.Instances)
 				{
-					if (count != CombatModifierArea.Count.Targets)
+					if (this.m_count != CombatModifierArea.Count.Targets)
 					{
 						throw new NotSupportedException();
 					}
-					num += combatProxyArea.NumberOfTargets;
+					total += combatProxyArea.NumberOfTargets;
 				}
 				else
 				{
-					num++;
+					total++;
 				}
 			}
 		}
 		// A bound of 0 or less disables that bound, so negatives cannot serve as limits.
 		if (this.m_min > 0)
 		{
-			num = Mathf.Max(this.m_min, num);
+			total = Mathf.Max(this.m_min, total);
 		}
 		if (this.m_max > 0)
 		{
-			num = Mathf.Min(this.m_max, num);
+			total = Mathf.Min(this.m_max, total);
 		}
 		// Example: m_value 0.1 and three matching areas give 0.3.
-		return this.m_value * num;
+		return this.m_value * total;
 	}
 }

@@ -18,25 +18,25 @@ public class CombatModifierBlessings : CombatModifier
 
 	protected override float GetValue(Targetable a_targetable)
 	{
-		int num;
+		int blessingCount;
 		// Dev runs count blessings from the player's modifier data instead of the deck hand.
 		if (!Game.IsDevRun)
 		{
-			num = DeckManager.Instance.PlayerModifierHand.Cards.Count((Card c) => (c as ModifierCard).Type == ModifierCard.ModifierType.Blessing);
+			blessingCount = DeckManager.Instance.PlayerModifierHand.Cards.Count((Card c) => (c as ModifierCard).Type == ModifierCard.ModifierType.Blessing);
 		}
 		else
 		{
-			num = Player.Instance.ModifiersData.Blessings.Count;
+			blessingCount = Player.Instance.ModifiersData.Blessings.Count;
 		}
 		// A bound of 0 or less is ignored.
 		if (this.m_min > 0)
 		{
-			num = Mathf.Max(this.m_min, num);
+			blessingCount = Mathf.Max(this.m_min, blessingCount);
 		}
 		if (this.m_max > 0)
 		{
-			num = Mathf.Min(this.m_max, num);
+			blessingCount = Mathf.Min(this.m_max, blessingCount);
 		}
-		return this.m_value * num;
+		return this.m_value * blessingCount;
 	}
 }

@@ -18,25 +18,25 @@ public class CombatModifierCurses : CombatModifier
 
 	protected override float GetValue(Targetable a_targetable)
 	{
-		int num;
+		int curseCount;
 		// Dev runs count curses from the player's modifier data instead of the deck hand.
 		if (!Game.IsDevRun)
 		{
-			num = DeckManager.Instance.PlayerModifierHand.Cards.Count((Card c) => (c as ModifierCard).Type == ModifierCard.ModifierType.Curse);
+			curseCount = DeckManager.Instance.PlayerModifierHand.Cards.Count((Card c) => (c as ModifierCard).Type == ModifierCard.ModifierType.Curse);
 		}
 		else
 		{
-			num = Player.Instance.ModifiersData.Curses.Count;
+			curseCount = Player.Instance.ModifiersData.Curses.Count;
 		}
 		// A bound of 0 or less is ignored.
 		if (this.m_min > 0)
 		{
-			num = Mathf.Max(this.m_min, num);
+			curseCount = Mathf.Max(this.m_min, curseCount);
 		}
 		if (this.m_max > 0)
 		{
-			num = Mathf.Min(this.m_max, num);
+			curseCount = Mathf.Min(this.m_max, curseCount);
 		}
-		return this.m_value * num;
+		return this.m_value * curseCount;
 	}
 }

@@ -17,15 +17,15 @@ public class CombatModifierHealth : CombatModifier
 		// Gives 0 when there is no entity or it has no Destroyable.
 		if (a_targetable != null)
 		{
-			Destroyable component = a_targetable.GetComponent<Destroyable>();
-			if (component != null)
+			Destroyable destroyable = a_targetable.GetComponent<Destroyable>();
+			if (destroyable != null)
 			{
-				float num = component.HealthRatio;
+				float ratio = destroyable.HealthRatio;
 				if (this.m_invert)
 				{
-					num = 1f - num;
+					ratio = 1f - ratio;
 				}
-				return this.m_value * num;
+				return this.m_value * ratio;
 			}
 		}
 		return 0f;
