@@ -30,11 +30,11 @@ public class CombatModifierTime : CombatModifier
 	{
 		// Example: range (2,6) and 4 seconds elapsed give 0.5 of m_value.
 		float t = Mathf.Clamp(Time.time - this.m_time, this.m_range.x, this.m_range.y);
-		float num = Mathf.InverseLerp(this.m_range.x, this.m_range.y, t);
+		float fraction = Mathf.InverseLerp(this.m_range.x, this.m_range.y, t);
 		if (this.m_invert)
 		{
-			num = 1f - num;
+			fraction = 1f - fraction;
 		}
-		return this.m_value * num;
+		return this.m_value * fraction;
 	}
 }

@@ -35,26 +35,24 @@ public class CombatModifierTracked : CombatModifier
 
 	protected override float GetValue(Targetable a_targetable)
 	{
-		CombatModifierTracked.RatioMode ratioMode = this.m_ratioMode;
-		float num;
-		if (ratioMode != CombatModifierTracked.RatioMode.Multiply)
+		float amount;
+		if (this.m_ratioMode != CombatModifierTracked.RatioMode.Multiply)
 		{
-			if (ratioMode != CombatModifierTracked.RatioMode.Divide)
+			if (this.m_ratioMode != CombatModifierTracked.RatioMode.Divide)
 			{
 				throw new NotSupportedException();
 			}
-			num = this.m_effect.Amount / this.m_ratio;
+			amount = this.m_effect.Amount / this.m_ratio;
 		}
 		else
 		{
-			num = this.m_effect.Amount * this.m_ratio;
+			amount = this.m_effect.Amount * this.m_ratio;
 		}
-		CombatModifierTracked.Operation operation = this.m_operation;
 		// Floor rounds toward negative infinity, so -1.5 becomes -2.
-		if (operation == CombatModifierTracked.Operation.Floor)
+		if (this.m_operation == CombatModifierTracked.Operation.Floor)
 		{
-			num = Mathf.Floor(num);
+			amount = Mathf.Floor(amount);
 		}
-		return num;
+		return amount;
 	}
 }

@@ -30,7 +30,7 @@ public class CombatProxySelect : CombatProxy
 		System.Collections.Generic.List<Targetable> targets = CombatManager.Instance.Targets;
 		// Shuffles the shared target list in place so the m_max cap picks random targets.
 		targets.Shuffle();
-		int num = 0;
+		int affectedCount = 0;
 		for (int i = 0; i < targets.Count; i++)
 		{
 			Targetable targetable = targets[i];
@@ -38,7 +38,7 @@ public class CombatProxySelect : CombatProxy
 			{
 				// m_max of 0 means no cap; otherwise only the first m_max valid targets after the
 				// shuffle are affected.
-				if (m_max != 0 && num++ >= m_max)
+				if (m_max != 0 && affectedCount++ >= m_max)
 				{
 					continue;
 				}
