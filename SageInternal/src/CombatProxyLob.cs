@@ -227,10 +227,10 @@ public class CombatProxyLob : CombatProxy
         // minimum radius of 0.1 still detects touches for ray projectiles.
         Collider[] touches = Physics.OverlapSphere(transform.position, Mathf.Max(0.1f, m_radius), m_collisionMask);
 
-        foreach (Collider c in touches)
+        foreach (Collider touch in touches)
         {
-            Targetable targetable = TargetUtils.GetTargetable(c);
-            if (targetable == null && c.gameObject.layer == m_actorLayer)
+            Targetable targetable = TargetUtils.GetTargetable(touch);
+            if (targetable == null && touch.gameObject.layer == m_actorLayer)
             {
                 // Projectiles should never hit live characters without explicitly 
                 // being set as a target.
@@ -241,7 +241,7 @@ public class CombatProxyLob : CombatProxy
             {
                 // A touch has no Distance, so it stays 0 and the projectile is snapped to where it
                 // already is. The last qualifying touch wins, not the nearest.
-                a_hit = new Hit { Collider = c };
+                a_hit = new Hit { Collider = touch };
             }
         }
         return (a_hit.Collider != null);

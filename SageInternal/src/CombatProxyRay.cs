@@ -108,21 +108,21 @@ public class CombatProxyRay : CombatProxy
 	private void UpdateTracer()
 	{
 		// Fraction of tracer life left: 1 at spawn, falling to 0.
-		float num = m_tracerLifeRemaining / m_tracerLife;
+		float lifeFraction = m_tracerLifeRemaining / m_tracerLife;
 		// The tail moves from the muzzle to the ray end as life runs out; e.g. length 20 with half
 		// life left puts the tail at 10.
-		float num2 = (1.0f - num) * m_length;
-		float num3 = num2 + m_tracerLength;
+		float tailDistance = (1.0f - lifeFraction) * m_length;
+		float headDistance = tailDistance + m_tracerLength;
 		if (m_tracerLength == 0)
 		{
 			// With no fixed tracer length, the head is placed at m_length minus the tail, so head
 			// and tail meet at the midpoint as life runs out.
-			num3 = m_length - num2;
+			headDistance = m_length - tailDistance;
 		}
-		m_tracer.SetPosition(0, Vector3.forward * num2);
-		m_tracer.SetPosition(1, Vector3.forward * num3);
+		m_tracer.SetPosition(0, Vector3.forward * tailDistance);
+		m_tracer.SetPosition(1, Vector3.forward * headDistance);
 		// Both ends fade out together with the remaining life fraction.
-		m_tracerStartColor.a = (m_tracerEndColor.a = num);
+		m_tracerStartColor.a = (m_tracerEndColor.a = lifeFraction);
 		m_tracer.SetColors(m_tracerStartColor, m_tracerEndColor);
 	}
 }
