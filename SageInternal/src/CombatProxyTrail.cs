@@ -63,24 +63,24 @@ public class CombatProxyTrail : CombatProxy
 		}
 		if (!m_pendingDisengage)
 		{
-			Vector3 vector = base.transform.position - m_lastPosition;
-			float num = vector.magnitude;
-			if (num > 0f)
+			Vector3 direction = base.transform.position - m_lastPosition;
+			float distance = direction.magnitude;
+			if (distance > 0f)
 			{
-				vector /= num;
+				direction /= distance;
 				// Distance left over below one interval carries to the next frame because
 				// m_lastPosition advances only by whole steps; e.g. 2.5 units with interval 1
 				// spawns 2 segments.
-				for (; num > m_interval; num -= m_interval)
+				for (; distance > m_interval; distance -= m_interval)
 				{
-					m_lastPosition += vector * m_interval;
+					m_lastPosition += direction * m_interval;
 					m_distance += m_interval;
-					CombatProxyTrailSegment combatProxyTrailSegment = ObjectUtils.Instantiate(m_segmentPrefab, m_segmentParent, m_lastPosition, Quaternion.LookRotation(vector));
+					CombatProxyTrailSegment segment = ObjectUtils.Instantiate(m_segmentPrefab, m_segmentParent, m_lastPosition, Quaternion.LookRotation(direction));
 					// Segments take this proxy's layer so their triggers use the same collision
 					// rules.
-					ObjectUtils.SetLayerRecursively(combatProxyTrailSegment.gameObject, 0, gameObject.layer);
-					combatProxyTrailSegment.Engage(this);
-					m_segments.Add(combatProxyTrailSegment);
+					ObjectUtils.SetLayerRecursively(segment.gameObject, 0, gameObject.layer);
+					segment.Engage(this);
+					m_segments.Add(segment);
 				}
 			}
 		}
@@ -90,7 +90,7 @@ public class CombatProxyTrail : CombatProxy
 			for (int i = 0; i < m_targets.Count; i++)
 			{
 				ProxyTarget proxyTarget = m_targets[i];
-				if ((bool)proxyTarget.Targetable)
+				if (proxyTarget.Targetable)
 				{
 					// Reapplying overwrites the stored mask, so a later revert undoes only the
 					// last application's effects.
@@ -110,24 +110,23 @@ public class CombatProxyTrail : CombatProxy
 			// a later overlapping segment only raises the count.
 			if (targetIndex == -1)
 			{
-				int num = 0;
+				int effectMask = 0;
 				if (!m_applyOnInterval)
 				{
-					num = ApplyEffects(new CombatTarget(a_target), base.transform);
+					effectMask = ApplyEffects(new CombatTarget(a_target), base.transform);
 				}
-				m_targets.Add(new ProxyTarget(a_target, num));
+				m_targets.Add(new ProxyTarget(a_target, effectMask));
 			}
 			else
 			{
 				ProxyTarget proxyTarget = m_targets[targetIndex];
 				// ProxyTarget is copied, edited and written back because changing a struct read
 				// from a List does not change the stored element.
-				ProxyTarget proxyTarget2 = default(ProxyTarget);
-				proxyTarget2.Targetable = proxyTarget.Targetable;
-				proxyTarget2.EffectMask = proxyTarget.EffectMask;
-				proxyTarget2.ReferenceCount = proxyTarget.ReferenceCount + 1;
-				ProxyTarget value = proxyTarget2;
-				m_targets[targetIndex] = value;
+				ProxyTarget updatedTarget = default(ProxyTarget);
+				updatedTarget.Targetable = proxyTarget.Targetable;
+				updatedTarget.EffectMask = proxyTarget.EffectMask;
+				updatedTarget.ReferenceCount = proxyTarget.ReferenceCount + 1;
+				m_targets[targetIndex] = updatedTarget;
 			}
 		}
 	}
@@ -149,12 +148,11 @@ public class CombatProxyTrail : CombatProxy
 			}
 			else
 			{
-				ProxyTarget proxyTarget2 = default(ProxyTarget);
-				proxyTarget2.Targetable = proxyTarget.Targetable;
-				proxyTarget2.EffectMask = proxyTarget.EffectMask;
-				proxyTarget2.ReferenceCount = proxyTarget.ReferenceCount - 1;
-				ProxyTarget value = proxyTarget2;
-				m_targets[targetIndex] = value;
+				ProxyTarget updatedTarget = default(ProxyTarget);
+				updatedTarget.Targetable = proxyTarget.Targetable;
+				updatedTarget.EffectMask = proxyTarget.EffectMask;
+				updatedTarget.ReferenceCount = proxyTarget.ReferenceCount - 1;
+				m_targets[targetIndex] = updatedTarget;
 			}
 		}
 	}
@@ -172,8 +170,8 @@ public class CombatProxyTrail : CombatProxy
 		m_nextApplyTime = Time.time + m_applyInterval;
 		// Segments go under a separate root so that they stay fixed in the world instead of
 		// following the moving proxy.
-		GameObject gameObject = new GameObject(base.name + "_SegmentParent");
-		m_segmentParent = gameObject.transform;
+		GameObject parentObject = new GameObject(base.name + "_SegmentParent");
+		m_segmentParent = parentObject.transform;
 	}
 
 	protected override void OnDisengage()
@@ -183,7 +181,7 @@ public class CombatProxyTrail : CombatProxy
 			for (int i = 0; i < m_targets.Count; i++)
 			{
 				ProxyTarget proxyTarget = m_targets[i];
-				if ((bool)proxyTarget.Targetable)
+				if (proxyTarget.Targetable)
 				{
 					RevertEffects(new CombatTarget(proxyTarget.Targetable), proxyTarget.EffectMask);
 				}

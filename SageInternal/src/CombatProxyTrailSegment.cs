@@ -28,11 +28,11 @@ public class CombatProxyTrailSegment : MonoBehaviour
 
 	private void Awake()
 	{
-		if ((bool)m_modelPrefab)
+		if (m_modelPrefab)
 		{
 			m_model = Model.Create(m_modelPrefab, base.transform);
 		}
-		if ((bool)m_effectSet)
+		if (m_effectSet)
 		{
 			m_effectSet.Init();
 		}
@@ -72,7 +72,7 @@ public class CombatProxyTrailSegment : MonoBehaviour
 	{
 		m_trail = a_trail;
 		m_time = Time.time;
-		if ((bool)m_effectSet)
+		if (m_effectSet)
 		{
 			m_effectSet.Trigger("start", m_model);
 		}
@@ -80,7 +80,7 @@ public class CombatProxyTrailSegment : MonoBehaviour
 
 	public void Disengage()
 	{
-		if ((bool)m_effectSet)
+		if (m_effectSet)
 		{
 			m_effectSet.Trigger("startStop", m_model);
 			m_effectSet.Trigger("end", m_model);
