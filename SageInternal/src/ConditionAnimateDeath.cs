@@ -10,13 +10,13 @@ public class ConditionAnimateDeath : Condition
 
     protected override bool Check()
     {
-        GameObject obj = BehaviourUtils.GetContext(this, m_context);
-        if (obj == null)
+        GameObject context = BehaviourUtils.GetContext(this, m_context);
+        if (context == null)
         {
             return false;
         }
 
-        Controller controller = obj.GetComponent<Controller>();
+        Controller controller = context.GetComponent<Controller>();
         if (controller == null)
         {
             return false;

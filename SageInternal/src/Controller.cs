@@ -577,9 +577,9 @@ public abstract class Controller : MonoBehaviour
 
     public void Teleport( ICombatEffectContainer a_container, Vector3 a_position, Quaternion a_rotation )
     {
-        Transform t = transform;
-        t.position = a_position;
-        t.rotation = a_rotation;
+        Transform cachedTransform = transform;
+        cachedTransform.position = a_position;
+        cachedTransform.rotation = a_rotation;
 
         if( m_onTeleported != null )
         {
@@ -731,9 +731,9 @@ public abstract class Controller : MonoBehaviour
                 throw new NotSupportedException();
         }
 
-        Transform t = m_model.FindAttachNode( attachNode );
+        Transform limbNode = m_model.FindAttachNode( attachNode );
 
-        string effectName = "footstep_" + GetMaterialName( t.position );
+        string effectName = "footstep_" + GetMaterialName( limbNode.position );
 
         switch( a_footstep )
         {

@@ -9,9 +9,9 @@ public class DecalEffectController : EffectController
         get
         {
             // Done only when the decal is gone or faded and all child controllers are done.
-            var isDone1 = m_decal == null || !EffectUtils.IsDecalAlive(m_decal);
-            var isDone2 = base.IsDone;
-            return isDone1 && isDone2;
+            var isDecalDone = m_decal == null || !EffectUtils.IsDecalAlive(m_decal);
+            var areChildrenDone = base.IsDone;
+            return isDecalDone && areChildrenDone;
         }
     }
 }
