@@ -29,13 +29,13 @@ public class DeckBrowserLayout : CardBrowserLayout
         int startIndex = this.PageStartIndex;
         if (index >= startIndex && index < (startIndex + m_pageSize))
             return new UnityEngine.Vector3(px, py, pz) + m_positionOffset;
-        int num = index - startIndex;
+        int pageOffset = index - startIndex;
         // Cards after the page subtract m_pageSize - 1 so that the first card past the page gets an
         // off-screen step of 1.
-        if (num > 0)
-            return new UnityEngine.Vector3(px, py, pz) + m_positionOffset + m_offScreenSpacing * (num - m_pageSize + 1);
+        if (pageOffset > 0)
+            return new UnityEngine.Vector3(px, py, pz) + m_positionOffset + m_offScreenSpacing * (pageOffset - m_pageSize + 1);
         else
-            return new UnityEngine.Vector3(px, py, pz) + m_positionOffset + m_offScreenSpacing * num;
+            return new UnityEngine.Vector3(px, py, pz) + m_positionOffset + m_offScreenSpacing * pageOffset;
     }
 
     public override UnityEngine.Quaternion GetCardTargetRotation(Card a_card, System.Collections.Generic.List<Card> a_cards)
@@ -44,7 +44,7 @@ public class DeckBrowserLayout : CardBrowserLayout
         int startIndex = this.PageStartIndex;
         if (index >= startIndex && index < (startIndex + this.m_pageSize))
         {
-            return UnityEngine.Quaternion.Euler(this.m_rotation * (float)(index - startIndex - (this.m_pageSize - 1) * 0.5f));
+            return UnityEngine.Quaternion.Euler(this.m_rotation * (index - startIndex - (this.m_pageSize - 1) * 0.5f));
         }
         // Off-page cards take the angle of the slot just outside the page edge. With page size 5
         // that is -3 before the page and +3 after it.

@@ -19,7 +19,7 @@ public class EncounterContainerLayout : CardContainerLayout
     {
         if (a_card is EncounterCard)
         {
-            int num = 0;
+            int encounterIndex = 0;
             for (int i = 0; i < a_cards.Count; i++)
             {
                 Card card = a_cards[i];
@@ -29,31 +29,31 @@ public class EncounterContainerLayout : CardContainerLayout
                 }
                 else if (card is EncounterCard)
                 {
-                    num++;
+                    encounterIndex++;
                 }
             }
             // Counts only the encounter cards that come before this one, so monsters mixed in
             // leave no gaps in the encounter row.
-            return this.m_cardSpacing * (float)num;
+            return this.m_cardSpacing * (float)encounterIndex;
         }
         else
         {
-            int num2 = 0;
+            int monsterIndex = 0;
             for (int j = 0; j < a_cards.Count; j++)
             {
-                Card card2 = a_cards[j];
-                if (card2 == a_card)
+                Card card = a_cards[j];
+                if (card == a_card)
                 {
                     break;
                 }
-                else if (!(card2 is EncounterCard))
+                else if (!(card is EncounterCard))
                 {
-                    num2++;
+                    monsterIndex++;
                 }
             }
             // The monster row starts at its own offset, independent of how many encounter cards
             // exist.
-            return this.m_initialMonsterCardOffset + this.m_monsterCardOffset * (float)num2;
+            return this.m_initialMonsterCardOffset + this.m_monsterCardOffset * (float)monsterIndex;
         }
     }
 
