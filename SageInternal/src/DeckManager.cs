@@ -359,10 +359,10 @@ public class DeckManager : MonoBehaviour {
 		List<CardData> playerCardDatas = new List<CardData>();
 
 		//Monsters
-        var encounterList = from c in a_cardSet.Cards
+        var monsterList = from c in a_cardSet.Cards
                             where typeof( MonsterCard ).IsAssignableFrom( c.GetType() )
                             select new CardData( c.CardData );
-		playerCardDatas.AddRange( encounterList );
+		playerCardDatas.AddRange( monsterList );
 
 		//Encounters
 		foreach( CardData encounter in Player.Instance.PlayerDeckData.EncounterDeckData ) {
@@ -424,8 +424,8 @@ public class DeckManager : MonoBehaviour {
         }
         List<Card> availableCards = new List<Card>( a_list );
         List<Card> retCards = new List<Card>();
-        int num = Mathf.Clamp( a_count, 0, availableCards.Count );
-        for ( int i = 0; i < num; i++ ) {
+        int drawCount = Mathf.Clamp( a_count, 0, availableCards.Count );
+        for ( int i = 0; i < drawCount; i++ ) {
             int index = UnityEngine.Random.Range( 0, availableCards.Count );
             retCards.Add( availableCards[index] );
             availableCards.RemoveAt( index );
@@ -461,8 +461,8 @@ public class DeckManager : MonoBehaviour {
                 Card card = offscreenCards[i];
                 CardContainer targetContainer = null;
                 if ( card is FortuneCard ) {
-                    FortuneCard supplyCard = card as FortuneCard;
-                    switch ( supplyCard.Type ) {
+                    FortuneCard fortuneCard = card as FortuneCard;
+                    switch ( fortuneCard.Type ) {
                     case FortuneCard.FortuneType.Supply:
                         targetContainer = m_supplyDeck;
                         break;
@@ -474,8 +474,8 @@ public class DeckManager : MonoBehaviour {
                     }
                 }
                 if ( card is ModifierCard ) {
-                    ModifierCard supplyCard = card as ModifierCard;
-                    switch ( supplyCard.Type ) {
+                    ModifierCard modifierCard = card as ModifierCard;
+                    switch ( modifierCard.Type ) {
                     case ModifierCard.ModifierType.Blessing:
                         targetContainer = m_blessingDeck;
                         break;
@@ -547,28 +547,28 @@ public class DeckManager : MonoBehaviour {
             yield return new WaitForSeconds( 0.5f );
         }
 
-        float newFlightTime = m_equipmentDeck.AddCardDuration;
-        m_equipmentDeck.AddCardDuration = a_transition.Skip ? 0 : newFlightTime;
+        float flightTime = m_equipmentDeck.AddCardDuration;
+        m_equipmentDeck.AddCardDuration = a_transition.Skip ? 0 : flightTime;
         yield return StartCoroutine( Dealer.Instance.PlayAnimation( Dealer.Animation.CardsDealtDeck1 ) );
         yield return StartCoroutine( CardManager.Instance.DealCards( m_equipmentSpread, m_equipmentDeck, a_transition.Skip ) );
-        m_equipmentDeck.AddCardDuration = newFlightTime;
+        m_equipmentDeck.AddCardDuration = flightTime;
 
-        newFlightTime = m_encounterDeck.AddCardDuration;
-        m_encounterDeck.AddCardDuration = a_transition.Skip ? 0 : newFlightTime;
+        flightTime = m_encounterDeck.AddCardDuration;
+        m_encounterDeck.AddCardDuration = a_transition.Skip ? 0 : flightTime;
         yield return StartCoroutine( Dealer.Instance.PlayAnimation( Dealer.Animation.CardsDealtDeck2 ) );
         yield return StartCoroutine( CardManager.Instance.DealCards( m_encounterSpread, m_encounterDeck, a_transition.Skip ) );
-        m_encounterDeck.AddCardDuration = newFlightTime;
+        m_encounterDeck.AddCardDuration = flightTime;
 
-        newFlightTime = m_monsterDeck.AddCardDuration;
-        m_monsterDeck.AddCardDuration = a_transition.Skip ? 0 : newFlightTime;
+        flightTime = m_monsterDeck.AddCardDuration;
+        m_monsterDeck.AddCardDuration = a_transition.Skip ? 0 : flightTime;
         yield return StartCoroutine( Dealer.Instance.PlayAnimation( Dealer.Animation.CardsDealtDeck3 ) );
         yield return StartCoroutine( CardManager.Instance.DealCards( m_monsterSpread, m_monsterDeck, a_transition.Skip ) );
-        m_monsterDeck.AddCardDuration = newFlightTime;
+        m_monsterDeck.AddCardDuration = flightTime;
 	}
 
-    public void HideDecksAndSpreads(bool tf)
+    public void HideDecksAndSpreads(bool a_hide)
     {
-        if (tf)
+        if (a_hide)
         {
             m_startingDeck.Hide();
             m_encounterDeck.Hide();

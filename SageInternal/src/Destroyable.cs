@@ -48,9 +48,9 @@ public class Destroyable : MonoBehaviour
 	/// </summary>
 	public int Invulnerable;
 
-	public ModifiableFloat MaxHealth = (ModifiableFloat)100f;
+	public ModifiableFloat MaxHealth = 100f;
 
-	public ModifiableFloat MinHealth = (ModifiableFloat)0f;
+	public ModifiableFloat MinHealth = 0f;
 
 	private ModifyDamageDelegate m_modifyDamage;
 
@@ -189,7 +189,7 @@ public class Destroyable : MonoBehaviour
 
 	private void Start()
 	{
-		m_maxHealth = (float)MaxHealth;
+		m_maxHealth = MaxHealth;
 		HealthRatio = 1f;
 		m_started = true;
 	}
@@ -198,11 +198,11 @@ public class Destroyable : MonoBehaviour
 	{
 		// When the modified max health changes, the health ratio is kept, e.g. 50/100 becomes
 		// 100/200.
-		float num = CalculateMaxHealth();
-		if (num != m_maxHealth)
+		float newMaxHealth = CalculateMaxHealth();
+		if (newMaxHealth != m_maxHealth)
 		{
 			float healthRatio = HealthRatio;
-			m_maxHealth = num;
+			m_maxHealth = newMaxHealth;
 			HealthRatio = healthRatio;
 		}
 	}
@@ -214,12 +214,12 @@ public class Destroyable : MonoBehaviour
 
 	public float CalculateMaxHealth()
 	{
-		float a_health = (float)MaxHealth;
+		float health = MaxHealth;
 		if (m_modifyMaxHealth != null)
 		{
-			m_modifyMaxHealth(this, ref a_health);
+			m_modifyMaxHealth(this, ref health);
 		}
-		return a_health;
+		return health;
 	}
 
 	public void ApplyDamage(Damage a_damage)
@@ -235,7 +235,7 @@ public class Destroyable : MonoBehaviour
 			m_modifyDamage(ref a_damage.Amount);
 		}
 		float currentHealth = m_currentHealth;
-		m_currentHealth = Mathf.Clamp(m_currentHealth - a_damage.Amount, (float)MinHealth, m_maxHealth);
+		m_currentHealth = Mathf.Clamp(m_currentHealth - a_damage.Amount, MinHealth, m_maxHealth);
 		a_damage.Amount = currentHealth - m_currentHealth;
 		if (m_onDamaged != null)
 		{
@@ -258,7 +258,7 @@ public class Destroyable : MonoBehaviour
 				m_modifyHeal(ref a_heal.Amount);
 			}
 			float currentHealth = m_currentHealth;
-			m_currentHealth = Mathf.Clamp(m_currentHealth + a_heal.Amount, (float)MinHealth, m_maxHealth);
+			m_currentHealth = Mathf.Clamp(m_currentHealth + a_heal.Amount, MinHealth, m_maxHealth);
 			a_heal.Amount = m_currentHealth - currentHealth;
 			if (m_onHealed != null)
 			{
@@ -276,29 +276,25 @@ public class Destroyable : MonoBehaviour
 
 	public void OnActorDie()
 	{
-		Transform[] onDestroyActivate = m_onDestroyActivate;
-		foreach (Transform transform in onDestroyActivate)
+		foreach (Transform activateOnDestroy in m_onDestroyActivate)
 		{
-			transform.gameObject.SetActive(true);
+			activateOnDestroy.gameObject.SetActive(true);
 		}
-		Transform[] onDestroyDeactivate = m_onDestroyDeactivate;
-		foreach (Transform transform2 in onDestroyDeactivate)
+		foreach (Transform deactivateOnDestroy in m_onDestroyDeactivate)
 		{
-			transform2.gameObject.SetActive(false);
+			deactivateOnDestroy.gameObject.SetActive(false);
 		}
 	}
 
 	public void OnActorResurrect()
 	{
-		Transform[] onDestroyActivate = m_onDestroyActivate;
-		foreach (Transform transform in onDestroyActivate)
+		foreach (Transform activateOnDestroy in m_onDestroyActivate)
 		{
-			transform.gameObject.SetActive(false);
+			activateOnDestroy.gameObject.SetActive(false);
 		}
-		Transform[] onDestroyDeactivate = m_onDestroyDeactivate;
-		foreach (Transform transform2 in onDestroyDeactivate)
+		foreach (Transform deactivateOnDestroy in m_onDestroyDeactivate)
 		{
-			transform2.gameObject.SetActive(true);
+			deactivateOnDestroy.gameObject.SetActive(true);
 		}
 	}
 
@@ -316,20 +312,20 @@ public class Destroyable : MonoBehaviour
 		}
 		if (a_container != null)
 		{
-			Controller component = a_container.Source.GetComponent<Controller>();
-			if (component != null)
+			Controller controller = a_container.Source.GetComponent<Controller>();
+			if (controller != null)
 			{
-				component.Killed(a_container, this);
+				controller.Killed(a_container, this);
 			}
 		}
 		if (m_onDestroyPrefab != null)
 		{
 			Object.Instantiate(m_onDestroyPrefab, base.transform.position, base.transform.rotation);
 		}
-		Actor component2 = GetComponent<Actor>();
-		if (component2 != null)
+		Actor actor = GetComponent<Actor>();
+		if (actor != null)
 		{
-			component2.PostStimulus(new StimulusDeath());
+			actor.PostStimulus(new StimulusDeath());
 		}
 		else
 		{
@@ -350,20 +346,20 @@ public class Destroyable : MonoBehaviour
 		{
 			return;
 		}
-		AI component = GetComponent<AI>();
+		AI ai = GetComponent<AI>();
 		// An AI is revived only when Spawner is set; objects without an AI go on to the Actor
 		// checks.
-		if (component != null && !component.Spawner)
+		if (ai != null && !ai.Spawner)
 		{
 			return;
 		}
-		Actor component2 = GetComponent<Actor>();
-		if (component2 != null)
+		Actor actor = GetComponent<Actor>();
+		if (actor != null)
 		{
-			ActionDead runningAction = component2.GetRunningAction<ActionDead>();
-			if (runningAction != null && runningAction.IsRagdollActive)
+			ActionDead deadAction = actor.GetRunningAction<ActionDead>();
+			if (deadAction != null && deadAction.IsRagdollActive)
 			{
-				runningAction.Reanimate();
+				deadAction.Reanimate();
 				if (m_onReanimated != null)
 				{
 					m_onReanimated(this);
