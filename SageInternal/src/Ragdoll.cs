@@ -103,34 +103,34 @@ public class Ragdoll : MonoBehaviour
 				m_hiddenSkinnedRenderer.enabled = false;
 			}
 		}
-		Animation a_animation = base.animation;
-		a_animation.Stop();
-		a_animation.enabled = false;
+		Animation modelAnimation = base.animation;
+		modelAnimation.Stop();
+		modelAnimation.enabled = false;
 		// The current animated pose is captured before sampling the bind pose, and restored once
 		// the components are added.
 		Pose pose = GetPose(base.transform);
-		foreach (AnimationState item in a_animation)
+		foreach (AnimationState state in modelAnimation)
 		{
-			if (item.enabled)
+			if (state.enabled)
 			{
-				Debug.Log(item.clip.name);
+				Debug.Log(state.clip.name);
 			}
 		}
 		// Requires an animation state named "bind"; the indexer returns null otherwise and the
 		// next line throws.
-		AnimationState animationState = a_animation["bind"];
+		AnimationState animationState = modelAnimation["bind"];
 		animationState.enabled = true;
 		animationState.weight = 1f;
 		// Sampling the bind pose lets joints and colliders be created against the pose the
 		// template was authored in.
-		a_animation.Sample();
+		modelAnimation.Sample();
 		animationState.enabled = false;
 		animationState.weight = 0f;
 		SwitchToRagdoll(base.transform, m_ragdollTemplatePrefab);
-		RagdollLink[] componentsInChildren = GetComponentsInChildren<RagdollLink>();
-		for (int k = 0; k < componentsInChildren.Length; k++)
+		RagdollLink[] ragdollLinks = GetComponentsInChildren<RagdollLink>();
+		for (int k = 0; k < ragdollLinks.Length; k++)
 		{
-			componentsInChildren[k].SwitchToRagdoll();
+			ragdollLinks[k].SwitchToRagdoll();
 		}
 		SetPose(pose);
 		// Must follow SetPose so that bodies are detached from the hierarchy already in the
@@ -146,10 +146,10 @@ public class Ragdoll : MonoBehaviour
 				parent.transform.parent = m_cachedRelationships.First().Child;
 			}
 		}
-		RagdollDefinition component = m_ragdollTemplatePrefab.GetComponent<RagdollDefinition>();
+		RagdollDefinition ragdollDefinition = m_ragdollTemplatePrefab.GetComponent<RagdollDefinition>();
 		// Impulse bodies are searched under the scene parent, which only exists after
 		// CacheRelationshipChanges.
-		Transform[] ragdollImpulseBodies = component.GetRagdollImpulseBodies(m_sceneParent);
+		Transform[] ragdollImpulseBodies = ragdollDefinition.GetRagdollImpulseBodies(m_sceneParent);
 		if (ragdollImpulseBodies.Length > 0)
 		{
 			if (a_impulseAway)
@@ -161,23 +161,23 @@ public class Ragdoll : MonoBehaviour
 				{
 					a_position += ragdollImpulseBodies[l].position;
 				}
-				a_position /= (float)ragdollImpulseBodies.Length;
+				a_position /= ragdollImpulseBodies.Length;
 			}
 			// The impulse is split evenly, so four bodies each get a quarter and the total matches
 			// a_impulse.
-			float d = 1f / (float)ragdollImpulseBodies.Length;
+			float impulseShare = 1f / ragdollImpulseBodies.Length;
 			for (int m = 0; m < ragdollImpulseBodies.Length; m++)
 			{
 				Rigidbody rigidbody = ragdollImpulseBodies[m].rigidbody;
-				Vector3 vector = rigidbody.ClosestPointOnBounds(a_position);
-				Vector3 vector2 = a_impulse * d;
+				Vector3 closestPoint = rigidbody.ClosestPointOnBounds(a_position);
+				Vector3 bodyImpulse = a_impulse * impulseShare;
 				if (a_impulseAway)
 				{
 					// Keeps each share's magnitude but points it from the origin out through that
 					// body; a body at the origin gets a zero direction.
-					vector2 = (rigidbody.transform.position - a_position).normalized * vector2.magnitude;
+					bodyImpulse = (rigidbody.transform.position - a_position).normalized * bodyImpulse.magnitude;
 				}
-				rigidbody.AddForceAtPosition(vector2, vector, ForceMode.Impulse);
+				rigidbody.AddForceAtPosition(bodyImpulse, closestPoint, ForceMode.Impulse);
 			}
 		}
 	}
@@ -196,19 +196,19 @@ public class Ragdoll : MonoBehaviour
 	{
 		// Rigidbodies are moved under a new scene-root object so the physics simulation is not
 		// dragged by parent transforms.
-		GameObject gameObject = new GameObject(m_ragdollTemplatePrefab.name);
-		m_sceneParent = gameObject.transform;
+		GameObject sceneParentObject = new GameObject(m_ragdollTemplatePrefab.name);
+		m_sceneParent = sceneParentObject.transform;
 		m_cachedRelationships = new List<Relationship>();
-		Rigidbody[] componentsInChildren = GetComponentsInChildren<Rigidbody>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Rigidbody[] rigidbodies = GetComponentsInChildren<Rigidbody>();
+		for (int i = 0; i < rigidbodies.Length; i++)
 		{
-			Transform transform = componentsInChildren[i].transform;
+			Transform bodyTransform = rigidbodies[i].transform;
 			m_cachedRelationships.Add(new Relationship
 			{
-				Parent = transform.parent,
-				Child = transform
+				Parent = bodyTransform.parent,
+				Child = bodyTransform
 			});
-			transform.parent = m_sceneParent;
+			bodyTransform.parent = m_sceneParent;
 		}
 	}
 
@@ -218,45 +218,44 @@ public class Ragdoll : MonoBehaviour
 	/// </summary>
 	private void SwitchToRagdoll(Transform a_model, Transform a_template)
 	{
-		foreach (Transform item in a_template)
+		foreach (Transform templateChild in a_template)
 		{
-			Transform templateChild = item;
-			Transform transform = a_model.Cast<Transform>().FirstOrDefault((Transform t) => t.name == templateChild.name);
-			if (transform != null)
+			Transform modelChild = a_model.Cast<Transform>().FirstOrDefault((Transform t) => t.name == templateChild.name);
+			if (modelChild != null)
 			{
 				if (templateChild.collider != null)
 				{
-					Collider collider = transform.gameObject.GetComponent<Collider>();
+					Collider collider = modelChild.gameObject.GetComponent<Collider>();
 					if (!collider)
 					{
 						// Adds a collider of the same concrete type as the template's, so the type
 						// checks below line up.
-						collider = transform.gameObject.AddComponent(templateChild.collider.GetType()) as Collider;
+						collider = modelChild.gameObject.AddComponent(templateChild.collider.GetType()) as Collider;
 						m_ragdollComponents.Push(collider);
 					}
 					collider.material = templateChild.collider.material;
 					if (collider is BoxCollider)
 					{
 						BoxCollider boxCollider = collider as BoxCollider;
-						BoxCollider boxCollider2 = templateChild.collider as BoxCollider;
-						boxCollider.center = boxCollider2.center;
-						boxCollider.size = boxCollider2.size;
+						BoxCollider templateBoxCollider = templateChild.collider as BoxCollider;
+						boxCollider.center = templateBoxCollider.center;
+						boxCollider.size = templateBoxCollider.size;
 					}
 					else if (collider is CapsuleCollider)
 					{
 						CapsuleCollider capsuleCollider = collider as CapsuleCollider;
-						CapsuleCollider capsuleCollider2 = templateChild.collider as CapsuleCollider;
-						capsuleCollider.center = capsuleCollider2.center;
-						capsuleCollider.direction = capsuleCollider2.direction;
-						capsuleCollider.height = capsuleCollider2.height;
-						capsuleCollider.radius = capsuleCollider2.radius;
+						CapsuleCollider templateCapsuleCollider = templateChild.collider as CapsuleCollider;
+						capsuleCollider.center = templateCapsuleCollider.center;
+						capsuleCollider.direction = templateCapsuleCollider.direction;
+						capsuleCollider.height = templateCapsuleCollider.height;
+						capsuleCollider.radius = templateCapsuleCollider.radius;
 					}
 					else if (collider is SphereCollider)
 					{
 						SphereCollider sphereCollider = collider as SphereCollider;
-						SphereCollider sphereCollider2 = templateChild.collider as SphereCollider;
-						sphereCollider.center = sphereCollider2.center;
-						sphereCollider.radius = sphereCollider2.radius;
+						SphereCollider templateSphereCollider = templateChild.collider as SphereCollider;
+						sphereCollider.center = templateSphereCollider.center;
+						sphereCollider.radius = templateSphereCollider.radius;
 					}
 					else
 					{
@@ -267,80 +266,80 @@ public class Ragdoll : MonoBehaviour
 				}
 				if (templateChild.rigidbody != null)
 				{
-					Rigidbody rigidbody = transform.gameObject.GetComponent<Rigidbody>();
+					Rigidbody rigidbody = modelChild.gameObject.GetComponent<Rigidbody>();
 					if (!rigidbody)
 					{
-						rigidbody = transform.gameObject.AddComponent<Rigidbody>();
+						rigidbody = modelChild.gameObject.AddComponent<Rigidbody>();
 						m_ragdollComponents.Push(rigidbody);
 					}
-					Rigidbody rigidbody2 = templateChild.rigidbody;
-					rigidbody.mass = rigidbody2.mass;
-					rigidbody.drag = rigidbody2.drag;
-					rigidbody.angularDrag = rigidbody2.angularDrag;
-					rigidbody.useGravity = rigidbody2.useGravity;
-					rigidbody.isKinematic = rigidbody2.isKinematic;
+					Rigidbody templateRigidbody = templateChild.rigidbody;
+					rigidbody.mass = templateRigidbody.mass;
+					rigidbody.drag = templateRigidbody.drag;
+					rigidbody.angularDrag = templateRigidbody.angularDrag;
+					rigidbody.useGravity = templateRigidbody.useGravity;
+					rigidbody.isKinematic = templateRigidbody.isKinematic;
 					// Interpolation is forced rather than copied, to smooth rendering of bodies
 					// between physics steps.
 					rigidbody.interpolation = RigidbodyInterpolation.Interpolate;
-					rigidbody.collisionDetectionMode = rigidbody2.collisionDetectionMode;
-					rigidbody.constraints = rigidbody2.constraints;
+					rigidbody.collisionDetectionMode = templateRigidbody.collisionDetectionMode;
+					rigidbody.constraints = templateRigidbody.constraints;
 				}
 				if (templateChild.GetComponent<CharacterJoint>() != null)
 				{
-					CharacterJoint characterJoint = transform.gameObject.GetComponent<CharacterJoint>();
+					CharacterJoint characterJoint = modelChild.gameObject.GetComponent<CharacterJoint>();
 					if (!characterJoint)
 					{
-						characterJoint = transform.gameObject.AddComponent<CharacterJoint>();
+						characterJoint = modelChild.gameObject.AddComponent<CharacterJoint>();
 						m_ragdollComponents.Push(characterJoint);
 					}
-					CharacterJoint component = templateChild.GetComponent<CharacterJoint>();
-					characterJoint.highTwistLimit = component.highTwistLimit;
-					characterJoint.lowTwistLimit = component.lowTwistLimit;
-					characterJoint.rotationDrive = component.rotationDrive;
-					characterJoint.swing1Limit = component.swing1Limit;
-					characterJoint.swing2Limit = component.swing2Limit;
-					characterJoint.swingAxis = component.swingAxis;
-					characterJoint.targetAngularVelocity = component.targetAngularVelocity;
-					characterJoint.targetRotation = component.targetRotation;
-					characterJoint.anchor = component.anchor;
-					characterJoint.axis = component.axis;
-					characterJoint.breakForce = component.breakForce;
-					characterJoint.breakTorque = component.breakTorque;
+					CharacterJoint templateJoint = templateChild.GetComponent<CharacterJoint>();
+					characterJoint.highTwistLimit = templateJoint.highTwistLimit;
+					characterJoint.lowTwistLimit = templateJoint.lowTwistLimit;
+					characterJoint.rotationDrive = templateJoint.rotationDrive;
+					characterJoint.swing1Limit = templateJoint.swing1Limit;
+					characterJoint.swing2Limit = templateJoint.swing2Limit;
+					characterJoint.swingAxis = templateJoint.swingAxis;
+					characterJoint.targetAngularVelocity = templateJoint.targetAngularVelocity;
+					characterJoint.targetRotation = templateJoint.targetRotation;
+					characterJoint.anchor = templateJoint.anchor;
+					characterJoint.axis = templateJoint.axis;
+					characterJoint.breakForce = templateJoint.breakForce;
+					characterJoint.breakTorque = templateJoint.breakTorque;
 					// The connected body is resolved by name upward from the current model node,
 					// so it must be an ancestor or the node itself.
-					Transform transform2 = FindAssociatedNodeAscending(a_model, component.connectedBody.transform);
-					if (transform2 != null)
+					Transform connectedNode = FindAssociatedNodeAscending(a_model, templateJoint.connectedBody.transform);
+					if (connectedNode != null)
 					{
-						characterJoint.connectedBody = transform2.rigidbody;
+						characterJoint.connectedBody = connectedNode.rigidbody;
 					}
 				}
-				SwitchToRagdoll(transform, templateChild);
+				SwitchToRagdoll(modelChild, templateChild);
 			}
 			else if (templateChild.GetComponent<MeshFilter>() != null)
 			{
-				Transform transform3 = ObjectUtils.Instantiate(templateChild, a_model);
-				transform3.gameObject.name = templateChild.name;
-				m_ragdollMeshPieces.Add(transform3.gameObject);
+				Transform meshPiece = ObjectUtils.Instantiate(templateChild, a_model);
+				meshPiece.gameObject.name = templateChild.name;
+				m_ragdollMeshPieces.Add(meshPiece.gameObject);
 			}
 			else if (templateChild.GetComponent<SkinnedMeshRenderer>() != null)
 			{
-				Transform transform4 = ObjectUtils.Instantiate(templateChild, a_model);
-				transform4.gameObject.name = templateChild.name;
-				m_ragdollMeshPieces.Add(transform4.gameObject);
-				SkinnedMeshRenderer component2 = templateChild.GetComponent<SkinnedMeshRenderer>();
-				SkinnedMeshRenderer component3 = transform4.GetComponent<SkinnedMeshRenderer>();
+				Transform skinnedPiece = ObjectUtils.Instantiate(templateChild, a_model);
+				skinnedPiece.gameObject.name = templateChild.name;
+				m_ragdollMeshPieces.Add(skinnedPiece.gameObject);
+				SkinnedMeshRenderer templateSkinnedRenderer = templateChild.GetComponent<SkinnedMeshRenderer>();
+				SkinnedMeshRenderer pieceSkinnedRenderer = skinnedPiece.GetComponent<SkinnedMeshRenderer>();
 				// Bones are rebound by name against this model's hierarchy so the copied skinned
 				// mesh follows the ragdoll bones.
-				component3.rootBone = ObjectUtils.FindChild(base.transform, component2.rootBone.name);
-				List<Transform> list = new List<Transform>();
-				for (int i = 0; i < component2.bones.Length; i++)
+				pieceSkinnedRenderer.rootBone = ObjectUtils.FindChild(base.transform, templateSkinnedRenderer.rootBone.name);
+				List<Transform> bones = new List<Transform>();
+				for (int i = 0; i < templateSkinnedRenderer.bones.Length; i++)
 				{
-					string a_name = component2.bones[i].name;
-					Transform item2 = ObjectUtils.FindChild(component3.rootBone, a_name);
-					list.Add(item2);
+					string boneName = templateSkinnedRenderer.bones[i].name;
+					Transform bone = ObjectUtils.FindChild(pieceSkinnedRenderer.rootBone, boneName);
+					bones.Add(bone);
 				}
-				component3.bones = list.ToArray();
-				component3.localBounds = component2.localBounds;
+				pieceSkinnedRenderer.bones = bones.ToArray();
+				pieceSkinnedRenderer.localBounds = templateSkinnedRenderer.localBounds;
 			}
 		}
 	}
@@ -440,8 +439,8 @@ public class Ragdoll : MonoBehaviour
 		pose.Children = new List<Pose>();
 		for (int i = 0; i < a_transform.childCount; i++)
 		{
-			Pose item = GetPose(a_transform.GetChild(i));
-			pose.Children.Add(item);
+			Pose childPose = GetPose(a_transform.GetChild(i));
+			pose.Children.Add(childPose);
 		}
 		return pose;
 	}
@@ -449,7 +448,7 @@ public class Ragdoll : MonoBehaviour
 	private void SetPose(Pose a_pose)
 	{
 		// Destroyed transforms are skipped together with their whole subtree.
-		if ((bool)a_pose.Transform)
+		if (a_pose.Transform)
 		{
 			a_pose.Transform.position = a_pose.Position;
 			a_pose.Transform.rotation = a_pose.Rotation;
@@ -473,10 +472,10 @@ public class Ragdoll : MonoBehaviour
 		pose.Children = new List<Pose>();
 		for (int i = 0; i < a_lhs.Children.Count; i++)
 		{
-			Pose a_lhs2 = a_lhs.Children[i];
-			Pose a_rhs2 = a_rhs.Children[i];
-			Pose item = BlendPose(a_lhs2, a_rhs2, a_alpha);
-			pose.Children.Add(item);
+			Pose lhsChild = a_lhs.Children[i];
+			Pose rhsChild = a_rhs.Children[i];
+			Pose childPose = BlendPose(lhsChild, rhsChild, a_alpha);
+			pose.Children.Add(childPose);
 		}
 		return pose;
 	}
@@ -488,36 +487,36 @@ public class Ragdoll : MonoBehaviour
 		// them.
 		ClearRelationshipChanges();
 		m_reanimateFrom = GetPose(base.transform);
-		RagdollLink[] componentsInChildren = GetComponentsInChildren<RagdollLink>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		RagdollLink[] ragdollLinks = GetComponentsInChildren<RagdollLink>();
+		for (int i = 0; i < ragdollLinks.Length; i++)
 		{
-			componentsInChildren[i].PrepareForReanimate();
+			ragdollLinks[i].PrepareForReanimate();
 		}
-		Animation a_animation = base.animation;
-		a_animation.Stop();
-		a_animation.enabled = false;
+		Animation modelAnimation = base.animation;
+		modelAnimation.Stop();
+		modelAnimation.enabled = false;
 		// The target pose is sampled once here; animation stays disabled so the blend alone drives
 		// transforms.
-		AnimationState animationState = a_animation[m_reanimatePose.name];
+		AnimationState animationState = modelAnimation[m_reanimatePose.name];
 		animationState.enabled = true;
 		animationState.weight = 1f;
-		a_animation.Sample();
+		modelAnimation.Sample();
 		animationState.enabled = false;
 		animationState.weight = 0f;
 		m_reanimateTo = GetPose(base.transform);
-		for (int j = 0; j < componentsInChildren.Length; j++)
+		for (int j = 0; j < ragdollLinks.Length; j++)
 		{
-			componentsInChildren[j].BeginReanimate();
+			ragdollLinks[j].BeginReanimate();
 		}
 	}
 
 	public void ProcessReanimate(float a_progress)
 	{
 		SetPose(BlendPose(m_reanimateFrom, m_reanimateTo, a_progress));
-		RagdollLink[] componentsInChildren = GetComponentsInChildren<RagdollLink>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		RagdollLink[] ragdollLinks = GetComponentsInChildren<RagdollLink>();
+		for (int i = 0; i < ragdollLinks.Length; i++)
 		{
-			componentsInChildren[i].ProcessReanimate(a_progress);
+			ragdollLinks[i].ProcessReanimate(a_progress);
 		}
 	}
 
@@ -531,10 +530,10 @@ public class Ragdoll : MonoBehaviour
 		}
 		base.animation.enabled = true;
 		Animator.SendMessage("Trigger", "Reanimate");
-		RagdollLink[] componentsInChildren = GetComponentsInChildren<RagdollLink>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		RagdollLink[] ragdollLinks = GetComponentsInChildren<RagdollLink>();
+		for (int i = 0; i < ragdollLinks.Length; i++)
 		{
-			componentsInChildren[i].CompleteReanimate();
+			ragdollLinks[i].CompleteReanimate();
 		}
 		m_reanimateFrom = null;
 		m_reanimateTo = null;
@@ -542,13 +541,13 @@ public class Ragdoll : MonoBehaviour
 
 	public void CancelReanimate()
 	{
-		RagdollLink[] componentsInChildren = GetComponentsInChildren<RagdollLink>();
+		RagdollLink[] ragdollLinks = GetComponentsInChildren<RagdollLink>();
 		EnableRagdollComponents(true);
 		// Rebuilds a fresh scene parent since ClearRelationshipChanges destroyed the earlier one.
 		CacheRelationshipChanges();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		for (int i = 0; i < ragdollLinks.Length; i++)
 		{
-			componentsInChildren[i].CancelReanimate();
+			ragdollLinks[i].CancelReanimate();
 		}
 		m_reanimateFrom = null;
 		m_reanimateTo = null;
