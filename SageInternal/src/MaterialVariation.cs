@@ -18,8 +18,8 @@ public class MaterialVariation : MonoBehaviour
 	{
 		// Every renderer slot is replaced by one randomly chosen group, so each group should cover
 		// all slots.
-		int num = UnityEngine.Random.Range(0, m_materialGroups.Length);
-		MaterialGroup materialGroup = m_materialGroups[num];
+		int groupIndex = UnityEngine.Random.Range(0, m_materialGroups.Length);
+		MaterialGroup materialGroup = m_materialGroups[groupIndex];
 		base.renderer.sharedMaterials = materialGroup.Materials;
 	}
 }

@@ -143,8 +143,8 @@ public class MonsterCard : Card
 		{
 			return;
 		}
-		string a_string = string.Empty;
-		string a_string2 = string.Empty;
+		string letterKey = string.Empty;
+		string rankKey = string.Empty;
 		// Special art takes precedence over plain art.
 		if (m_specialArt != null)
 		{
@@ -166,23 +166,23 @@ public class MonsterCard : Card
 					SetIcons(monsterCardTemplate);
 				}
 				monsterCardTemplate.SetSuitIcons(m_suitIcon);
-				a_string = "MONSTER_CARD_NUMBER_" + m_icons.Length;
+				letterKey = "MONSTER_CARD_NUMBER_" + m_icons.Length;
 			}
 			break;
 		case FaceType.Jack:
-			a_string2 = "MONSTER_CARD_TITLE_JACK";
-			a_string = "MONSTER_CARD_NUMBER_J";
+			rankKey = "MONSTER_CARD_TITLE_JACK";
+			letterKey = "MONSTER_CARD_NUMBER_J";
 			break;
 		case FaceType.Queen:
-			a_string2 = "MONSTER_CARD_TITLE_QUEEN";
-			a_string = "MONSTER_CARD_NUMBER_Q";
+			rankKey = "MONSTER_CARD_TITLE_QUEEN";
+			letterKey = "MONSTER_CARD_NUMBER_Q";
 			break;
 		case FaceType.King:
-			a_string2 = "MONSTER_CARD_TITLE_KING";
-			a_string = "MONSTER_CARD_NUMBER_K";
+			rankKey = "MONSTER_CARD_TITLE_KING";
+			letterKey = "MONSTER_CARD_NUMBER_K";
 			break;
 		}
-		monsterCardTemplate.SetHeaders(a_string, a_string2, "MONSTER_CARD_TITLE_OF", m_cardTitle);
+		monsterCardTemplate.SetHeaders(letterKey, rankKey, "MONSTER_CARD_TITLE_OF", m_cardTitle);
 		monsterCardTemplate.Title = m_cardTitle;
 		monsterCardTemplate.SetUpgradeLevel(m_creatureTypesMask);
 	}
@@ -193,8 +193,8 @@ public class MonsterCard : Card
 	/// </summary>
 	public void CacheData()
 	{
-		AISpawner aISpawner = this.AISpawner;
-		AI prefab = aISpawner.Templates[0].Prefab;
+		AISpawner aiSpawner = this.AISpawner;
+		AI prefab = aiSpawner.Templates[0].Prefab;
 		switch (m_face)
 		{
 		case FaceType.None:
@@ -210,17 +210,17 @@ public class MonsterCard : Card
 					m_specialArt = prefab.CardArtSet.SpecialFaceArt;
 				}
 				// One icon slot per template; a template without an art set leaves its slot null.
-				m_icons = new Material[aISpawner.Templates.Length];
-				for (int i = 0; i < aISpawner.Templates.Length; i++)
+				m_icons = new Material[aiSpawner.Templates.Length];
+				for (int i = 0; i < aiSpawner.Templates.Length; i++)
 				{
-					MonsterCardArtSet cardArtSet = aISpawner.Templates[i].Prefab.CardArtSet;
+					MonsterCardArtSet cardArtSet = aiSpawner.Templates[i].Prefab.CardArtSet;
 					if (cardArtSet != null)
 					{
 						m_icons[i] = cardArtSet.Icon;
 					}
 				}
 				// Unlike the loop above, this assumes the first template has an art set.
-				m_suitIcon = aISpawner.Templates[0].Prefab.CardArtSet.SuitIcon;
+				m_suitIcon = aiSpawner.Templates[0].Prefab.CardArtSet.SuitIcon;
 			}
 			break;
 		case FaceType.Jack:
@@ -245,9 +245,9 @@ public class MonsterCard : Card
 		m_cardTitle = prefab.TitlePlural;
 		// Reset before OR-ing so stale types from an earlier cache do not survive.
 		m_creatureTypesMask = (CreatureType)0;
-		for (int j = 0; j < aISpawner.Templates.Length; j++)
+		for (int j = 0; j < aiSpawner.Templates.Length; j++)
 		{
-			m_creatureTypesMask |= aISpawner.Templates[j].Prefab.GetComponent<Controller>().CreatureType;
+			m_creatureTypesMask |= aiSpawner.Templates[j].Prefab.GetComponent<Controller>().CreatureType;
 		}
 	}
 
@@ -330,7 +330,7 @@ public class MonsterCard : Card
 		yield return StartCoroutine(DoEaseLight(a_transition, overTime, LevelManager.Instance.MonsterCardDealLightScale, null));
 		// The spawner is created only after the card has flown to it and the light has eased in.
 		Encounter.Instance.CombatEncounter.CreateSpawner(a_index + a_offset);
-		if ((bool)effects)
+		if (effects)
 		{
 			EffectUtils.Stop(effects);
 		}

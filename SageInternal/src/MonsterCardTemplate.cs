@@ -33,11 +33,11 @@ public class MonsterCardTemplate : CardTemplate
                 UIUtils.SetLabelText(m_suit, a_suit);
                 if (!string.IsNullOrEmpty(a_rank))
                 {
-                    string s = Localization.Localize(a_rank);
+                    string rankText = Localization.Localize(a_rank);
                     // Drops the first character of the localized rank, so the localized text must
                     // be at least one character long or Remove throws.
-                    s = s.Remove(0, 1);
-                    m_rank.text = s;
+                    rankText = rankText.Remove(0, 1);
+                    m_rank.text = rankText;
                 }
                 else
                 {
