@@ -16,10 +16,10 @@ public class ParticleEffectController : EffectController
             // remain.
             if (Time.time - m_time >= m_minimumDuration)
             {
-                var isDone1 = m_particleSystem == null || !EffectUtils.IsAlive(m_particleSystem);
-                var isDone2 = m_particleEmitter == null || !EffectUtils.IsAlive(m_particleEmitter);
-                var isDone3 = base.IsDone;
-                return isDone1 && isDone2 && isDone3;
+                var particleSystemDone = m_particleSystem == null || !EffectUtils.IsAlive(m_particleSystem);
+                var particleEmitterDone = m_particleEmitter == null || !EffectUtils.IsAlive(m_particleEmitter);
+                var childrenDone = base.IsDone;
+                return particleSystemDone && particleEmitterDone && childrenDone;
             }
             else
             {

@@ -18,11 +18,11 @@ public class SoundPath : MonoBehaviour
 		{
 			if(m_pathTransforms != null)
 			{
-				foreach(Transform transform in m_pathTransforms)
+				foreach(Transform pathTransform in m_pathTransforms)
 				{
-					if(transform != null)
+					if(pathTransform != null)
 					{
-						yield return transform.position;
+						yield return pathTransform.position;
 					}
 				}
 			}

@@ -113,13 +113,13 @@ public class Torus : MonoBehaviour
         float twist = angle + a_time * m_twist;
 
         // Create the rotation around the center path
-        Quaternion quaternion = Quaternion.AngleAxis(twist, tangent) * Quaternion.LookRotation(tangent, normal);
+        Quaternion sectionRotation = Quaternion.AngleAxis(twist, tangent) * Quaternion.LookRotation(tangent, normal);
 
         //-----------------
 
-        a_position = position1 + quaternion * Vector3.up * m_radius;
+        a_position = position1 + sectionRotation * Vector3.up * m_radius;
 
-        a_rotation = quaternion;
+        a_rotation = sectionRotation;
     }
 
     Vector3 CalculateTorusPoint(float a_time)
@@ -211,13 +211,13 @@ public class Torus : MonoBehaviour
 
             for (int segment = 0; segment < m_sections; ++segment)
             {
-                Vector3 position3;
+                Vector3 sectionPosition;
                 Quaternion rotation;
 
-                CalculateTorus(time, segment, out position3, out rotation);
+                CalculateTorus(time, segment, out sectionPosition, out rotation);
 
                 Gizmos.color = Color.green;
-                Gizmos.DrawLine(position, position3);
+                Gizmos.DrawLine(position, sectionPosition);
             }
         }
     }

@@ -9,9 +9,9 @@ public class TrailEffectController : EffectController
         get
         {
             // Done when the proxy has released its trail and children are done.
-            var isDone1 = m_trail == null || !EffectUtils.IsTrailAlive(m_trail);
-            var isDone2 = base.IsDone;
-            return isDone1 && isDone2;
+            var trailDone = m_trail == null || !EffectUtils.IsTrailAlive(m_trail);
+            var childrenDone = base.IsDone;
+            return trailDone && childrenDone;
         }
     }
 }
