@@ -46,19 +46,19 @@ public class MainNavBar : NavBar
 
             if ( value != null )
             {
-                string val  = value.SelectContextText;
-                if ( !String.IsNullOrEmpty( val ) )
+                string contextText  = value.SelectContextText;
+                if ( !String.IsNullOrEmpty( contextText ) )
                 {
-                    selectText = val;
+                    selectText = contextText;
                 }
             }
 
             if ( value != null )
             {
-                string val  = value.CancelContextText;
-                if ( !String.IsNullOrEmpty( val ) )
+                string contextText  = value.CancelContextText;
+                if ( !String.IsNullOrEmpty( contextText ) )
                 {
-                    cancelText = val;
+                    cancelText = contextText;
                 }
             }
 

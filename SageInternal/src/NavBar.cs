@@ -41,10 +41,10 @@ public abstract class NavBar : MonoBehaviour
         public bool IsShowing;
         public System.Action Action;
 
-        public void Show( bool tf )
+        public void Show( bool a_show )
         {
-            NGUITools.SetActive( Group.gameObject, tf );
-            IsShowing = tf;
+            NGUITools.SetActive( Group.gameObject, a_show );
+            IsShowing = a_show;
         }
     }
 

@@ -292,8 +292,8 @@ public class UIDeckBuilder : MonoBehaviour
 
             foreach (Card card in cards)
             {
-                Card c = CardManager.Instance.BuildCard(card, inContainer, true, card.CardData);
-                CardManager.Instance.DealCard(inContainer, m_cardSetBrowser, c);
+                Card builtCard = CardManager.Instance.BuildCard(card, inContainer, true, card.CardData);
+                CardManager.Instance.DealCard(inContainer, m_cardSetBrowser, builtCard);
             }
 
             while (m_activeMode.Container.Cards.Count > 0)
@@ -511,15 +511,15 @@ public class UIDeckBuilder : MonoBehaviour
 
         if (typeof(EncounterCard).IsAssignableFrom(a_card.GetType()))
         {
-            List<Domain.Model.Data.CardData> list = Player.Instance.PlayerDeckData.EncounterDeckData;
-            Domain.Model.Data.CardData data = list.First(c => c.InstanceId == a_card.CardData.InstanceId);
-            list.Remove(data);
+            List<Domain.Model.Data.CardData> deckData = Player.Instance.PlayerDeckData.EncounterDeckData;
+            Domain.Model.Data.CardData data = deckData.First(c => c.InstanceId == a_card.CardData.InstanceId);
+            deckData.Remove(data);
         }
         else if (typeof(EquipmentCard).IsAssignableFrom(a_card.GetType()))
         {
-            List<Domain.Model.Data.CardData> list = Player.Instance.PlayerDeckData.EquipmentDeckData;
-            Domain.Model.Data.CardData data = list.First(c => c.InstanceId == a_card.CardData.InstanceId);
-            list.Remove(data);
+            List<Domain.Model.Data.CardData> deckData = Player.Instance.PlayerDeckData.EquipmentDeckData;
+            Domain.Model.Data.CardData data = deckData.First(c => c.InstanceId == a_card.CardData.InstanceId);
+            deckData.Remove(data);
         }
 
         UpdateCounter();
@@ -595,14 +595,14 @@ public class UIDeckBuilder : MonoBehaviour
         else
         {
             Dialogue dialogue = menuManager.ShowDialogue(menuManager.DefaultTwoButtonDialogue);
-            System.Action sel1 = () =>
+            System.Action okAction = () =>
             {
                 // The dialogue closes before the Complete state starts the game state change.
                 dialogue.PopSelf();
                 SetState(State.Complete);
             };
 
-            dialogue.Setup("DECK_BUILDER_EXIT_CONFIRM", "MENU_NAV_OK", sel1, "MENU_NAV_CANCEL", null);
+            dialogue.Setup("DECK_BUILDER_EXIT_CONFIRM", "MENU_NAV_OK", okAction, "MENU_NAV_CANCEL", null);
         }
     }
 
@@ -686,11 +686,11 @@ public class UIDeckBuilder : MonoBehaviour
         SetState(State.Browse);
     }
 
-    void EnableFillRemainder(bool a_tf)
+    void EnableFillRemainder(bool a_enable)
     {
         MainNavBar navBar = UIManager.Instance.PrimaryNavBar;
 
-        if (a_tf)
+        if (a_enable)
         {
             navBar.XButton.Action = FillRemainder;
             UIUtils.SetLabelText(navBar.XButton.Label, "DECK_BUILDER_FILL");
@@ -702,7 +702,7 @@ public class UIDeckBuilder : MonoBehaviour
         }
     }
 
-    void EnableInspect(bool a_tf)
+    void EnableInspect(bool a_enable)
     {
         System.Action inspectAction = () =>
         {
@@ -717,8 +717,8 @@ public class UIDeckBuilder : MonoBehaviour
             }
         };
 
-        UIManager.Instance.PrimaryNavBar.YButton.Action = a_tf ? inspectAction : null;
-        UIUtils.SetLabelText(UIManager.Instance.PrimaryNavBar.YButton.Label, a_tf ? "MENU_NAV_INSPECT" : string.Empty);
+        UIManager.Instance.PrimaryNavBar.YButton.Action = a_enable ? inspectAction : null;
+        UIUtils.SetLabelText(UIManager.Instance.PrimaryNavBar.YButton.Label, a_enable ? "MENU_NAV_INSPECT" : string.Empty);
     }
 
     /// <summary>
