@@ -107,11 +107,11 @@ public class GameState_Map : GameState, ITransition
 
     public IEnumerator WaitForSeconds(float a_time)
     {
-        float time = Time.time;
+        float startTime = Time.time;
 
         // Finishes early when skip is set; it uses Time.time, so it stretches with timeScale, and
         // a time of zero or less returns at once.
-        while (!m_skip && (Time.time - time) < a_time)
+        while (!m_skip && (Time.time - startTime) < a_time)
             yield return null;
     }
 }

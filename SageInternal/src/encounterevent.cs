@@ -89,16 +89,16 @@ public class EncounterEvent : MonoBehaviour
 
 		// Starts loading the first result's scene now, so it is ready by the time that result
 		// runs.
-		IPreloadScene nextEncounterEvent = FindNextSceneToPreload(a_choice);
-		if (nextEncounterEvent != null)
+		IPreloadScene preloadResult = FindNextSceneToPreload(a_choice);
+		if (preloadResult != null)
 		{
-			Scene scene = nextEncounterEvent.TargetScene;
+			Scene scene = preloadResult.TargetScene;
 			if (scene != null)
 			{
 				StartCoroutine(LevelManager.Instance.PreLoadLevelAsync(scene));
 			}
 			else
-				Debug.LogError("Encounter asked to preload invalid scene for "+((nextEncounterEvent as EncounterEventResult).name)+" in encounter "+base.name);
+				Debug.LogError("Encounter asked to preload invalid scene for "+((preloadResult as EncounterEventResult).name)+" in encounter "+base.name);
 		}
 
 		Choice.ChoiceResult choiceResult = a_choice.Result;
