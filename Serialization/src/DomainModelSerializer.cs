@@ -27,143 +27,139 @@ namespace Serialization
 		/// DungeonData wire layout: 1 = repeated DungeonLevelData, 2 = LevelIndex, 3 = repeated
 		/// EncounterHistoryData, 4 = repeated shop CardData, 5 = ShopPrefabIndex.
 		/// </summary>
-		private static void WriteDungeonData(DungeonData c, ProtoWriter d)
+		private static void WriteDungeonData(DungeonData a_dungeonData, ProtoWriter a_writer)
 		{
 			// Only the exact type is accepted. A subclass instance throws here, because its extra
 			// members would otherwise be dropped without notice.
-			if (c.GetType() != typeof(DungeonData))
+			if (a_dungeonData.GetType() != typeof(DungeonData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(DungeonData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(DungeonData), a_dungeonData.GetType());
 			}
-			List<DungeonLevelData> dungeonLevelData = c.DungeonLevelData;
+			List<DungeonLevelData> dungeonLevelData = a_dungeonData.DungeonLevelData;
 			// A null list and an empty list both write nothing, so a reader cannot tell them
 			// apart. Either one reads back as whatever the DungeonData constructor leaves in the
 			// member.
 			if (dungeonLevelData != null)
 			{
-				List<DungeonLevelData> list = dungeonLevelData;
-				using (List<DungeonLevelData>.Enumerator enumerator = list.GetEnumerator())
+				using (List<DungeonLevelData>.Enumerator enumerator = dungeonLevelData.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						DungeonLevelData dungeonLevelData2 = enumerator.Current;
+						DungeonLevelData levelData = enumerator.Current;
 						// Lists are not packed. Every element carries its own field header, so a
 						// list of 3 levels writes three separate field-1 entries.
-						ProtoWriter.WriteFieldHeader(1, WireType.String, d);
+						ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
 						// StartSubItem/EndSubItem length-prefix the nested message. Every element
 						// write must sit between the pair, or the reader loses its place in the
 						// stream.
-						SubItemToken token = ProtoWriter.StartSubItem(dungeonLevelData2, d);
-						DomainModelSerializer.WriteDungeonLevelData(dungeonLevelData2, d);
-						ProtoWriter.EndSubItem(token, d);
+						SubItemToken token = ProtoWriter.StartSubItem(levelData, a_writer);
+						DomainModelSerializer.WriteDungeonLevelData(levelData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			int levelIndex = c.LevelIndex;
+			int levelIndex = a_dungeonData.LevelIndex;
 			// Integer scalars are written even when zero, so a zero value reads back as zero
 			// rather than as the constructor default. A negative int32 is sign-extended to 10
 			// varint bytes. For example, LevelIndex = -1 costs 1 header byte plus 10 bytes.
-			ProtoWriter.WriteFieldHeader(2, WireType.Variant, d);
-			ProtoWriter.WriteInt32(levelIndex, d);
-			List<EncounterHistoryData> encounterHistoryData = c.EncounterHistoryData;
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(levelIndex, a_writer);
+			List<EncounterHistoryData> encounterHistoryData = a_dungeonData.EncounterHistoryData;
 			if (encounterHistoryData != null)
 			{
-				List<EncounterHistoryData> list2 = encounterHistoryData;
-				using (List<EncounterHistoryData>.Enumerator enumerator2 = list2.GetEnumerator())
+				using (List<EncounterHistoryData>.Enumerator enumerator = encounterHistoryData.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						EncounterHistoryData encounterHistoryData2 = enumerator2.Current;
-						ProtoWriter.WriteFieldHeader(3, WireType.String, d);
-						SubItemToken token2 = ProtoWriter.StartSubItem(encounterHistoryData2, d);
-						DomainModelSerializer.WriteEncounterHistoryData(encounterHistoryData2, d);
-						ProtoWriter.EndSubItem(token2, d);
+						EncounterHistoryData historyData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(3, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(historyData, a_writer);
+						DomainModelSerializer.WriteEncounterHistoryData(historyData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> shopCardData = c.ShopCardData;
+			List<CardData> shopCardData = a_dungeonData.ShopCardData;
 			if (shopCardData != null)
 			{
-				List<CardData> list3 = shopCardData;
-				using (List<CardData>.Enumerator enumerator3 = list3.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = shopCardData.GetEnumerator())
 				{
-					while (enumerator3.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData = enumerator3.Current;
-						ProtoWriter.WriteFieldHeader(4, WireType.String, d);
-						SubItemToken token3 = ProtoWriter.StartSubItem(cardData, d);
-						DomainModelSerializer.WriteCardData(cardData, d);
-						ProtoWriter.EndSubItem(token3, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(4, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			int shopPrefabIndex = c.ShopPrefabIndex;
-			ProtoWriter.WriteFieldHeader(5, WireType.Variant, d);
-			ProtoWriter.WriteInt32(shopPrefabIndex, d);
+			int shopPrefabIndex = a_dungeonData.ShopPrefabIndex;
+			ProtoWriter.WriteFieldHeader(5, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(shopPrefabIndex, a_writer);
 		}
 		
 		/// <summary>
-		/// Reads a DungeonData. When c is non-null, fields merge into that existing instance; when
+		/// Reads a DungeonData. When a_dungeonData is non-null, fields merge into that existing instance; when
 		/// it is null, a new one is created on the first field. Fields may arrive in any order. The
 		/// loop stops when ReadFieldHeader returns 0, which marks the end of the enclosing sub-item
 		/// or of the stream.
 		/// </summary>
-		private static DungeonData ReadDungeonData(DungeonData c, ProtoReader d)
+		private static DungeonData ReadDungeonData(DungeonData a_dungeonData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (num != 3)
+						if (field != 3)
 						{
-							if (num != 4)
+							if (field != 4)
 							{
-								if (num != 5)
+								if (field != 5)
 								{
 									// The instance is created even for an unrecognised field, so a
 									// message holding only unknown fields still produces an
 									// object. The unknown field is then skipped, which lets newer
 									// data with extra numbers load here.
-									if (c == null)
+									if (a_dungeonData == null)
 									{
-										DungeonData o = new DungeonData();
+										DungeonData dungeonData = new DungeonData();
 										// NoteObject registers the new instance with the reader
 										// for reference tracking. It is called right after
 										// construction and before any nested item is read, in
 										// every branch below.
-										ProtoReader.NoteObject(o, d);
-										c = o;
+										ProtoReader.NoteObject(dungeonData, a_reader);
+										a_dungeonData = dungeonData;
 									}
-									d.SkipField();
+									a_reader.SkipField();
 								}
 								else
 								{
-									if (c == null)
+									if (a_dungeonData == null)
 									{
 										DungeonData dungeonData = new DungeonData();
-										ProtoReader.NoteObject(dungeonData, d);
-										c = dungeonData;
+										ProtoReader.NoteObject(dungeonData, a_reader);
+										a_dungeonData = dungeonData;
 									}
-									c.ShopPrefabIndex = d.ReadInt32();
+									a_dungeonData.ShopPrefabIndex = a_reader.ReadInt32();
 								}
 							}
 							else
 							{
-								if (c == null)
+								if (a_dungeonData == null)
 								{
-									DungeonData dungeonData2 = new DungeonData();
-									ProtoReader.NoteObject(dungeonData2, d);
-									c = dungeonData2;
+									DungeonData dungeonData = new DungeonData();
+									ProtoReader.NoteObject(dungeonData, a_reader);
+									a_dungeonData = dungeonData;
 								}
-								DungeonData dungeonData3 = c;
 								// If the existing list is non-null, elements are appended to it
 								// rather than replacing it. Merging into a populated object
 								// therefore duplicates the stored entries.
-								List<CardData> list = dungeonData3.ShopCardData;
-								List<CardData> list2 = list;
+								List<CardData> list = a_dungeonData.ShopCardData;
+								List<CardData> existingList = list;
 								if (list == null)
 								{
 									list = new List<CardData>();
@@ -171,111 +167,106 @@ namespace Serialization
 								// Consecutive entries with the same field number are read in one
 								// run. If the run is broken by other fields, a later run re-enters
 								// this branch and keeps appending to the same list.
-								int fieldNumber = d.FieldNumber;
+								int fieldNumber = a_reader.FieldNumber;
 								do
 								{
-									List<CardData> list3 = list;
-									SubItemToken token = ProtoReader.StartSubItem(d);
+									SubItemToken token = ProtoReader.StartSubItem(a_reader);
 									// null is passed so that each element is a new CardData rather
 									// than a merge into an earlier one.
-									CardData cardData = DomainModelSerializer.ReadCardData(null, d);
-									ProtoReader.EndSubItem(token, d);
-									list3.Add(cardData);
+									CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+									ProtoReader.EndSubItem(token, a_reader);
+									list.Add(cardData);
 								}
-								while (d.TryReadFieldHeader(fieldNumber));
+								while (a_reader.TryReadFieldHeader(fieldNumber));
 								// The setter is called only when a fresh list had to be created.
 								// An existing list was filled in place and is not assigned again.
-								List<CardData> list4 = ((list == list2) ? null : list);
-								if (list4 != null)
+								List<CardData> newList = ((list == existingList) ? null : list);
+								if (newList != null)
 								{
-									dungeonData3.ShopCardData = list4;
+									a_dungeonData.ShopCardData = newList;
 								}
 							}
 						}
 						else
 						{
-							if (c == null)
+							if (a_dungeonData == null)
 							{
-								DungeonData dungeonData4 = new DungeonData();
-								ProtoReader.NoteObject(dungeonData4, d);
-								c = dungeonData4;
+								DungeonData dungeonData = new DungeonData();
+								ProtoReader.NoteObject(dungeonData, a_reader);
+								a_dungeonData = dungeonData;
 							}
-							DungeonData dungeonData5 = c;
-							List<EncounterHistoryData> list5 = dungeonData5.EncounterHistoryData;
-							List<EncounterHistoryData> list6 = list5;
-							if (list5 == null)
+							List<EncounterHistoryData> list = a_dungeonData.EncounterHistoryData;
+							List<EncounterHistoryData> existingList = list;
+							if (list == null)
 							{
-								list5 = new List<EncounterHistoryData>();
+								list = new List<EncounterHistoryData>();
 							}
-							int fieldNumber = d.FieldNumber;
+							int fieldNumber = a_reader.FieldNumber;
 							do
 							{
-								List<EncounterHistoryData> list7 = list5;
-								SubItemToken token = ProtoReader.StartSubItem(d);
-								EncounterHistoryData encounterHistoryData = DomainModelSerializer.ReadEncounterHistoryData(null, d);
-								ProtoReader.EndSubItem(token, d);
-								list7.Add(encounterHistoryData);
+								SubItemToken token = ProtoReader.StartSubItem(a_reader);
+								EncounterHistoryData encounterHistoryData = DomainModelSerializer.ReadEncounterHistoryData(null, a_reader);
+								ProtoReader.EndSubItem(token, a_reader);
+								list.Add(encounterHistoryData);
 							}
-							while (d.TryReadFieldHeader(fieldNumber));
-							List<EncounterHistoryData> list8 = ((list5 == list6) ? null : list5);
-							if (list8 != null)
+							while (a_reader.TryReadFieldHeader(fieldNumber));
+							List<EncounterHistoryData> newList = ((list == existingList) ? null : list);
+							if (newList != null)
 							{
-								dungeonData5.EncounterHistoryData = list8;
+								a_dungeonData.EncounterHistoryData = newList;
 							}
 						}
 					}
 					else
 					{
-						if (c == null)
+						if (a_dungeonData == null)
 						{
-							DungeonData dungeonData6 = new DungeonData();
-							ProtoReader.NoteObject(dungeonData6, d);
-							c = dungeonData6;
+							DungeonData dungeonData = new DungeonData();
+							ProtoReader.NoteObject(dungeonData, a_reader);
+							a_dungeonData = dungeonData;
 						}
-						c.LevelIndex = d.ReadInt32();
+						a_dungeonData.LevelIndex = a_reader.ReadInt32();
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_dungeonData == null)
 					{
-						DungeonData dungeonData7 = new DungeonData();
-						ProtoReader.NoteObject(dungeonData7, d);
-						c = dungeonData7;
+						DungeonData dungeonData = new DungeonData();
+						ProtoReader.NoteObject(dungeonData, a_reader);
+						a_dungeonData = dungeonData;
 					}
-					DungeonData dungeonData8 = c;
-					List<DungeonLevelData> list9 = dungeonData8.DungeonLevelData;
-					List<DungeonLevelData> list10 = list9;
-					if (list9 == null)
+					List<DungeonLevelData> list = a_dungeonData.DungeonLevelData;
+					List<DungeonLevelData> existingList = list;
+					if (list == null)
 					{
-						list9 = new List<DungeonLevelData>();
+						list = new List<DungeonLevelData>();
 					}
-					int fieldNumber = d.FieldNumber;
+					int fieldNumber = a_reader.FieldNumber;
 					do
 					{
-						List<DungeonLevelData> list11 = list9;
-						SubItemToken token = ProtoReader.StartSubItem(d);
-						DungeonLevelData dungeonLevelData = DomainModelSerializer.ReadDungeonLevelData(null, d);
-						ProtoReader.EndSubItem(token, d);
-						list11.Add(dungeonLevelData);
+						SubItemToken token = ProtoReader.StartSubItem(a_reader);
+						DungeonLevelData dungeonLevelData = DomainModelSerializer.ReadDungeonLevelData(null, a_reader);
+						ProtoReader.EndSubItem(token, a_reader);
+						list.Add(dungeonLevelData);
 					}
-					while (d.TryReadFieldHeader(fieldNumber));
-					List<DungeonLevelData> list12 = ((list9 == list10) ? null : list9);
-					if (list12 != null)
+					while (a_reader.TryReadFieldHeader(fieldNumber));
+					List<DungeonLevelData> newList = ((list == existingList) ? null : list);
+					if (newList != null)
 					{
-						dungeonData8.DungeonLevelData = list12;
+						a_dungeonData.DungeonLevelData = newList;
 					}
 				}
 			}
 			// An empty message (zero fields) still returns a new default DungeonData. This method
 			// never returns null.
-			if (c == null)
+			if (a_dungeonData == null)
 			{
-				DungeonData dungeonData9 = new DungeonData();
-				ProtoReader.NoteObject(dungeonData9, d);
-				c = dungeonData9;
+				DungeonData dungeonData = new DungeonData();
+				ProtoReader.NoteObject(dungeonData, a_reader);
+				a_dungeonData = dungeonData;
 			}
-			return c;
+			return a_dungeonData;
 		}
 		
 		/// <summary>
@@ -284,299 +275,281 @@ namespace Serialization
 		/// (16 &lt;&lt; 3) | 2 = 130, which is encoded as 0x82 0x01. Fields 1 to 15 fit in one
 		/// byte.
 		/// </summary>
-		private static void WriteDeckData(DeckData c, ProtoWriter d)
+		private static void WriteDeckData(DeckData a_deckData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(DeckData))
+			if (a_deckData.GetType() != typeof(DeckData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(DeckData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(DeckData), a_deckData.GetType());
 			}
 			// Each list follows the same rule as the others: null or empty writes nothing, and
 			// each card is its own length-prefixed field entry.
-			List<CardData> encounterDeck = c.EncounterDeck;
+			List<CardData> encounterDeck = a_deckData.EncounterDeck;
 			if (encounterDeck != null)
 			{
-				List<CardData> list = encounterDeck;
-				using (List<CardData>.Enumerator enumerator = list.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = encounterDeck.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						CardData cardData = enumerator.Current;
-						ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-						SubItemToken token = ProtoWriter.StartSubItem(cardData, d);
-						DomainModelSerializer.WriteCardData(cardData, d);
-						ProtoWriter.EndSubItem(token, d);
+						ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> monsterDeck = c.MonsterDeck;
+			List<CardData> monsterDeck = a_deckData.MonsterDeck;
 			if (monsterDeck != null)
 			{
-				List<CardData> list2 = monsterDeck;
-				using (List<CardData>.Enumerator enumerator2 = list2.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = monsterDeck.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData2 = enumerator2.Current;
-						ProtoWriter.WriteFieldHeader(2, WireType.String, d);
-						SubItemToken token2 = ProtoWriter.StartSubItem(cardData2, d);
-						DomainModelSerializer.WriteCardData(cardData2, d);
-						ProtoWriter.EndSubItem(token2, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(2, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> equipmentDeck = c.EquipmentDeck;
+			List<CardData> equipmentDeck = a_deckData.EquipmentDeck;
 			if (equipmentDeck != null)
 			{
-				List<CardData> list3 = equipmentDeck;
-				using (List<CardData>.Enumerator enumerator3 = list3.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = equipmentDeck.GetEnumerator())
 				{
-					while (enumerator3.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData3 = enumerator3.Current;
-						ProtoWriter.WriteFieldHeader(3, WireType.String, d);
-						SubItemToken token3 = ProtoWriter.StartSubItem(cardData3, d);
-						DomainModelSerializer.WriteCardData(cardData3, d);
-						ProtoWriter.EndSubItem(token3, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(3, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> blessingDeck = c.BlessingDeck;
+			List<CardData> blessingDeck = a_deckData.BlessingDeck;
 			if (blessingDeck != null)
 			{
-				List<CardData> list4 = blessingDeck;
-				using (List<CardData>.Enumerator enumerator4 = list4.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = blessingDeck.GetEnumerator())
 				{
-					while (enumerator4.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData4 = enumerator4.Current;
-						ProtoWriter.WriteFieldHeader(4, WireType.String, d);
-						SubItemToken token4 = ProtoWriter.StartSubItem(cardData4, d);
-						DomainModelSerializer.WriteCardData(cardData4, d);
-						ProtoWriter.EndSubItem(token4, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(4, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> curseDeck = c.CurseDeck;
+			List<CardData> curseDeck = a_deckData.CurseDeck;
 			if (curseDeck != null)
 			{
-				List<CardData> list5 = curseDeck;
-				using (List<CardData>.Enumerator enumerator5 = list5.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = curseDeck.GetEnumerator())
 				{
-					while (enumerator5.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData5 = enumerator5.Current;
-						ProtoWriter.WriteFieldHeader(5, WireType.String, d);
-						SubItemToken token5 = ProtoWriter.StartSubItem(cardData5, d);
-						DomainModelSerializer.WriteCardData(cardData5, d);
-						ProtoWriter.EndSubItem(token5, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(5, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> playerEquipmentHand = c.PlayerEquipmentHand;
+			List<CardData> playerEquipmentHand = a_deckData.PlayerEquipmentHand;
 			if (playerEquipmentHand != null)
 			{
-				List<CardData> list6 = playerEquipmentHand;
-				using (List<CardData>.Enumerator enumerator6 = list6.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = playerEquipmentHand.GetEnumerator())
 				{
-					while (enumerator6.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData6 = enumerator6.Current;
-						ProtoWriter.WriteFieldHeader(6, WireType.String, d);
-						SubItemToken token6 = ProtoWriter.StartSubItem(cardData6, d);
-						DomainModelSerializer.WriteCardData(cardData6, d);
-						ProtoWriter.EndSubItem(token6, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(6, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> playerModifierHand = c.PlayerModifierHand;
+			List<CardData> playerModifierHand = a_deckData.PlayerModifierHand;
 			if (playerModifierHand != null)
 			{
-				List<CardData> list7 = playerModifierHand;
-				using (List<CardData>.Enumerator enumerator7 = list7.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = playerModifierHand.GetEnumerator())
 				{
-					while (enumerator7.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData7 = enumerator7.Current;
-						ProtoWriter.WriteFieldHeader(7, WireType.String, d);
-						SubItemToken token7 = ProtoWriter.StartSubItem(cardData7, d);
-						DomainModelSerializer.WriteCardData(cardData7, d);
-						ProtoWriter.EndSubItem(token7, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(7, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> supplyDeck = c.SupplyDeck;
+			List<CardData> supplyDeck = a_deckData.SupplyDeck;
 			if (supplyDeck != null)
 			{
-				List<CardData> list8 = supplyDeck;
-				using (List<CardData>.Enumerator enumerator8 = list8.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = supplyDeck.GetEnumerator())
 				{
-					while (enumerator8.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData8 = enumerator8.Current;
-						ProtoWriter.WriteFieldHeader(8, WireType.String, d);
-						SubItemToken token8 = ProtoWriter.StartSubItem(cardData8, d);
-						DomainModelSerializer.WriteCardData(cardData8, d);
-						ProtoWriter.EndSubItem(token8, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(8, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> painDeck = c.PainDeck;
+			List<CardData> painDeck = a_deckData.PainDeck;
 			if (painDeck != null)
 			{
-				List<CardData> list9 = painDeck;
-				using (List<CardData>.Enumerator enumerator9 = list9.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = painDeck.GetEnumerator())
 				{
-					while (enumerator9.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData9 = enumerator9.Current;
-						ProtoWriter.WriteFieldHeader(9, WireType.String, d);
-						SubItemToken token9 = ProtoWriter.StartSubItem(cardData9, d);
-						DomainModelSerializer.WriteCardData(cardData9, d);
-						ProtoWriter.EndSubItem(token9, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(9, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> reserveDeck = c.ReserveDeck;
+			List<CardData> reserveDeck = a_deckData.ReserveDeck;
 			if (reserveDeck != null)
 			{
-				List<CardData> list10 = reserveDeck;
-				using (List<CardData>.Enumerator enumerator10 = list10.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = reserveDeck.GetEnumerator())
 				{
-					while (enumerator10.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData10 = enumerator10.Current;
-						ProtoWriter.WriteFieldHeader(10, WireType.String, d);
-						SubItemToken token10 = ProtoWriter.StartSubItem(cardData10, d);
-						DomainModelSerializer.WriteCardData(cardData10, d);
-						ProtoWriter.EndSubItem(token10, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(10, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> encounterDiscardDeck = c.EncounterDiscardDeck;
+			List<CardData> encounterDiscardDeck = a_deckData.EncounterDiscardDeck;
 			if (encounterDiscardDeck != null)
 			{
-				List<CardData> list11 = encounterDiscardDeck;
-				using (List<CardData>.Enumerator enumerator11 = list11.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = encounterDiscardDeck.GetEnumerator())
 				{
-					while (enumerator11.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData11 = enumerator11.Current;
-						ProtoWriter.WriteFieldHeader(11, WireType.String, d);
-						SubItemToken token11 = ProtoWriter.StartSubItem(cardData11, d);
-						DomainModelSerializer.WriteCardData(cardData11, d);
-						ProtoWriter.EndSubItem(token11, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(11, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> monsterDiscardDeck = c.MonsterDiscardDeck;
+			List<CardData> monsterDiscardDeck = a_deckData.MonsterDiscardDeck;
 			if (monsterDiscardDeck != null)
 			{
-				List<CardData> list12 = monsterDiscardDeck;
-				using (List<CardData>.Enumerator enumerator12 = list12.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = monsterDiscardDeck.GetEnumerator())
 				{
-					while (enumerator12.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData12 = enumerator12.Current;
-						ProtoWriter.WriteFieldHeader(12, WireType.String, d);
-						SubItemToken token12 = ProtoWriter.StartSubItem(cardData12, d);
-						DomainModelSerializer.WriteCardData(cardData12, d);
-						ProtoWriter.EndSubItem(token12, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(12, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> equipmentDiscardDeck = c.EquipmentDiscardDeck;
+			List<CardData> equipmentDiscardDeck = a_deckData.EquipmentDiscardDeck;
 			if (equipmentDiscardDeck != null)
 			{
-				List<CardData> list13 = equipmentDiscardDeck;
-				using (List<CardData>.Enumerator enumerator13 = list13.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = equipmentDiscardDeck.GetEnumerator())
 				{
-					while (enumerator13.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData13 = enumerator13.Current;
-						ProtoWriter.WriteFieldHeader(13, WireType.String, d);
-						SubItemToken token13 = ProtoWriter.StartSubItem(cardData13, d);
-						DomainModelSerializer.WriteCardData(cardData13, d);
-						ProtoWriter.EndSubItem(token13, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(13, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> blessingDiscardDeck = c.BlessingDiscardDeck;
+			List<CardData> blessingDiscardDeck = a_deckData.BlessingDiscardDeck;
 			if (blessingDiscardDeck != null)
 			{
-				List<CardData> list14 = blessingDiscardDeck;
-				using (List<CardData>.Enumerator enumerator14 = list14.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = blessingDiscardDeck.GetEnumerator())
 				{
-					while (enumerator14.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData14 = enumerator14.Current;
-						ProtoWriter.WriteFieldHeader(14, WireType.String, d);
-						SubItemToken token14 = ProtoWriter.StartSubItem(cardData14, d);
-						DomainModelSerializer.WriteCardData(cardData14, d);
-						ProtoWriter.EndSubItem(token14, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(14, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> curseDiscardDeck = c.CurseDiscardDeck;
+			List<CardData> curseDiscardDeck = a_deckData.CurseDiscardDeck;
 			if (curseDiscardDeck != null)
 			{
-				List<CardData> list15 = curseDiscardDeck;
-				using (List<CardData>.Enumerator enumerator15 = list15.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = curseDiscardDeck.GetEnumerator())
 				{
-					while (enumerator15.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData15 = enumerator15.Current;
-						ProtoWriter.WriteFieldHeader(15, WireType.String, d);
-						SubItemToken token15 = ProtoWriter.StartSubItem(cardData15, d);
-						DomainModelSerializer.WriteCardData(cardData15, d);
-						ProtoWriter.EndSubItem(token15, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(15, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> supplyDiscardDeck = c.SupplyDiscardDeck;
+			List<CardData> supplyDiscardDeck = a_deckData.SupplyDiscardDeck;
 			if (supplyDiscardDeck != null)
 			{
-				List<CardData> list16 = supplyDiscardDeck;
-				using (List<CardData>.Enumerator enumerator16 = list16.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = supplyDiscardDeck.GetEnumerator())
 				{
-					while (enumerator16.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData16 = enumerator16.Current;
-						ProtoWriter.WriteFieldHeader(16, WireType.String, d);
-						SubItemToken token16 = ProtoWriter.StartSubItem(cardData16, d);
-						DomainModelSerializer.WriteCardData(cardData16, d);
-						ProtoWriter.EndSubItem(token16, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(16, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> painDiscardDeck = c.PainDiscardDeck;
+			List<CardData> painDiscardDeck = a_deckData.PainDiscardDeck;
 			if (painDiscardDeck != null)
 			{
-				List<CardData> list17 = painDiscardDeck;
-				using (List<CardData>.Enumerator enumerator17 = list17.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = painDiscardDeck.GetEnumerator())
 				{
-					while (enumerator17.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData17 = enumerator17.Current;
-						ProtoWriter.WriteFieldHeader(17, WireType.String, d);
-						SubItemToken token17 = ProtoWriter.StartSubItem(cardData17, d);
-						DomainModelSerializer.WriteCardData(cardData17, d);
-						ProtoWriter.EndSubItem(token17, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(17, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> genericDiscardDeck = c.GenericDiscardDeck;
+			List<CardData> genericDiscardDeck = a_deckData.GenericDiscardDeck;
 			if (genericDiscardDeck != null)
 			{
-				List<CardData> list18 = genericDiscardDeck;
-				using (List<CardData>.Enumerator enumerator18 = list18.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = genericDiscardDeck.GetEnumerator())
 				{
-					while (enumerator18.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData18 = enumerator18.Current;
-						ProtoWriter.WriteFieldHeader(18, WireType.String, d);
-						SubItemToken token18 = ProtoWriter.StartSubItem(cardData18, d);
-						DomainModelSerializer.WriteCardData(cardData18, d);
-						ProtoWriter.EndSubItem(token18, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(18, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
@@ -588,68 +561,67 @@ namespace Serialization
 		/// GenericDiscardDeck. Every branch appends to an existing list or assigns a new one.
 		/// Numbers above 18 are skipped.
 		/// </summary>
-		private static DeckData ReadDeckData(DeckData c, ProtoReader d)
+		private static DeckData ReadDeckData(DeckData a_deckData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (num != 3)
+						if (field != 3)
 						{
-							if (num != 4)
+							if (field != 4)
 							{
-								if (num != 5)
+								if (field != 5)
 								{
-									if (num != 6)
+									if (field != 6)
 									{
-										if (num != 7)
+										if (field != 7)
 										{
-											if (num != 8)
+											if (field != 8)
 											{
-												if (num != 9)
+												if (field != 9)
 												{
-													if (num != 10)
+													if (field != 10)
 													{
-														if (num != 11)
+														if (field != 11)
 														{
-															if (num != 12)
+															if (field != 12)
 															{
-																if (num != 13)
+																if (field != 13)
 																{
-																	if (num != 14)
+																	if (field != 14)
 																	{
-																		if (num != 15)
+																		if (field != 15)
 																		{
-																			if (num != 16)
+																			if (field != 16)
 																			{
-																				if (num != 17)
+																				if (field != 17)
 																				{
-																					if (num != 18)
+																					if (field != 18)
 																					{
 																						// An unknown number still creates the DeckData
 																						// before skipping, so the result is non-null.
-																						if (c == null)
+																						if (a_deckData == null)
 																						{
 																							DeckData deckData = new DeckData();
-																							ProtoReader.NoteObject(deckData, d);
-																							c = deckData;
+																							ProtoReader.NoteObject(deckData, a_reader);
+																							a_deckData = deckData;
 																						}
-																						d.SkipField();
+																						a_reader.SkipField();
 																					}
 																					else
 																					{
-																						if (c == null)
+																						if (a_deckData == null)
 																						{
-																							DeckData deckData2 = new DeckData();
-																							ProtoReader.NoteObject(deckData2, d);
-																							c = deckData2;
+																							DeckData deckData = new DeckData();
+																							ProtoReader.NoteObject(deckData, a_reader);
+																							a_deckData = deckData;
 																						}
-																						DeckData deckData3 = c;
-																						List<CardData> list = deckData3.GenericDiscardDeck;
-																						List<CardData> list2 = list;
+																						List<CardData> list = a_deckData.GenericDiscardDeck;
+																						List<CardData> existingList = list;
 																						if (list == null)
 																						{
 																							list = new List<CardData>();
@@ -657,596 +629,561 @@ namespace Serialization
 																						// Cards for one deck are read as a run of
 																						// consecutive field-18 entries. A split run appends
 																						// to the same list.
-																						int fieldNumber = d.FieldNumber;
+																						int fieldNumber = a_reader.FieldNumber;
 																						do
 																						{
-																							List<CardData> list3 = list;
-																							SubItemToken token = ProtoReader.StartSubItem(d);
-																							CardData cardData = DomainModelSerializer.ReadCardData(null, d);
-																							ProtoReader.EndSubItem(token, d);
-																							list3.Add(cardData);
+																							SubItemToken token = ProtoReader.StartSubItem(a_reader);
+																							CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+																							ProtoReader.EndSubItem(token, a_reader);
+																							list.Add(cardData);
 																						}
-																						while (d.TryReadFieldHeader(fieldNumber));
+																						while (a_reader.TryReadFieldHeader(fieldNumber));
 																						// Only a newly created list is assigned. A
 																						// pre-existing list already holds the appended
 																						// cards.
-																						List<CardData> list4 = ((list == list2) ? null : list);
-																						if (list4 != null)
+																						List<CardData> newList = ((list == existingList) ? null : list);
+																						if (newList != null)
 																						{
-																							deckData3.GenericDiscardDeck = list4;
+																							a_deckData.GenericDiscardDeck = newList;
 																						}
 																					}
 																				}
 																				else
 																				{
-																					if (c == null)
+																					if (a_deckData == null)
 																					{
-																						DeckData deckData4 = new DeckData();
-																						ProtoReader.NoteObject(deckData4, d);
-																						c = deckData4;
+																						DeckData deckData = new DeckData();
+																						ProtoReader.NoteObject(deckData, a_reader);
+																						a_deckData = deckData;
 																					}
-																					DeckData deckData5 = c;
-																					List<CardData> list = deckData5.PainDiscardDeck;
-																					List<CardData> list2 = list;
+																					List<CardData> list = a_deckData.PainDiscardDeck;
+																					List<CardData> existingList = list;
 																					if (list == null)
 																					{
 																						list = new List<CardData>();
 																					}
-																					int fieldNumber = d.FieldNumber;
+																					int fieldNumber = a_reader.FieldNumber;
 																					do
 																					{
-																						List<CardData> list5 = list;
-																						SubItemToken token = ProtoReader.StartSubItem(d);
-																						CardData cardData2 = DomainModelSerializer.ReadCardData(null, d);
-																						ProtoReader.EndSubItem(token, d);
-																						list5.Add(cardData2);
+																						SubItemToken token = ProtoReader.StartSubItem(a_reader);
+																						CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+																						ProtoReader.EndSubItem(token, a_reader);
+																						list.Add(cardData);
 																					}
-																					while (d.TryReadFieldHeader(fieldNumber));
-																					List<CardData> list6 = ((list == list2) ? null : list);
-																					if (list6 != null)
+																					while (a_reader.TryReadFieldHeader(fieldNumber));
+																					List<CardData> newList = ((list == existingList) ? null : list);
+																					if (newList != null)
 																					{
-																						deckData5.PainDiscardDeck = list6;
+																						a_deckData.PainDiscardDeck = newList;
 																					}
 																				}
 																			}
 																			else
 																			{
-																				if (c == null)
+																				if (a_deckData == null)
 																				{
-																					DeckData deckData6 = new DeckData();
-																					ProtoReader.NoteObject(deckData6, d);
-																					c = deckData6;
+																					DeckData deckData = new DeckData();
+																					ProtoReader.NoteObject(deckData, a_reader);
+																					a_deckData = deckData;
 																				}
-																				DeckData deckData7 = c;
-																				List<CardData> list = deckData7.SupplyDiscardDeck;
-																				List<CardData> list2 = list;
+																				List<CardData> list = a_deckData.SupplyDiscardDeck;
+																				List<CardData> existingList = list;
 																				if (list == null)
 																				{
 																					list = new List<CardData>();
 																				}
-																				int fieldNumber = d.FieldNumber;
+																				int fieldNumber = a_reader.FieldNumber;
 																				do
 																				{
-																					List<CardData> list7 = list;
-																					SubItemToken token = ProtoReader.StartSubItem(d);
-																					CardData cardData3 = DomainModelSerializer.ReadCardData(null, d);
-																					ProtoReader.EndSubItem(token, d);
-																					list7.Add(cardData3);
+																					SubItemToken token = ProtoReader.StartSubItem(a_reader);
+																					CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+																					ProtoReader.EndSubItem(token, a_reader);
+																					list.Add(cardData);
 																				}
-																				while (d.TryReadFieldHeader(fieldNumber));
-																				List<CardData> list8 = ((list == list2) ? null : list);
-																				if (list8 != null)
+																				while (a_reader.TryReadFieldHeader(fieldNumber));
+																				List<CardData> newList = ((list == existingList) ? null : list);
+																				if (newList != null)
 																				{
-																					deckData7.SupplyDiscardDeck = list8;
+																					a_deckData.SupplyDiscardDeck = newList;
 																				}
 																			}
 																		}
 																		else
 																		{
-																			if (c == null)
+																			if (a_deckData == null)
 																			{
-																				DeckData deckData8 = new DeckData();
-																				ProtoReader.NoteObject(deckData8, d);
-																				c = deckData8;
+																				DeckData deckData = new DeckData();
+																				ProtoReader.NoteObject(deckData, a_reader);
+																				a_deckData = deckData;
 																			}
-																			DeckData deckData9 = c;
-																			List<CardData> list = deckData9.CurseDiscardDeck;
-																			List<CardData> list2 = list;
+																			List<CardData> list = a_deckData.CurseDiscardDeck;
+																			List<CardData> existingList = list;
 																			if (list == null)
 																			{
 																				list = new List<CardData>();
 																			}
-																			int fieldNumber = d.FieldNumber;
+																			int fieldNumber = a_reader.FieldNumber;
 																			do
 																			{
-																				List<CardData> list9 = list;
-																				SubItemToken token = ProtoReader.StartSubItem(d);
-																				CardData cardData4 = DomainModelSerializer.ReadCardData(null, d);
-																				ProtoReader.EndSubItem(token, d);
-																				list9.Add(cardData4);
+																				SubItemToken token = ProtoReader.StartSubItem(a_reader);
+																				CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+																				ProtoReader.EndSubItem(token, a_reader);
+																				list.Add(cardData);
 																			}
-																			while (d.TryReadFieldHeader(fieldNumber));
-																			List<CardData> list10 = ((list == list2) ? null : list);
-																			if (list10 != null)
+																			while (a_reader.TryReadFieldHeader(fieldNumber));
+																			List<CardData> newList = ((list == existingList) ? null : list);
+																			if (newList != null)
 																			{
-																				deckData9.CurseDiscardDeck = list10;
+																				a_deckData.CurseDiscardDeck = newList;
 																			}
 																		}
 																	}
 																	else
 																	{
-																		if (c == null)
+																		if (a_deckData == null)
 																		{
-																			DeckData deckData10 = new DeckData();
-																			ProtoReader.NoteObject(deckData10, d);
-																			c = deckData10;
+																			DeckData deckData = new DeckData();
+																			ProtoReader.NoteObject(deckData, a_reader);
+																			a_deckData = deckData;
 																		}
-																		DeckData deckData11 = c;
-																		List<CardData> list = deckData11.BlessingDiscardDeck;
-																		List<CardData> list2 = list;
+																		List<CardData> list = a_deckData.BlessingDiscardDeck;
+																		List<CardData> existingList = list;
 																		if (list == null)
 																		{
 																			list = new List<CardData>();
 																		}
-																		int fieldNumber = d.FieldNumber;
+																		int fieldNumber = a_reader.FieldNumber;
 																		do
 																		{
-																			List<CardData> list11 = list;
-																			SubItemToken token = ProtoReader.StartSubItem(d);
-																			CardData cardData5 = DomainModelSerializer.ReadCardData(null, d);
-																			ProtoReader.EndSubItem(token, d);
-																			list11.Add(cardData5);
+																			SubItemToken token = ProtoReader.StartSubItem(a_reader);
+																			CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+																			ProtoReader.EndSubItem(token, a_reader);
+																			list.Add(cardData);
 																		}
-																		while (d.TryReadFieldHeader(fieldNumber));
-																		List<CardData> list12 = ((list == list2) ? null : list);
-																		if (list12 != null)
+																		while (a_reader.TryReadFieldHeader(fieldNumber));
+																		List<CardData> newList = ((list == existingList) ? null : list);
+																		if (newList != null)
 																		{
-																			deckData11.BlessingDiscardDeck = list12;
+																			a_deckData.BlessingDiscardDeck = newList;
 																		}
 																	}
 																}
 																else
 																{
-																	if (c == null)
+																	if (a_deckData == null)
 																	{
-																		DeckData deckData12 = new DeckData();
-																		ProtoReader.NoteObject(deckData12, d);
-																		c = deckData12;
+																		DeckData deckData = new DeckData();
+																		ProtoReader.NoteObject(deckData, a_reader);
+																		a_deckData = deckData;
 																	}
-																	DeckData deckData13 = c;
-																	List<CardData> list = deckData13.EquipmentDiscardDeck;
-																	List<CardData> list2 = list;
+																	List<CardData> list = a_deckData.EquipmentDiscardDeck;
+																	List<CardData> existingList = list;
 																	if (list == null)
 																	{
 																		list = new List<CardData>();
 																	}
-																	int fieldNumber = d.FieldNumber;
+																	int fieldNumber = a_reader.FieldNumber;
 																	do
 																	{
-																		List<CardData> list13 = list;
-																		SubItemToken token = ProtoReader.StartSubItem(d);
-																		CardData cardData6 = DomainModelSerializer.ReadCardData(null, d);
-																		ProtoReader.EndSubItem(token, d);
-																		list13.Add(cardData6);
+																		SubItemToken token = ProtoReader.StartSubItem(a_reader);
+																		CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+																		ProtoReader.EndSubItem(token, a_reader);
+																		list.Add(cardData);
 																	}
-																	while (d.TryReadFieldHeader(fieldNumber));
-																	List<CardData> list14 = ((list == list2) ? null : list);
-																	if (list14 != null)
+																	while (a_reader.TryReadFieldHeader(fieldNumber));
+																	List<CardData> newList = ((list == existingList) ? null : list);
+																	if (newList != null)
 																	{
-																		deckData13.EquipmentDiscardDeck = list14;
+																		a_deckData.EquipmentDiscardDeck = newList;
 																	}
 																}
 															}
 															else
 															{
-																if (c == null)
+																if (a_deckData == null)
 																{
-																	DeckData deckData14 = new DeckData();
-																	ProtoReader.NoteObject(deckData14, d);
-																	c = deckData14;
+																	DeckData deckData = new DeckData();
+																	ProtoReader.NoteObject(deckData, a_reader);
+																	a_deckData = deckData;
 																}
-																DeckData deckData15 = c;
-																List<CardData> list = deckData15.MonsterDiscardDeck;
-																List<CardData> list2 = list;
+																List<CardData> list = a_deckData.MonsterDiscardDeck;
+																List<CardData> existingList = list;
 																if (list == null)
 																{
 																	list = new List<CardData>();
 																}
-																int fieldNumber = d.FieldNumber;
+																int fieldNumber = a_reader.FieldNumber;
 																do
 																{
-																	List<CardData> list15 = list;
-																	SubItemToken token = ProtoReader.StartSubItem(d);
-																	CardData cardData7 = DomainModelSerializer.ReadCardData(null, d);
-																	ProtoReader.EndSubItem(token, d);
-																	list15.Add(cardData7);
+																	SubItemToken token = ProtoReader.StartSubItem(a_reader);
+																	CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+																	ProtoReader.EndSubItem(token, a_reader);
+																	list.Add(cardData);
 																}
-																while (d.TryReadFieldHeader(fieldNumber));
-																List<CardData> list16 = ((list == list2) ? null : list);
-																if (list16 != null)
+																while (a_reader.TryReadFieldHeader(fieldNumber));
+																List<CardData> newList = ((list == existingList) ? null : list);
+																if (newList != null)
 																{
-																	deckData15.MonsterDiscardDeck = list16;
+																	a_deckData.MonsterDiscardDeck = newList;
 																}
 															}
 														}
 														else
 														{
-															if (c == null)
+															if (a_deckData == null)
 															{
-																DeckData deckData16 = new DeckData();
-																ProtoReader.NoteObject(deckData16, d);
-																c = deckData16;
+																DeckData deckData = new DeckData();
+																ProtoReader.NoteObject(deckData, a_reader);
+																a_deckData = deckData;
 															}
-															DeckData deckData17 = c;
-															List<CardData> list = deckData17.EncounterDiscardDeck;
-															List<CardData> list2 = list;
+															List<CardData> list = a_deckData.EncounterDiscardDeck;
+															List<CardData> existingList = list;
 															if (list == null)
 															{
 																list = new List<CardData>();
 															}
-															int fieldNumber = d.FieldNumber;
+															int fieldNumber = a_reader.FieldNumber;
 															do
 															{
-																List<CardData> list17 = list;
-																SubItemToken token = ProtoReader.StartSubItem(d);
-																CardData cardData8 = DomainModelSerializer.ReadCardData(null, d);
-																ProtoReader.EndSubItem(token, d);
-																list17.Add(cardData8);
+																SubItemToken token = ProtoReader.StartSubItem(a_reader);
+																CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+																ProtoReader.EndSubItem(token, a_reader);
+																list.Add(cardData);
 															}
-															while (d.TryReadFieldHeader(fieldNumber));
-															List<CardData> list18 = ((list == list2) ? null : list);
-															if (list18 != null)
+															while (a_reader.TryReadFieldHeader(fieldNumber));
+															List<CardData> newList = ((list == existingList) ? null : list);
+															if (newList != null)
 															{
-																deckData17.EncounterDiscardDeck = list18;
+																a_deckData.EncounterDiscardDeck = newList;
 															}
 														}
 													}
 													else
 													{
-														if (c == null)
+														if (a_deckData == null)
 														{
-															DeckData deckData18 = new DeckData();
-															ProtoReader.NoteObject(deckData18, d);
-															c = deckData18;
+															DeckData deckData = new DeckData();
+															ProtoReader.NoteObject(deckData, a_reader);
+															a_deckData = deckData;
 														}
-														DeckData deckData19 = c;
-														List<CardData> list = deckData19.ReserveDeck;
-														List<CardData> list2 = list;
+														List<CardData> list = a_deckData.ReserveDeck;
+														List<CardData> existingList = list;
 														if (list == null)
 														{
 															list = new List<CardData>();
 														}
-														int fieldNumber = d.FieldNumber;
+														int fieldNumber = a_reader.FieldNumber;
 														do
 														{
-															List<CardData> list19 = list;
-															SubItemToken token = ProtoReader.StartSubItem(d);
-															CardData cardData9 = DomainModelSerializer.ReadCardData(null, d);
-															ProtoReader.EndSubItem(token, d);
-															list19.Add(cardData9);
+															SubItemToken token = ProtoReader.StartSubItem(a_reader);
+															CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+															ProtoReader.EndSubItem(token, a_reader);
+															list.Add(cardData);
 														}
-														while (d.TryReadFieldHeader(fieldNumber));
-														List<CardData> list20 = ((list == list2) ? null : list);
-														if (list20 != null)
+														while (a_reader.TryReadFieldHeader(fieldNumber));
+														List<CardData> newList = ((list == existingList) ? null : list);
+														if (newList != null)
 														{
-															deckData19.ReserveDeck = list20;
+															a_deckData.ReserveDeck = newList;
 														}
 													}
 												}
 												else
 												{
-													if (c == null)
+													if (a_deckData == null)
 													{
-														DeckData deckData20 = new DeckData();
-														ProtoReader.NoteObject(deckData20, d);
-														c = deckData20;
+														DeckData deckData = new DeckData();
+														ProtoReader.NoteObject(deckData, a_reader);
+														a_deckData = deckData;
 													}
-													DeckData deckData21 = c;
-													List<CardData> list = deckData21.PainDeck;
-													List<CardData> list2 = list;
+													List<CardData> list = a_deckData.PainDeck;
+													List<CardData> existingList = list;
 													if (list == null)
 													{
 														list = new List<CardData>();
 													}
-													int fieldNumber = d.FieldNumber;
+													int fieldNumber = a_reader.FieldNumber;
 													do
 													{
-														List<CardData> list21 = list;
-														SubItemToken token = ProtoReader.StartSubItem(d);
-														CardData cardData10 = DomainModelSerializer.ReadCardData(null, d);
-														ProtoReader.EndSubItem(token, d);
-														list21.Add(cardData10);
+														SubItemToken token = ProtoReader.StartSubItem(a_reader);
+														CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+														ProtoReader.EndSubItem(token, a_reader);
+														list.Add(cardData);
 													}
-													while (d.TryReadFieldHeader(fieldNumber));
-													List<CardData> list22 = ((list == list2) ? null : list);
-													if (list22 != null)
+													while (a_reader.TryReadFieldHeader(fieldNumber));
+													List<CardData> newList = ((list == existingList) ? null : list);
+													if (newList != null)
 													{
-														deckData21.PainDeck = list22;
+														a_deckData.PainDeck = newList;
 													}
 												}
 											}
 											else
 											{
-												if (c == null)
+												if (a_deckData == null)
 												{
-													DeckData deckData22 = new DeckData();
-													ProtoReader.NoteObject(deckData22, d);
-													c = deckData22;
+													DeckData deckData = new DeckData();
+													ProtoReader.NoteObject(deckData, a_reader);
+													a_deckData = deckData;
 												}
-												DeckData deckData23 = c;
-												List<CardData> list = deckData23.SupplyDeck;
-												List<CardData> list2 = list;
+												List<CardData> list = a_deckData.SupplyDeck;
+												List<CardData> existingList = list;
 												if (list == null)
 												{
 													list = new List<CardData>();
 												}
-												int fieldNumber = d.FieldNumber;
+												int fieldNumber = a_reader.FieldNumber;
 												do
 												{
-													List<CardData> list23 = list;
-													SubItemToken token = ProtoReader.StartSubItem(d);
-													CardData cardData11 = DomainModelSerializer.ReadCardData(null, d);
-													ProtoReader.EndSubItem(token, d);
-													list23.Add(cardData11);
+													SubItemToken token = ProtoReader.StartSubItem(a_reader);
+													CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+													ProtoReader.EndSubItem(token, a_reader);
+													list.Add(cardData);
 												}
-												while (d.TryReadFieldHeader(fieldNumber));
-												List<CardData> list24 = ((list == list2) ? null : list);
-												if (list24 != null)
+												while (a_reader.TryReadFieldHeader(fieldNumber));
+												List<CardData> newList = ((list == existingList) ? null : list);
+												if (newList != null)
 												{
-													deckData23.SupplyDeck = list24;
+													a_deckData.SupplyDeck = newList;
 												}
 											}
 										}
 										else
 										{
-											if (c == null)
+											if (a_deckData == null)
 											{
-												DeckData deckData24 = new DeckData();
-												ProtoReader.NoteObject(deckData24, d);
-												c = deckData24;
+												DeckData deckData = new DeckData();
+												ProtoReader.NoteObject(deckData, a_reader);
+												a_deckData = deckData;
 											}
-											DeckData deckData25 = c;
-											List<CardData> list = deckData25.PlayerModifierHand;
-											List<CardData> list2 = list;
+											List<CardData> list = a_deckData.PlayerModifierHand;
+											List<CardData> existingList = list;
 											if (list == null)
 											{
 												list = new List<CardData>();
 											}
-											int fieldNumber = d.FieldNumber;
+											int fieldNumber = a_reader.FieldNumber;
 											do
 											{
-												List<CardData> list25 = list;
-												SubItemToken token = ProtoReader.StartSubItem(d);
-												CardData cardData12 = DomainModelSerializer.ReadCardData(null, d);
-												ProtoReader.EndSubItem(token, d);
-												list25.Add(cardData12);
+												SubItemToken token = ProtoReader.StartSubItem(a_reader);
+												CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+												ProtoReader.EndSubItem(token, a_reader);
+												list.Add(cardData);
 											}
-											while (d.TryReadFieldHeader(fieldNumber));
-											List<CardData> list26 = ((list == list2) ? null : list);
-											if (list26 != null)
+											while (a_reader.TryReadFieldHeader(fieldNumber));
+											List<CardData> newList = ((list == existingList) ? null : list);
+											if (newList != null)
 											{
-												deckData25.PlayerModifierHand = list26;
+												a_deckData.PlayerModifierHand = newList;
 											}
 										}
 									}
 									else
 									{
-										if (c == null)
+										if (a_deckData == null)
 										{
-											DeckData deckData26 = new DeckData();
-											ProtoReader.NoteObject(deckData26, d);
-											c = deckData26;
+											DeckData deckData = new DeckData();
+											ProtoReader.NoteObject(deckData, a_reader);
+											a_deckData = deckData;
 										}
-										DeckData deckData27 = c;
-										List<CardData> list = deckData27.PlayerEquipmentHand;
-										List<CardData> list2 = list;
+										List<CardData> list = a_deckData.PlayerEquipmentHand;
+										List<CardData> existingList = list;
 										if (list == null)
 										{
 											list = new List<CardData>();
 										}
-										int fieldNumber = d.FieldNumber;
+										int fieldNumber = a_reader.FieldNumber;
 										do
 										{
-											List<CardData> list27 = list;
-											SubItemToken token = ProtoReader.StartSubItem(d);
-											CardData cardData13 = DomainModelSerializer.ReadCardData(null, d);
-											ProtoReader.EndSubItem(token, d);
-											list27.Add(cardData13);
+											SubItemToken token = ProtoReader.StartSubItem(a_reader);
+											CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+											ProtoReader.EndSubItem(token, a_reader);
+											list.Add(cardData);
 										}
-										while (d.TryReadFieldHeader(fieldNumber));
-										List<CardData> list28 = ((list == list2) ? null : list);
-										if (list28 != null)
+										while (a_reader.TryReadFieldHeader(fieldNumber));
+										List<CardData> newList = ((list == existingList) ? null : list);
+										if (newList != null)
 										{
-											deckData27.PlayerEquipmentHand = list28;
+											a_deckData.PlayerEquipmentHand = newList;
 										}
 									}
 								}
 								else
 								{
-									if (c == null)
+									if (a_deckData == null)
 									{
-										DeckData deckData28 = new DeckData();
-										ProtoReader.NoteObject(deckData28, d);
-										c = deckData28;
+										DeckData deckData = new DeckData();
+										ProtoReader.NoteObject(deckData, a_reader);
+										a_deckData = deckData;
 									}
-									DeckData deckData29 = c;
-									List<CardData> list = deckData29.CurseDeck;
-									List<CardData> list2 = list;
+									List<CardData> list = a_deckData.CurseDeck;
+									List<CardData> existingList = list;
 									if (list == null)
 									{
 										list = new List<CardData>();
 									}
-									int fieldNumber = d.FieldNumber;
+									int fieldNumber = a_reader.FieldNumber;
 									do
 									{
-										List<CardData> list29 = list;
-										SubItemToken token = ProtoReader.StartSubItem(d);
-										CardData cardData14 = DomainModelSerializer.ReadCardData(null, d);
-										ProtoReader.EndSubItem(token, d);
-										list29.Add(cardData14);
+										SubItemToken token = ProtoReader.StartSubItem(a_reader);
+										CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+										ProtoReader.EndSubItem(token, a_reader);
+										list.Add(cardData);
 									}
-									while (d.TryReadFieldHeader(fieldNumber));
-									List<CardData> list30 = ((list == list2) ? null : list);
-									if (list30 != null)
+									while (a_reader.TryReadFieldHeader(fieldNumber));
+									List<CardData> newList = ((list == existingList) ? null : list);
+									if (newList != null)
 									{
-										deckData29.CurseDeck = list30;
+										a_deckData.CurseDeck = newList;
 									}
 								}
 							}
 							else
 							{
-								if (c == null)
+								if (a_deckData == null)
 								{
-									DeckData deckData30 = new DeckData();
-									ProtoReader.NoteObject(deckData30, d);
-									c = deckData30;
+									DeckData deckData = new DeckData();
+									ProtoReader.NoteObject(deckData, a_reader);
+									a_deckData = deckData;
 								}
-								DeckData deckData31 = c;
-								List<CardData> list = deckData31.BlessingDeck;
-								List<CardData> list2 = list;
+								List<CardData> list = a_deckData.BlessingDeck;
+								List<CardData> existingList = list;
 								if (list == null)
 								{
 									list = new List<CardData>();
 								}
-								int fieldNumber = d.FieldNumber;
+								int fieldNumber = a_reader.FieldNumber;
 								do
 								{
-									List<CardData> list31 = list;
-									SubItemToken token = ProtoReader.StartSubItem(d);
-									CardData cardData15 = DomainModelSerializer.ReadCardData(null, d);
-									ProtoReader.EndSubItem(token, d);
-									list31.Add(cardData15);
+									SubItemToken token = ProtoReader.StartSubItem(a_reader);
+									CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+									ProtoReader.EndSubItem(token, a_reader);
+									list.Add(cardData);
 								}
-								while (d.TryReadFieldHeader(fieldNumber));
-								List<CardData> list32 = ((list == list2) ? null : list);
-								if (list32 != null)
+								while (a_reader.TryReadFieldHeader(fieldNumber));
+								List<CardData> newList = ((list == existingList) ? null : list);
+								if (newList != null)
 								{
-									deckData31.BlessingDeck = list32;
+									a_deckData.BlessingDeck = newList;
 								}
 							}
 						}
 						else
 						{
-							if (c == null)
+							if (a_deckData == null)
 							{
-								DeckData deckData32 = new DeckData();
-								ProtoReader.NoteObject(deckData32, d);
-								c = deckData32;
+								DeckData deckData = new DeckData();
+								ProtoReader.NoteObject(deckData, a_reader);
+								a_deckData = deckData;
 							}
-							DeckData deckData33 = c;
-							List<CardData> list = deckData33.EquipmentDeck;
-							List<CardData> list2 = list;
+							List<CardData> list = a_deckData.EquipmentDeck;
+							List<CardData> existingList = list;
 							if (list == null)
 							{
 								list = new List<CardData>();
 							}
-							int fieldNumber = d.FieldNumber;
+							int fieldNumber = a_reader.FieldNumber;
 							do
 							{
-								List<CardData> list33 = list;
-								SubItemToken token = ProtoReader.StartSubItem(d);
-								CardData cardData16 = DomainModelSerializer.ReadCardData(null, d);
-								ProtoReader.EndSubItem(token, d);
-								list33.Add(cardData16);
+								SubItemToken token = ProtoReader.StartSubItem(a_reader);
+								CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+								ProtoReader.EndSubItem(token, a_reader);
+								list.Add(cardData);
 							}
-							while (d.TryReadFieldHeader(fieldNumber));
-							List<CardData> list34 = ((list == list2) ? null : list);
-							if (list34 != null)
+							while (a_reader.TryReadFieldHeader(fieldNumber));
+							List<CardData> newList = ((list == existingList) ? null : list);
+							if (newList != null)
 							{
-								deckData33.EquipmentDeck = list34;
+								a_deckData.EquipmentDeck = newList;
 							}
 						}
 					}
 					else
 					{
-						if (c == null)
+						if (a_deckData == null)
 						{
-							DeckData deckData34 = new DeckData();
-							ProtoReader.NoteObject(deckData34, d);
-							c = deckData34;
+							DeckData deckData = new DeckData();
+							ProtoReader.NoteObject(deckData, a_reader);
+							a_deckData = deckData;
 						}
-						DeckData deckData35 = c;
-						List<CardData> list = deckData35.MonsterDeck;
-						List<CardData> list2 = list;
+						List<CardData> list = a_deckData.MonsterDeck;
+						List<CardData> existingList = list;
 						if (list == null)
 						{
 							list = new List<CardData>();
 						}
-						int fieldNumber = d.FieldNumber;
+						int fieldNumber = a_reader.FieldNumber;
 						do
 						{
-							List<CardData> list35 = list;
-							SubItemToken token = ProtoReader.StartSubItem(d);
-							CardData cardData17 = DomainModelSerializer.ReadCardData(null, d);
-							ProtoReader.EndSubItem(token, d);
-							list35.Add(cardData17);
+							SubItemToken token = ProtoReader.StartSubItem(a_reader);
+							CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+							ProtoReader.EndSubItem(token, a_reader);
+							list.Add(cardData);
 						}
-						while (d.TryReadFieldHeader(fieldNumber));
-						List<CardData> list36 = ((list == list2) ? null : list);
-						if (list36 != null)
+						while (a_reader.TryReadFieldHeader(fieldNumber));
+						List<CardData> newList = ((list == existingList) ? null : list);
+						if (newList != null)
 						{
-							deckData35.MonsterDeck = list36;
+							a_deckData.MonsterDeck = newList;
 						}
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_deckData == null)
 					{
-						DeckData deckData36 = new DeckData();
-						ProtoReader.NoteObject(deckData36, d);
-						c = deckData36;
+						DeckData deckData = new DeckData();
+						ProtoReader.NoteObject(deckData, a_reader);
+						a_deckData = deckData;
 					}
-					DeckData deckData37 = c;
-					List<CardData> list = deckData37.EncounterDeck;
-					List<CardData> list2 = list;
+					List<CardData> list = a_deckData.EncounterDeck;
+					List<CardData> existingList = list;
 					if (list == null)
 					{
 						list = new List<CardData>();
 					}
-					int fieldNumber = d.FieldNumber;
+					int fieldNumber = a_reader.FieldNumber;
 					do
 					{
-						List<CardData> list37 = list;
-						SubItemToken token = ProtoReader.StartSubItem(d);
-						CardData cardData18 = DomainModelSerializer.ReadCardData(null, d);
-						ProtoReader.EndSubItem(token, d);
-						list37.Add(cardData18);
+						SubItemToken token = ProtoReader.StartSubItem(a_reader);
+						CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+						ProtoReader.EndSubItem(token, a_reader);
+						list.Add(cardData);
 					}
-					while (d.TryReadFieldHeader(fieldNumber));
-					List<CardData> list38 = ((list == list2) ? null : list);
-					if (list38 != null)
+					while (a_reader.TryReadFieldHeader(fieldNumber));
+					List<CardData> newList = ((list == existingList) ? null : list);
+					if (newList != null)
 					{
-						deckData37.EncounterDeck = list38;
+						a_deckData.EncounterDeck = newList;
 					}
 				}
 			}
 			// A DeckData with no fields at all still comes back as a new instance, with every deck
 			// list at its constructor default.
-			if (c == null)
+			if (a_deckData == null)
 			{
-				DeckData deckData38 = new DeckData();
-				ProtoReader.NoteObject(deckData38, d);
-				c = deckData38;
+				DeckData deckData = new DeckData();
+				ProtoReader.NoteObject(deckData, a_reader);
+				a_deckData = deckData;
 			}
-			return c;
+			return a_deckData;
 		}
 		
 		/// <summary>
 		/// DungeonLevelData has a single field: 1 = MapLayoutId. A null id writes nothing, so an
 		/// object with a null id serialises to zero bytes inside its sub-item.
 		/// </summary>
-		private static void WriteDungeonLevelData(DungeonLevelData c, ProtoWriter d)
+		private static void WriteDungeonLevelData(DungeonLevelData a_dungeonLevelData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(DungeonLevelData))
+			if (a_dungeonLevelData.GetType() != typeof(DungeonLevelData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(DungeonLevelData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(DungeonLevelData), a_dungeonLevelData.GetType());
 			}
-			string @string = c.MapLayoutId;
-			if (@string != null)
+			string mapLayoutId = a_dungeonLevelData.MapLayoutId;
+			if (mapLayoutId != null)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-				ProtoWriter.WriteString(@string, d);
+				ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+				ProtoWriter.WriteString(mapLayoutId, a_writer);
 			}
 		}
 		
@@ -1254,211 +1191,208 @@ namespace Serialization
 		/// Reads a DungeonLevelData. A zero-length sub-item yields a default instance whose
 		/// MapLayoutId is whatever the constructor sets.
 		/// </summary>
-		private static DungeonLevelData ReadDungeonLevelData(DungeonLevelData c, ProtoReader d)
+		private static DungeonLevelData ReadDungeonLevelData(DungeonLevelData a_dungeonLevelData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (c == null)
+					if (a_dungeonLevelData == null)
 					{
-						DungeonLevelData o = new DungeonLevelData();
-						ProtoReader.NoteObject(o, d);
-						c = o;
+						DungeonLevelData dungeonLevelData = new DungeonLevelData();
+						ProtoReader.NoteObject(dungeonLevelData, a_reader);
+						a_dungeonLevelData = dungeonLevelData;
 					}
-					d.SkipField();
+					a_reader.SkipField();
 				}
 				else
 				{
-					if (c == null)
+					if (a_dungeonLevelData == null)
 					{
 						DungeonLevelData dungeonLevelData = new DungeonLevelData();
-						ProtoReader.NoteObject(dungeonLevelData, d);
-						c = dungeonLevelData;
+						ProtoReader.NoteObject(dungeonLevelData, a_reader);
+						a_dungeonLevelData = dungeonLevelData;
 					}
-					DungeonLevelData dungeonLevelData2 = c;
-					string text = d.ReadString();
+					string mapLayoutId = a_reader.ReadString();
 					// The assignment is guarded, so a null result never overwrites a value already
 					// present on a merged instance.
-					if (text != null)
+					if (mapLayoutId != null)
 					{
-						dungeonLevelData2.MapLayoutId = text;
+						a_dungeonLevelData.MapLayoutId = mapLayoutId;
 					}
 				}
 			}
-			if (c == null)
+			if (a_dungeonLevelData == null)
 			{
-				DungeonLevelData dungeonLevelData3 = new DungeonLevelData();
-				ProtoReader.NoteObject(dungeonLevelData3, d);
-				c = dungeonLevelData3;
+				DungeonLevelData dungeonLevelData = new DungeonLevelData();
+				ProtoReader.NoteObject(dungeonLevelData, a_reader);
+				a_dungeonLevelData = dungeonLevelData;
 			}
-			return c;
+			return a_dungeonLevelData;
 		}
 		
 		/// <summary>
 		/// MapSlotCardData wire layout: 1 = CardData (optional nested message), 2 = Complete.
 		/// Complete is always written and costs 2 bytes: the tag and a 0 or 1 value.
 		/// </summary>
-		private static void WriteMapSlotCardData(MapSlotCardData c, ProtoWriter d)
+		private static void WriteMapSlotCardData(MapSlotCardData a_mapSlotCardData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(MapSlotCardData))
+			if (a_mapSlotCardData.GetType() != typeof(MapSlotCardData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(MapSlotCardData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(MapSlotCardData), a_mapSlotCardData.GetType());
 			}
-			CardData cardData = c.CardData;
+			CardData cardData = a_mapSlotCardData.CardData;
 			if (cardData != null)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-				SubItemToken token = ProtoWriter.StartSubItem(cardData, d);
-				DomainModelSerializer.WriteCardData(cardData, d);
-				ProtoWriter.EndSubItem(token, d);
+				ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+				SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+				DomainModelSerializer.WriteCardData(cardData, a_writer);
+				ProtoWriter.EndSubItem(token, a_writer);
 			}
-			bool complete = c.Complete;
-			ProtoWriter.WriteFieldHeader(2, WireType.Variant, d);
-			ProtoWriter.WriteBoolean(complete, d);
+			bool complete = a_mapSlotCardData.Complete;
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, a_writer);
+			ProtoWriter.WriteBoolean(complete, a_writer);
 		}
 		
 		/// <summary>
 		/// Reads a MapSlotCardData. Field 1 merges into the CardData already on the object rather
 		/// than replacing it.
 		/// </summary>
-		private static MapSlotCardData ReadMapSlotCardData(MapSlotCardData c, ProtoReader d)
+		private static MapSlotCardData ReadMapSlotCardData(MapSlotCardData a_mapSlotCardData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (c == null)
+						if (a_mapSlotCardData == null)
 						{
-							MapSlotCardData o = new MapSlotCardData();
-							ProtoReader.NoteObject(o, d);
-							c = o;
+							MapSlotCardData mapSlotCardData = new MapSlotCardData();
+							ProtoReader.NoteObject(mapSlotCardData, a_reader);
+							a_mapSlotCardData = mapSlotCardData;
 						}
-						d.SkipField();
+						a_reader.SkipField();
 					}
 					else
 					{
-						if (c == null)
+						if (a_mapSlotCardData == null)
 						{
 							MapSlotCardData mapSlotCardData = new MapSlotCardData();
-							ProtoReader.NoteObject(mapSlotCardData, d);
-							c = mapSlotCardData;
+							ProtoReader.NoteObject(mapSlotCardData, a_reader);
+							a_mapSlotCardData = mapSlotCardData;
 						}
-						c.Complete = d.ReadBoolean();
+						a_mapSlotCardData.Complete = a_reader.ReadBoolean();
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_mapSlotCardData == null)
 					{
-						MapSlotCardData mapSlotCardData2 = new MapSlotCardData();
-						ProtoReader.NoteObject(mapSlotCardData2, d);
-						c = mapSlotCardData2;
+						MapSlotCardData mapSlotCardData = new MapSlotCardData();
+						ProtoReader.NoteObject(mapSlotCardData, a_reader);
+						a_mapSlotCardData = mapSlotCardData;
 					}
-					MapSlotCardData mapSlotCardData3 = c;
 					// The current CardData is handed to ReadCardData, so a card already on a
 					// merged object is updated in place. Fields absent from the stream keep their
 					// old values.
-					CardData cardData = c.CardData;
-					SubItemToken token = ProtoReader.StartSubItem(d);
-					CardData cardData2 = DomainModelSerializer.ReadCardData(cardData, d);
-					ProtoReader.EndSubItem(token, d);
+					CardData cardData = a_mapSlotCardData.CardData;
+					SubItemToken token = ProtoReader.StartSubItem(a_reader);
+					CardData loadedCardData = DomainModelSerializer.ReadCardData(cardData, a_reader);
+					ProtoReader.EndSubItem(token, a_reader);
 					// ReadCardData never returns null, so after a field-1 entry the member always
 					// ends up holding a card.
-					if (cardData2 != null)
+					if (loadedCardData != null)
 					{
-						mapSlotCardData3.CardData = cardData2;
+						a_mapSlotCardData.CardData = loadedCardData;
 					}
 				}
 			}
-			if (c == null)
+			if (a_mapSlotCardData == null)
 			{
-				MapSlotCardData mapSlotCardData4 = new MapSlotCardData();
-				ProtoReader.NoteObject(mapSlotCardData4, d);
-				c = mapSlotCardData4;
+				MapSlotCardData mapSlotCardData = new MapSlotCardData();
+				ProtoReader.NoteObject(mapSlotCardData, a_reader);
+				a_mapSlotCardData = mapSlotCardData;
 			}
-			return c;
+			return a_mapSlotCardData;
 		}
 		
 		/// <summary>
 		/// VoiceClipData wire layout: 1 = ClipId (omitted when null), 2 = Index (always written).
 		/// </summary>
-		private static void WriteVoiceClipData(VoiceClipData c, ProtoWriter d)
+		private static void WriteVoiceClipData(VoiceClipData a_voiceClipData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(VoiceClipData))
+			if (a_voiceClipData.GetType() != typeof(VoiceClipData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(VoiceClipData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(VoiceClipData), a_voiceClipData.GetType());
 			}
-			string clipId = c.ClipId;
+			string clipId = a_voiceClipData.ClipId;
 			if (clipId != null)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-				ProtoWriter.WriteString(clipId, d);
+				ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+				ProtoWriter.WriteString(clipId, a_writer);
 			}
-			int index = c.Index;
-			ProtoWriter.WriteFieldHeader(2, WireType.Variant, d);
-			ProtoWriter.WriteInt32(index, d);
+			int index = a_voiceClipData.Index;
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(index, a_writer);
 		}
 		
 		/// <summary>
 		/// Reads a VoiceClipData. Index is read with ReadInt32 to match the Variant encoding used
 		/// by the writer.
 		/// </summary>
-		private static VoiceClipData ReadVoiceClipData(VoiceClipData c, ProtoReader d)
+		private static VoiceClipData ReadVoiceClipData(VoiceClipData a_voiceClipData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (c == null)
+						if (a_voiceClipData == null)
 						{
 							VoiceClipData voiceClipData = new VoiceClipData();
-							ProtoReader.NoteObject(voiceClipData, d);
-							c = voiceClipData;
+							ProtoReader.NoteObject(voiceClipData, a_reader);
+							a_voiceClipData = voiceClipData;
 						}
-						d.SkipField();
+						a_reader.SkipField();
 					}
 					else
 					{
-						if (c == null)
+						if (a_voiceClipData == null)
 						{
-							VoiceClipData voiceClipData2 = new VoiceClipData();
-							ProtoReader.NoteObject(voiceClipData2, d);
-							c = voiceClipData2;
+							VoiceClipData voiceClipData = new VoiceClipData();
+							ProtoReader.NoteObject(voiceClipData, a_reader);
+							a_voiceClipData = voiceClipData;
 						}
-						c.Index = d.ReadInt32();
+						a_voiceClipData.Index = a_reader.ReadInt32();
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_voiceClipData == null)
 					{
-						VoiceClipData voiceClipData3 = new VoiceClipData();
-						ProtoReader.NoteObject(voiceClipData3, d);
-						c = voiceClipData3;
+						VoiceClipData voiceClipData = new VoiceClipData();
+						ProtoReader.NoteObject(voiceClipData, a_reader);
+						a_voiceClipData = voiceClipData;
 					}
-					VoiceClipData voiceClipData4 = c;
-					string text = d.ReadString();
-					if (text != null)
+					string clipId = a_reader.ReadString();
+					if (clipId != null)
 					{
-						voiceClipData4.ClipId = text;
+						a_voiceClipData.ClipId = clipId;
 					}
 				}
 			}
-			if (c == null)
+			if (a_voiceClipData == null)
 			{
-				VoiceClipData voiceClipData5 = new VoiceClipData();
-				ProtoReader.NoteObject(voiceClipData5, d);
-				c = voiceClipData5;
+				VoiceClipData voiceClipData = new VoiceClipData();
+				ProtoReader.NoteObject(voiceClipData, a_reader);
+				a_voiceClipData = voiceClipData;
 			}
-			return c;
+			return a_voiceClipData;
 		}
 		
 		/// <summary>
@@ -1467,53 +1401,52 @@ namespace Serialization
 		/// IEEE bytes) whatever its value. Ints use varints, so Gold = 300 costs 1 tag byte plus 2
 		/// bytes (0xAC 0x02).
 		/// </summary>
-		private static void WritePlayerData(PlayerData c, ProtoWriter d)
+		private static void WritePlayerData(PlayerData a_playerData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(PlayerData))
+			if (a_playerData.GetType() != typeof(PlayerData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(PlayerData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(PlayerData), a_playerData.GetType());
 			}
-			float maxHealth = c.MaxHealth;
+			float maxHealth = a_playerData.MaxHealth;
 			// The wire type must stay Fixed32 to match ReadSingle in ReadPlayerData. Changing only
 			// one side corrupts the stream position.
-			ProtoWriter.WriteFieldHeader(1, WireType.Fixed32, d);
-			ProtoWriter.WriteSingle(maxHealth, d);
-			float health = c.Health;
-			ProtoWriter.WriteFieldHeader(2, WireType.Fixed32, d);
-			ProtoWriter.WriteSingle(health, d);
-			int food = c.Food;
-			ProtoWriter.WriteFieldHeader(3, WireType.Variant, d);
-			ProtoWriter.WriteInt32(food, d);
-			int gold = c.Gold;
-			ProtoWriter.WriteFieldHeader(4, WireType.Variant, d);
-			ProtoWriter.WriteInt32(gold, d);
-			int totalHealing = c.TotalHealing;
-			ProtoWriter.WriteFieldHeader(5, WireType.Variant, d);
-			ProtoWriter.WriteInt32(totalHealing, d);
-			int totalFood = c.TotalFood;
-			ProtoWriter.WriteFieldHeader(6, WireType.Variant, d);
-			ProtoWriter.WriteInt32(totalFood, d);
-			int totalGold = c.TotalGold;
-			ProtoWriter.WriteFieldHeader(7, WireType.Variant, d);
-			ProtoWriter.WriteInt32(totalGold, d);
-			int encounterCounter = c.EncounterCounter;
-			ProtoWriter.WriteFieldHeader(8, WireType.Variant, d);
-			ProtoWriter.WriteInt32(encounterCounter, d);
+			ProtoWriter.WriteFieldHeader(1, WireType.Fixed32, a_writer);
+			ProtoWriter.WriteSingle(maxHealth, a_writer);
+			float health = a_playerData.Health;
+			ProtoWriter.WriteFieldHeader(2, WireType.Fixed32, a_writer);
+			ProtoWriter.WriteSingle(health, a_writer);
+			int food = a_playerData.Food;
+			ProtoWriter.WriteFieldHeader(3, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(food, a_writer);
+			int gold = a_playerData.Gold;
+			ProtoWriter.WriteFieldHeader(4, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(gold, a_writer);
+			int totalHealing = a_playerData.TotalHealing;
+			ProtoWriter.WriteFieldHeader(5, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(totalHealing, a_writer);
+			int totalFood = a_playerData.TotalFood;
+			ProtoWriter.WriteFieldHeader(6, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(totalFood, a_writer);
+			int totalGold = a_playerData.TotalGold;
+			ProtoWriter.WriteFieldHeader(7, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(totalGold, a_writer);
+			int encounterCounter = a_playerData.EncounterCounter;
+			ProtoWriter.WriteFieldHeader(8, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(encounterCounter, a_writer);
 			// Tokens are only written when the list is non-null. An empty list and a null list
 			// look the same on the wire.
-			List<TokenData> tokenData = c.TokenData;
+			List<TokenData> tokenData = a_playerData.TokenData;
 			if (tokenData != null)
 			{
-				List<TokenData> list = tokenData;
-				using (List<TokenData>.Enumerator enumerator = list.GetEnumerator())
+				using (List<TokenData>.Enumerator enumerator = tokenData.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						TokenData tokenData2 = enumerator.Current;
-						ProtoWriter.WriteFieldHeader(9, WireType.String, d);
-						SubItemToken token = ProtoWriter.StartSubItem(tokenData2, d);
-						DomainModelSerializer.WriteTokenData(tokenData2, d);
-						ProtoWriter.EndSubItem(token, d);
+						TokenData playerToken = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(9, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(playerToken, a_writer);
+						DomainModelSerializer.WriteTokenData(playerToken, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
@@ -1522,170 +1455,168 @@ namespace Serialization
 		/// <summary>
 		/// Reads a PlayerData. Scalars overwrite; TokenData entries append to any existing list.
 		/// </summary>
-		private static PlayerData ReadPlayerData(PlayerData c, ProtoReader d)
+		private static PlayerData ReadPlayerData(PlayerData a_playerData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (num != 3)
+						if (field != 3)
 						{
-							if (num != 4)
+							if (field != 4)
 							{
-								if (num != 5)
+								if (field != 5)
 								{
-									if (num != 6)
+									if (field != 6)
 									{
-										if (num != 7)
+										if (field != 7)
 										{
-											if (num != 8)
+											if (field != 8)
 											{
-												if (num != 9)
+												if (field != 9)
 												{
-													if (c == null)
+													if (a_playerData == null)
 													{
 														PlayerData playerData = new PlayerData();
-														ProtoReader.NoteObject(playerData, d);
-														c = playerData;
+														ProtoReader.NoteObject(playerData, a_reader);
+														a_playerData = playerData;
 													}
-													d.SkipField();
+													a_reader.SkipField();
 												}
 												else
 												{
-													if (c == null)
+													if (a_playerData == null)
 													{
-														PlayerData playerData2 = new PlayerData();
-														ProtoReader.NoteObject(playerData2, d);
-														c = playerData2;
+														PlayerData playerData = new PlayerData();
+														ProtoReader.NoteObject(playerData, a_reader);
+														a_playerData = playerData;
 													}
 													// Reusing the existing TokenData list means that
 													// reading into a populated PlayerData doubles the
 													// token entries.
-													PlayerData playerData3 = c;
-													List<TokenData> list = playerData3.TokenData;
-													List<TokenData> list2 = list;
+													List<TokenData> list = a_playerData.TokenData;
+													List<TokenData> existingList = list;
 													if (list == null)
 													{
 														list = new List<TokenData>();
 													}
-													int fieldNumber = d.FieldNumber;
+													int fieldNumber = a_reader.FieldNumber;
 													do
 													{
-														List<TokenData> list3 = list;
-														SubItemToken token = ProtoReader.StartSubItem(d);
+														SubItemToken token = ProtoReader.StartSubItem(a_reader);
 														// Each token starts from a new TokenData, because
 														// null is passed.
-														TokenData tokenData = DomainModelSerializer.ReadTokenData(null, d);
-														ProtoReader.EndSubItem(token, d);
-														list3.Add(tokenData);
+														TokenData tokenData = DomainModelSerializer.ReadTokenData(null, a_reader);
+														ProtoReader.EndSubItem(token, a_reader);
+														list.Add(tokenData);
 													}
-													while (d.TryReadFieldHeader(fieldNumber));
-													List<TokenData> list4 = ((list == list2) ? null : list);
-													if (list4 != null)
+													while (a_reader.TryReadFieldHeader(fieldNumber));
+													List<TokenData> newList = ((list == existingList) ? null : list);
+													if (newList != null)
 													{
-														playerData3.TokenData = list4;
+														a_playerData.TokenData = newList;
 													}
 												}
 											}
 											else
 											{
-												if (c == null)
+												if (a_playerData == null)
 												{
-													PlayerData playerData4 = new PlayerData();
-													ProtoReader.NoteObject(playerData4, d);
-													c = playerData4;
+													PlayerData playerData = new PlayerData();
+													ProtoReader.NoteObject(playerData, a_reader);
+													a_playerData = playerData;
 												}
-												c.EncounterCounter = d.ReadInt32();
+												a_playerData.EncounterCounter = a_reader.ReadInt32();
 											}
 										}
 										else
 										{
-											if (c == null)
+											if (a_playerData == null)
 											{
-												PlayerData playerData5 = new PlayerData();
-												ProtoReader.NoteObject(playerData5, d);
-												c = playerData5;
+												PlayerData playerData = new PlayerData();
+												ProtoReader.NoteObject(playerData, a_reader);
+												a_playerData = playerData;
 											}
-											c.TotalGold = d.ReadInt32();
+											a_playerData.TotalGold = a_reader.ReadInt32();
 										}
 									}
 									else
 									{
-										if (c == null)
+										if (a_playerData == null)
 										{
-											PlayerData playerData6 = new PlayerData();
-											ProtoReader.NoteObject(playerData6, d);
-											c = playerData6;
+											PlayerData playerData = new PlayerData();
+											ProtoReader.NoteObject(playerData, a_reader);
+											a_playerData = playerData;
 										}
-										c.TotalFood = d.ReadInt32();
+										a_playerData.TotalFood = a_reader.ReadInt32();
 									}
 								}
 								else
 								{
-									if (c == null)
+									if (a_playerData == null)
 									{
-										PlayerData playerData7 = new PlayerData();
-										ProtoReader.NoteObject(playerData7, d);
-										c = playerData7;
+										PlayerData playerData = new PlayerData();
+										ProtoReader.NoteObject(playerData, a_reader);
+										a_playerData = playerData;
 									}
-									c.TotalHealing = d.ReadInt32();
+									a_playerData.TotalHealing = a_reader.ReadInt32();
 								}
 							}
 							else
 							{
-								if (c == null)
+								if (a_playerData == null)
 								{
-									PlayerData playerData8 = new PlayerData();
-									ProtoReader.NoteObject(playerData8, d);
-									c = playerData8;
+									PlayerData playerData = new PlayerData();
+									ProtoReader.NoteObject(playerData, a_reader);
+									a_playerData = playerData;
 								}
-								c.Gold = d.ReadInt32();
+								a_playerData.Gold = a_reader.ReadInt32();
 							}
 						}
 						else
 						{
-							if (c == null)
+							if (a_playerData == null)
 							{
-								PlayerData playerData9 = new PlayerData();
-								ProtoReader.NoteObject(playerData9, d);
-								c = playerData9;
+								PlayerData playerData = new PlayerData();
+								ProtoReader.NoteObject(playerData, a_reader);
+								a_playerData = playerData;
 							}
-							c.Food = d.ReadInt32();
+							a_playerData.Food = a_reader.ReadInt32();
 						}
 					}
 					else
 					{
-						if (c == null)
+						if (a_playerData == null)
 						{
-							PlayerData playerData10 = new PlayerData();
-							ProtoReader.NoteObject(playerData10, d);
-							c = playerData10;
+							PlayerData playerData = new PlayerData();
+							ProtoReader.NoteObject(playerData, a_reader);
+							a_playerData = playerData;
 						}
-						c.Health = d.ReadSingle();
+						a_playerData.Health = a_reader.ReadSingle();
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_playerData == null)
 					{
-						PlayerData playerData11 = new PlayerData();
-						ProtoReader.NoteObject(playerData11, d);
-						c = playerData11;
+						PlayerData playerData = new PlayerData();
+						ProtoReader.NoteObject(playerData, a_reader);
+						a_playerData = playerData;
 					}
-					c.MaxHealth = d.ReadSingle();
+					a_playerData.MaxHealth = a_reader.ReadSingle();
 				}
 			}
 			// An empty sub-item yields a new default PlayerData.
-			if (c == null)
+			if (a_playerData == null)
 			{
-				PlayerData playerData12 = new PlayerData();
-				ProtoReader.NoteObject(playerData12, d);
-				c = playerData12;
+				PlayerData playerData = new PlayerData();
+				ProtoReader.NoteObject(playerData, a_reader);
+				a_playerData = playerData;
 			}
-			return c;
+			return a_playerData;
 		}
 		
 		/// <summary>
@@ -1693,155 +1624,152 @@ namespace Serialization
 		/// CurrentSlotIndex, 5 = PreviousSlotIndex. The four ints are always written, including
 		/// zero and negative values. A negative value takes 10 bytes.
 		/// </summary>
-		private static void WriteMapData(MapData c, ProtoWriter d)
+		private static void WriteMapData(MapData a_mapData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(MapData))
+			if (a_mapData.GetType() != typeof(MapData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(MapData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(MapData), a_mapData.GetType());
 			}
-			List<MapSlotData> mapSlotData = c.MapSlotData;
+			List<MapSlotData> mapSlotData = a_mapData.MapSlotData;
 			if (mapSlotData != null)
 			{
-				List<MapSlotData> list = mapSlotData;
-				using (List<MapSlotData>.Enumerator enumerator = list.GetEnumerator())
+				using (List<MapSlotData>.Enumerator enumerator = mapSlotData.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						MapSlotData mapSlotData2 = enumerator.Current;
-						ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-						SubItemToken token = ProtoWriter.StartSubItem(mapSlotData2, d);
-						DomainModelSerializer.WriteMapSlotData(mapSlotData2, d);
-						ProtoWriter.EndSubItem(token, d);
+						MapSlotData slotData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(slotData, a_writer);
+						DomainModelSerializer.WriteMapSlotData(slotData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			int shopRemainder = c.ShopRemainder;
-			ProtoWriter.WriteFieldHeader(2, WireType.Variant, d);
-			ProtoWriter.WriteInt32(shopRemainder, d);
-			int moveCounter = c.MoveCounter;
-			ProtoWriter.WriteFieldHeader(3, WireType.Variant, d);
-			ProtoWriter.WriteInt32(moveCounter, d);
-			int currentSlotIndex = c.CurrentSlotIndex;
-			ProtoWriter.WriteFieldHeader(4, WireType.Variant, d);
-			ProtoWriter.WriteInt32(currentSlotIndex, d);
-			int previousSlotIndex = c.PreviousSlotIndex;
-			ProtoWriter.WriteFieldHeader(5, WireType.Variant, d);
-			ProtoWriter.WriteInt32(previousSlotIndex, d);
+			int shopRemainder = a_mapData.ShopRemainder;
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(shopRemainder, a_writer);
+			int moveCounter = a_mapData.MoveCounter;
+			ProtoWriter.WriteFieldHeader(3, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(moveCounter, a_writer);
+			int currentSlotIndex = a_mapData.CurrentSlotIndex;
+			ProtoWriter.WriteFieldHeader(4, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(currentSlotIndex, a_writer);
+			int previousSlotIndex = a_mapData.PreviousSlotIndex;
+			ProtoWriter.WriteFieldHeader(5, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(previousSlotIndex, a_writer);
 		}
 		
 		/// <summary>
 		/// Reads a MapData. Slot entries append to an existing list; the index and counter fields
 		/// overwrite.
 		/// </summary>
-		private static MapData ReadMapData(MapData c, ProtoReader d)
+		private static MapData ReadMapData(MapData a_mapData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (num != 3)
+						if (field != 3)
 						{
-							if (num != 4)
+							if (field != 4)
 							{
-								if (num != 5)
+								if (field != 5)
 								{
-									if (c == null)
+									if (a_mapData == null)
 									{
-										MapData o = new MapData();
-										ProtoReader.NoteObject(o, d);
-										c = o;
+										MapData mapData = new MapData();
+										ProtoReader.NoteObject(mapData, a_reader);
+										a_mapData = mapData;
 									}
-									d.SkipField();
+									a_reader.SkipField();
 								}
 								else
 								{
-									if (c == null)
+									if (a_mapData == null)
 									{
 										MapData mapData = new MapData();
-										ProtoReader.NoteObject(mapData, d);
-										c = mapData;
+										ProtoReader.NoteObject(mapData, a_reader);
+										a_mapData = mapData;
 									}
-									c.PreviousSlotIndex = d.ReadInt32();
+									a_mapData.PreviousSlotIndex = a_reader.ReadInt32();
 								}
 							}
 							else
 							{
-								if (c == null)
+								if (a_mapData == null)
 								{
-									MapData mapData2 = new MapData();
-									ProtoReader.NoteObject(mapData2, d);
-									c = mapData2;
+									MapData mapData = new MapData();
+									ProtoReader.NoteObject(mapData, a_reader);
+									a_mapData = mapData;
 								}
-								c.CurrentSlotIndex = d.ReadInt32();
+								a_mapData.CurrentSlotIndex = a_reader.ReadInt32();
 							}
 						}
 						else
 						{
-							if (c == null)
+							if (a_mapData == null)
 							{
-								MapData mapData3 = new MapData();
-								ProtoReader.NoteObject(mapData3, d);
-								c = mapData3;
+								MapData mapData = new MapData();
+								ProtoReader.NoteObject(mapData, a_reader);
+								a_mapData = mapData;
 							}
-							c.MoveCounter = d.ReadInt32();
+							a_mapData.MoveCounter = a_reader.ReadInt32();
 						}
 					}
 					else
 					{
-						if (c == null)
+						if (a_mapData == null)
 						{
-							MapData mapData4 = new MapData();
-							ProtoReader.NoteObject(mapData4, d);
-							c = mapData4;
+							MapData mapData = new MapData();
+							ProtoReader.NoteObject(mapData, a_reader);
+							a_mapData = mapData;
 						}
-						c.ShopRemainder = d.ReadInt32();
+						a_mapData.ShopRemainder = a_reader.ReadInt32();
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_mapData == null)
 					{
-						MapData mapData5 = new MapData();
-						ProtoReader.NoteObject(mapData5, d);
-						c = mapData5;
+						MapData mapData = new MapData();
+						ProtoReader.NoteObject(mapData, a_reader);
+						a_mapData = mapData;
 					}
-					MapData mapData6 = c;
-					List<MapSlotData> list = mapData6.MapSlotData;
-					List<MapSlotData> list2 = list;
+					List<MapSlotData> list = a_mapData.MapSlotData;
+					List<MapSlotData> existingList = list;
 					if (list == null)
 					{
 						list = new List<MapSlotData>();
 					}
 					// Slots are read as a run of consecutive field-1 entries. A split run appends
 					// to the same list.
-					int fieldNumber = d.FieldNumber;
+					int fieldNumber = a_reader.FieldNumber;
 					do
 					{
-						List<MapSlotData> list3 = list;
-						SubItemToken token = ProtoReader.StartSubItem(d);
-						MapSlotData mapSlotData = DomainModelSerializer.ReadMapSlotData(null, d);
-						ProtoReader.EndSubItem(token, d);
-						list3.Add(mapSlotData);
+						SubItemToken token = ProtoReader.StartSubItem(a_reader);
+						MapSlotData mapSlotData = DomainModelSerializer.ReadMapSlotData(null, a_reader);
+						ProtoReader.EndSubItem(token, a_reader);
+						list.Add(mapSlotData);
 					}
-					while (d.TryReadFieldHeader(fieldNumber));
-					List<MapSlotData> list4 = ((list == list2) ? null : list);
-					if (list4 != null)
+					while (a_reader.TryReadFieldHeader(fieldNumber));
+					List<MapSlotData> newList = ((list == existingList) ? null : list);
+					if (newList != null)
 					{
-						mapData6.MapSlotData = list4;
+						a_mapData.MapSlotData = newList;
 					}
 				}
 			}
 			// A MapData with no fields still returns a new instance.
-			if (c == null)
+			if (a_mapData == null)
 			{
-				MapData mapData7 = new MapData();
-				ProtoReader.NoteObject(mapData7, d);
-				c = mapData7;
+				MapData mapData = new MapData();
+				ProtoReader.NoteObject(mapData, a_reader);
+				a_mapData = mapData;
 			}
-			return c;
+			return a_mapData;
 		}
 		
 		/// <summary>
@@ -1849,201 +1777,199 @@ namespace Serialization
 		/// X/Y/Z, 7 to 9 = rotation X/Y/Z. The six floats always take 6 × 5 = 30 bytes. The two
 		/// strings are omitted when null.
 		/// </summary>
-		private static void WriteTokenData(TokenData c, ProtoWriter d)
+		private static void WriteTokenData(TokenData a_tokenData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(TokenData))
+			if (a_tokenData.GetType() != typeof(TokenData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(TokenData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(TokenData), a_tokenData.GetType());
 			}
-			string id = c.Id;
+			string id = a_tokenData.Id;
 			if (id != null)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-				ProtoWriter.WriteString(id, d);
+				ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+				ProtoWriter.WriteString(id, a_writer);
 			}
-			int difficulty = c.Difficulty;
-			ProtoWriter.WriteFieldHeader(2, WireType.Variant, d);
-			ProtoWriter.WriteInt32(difficulty, d);
-			string parentCardId = c.ParentCardId;
+			int difficulty = a_tokenData.Difficulty;
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(difficulty, a_writer);
+			string parentCardId = a_tokenData.ParentCardId;
 			if (parentCardId != null)
 			{
-				ProtoWriter.WriteFieldHeader(3, WireType.String, d);
-				ProtoWriter.WriteString(parentCardId, d);
+				ProtoWriter.WriteFieldHeader(3, WireType.String, a_writer);
+				ProtoWriter.WriteString(parentCardId, a_writer);
 			}
 			// Position and rotation are stored as separate float fields. Adding a component needs
 			// a new field number; reusing one of 4 to 9 would change what old data means.
-			float positionX = c.PositionX;
-			ProtoWriter.WriteFieldHeader(4, WireType.Fixed32, d);
-			ProtoWriter.WriteSingle(positionX, d);
-			float positionY = c.PositionY;
-			ProtoWriter.WriteFieldHeader(5, WireType.Fixed32, d);
-			ProtoWriter.WriteSingle(positionY, d);
-			float positionZ = c.PositionZ;
-			ProtoWriter.WriteFieldHeader(6, WireType.Fixed32, d);
-			ProtoWriter.WriteSingle(positionZ, d);
-			float rotationX = c.RotationX;
-			ProtoWriter.WriteFieldHeader(7, WireType.Fixed32, d);
-			ProtoWriter.WriteSingle(rotationX, d);
-			float rotationY = c.RotationY;
-			ProtoWriter.WriteFieldHeader(8, WireType.Fixed32, d);
-			ProtoWriter.WriteSingle(rotationY, d);
-			float rotationZ = c.RotationZ;
-			ProtoWriter.WriteFieldHeader(9, WireType.Fixed32, d);
-			ProtoWriter.WriteSingle(rotationZ, d);
+			float positionX = a_tokenData.PositionX;
+			ProtoWriter.WriteFieldHeader(4, WireType.Fixed32, a_writer);
+			ProtoWriter.WriteSingle(positionX, a_writer);
+			float positionY = a_tokenData.PositionY;
+			ProtoWriter.WriteFieldHeader(5, WireType.Fixed32, a_writer);
+			ProtoWriter.WriteSingle(positionY, a_writer);
+			float positionZ = a_tokenData.PositionZ;
+			ProtoWriter.WriteFieldHeader(6, WireType.Fixed32, a_writer);
+			ProtoWriter.WriteSingle(positionZ, a_writer);
+			float rotationX = a_tokenData.RotationX;
+			ProtoWriter.WriteFieldHeader(7, WireType.Fixed32, a_writer);
+			ProtoWriter.WriteSingle(rotationX, a_writer);
+			float rotationY = a_tokenData.RotationY;
+			ProtoWriter.WriteFieldHeader(8, WireType.Fixed32, a_writer);
+			ProtoWriter.WriteSingle(rotationY, a_writer);
+			float rotationZ = a_tokenData.RotationZ;
+			ProtoWriter.WriteFieldHeader(9, WireType.Fixed32, a_writer);
+			ProtoWriter.WriteSingle(rotationZ, a_writer);
 		}
 		
 		/// <summary>
 		/// Reads a TokenData. Id and ParentCardId are only assigned when the reader returns a
 		/// non-null string, so absent strings keep the constructor default.
 		/// </summary>
-		private static TokenData ReadTokenData(TokenData c, ProtoReader d)
+		private static TokenData ReadTokenData(TokenData a_tokenData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (num != 3)
+						if (field != 3)
 						{
-							if (num != 4)
+							if (field != 4)
 							{
-								if (num != 5)
+								if (field != 5)
 								{
-									if (num != 6)
+									if (field != 6)
 									{
-										if (num != 7)
+										if (field != 7)
 										{
-											if (num != 8)
+											if (field != 8)
 											{
-												if (num != 9)
+												if (field != 9)
 												{
-													if (c == null)
+													if (a_tokenData == null)
 													{
-														TokenData o = new TokenData();
-														ProtoReader.NoteObject(o, d);
-														c = o;
+														TokenData tokenData = new TokenData();
+														ProtoReader.NoteObject(tokenData, a_reader);
+														a_tokenData = tokenData;
 													}
-													d.SkipField();
+													a_reader.SkipField();
 												}
 												else
 												{
-													if (c == null)
+													if (a_tokenData == null)
 													{
 														TokenData tokenData = new TokenData();
-														ProtoReader.NoteObject(tokenData, d);
-														c = tokenData;
+														ProtoReader.NoteObject(tokenData, a_reader);
+														a_tokenData = tokenData;
 													}
-													c.RotationZ = d.ReadSingle();
+													a_tokenData.RotationZ = a_reader.ReadSingle();
 												}
 											}
 											else
 											{
-												if (c == null)
+												if (a_tokenData == null)
 												{
-													TokenData tokenData2 = new TokenData();
-													ProtoReader.NoteObject(tokenData2, d);
-													c = tokenData2;
+													TokenData tokenData = new TokenData();
+													ProtoReader.NoteObject(tokenData, a_reader);
+													a_tokenData = tokenData;
 												}
-												c.RotationY = d.ReadSingle();
+												a_tokenData.RotationY = a_reader.ReadSingle();
 											}
 										}
 										else
 										{
-											if (c == null)
+											if (a_tokenData == null)
 											{
-												TokenData tokenData3 = new TokenData();
-												ProtoReader.NoteObject(tokenData3, d);
-												c = tokenData3;
+												TokenData tokenData = new TokenData();
+												ProtoReader.NoteObject(tokenData, a_reader);
+												a_tokenData = tokenData;
 											}
-											c.RotationX = d.ReadSingle();
+											a_tokenData.RotationX = a_reader.ReadSingle();
 										}
 									}
 									else
 									{
-										if (c == null)
+										if (a_tokenData == null)
 										{
-											TokenData tokenData4 = new TokenData();
-											ProtoReader.NoteObject(tokenData4, d);
-											c = tokenData4;
+											TokenData tokenData = new TokenData();
+											ProtoReader.NoteObject(tokenData, a_reader);
+											a_tokenData = tokenData;
 										}
-										c.PositionZ = d.ReadSingle();
+										a_tokenData.PositionZ = a_reader.ReadSingle();
 									}
 								}
 								else
 								{
-									if (c == null)
+									if (a_tokenData == null)
 									{
-										TokenData tokenData5 = new TokenData();
-										ProtoReader.NoteObject(tokenData5, d);
-										c = tokenData5;
+										TokenData tokenData = new TokenData();
+										ProtoReader.NoteObject(tokenData, a_reader);
+										a_tokenData = tokenData;
 									}
-									c.PositionY = d.ReadSingle();
+									a_tokenData.PositionY = a_reader.ReadSingle();
 								}
 							}
 							else
 							{
-								if (c == null)
+								if (a_tokenData == null)
 								{
-									TokenData tokenData6 = new TokenData();
-									ProtoReader.NoteObject(tokenData6, d);
-									c = tokenData6;
+									TokenData tokenData = new TokenData();
+									ProtoReader.NoteObject(tokenData, a_reader);
+									a_tokenData = tokenData;
 								}
-								c.PositionX = d.ReadSingle();
+								a_tokenData.PositionX = a_reader.ReadSingle();
 							}
 						}
 						else
 						{
-							if (c == null)
+							if (a_tokenData == null)
 							{
-								TokenData tokenData7 = new TokenData();
-								ProtoReader.NoteObject(tokenData7, d);
-								c = tokenData7;
+								TokenData tokenData = new TokenData();
+								ProtoReader.NoteObject(tokenData, a_reader);
+								a_tokenData = tokenData;
 							}
-							TokenData tokenData11 = c;
-							string text = d.ReadString();
-							if (text != null)
+							string parentCardId = a_reader.ReadString();
+							if (parentCardId != null)
 							{
-								tokenData11.ParentCardId = text;
+								a_tokenData.ParentCardId = parentCardId;
 							}
 						}
 					}
 					else
 					{
-						if (c == null)
+						if (a_tokenData == null)
 						{
-							TokenData tokenData8 = new TokenData();
-							ProtoReader.NoteObject(tokenData8, d);
-							c = tokenData8;
+							TokenData tokenData = new TokenData();
+							ProtoReader.NoteObject(tokenData, a_reader);
+							a_tokenData = tokenData;
 						}
-						c.Difficulty = d.ReadInt32();
+						a_tokenData.Difficulty = a_reader.ReadInt32();
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_tokenData == null)
 					{
-						TokenData tokenData9 = new TokenData();
-						ProtoReader.NoteObject(tokenData9, d);
-						c = tokenData9;
+						TokenData tokenData = new TokenData();
+						ProtoReader.NoteObject(tokenData, a_reader);
+						a_tokenData = tokenData;
 					}
-					TokenData tokenData12 = c;
-					string text2 = d.ReadString();
-					if (text2 != null)
+					string id = a_reader.ReadString();
+					if (id != null)
 					{
-						tokenData12.Id = text2;
+						a_tokenData.Id = id;
 					}
 				}
 			}
 			// An empty sub-item yields a new default TokenData.
-			if (c == null)
+			if (a_tokenData == null)
 			{
-				TokenData tokenData10 = new TokenData();
-				ProtoReader.NoteObject(tokenData10, d);
-				c = tokenData10;
+				TokenData tokenData = new TokenData();
+				ProtoReader.NoteObject(tokenData, a_reader);
+				a_tokenData = tokenData;
 			}
-			return c;
+			return a_tokenData;
 		}
 		
 		/// <summary>
@@ -2051,44 +1977,42 @@ namespace Serialization
 		/// repeated SpiceIds strings. Strings are written directly with no sub-item, because a
 		/// string already carries its own length prefix.
 		/// </summary>
-		private static void WriteMapSlotData(MapSlotData c, ProtoWriter d)
+		private static void WriteMapSlotData(MapSlotData a_mapSlotData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(MapSlotData))
+			if (a_mapSlotData.GetType() != typeof(MapSlotData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(MapSlotData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(MapSlotData), a_mapSlotData.GetType());
 			}
-			int index = c.Index;
-			ProtoWriter.WriteFieldHeader(1, WireType.Variant, d);
-			ProtoWriter.WriteInt32(index, d);
-			List<MapSlotCardData> mapSlotCardData = c.MapSlotCardData;
+			int index = a_mapSlotData.Index;
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(index, a_writer);
+			List<MapSlotCardData> mapSlotCardData = a_mapSlotData.MapSlotCardData;
 			if (mapSlotCardData != null)
 			{
-				List<MapSlotCardData> list = mapSlotCardData;
-				using (List<MapSlotCardData>.Enumerator enumerator = list.GetEnumerator())
+				using (List<MapSlotCardData>.Enumerator enumerator = mapSlotCardData.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						MapSlotCardData mapSlotCardData2 = enumerator.Current;
-						ProtoWriter.WriteFieldHeader(2, WireType.String, d);
-						SubItemToken token = ProtoWriter.StartSubItem(mapSlotCardData2, d);
-						DomainModelSerializer.WriteMapSlotCardData(mapSlotCardData2, d);
-						ProtoWriter.EndSubItem(token, d);
+						MapSlotCardData slotCardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(2, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(slotCardData, a_writer);
+						DomainModelSerializer.WriteMapSlotCardData(slotCardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<string> spiceIds = c.SpiceIds;
+			List<string> spiceIds = a_mapSlotData.SpiceIds;
 			if (spiceIds != null)
 			{
-				List<string> list2 = spiceIds;
-				using (List<string>.Enumerator enumerator2 = list2.GetEnumerator())
+				using (List<string>.Enumerator enumerator = spiceIds.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						string text = enumerator2.Current;
+						string spiceId = enumerator.Current;
 						// Each spice id gets its own field-3 header, so element order in the list
 						// is the order on the wire.
-						ProtoWriter.WriteFieldHeader(3, WireType.String, d);
-						ProtoWriter.WriteString(text, d);
+						ProtoWriter.WriteFieldHeader(3, WireType.String, a_writer);
+						ProtoWriter.WriteString(spiceId, a_writer);
 					}
 				}
 			}
@@ -2098,108 +2022,105 @@ namespace Serialization
 		/// Reads a MapSlotData. Both lists append to existing lists; only newly created lists are
 		/// assigned.
 		/// </summary>
-		private static MapSlotData ReadMapSlotData(MapSlotData c, ProtoReader d)
+		private static MapSlotData ReadMapSlotData(MapSlotData a_mapSlotData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (num != 3)
+						if (field != 3)
 						{
-							if (c == null)
+							if (a_mapSlotData == null)
 							{
-								MapSlotData o = new MapSlotData();
-								ProtoReader.NoteObject(o, d);
-								c = o;
+								MapSlotData mapSlotData = new MapSlotData();
+								ProtoReader.NoteObject(mapSlotData, a_reader);
+								a_mapSlotData = mapSlotData;
 							}
-							d.SkipField();
+							a_reader.SkipField();
 						}
 						else
 						{
-							if (c == null)
+							if (a_mapSlotData == null)
 							{
 								MapSlotData mapSlotData = new MapSlotData();
-								ProtoReader.NoteObject(mapSlotData, d);
-								c = mapSlotData;
+								ProtoReader.NoteObject(mapSlotData, a_reader);
+								a_mapSlotData = mapSlotData;
 							}
-							MapSlotData mapSlotData2 = c;
-							List<string> list = mapSlotData2.SpiceIds;
-							List<string> list2 = list;
+							List<string> list = a_mapSlotData.SpiceIds;
+							List<string> existingList = list;
 							if (list == null)
 							{
 								list = new List<string>();
 							}
 							// Spice ids are read as a run of consecutive field-3 strings and added
 							// as they arrive, with no sub-item bracketing.
-							int fieldNumber = d.FieldNumber;
+							int fieldNumber = a_reader.FieldNumber;
 							do
 							{
-								list.Add(d.ReadString());
+								list.Add(a_reader.ReadString());
 							}
-							while (d.TryReadFieldHeader(fieldNumber));
-							List<string> list3 = ((list == list2) ? null : list);
-							if (list3 != null)
+							while (a_reader.TryReadFieldHeader(fieldNumber));
+							List<string> newList = ((list == existingList) ? null : list);
+							if (newList != null)
 							{
-								mapSlotData2.SpiceIds = list3;
+								a_mapSlotData.SpiceIds = newList;
 							}
 						}
 					}
 					else
 					{
-						if (c == null)
+						if (a_mapSlotData == null)
 						{
-							MapSlotData mapSlotData3 = new MapSlotData();
-							ProtoReader.NoteObject(mapSlotData3, d);
-							c = mapSlotData3;
+							MapSlotData mapSlotData = new MapSlotData();
+							ProtoReader.NoteObject(mapSlotData, a_reader);
+							a_mapSlotData = mapSlotData;
 						}
-						MapSlotData mapSlotData4 = c;
-						List<MapSlotCardData> list4 = mapSlotData4.MapSlotCardData;
-						List<MapSlotCardData> list5 = list4;
-						if (list4 == null)
+						List<MapSlotCardData> list = a_mapSlotData.MapSlotCardData;
+						List<MapSlotCardData> existingList = list;
+						if (list == null)
 						{
-							list4 = new List<MapSlotCardData>();
+							list = new List<MapSlotCardData>();
 						}
-						int fieldNumber = d.FieldNumber;
+						int fieldNumber = a_reader.FieldNumber;
 						do
 						{
-							List<MapSlotCardData> list6 = list4;
-							SubItemToken token = ProtoReader.StartSubItem(d);
+							SubItemToken token = ProtoReader.StartSubItem(a_reader);
 							// Each slot card is read into a new MapSlotCardData, because null is
 							// passed.
-							MapSlotCardData mapSlotCardData = DomainModelSerializer.ReadMapSlotCardData(null, d);
-							ProtoReader.EndSubItem(token, d);
-							list6.Add(mapSlotCardData);
+							MapSlotCardData mapSlotCardData = DomainModelSerializer.ReadMapSlotCardData(null, a_reader);
+							ProtoReader.EndSubItem(token, a_reader);
+							list.Add(mapSlotCardData);
 						}
-						while (d.TryReadFieldHeader(fieldNumber));
-						List<MapSlotCardData> list7 = ((list4 == list5) ? null : list4);
-						if (list7 != null)
+						while (a_reader.TryReadFieldHeader(fieldNumber));
+						List<MapSlotCardData> newList = ((list == existingList) ? null : list);
+						if (newList != null)
 						{
-							mapSlotData4.MapSlotCardData = list7;
+							a_mapSlotData.MapSlotCardData = newList;
 						}
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_mapSlotData == null)
 					{
-						MapSlotData mapSlotData5 = new MapSlotData();
-						ProtoReader.NoteObject(mapSlotData5, d);
-						c = mapSlotData5;
+						MapSlotData mapSlotData = new MapSlotData();
+						ProtoReader.NoteObject(mapSlotData, a_reader);
+						a_mapSlotData = mapSlotData;
 					}
-					c.Index = d.ReadInt32();
+					a_mapSlotData.Index = a_reader.ReadInt32();
 				}
 			}
 			// A MapSlotData with no fields still returns a new instance.
-			if (c == null)
+			if (a_mapSlotData == null)
 			{
-				MapSlotData mapSlotData6 = new MapSlotData();
-				ProtoReader.NoteObject(mapSlotData6, d);
-				c = mapSlotData6;
+				MapSlotData mapSlotData = new MapSlotData();
+				ProtoReader.NoteObject(mapSlotData, a_reader);
+				a_mapSlotData = mapSlotData;
 			}
-			return c;
+			return a_mapSlotData;
 		}
 		
 		/// <summary>
@@ -2208,46 +2129,46 @@ namespace Serialization
 		/// written, adding 4 × 2 = 8 bytes even when all are false. The three strings are omitted
 		/// when null.
 		/// </summary>
-		private static void WriteCardData(CardData c, ProtoWriter d)
+		private static void WriteCardData(CardData a_cardData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(CardData))
+			if (a_cardData.GetType() != typeof(CardData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(CardData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(CardData), a_cardData.GetType());
 			}
-			string id = c.Id;
+			string id = a_cardData.Id;
 			if (id != null)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-				ProtoWriter.WriteString(id, d);
+				ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+				ProtoWriter.WriteString(id, a_writer);
 			}
-			string instanceId = c.InstanceId;
+			string instanceId = a_cardData.InstanceId;
 			if (instanceId != null)
 			{
-				ProtoWriter.WriteFieldHeader(2, WireType.String, d);
-				ProtoWriter.WriteString(instanceId, d);
+				ProtoWriter.WriteFieldHeader(2, WireType.String, a_writer);
+				ProtoWriter.WriteString(instanceId, a_writer);
 			}
 			// Bools are written even when false, so a false value on the wire overrides a
 			// constructor default of true when read back.
-			bool pinned = c.Pinned;
-			ProtoWriter.WriteFieldHeader(3, WireType.Variant, d);
-			ProtoWriter.WriteBoolean(pinned, d);
-			int difficulty = c.Difficulty;
-			ProtoWriter.WriteFieldHeader(4, WireType.Variant, d);
-			ProtoWriter.WriteInt32(difficulty, d);
-			bool seen = c.Seen;
-			ProtoWriter.WriteFieldHeader(5, WireType.Variant, d);
-			ProtoWriter.WriteBoolean(seen, d);
-			bool ignoreTokenDifficulty = c.IgnoreTokenDifficulty;
-			ProtoWriter.WriteFieldHeader(6, WireType.Variant, d);
-			ProtoWriter.WriteBoolean(ignoreTokenDifficulty, d);
-			bool dealersMark = c.DealersMark;
-			ProtoWriter.WriteFieldHeader(7, WireType.Variant, d);
-			ProtoWriter.WriteBoolean(dealersMark, d);
-			string parentTokenId = c.ParentTokenId;
+			bool pinned = a_cardData.Pinned;
+			ProtoWriter.WriteFieldHeader(3, WireType.Variant, a_writer);
+			ProtoWriter.WriteBoolean(pinned, a_writer);
+			int difficulty = a_cardData.Difficulty;
+			ProtoWriter.WriteFieldHeader(4, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(difficulty, a_writer);
+			bool seen = a_cardData.Seen;
+			ProtoWriter.WriteFieldHeader(5, WireType.Variant, a_writer);
+			ProtoWriter.WriteBoolean(seen, a_writer);
+			bool ignoreTokenDifficulty = a_cardData.IgnoreTokenDifficulty;
+			ProtoWriter.WriteFieldHeader(6, WireType.Variant, a_writer);
+			ProtoWriter.WriteBoolean(ignoreTokenDifficulty, a_writer);
+			bool dealersMark = a_cardData.DealersMark;
+			ProtoWriter.WriteFieldHeader(7, WireType.Variant, a_writer);
+			ProtoWriter.WriteBoolean(dealersMark, a_writer);
+			string parentTokenId = a_cardData.ParentTokenId;
 			if (parentTokenId != null)
 			{
-				ProtoWriter.WriteFieldHeader(8, WireType.String, d);
-				ProtoWriter.WriteString(parentTokenId, d);
+				ProtoWriter.WriteFieldHeader(8, WireType.String, a_writer);
+				ProtoWriter.WriteString(parentTokenId, a_writer);
 			}
 		}
 		
@@ -2255,170 +2176,166 @@ namespace Serialization
 		/// Reads a CardData. It is called with null for list elements and with the existing card
 		/// for single nested members, in which case fields merge into that card.
 		/// </summary>
-		private static CardData ReadCardData(CardData c, ProtoReader d)
+		private static CardData ReadCardData(CardData a_cardData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (num != 3)
+						if (field != 3)
 						{
-							if (num != 4)
+							if (field != 4)
 							{
-								if (num != 5)
+								if (field != 5)
 								{
-									if (num != 6)
+									if (field != 6)
 									{
-										if (num != 7)
+										if (field != 7)
 										{
-											if (num != 8)
+											if (field != 8)
 											{
-												if (c == null)
+												if (a_cardData == null)
 												{
-													CardData o = new CardData();
-													ProtoReader.NoteObject(o, d);
-													c = o;
+													CardData cardData = new CardData();
+													ProtoReader.NoteObject(cardData, a_reader);
+													a_cardData = cardData;
 												}
-												d.SkipField();
+												a_reader.SkipField();
 											}
 											else
 											{
-												if (c == null)
+												if (a_cardData == null)
 												{
 													CardData cardData = new CardData();
-													ProtoReader.NoteObject(cardData, d);
-													c = cardData;
+													ProtoReader.NoteObject(cardData, a_reader);
+													a_cardData = cardData;
 												}
-												CardData cardData2 = c;
-												string text = d.ReadString();
-												if (text != null)
+												string parentTokenId = a_reader.ReadString();
+												if (parentTokenId != null)
 												{
-													cardData2.ParentTokenId = text;
+													a_cardData.ParentTokenId = parentTokenId;
 												}
 											}
 										}
 										else
 										{
-											if (c == null)
+											if (a_cardData == null)
 											{
-												CardData cardData3 = new CardData();
-												ProtoReader.NoteObject(cardData3, d);
-												c = cardData3;
+												CardData cardData = new CardData();
+												ProtoReader.NoteObject(cardData, a_reader);
+												a_cardData = cardData;
 											}
-											c.DealersMark = d.ReadBoolean();
+											a_cardData.DealersMark = a_reader.ReadBoolean();
 										}
 									}
 									else
 									{
-										if (c == null)
+										if (a_cardData == null)
 										{
-											CardData cardData4 = new CardData();
-											ProtoReader.NoteObject(cardData4, d);
-											c = cardData4;
+											CardData cardData = new CardData();
+											ProtoReader.NoteObject(cardData, a_reader);
+											a_cardData = cardData;
 										}
-										c.IgnoreTokenDifficulty = d.ReadBoolean();
+										a_cardData.IgnoreTokenDifficulty = a_reader.ReadBoolean();
 									}
 								}
 								else
 								{
-									if (c == null)
+									if (a_cardData == null)
 									{
-										CardData cardData5 = new CardData();
-										ProtoReader.NoteObject(cardData5, d);
-										c = cardData5;
+										CardData cardData = new CardData();
+										ProtoReader.NoteObject(cardData, a_reader);
+										a_cardData = cardData;
 									}
-									c.Seen = d.ReadBoolean();
+									a_cardData.Seen = a_reader.ReadBoolean();
 								}
 							}
 							else
 							{
-								if (c == null)
+								if (a_cardData == null)
 								{
-									CardData cardData6 = new CardData();
-									ProtoReader.NoteObject(cardData6, d);
-									c = cardData6;
+									CardData cardData = new CardData();
+									ProtoReader.NoteObject(cardData, a_reader);
+									a_cardData = cardData;
 								}
-								c.Difficulty = d.ReadInt32();
+								a_cardData.Difficulty = a_reader.ReadInt32();
 							}
 						}
 						else
 						{
-							if (c == null)
+							if (a_cardData == null)
 							{
-								CardData cardData7 = new CardData();
-								ProtoReader.NoteObject(cardData7, d);
-								c = cardData7;
+								CardData cardData = new CardData();
+								ProtoReader.NoteObject(cardData, a_reader);
+								a_cardData = cardData;
 							}
-							c.Pinned = d.ReadBoolean();
+							a_cardData.Pinned = a_reader.ReadBoolean();
 						}
 					}
 					else
 					{
-						if (c == null)
+						if (a_cardData == null)
 						{
-							CardData cardData8 = new CardData();
-							ProtoReader.NoteObject(cardData8, d);
-							c = cardData8;
+							CardData cardData = new CardData();
+							ProtoReader.NoteObject(cardData, a_reader);
+							a_cardData = cardData;
 						}
-						CardData cardData9 = c;
-						string text2 = d.ReadString();
-						if (text2 != null)
+						string instanceId = a_reader.ReadString();
+						if (instanceId != null)
 						{
-							cardData9.InstanceId = text2;
+							a_cardData.InstanceId = instanceId;
 						}
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_cardData == null)
 					{
-						CardData cardData10 = new CardData();
-						ProtoReader.NoteObject(cardData10, d);
-						c = cardData10;
+						CardData cardData = new CardData();
+						ProtoReader.NoteObject(cardData, a_reader);
+						a_cardData = cardData;
 					}
-					CardData cardData11 = c;
-					string text3 = d.ReadString();
-					if (text3 != null)
+					string id = a_reader.ReadString();
+					if (id != null)
 					{
-						cardData11.Id = text3;
+						a_cardData.Id = id;
 					}
 				}
 			}
 			// A zero-length card sub-item returns a new default CardData, never null.
-			if (c == null)
+			if (a_cardData == null)
 			{
-				CardData cardData12 = new CardData();
-				ProtoReader.NoteObject(cardData12, d);
-				c = cardData12;
+				CardData cardData = new CardData();
+				ProtoReader.NoteObject(cardData, a_reader);
+				a_cardData = cardData;
 			}
-			return c;
+			return a_cardData;
 		}
 		
 		/// <summary>
 		/// CardSetData holds one repeated CardData on field 1. Null or empty writes nothing.
 		/// </summary>
-		private static void WriteCardSetData(CardSetData c, ProtoWriter d)
+		private static void WriteCardSetData(CardSetData a_cardSetData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(CardSetData))
+			if (a_cardSetData.GetType() != typeof(CardSetData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(CardSetData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(CardSetData), a_cardSetData.GetType());
 			}
-			List<CardData> cardData = c.CardData;
+			List<CardData> cardData = a_cardSetData.CardData;
 			if (cardData != null)
 			{
-				List<CardData> list = cardData;
-				using (List<CardData>.Enumerator enumerator = list.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = cardData.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						CardData cardData2 = enumerator.Current;
-						ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-						SubItemToken token = ProtoWriter.StartSubItem(cardData2, d);
-						DomainModelSerializer.WriteCardData(cardData2, d);
-						ProtoWriter.EndSubItem(token, d);
+						CardData card = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(card, a_writer);
+						DomainModelSerializer.WriteCardData(card, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
@@ -2428,61 +2345,59 @@ namespace Serialization
 		/// Reads a CardSetData. Cards append to an existing list; only a newly created list is
 		/// assigned.
 		/// </summary>
-		private static CardSetData ReadCardSetData(CardSetData c, ProtoReader d)
+		private static CardSetData ReadCardSetData(CardSetData a_cardSetData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (c == null)
+					if (a_cardSetData == null)
 					{
-						CardSetData o = new CardSetData();
-						ProtoReader.NoteObject(o, d);
-						c = o;
+						CardSetData cardSetData = new CardSetData();
+						ProtoReader.NoteObject(cardSetData, a_reader);
+						a_cardSetData = cardSetData;
 					}
-					d.SkipField();
+					a_reader.SkipField();
 				}
 				else
 				{
-					if (c == null)
+					if (a_cardSetData == null)
 					{
 						CardSetData cardSetData = new CardSetData();
-						ProtoReader.NoteObject(cardSetData, d);
-						c = cardSetData;
+						ProtoReader.NoteObject(cardSetData, a_reader);
+						a_cardSetData = cardSetData;
 					}
-					CardSetData cardSetData2 = c;
-					List<CardData> list = cardSetData2.CardData;
-					List<CardData> list2 = list;
+					List<CardData> list = a_cardSetData.CardData;
+					List<CardData> existingList = list;
 					if (list == null)
 					{
 						list = new List<CardData>();
 					}
-					int fieldNumber = d.FieldNumber;
+					int fieldNumber = a_reader.FieldNumber;
 					do
 					{
-						List<CardData> list3 = list;
-						SubItemToken token = ProtoReader.StartSubItem(d);
-						CardData cardData = DomainModelSerializer.ReadCardData(null, d);
-						ProtoReader.EndSubItem(token, d);
-						list3.Add(cardData);
+						SubItemToken token = ProtoReader.StartSubItem(a_reader);
+						CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+						ProtoReader.EndSubItem(token, a_reader);
+						list.Add(cardData);
 					}
-					while (d.TryReadFieldHeader(fieldNumber));
-					List<CardData> list4 = ((list == list2) ? null : list);
-					if (list4 != null)
+					while (a_reader.TryReadFieldHeader(fieldNumber));
+					List<CardData> newList = ((list == existingList) ? null : list);
+					if (newList != null)
 					{
-						cardSetData2.CardData = list4;
+						a_cardSetData.CardData = newList;
 					}
 				}
 			}
 			// An empty CardSetData sub-item yields a new instance.
-			if (c == null)
+			if (a_cardSetData == null)
 			{
-				CardSetData cardSetData3 = new CardSetData();
-				ProtoReader.NoteObject(cardSetData3, d);
-				c = cardSetData3;
+				CardSetData cardSetData = new CardSetData();
+				ProtoReader.NoteObject(cardSetData, a_reader);
+				a_cardSetData = cardSetData;
 			}
-			return c;
+			return a_cardSetData;
 		}
 		
 		/// <summary>
@@ -2492,172 +2407,166 @@ namespace Serialization
 		/// 16 = LevelAttempts, 17 = SaveData. Number 5 is neither written nor read. Fields 16 and
 		/// 17 use two-byte tags.
 		/// </summary>
-		private static void WriteProfileData(ProfileData c, ProtoWriter d)
+		private static void WriteProfileData(ProfileData a_profileData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(ProfileData))
+			if (a_profileData.GetType() != typeof(ProfileData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(ProfileData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(ProfileData), a_profileData.GetType());
 			}
-			CardSetData cardSetData = c.CardSetData;
+			CardSetData cardSetData = a_profileData.CardSetData;
 			if (cardSetData != null)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-				SubItemToken token = ProtoWriter.StartSubItem(cardSetData, d);
-				DomainModelSerializer.WriteCardSetData(cardSetData, d);
-				ProtoWriter.EndSubItem(token, d);
+				ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+				SubItemToken token = ProtoWriter.StartSubItem(cardSetData, a_writer);
+				DomainModelSerializer.WriteCardSetData(cardSetData, a_writer);
+				ProtoWriter.EndSubItem(token, a_writer);
 			}
-			List<CardData> encounterDeckCardData = c.EncounterDeckCardData;
+			List<CardData> encounterDeckCardData = a_profileData.EncounterDeckCardData;
 			if (encounterDeckCardData != null)
 			{
-				List<CardData> list = encounterDeckCardData;
-				using (List<CardData>.Enumerator enumerator = list.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = encounterDeckCardData.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						CardData cardData = enumerator.Current;
-						ProtoWriter.WriteFieldHeader(2, WireType.String, d);
-						SubItemToken token2 = ProtoWriter.StartSubItem(cardData, d);
-						DomainModelSerializer.WriteCardData(cardData, d);
-						ProtoWriter.EndSubItem(token2, d);
+						ProtoWriter.WriteFieldHeader(2, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> equipmentDeckData = c.EquipmentDeckData;
+			List<CardData> equipmentDeckData = a_profileData.EquipmentDeckData;
 			if (equipmentDeckData != null)
 			{
-				List<CardData> list2 = equipmentDeckData;
-				using (List<CardData>.Enumerator enumerator2 = list2.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = equipmentDeckData.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData2 = enumerator2.Current;
-						ProtoWriter.WriteFieldHeader(3, WireType.String, d);
-						SubItemToken token3 = ProtoWriter.StartSubItem(cardData2, d);
-						DomainModelSerializer.WriteCardData(cardData2, d);
-						ProtoWriter.EndSubItem(token3, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(3, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> courtCardData = c.CourtCardData;
+			List<CardData> courtCardData = a_profileData.CourtCardData;
 			if (courtCardData != null)
 			{
-				List<CardData> list3 = courtCardData;
-				using (List<CardData>.Enumerator enumerator3 = list3.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = courtCardData.GetEnumerator())
 				{
-					while (enumerator3.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData3 = enumerator3.Current;
-						ProtoWriter.WriteFieldHeader(4, WireType.String, d);
-						SubItemToken token4 = ProtoWriter.StartSubItem(cardData3, d);
-						DomainModelSerializer.WriteCardData(cardData3, d);
-						ProtoWriter.EndSubItem(token4, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(4, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			List<CardData> upgradeCardData = c.UpgradeCardData;
+			List<CardData> upgradeCardData = a_profileData.UpgradeCardData;
 			if (upgradeCardData != null)
 			{
-				List<CardData> list4 = upgradeCardData;
-				using (List<CardData>.Enumerator enumerator4 = list4.GetEnumerator())
+				using (List<CardData>.Enumerator enumerator = upgradeCardData.GetEnumerator())
 				{
-					while (enumerator4.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						CardData cardData4 = enumerator4.Current;
-						ProtoWriter.WriteFieldHeader(6, WireType.String, d);
-						SubItemToken token5 = ProtoWriter.StartSubItem(cardData4, d);
-						DomainModelSerializer.WriteCardData(cardData4, d);
-						ProtoWriter.EndSubItem(token5, d);
+						CardData cardData = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(6, WireType.String, a_writer);
+						SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+						DomainModelSerializer.WriteCardData(cardData, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
-			int level = c.Level;
-			ProtoWriter.WriteFieldHeader(7, WireType.Variant, d);
-			ProtoWriter.WriteInt32(level, d);
-			int creationDataVersion = c.CreationDataVersion;
+			int level = a_profileData.Level;
+			ProtoWriter.WriteFieldHeader(7, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(level, a_writer);
+			int creationDataVersion = a_profileData.CreationDataVersion;
 			// Unlike most int fields in this file, a zero version or build number is omitted.
 			// Reading it back leaves whatever value the ProfileData constructor assigns, not zero.
 			if (creationDataVersion != 0)
 			{
-				ProtoWriter.WriteFieldHeader(8, WireType.Variant, d);
-				ProtoWriter.WriteInt32(creationDataVersion, d);
+				ProtoWriter.WriteFieldHeader(8, WireType.Variant, a_writer);
+				ProtoWriter.WriteInt32(creationDataVersion, a_writer);
 			}
-			DateTime creationDateUTC = c.CreationDateUTC;
+			DateTime creationDateUTC = a_profileData.CreationDateUTC;
 			// BclHelpers encodes the DateTime as a small nested message, so its header uses the
 			// String (length-delimited) wire type, not Variant or Fixed64. The date is always
 			// written, even a default DateTime.
-			ProtoWriter.WriteFieldHeader(9, WireType.String, d);
-			BclHelpers.WriteDateTime(creationDateUTC, d);
-			int creationSVNBuild = c.CreationSVNBuild;
+			ProtoWriter.WriteFieldHeader(9, WireType.String, a_writer);
+			BclHelpers.WriteDateTime(creationDateUTC, a_writer);
+			int creationSVNBuild = a_profileData.CreationSVNBuild;
 			if (creationSVNBuild != 0)
 			{
-				ProtoWriter.WriteFieldHeader(10, WireType.Variant, d);
-				ProtoWriter.WriteInt32(creationSVNBuild, d);
+				ProtoWriter.WriteFieldHeader(10, WireType.Variant, a_writer);
+				ProtoWriter.WriteInt32(creationSVNBuild, a_writer);
 			}
-			int lastSaveDataVersion = c.LastSaveDataVersion;
+			int lastSaveDataVersion = a_profileData.LastSaveDataVersion;
 			if (lastSaveDataVersion != 0)
 			{
-				ProtoWriter.WriteFieldHeader(11, WireType.Variant, d);
-				ProtoWriter.WriteInt32(lastSaveDataVersion, d);
+				ProtoWriter.WriteFieldHeader(11, WireType.Variant, a_writer);
+				ProtoWriter.WriteInt32(lastSaveDataVersion, a_writer);
 			}
-			DateTime lastSaveDateUTC = c.LastSaveDateUTC;
-			ProtoWriter.WriteFieldHeader(12, WireType.String, d);
-			BclHelpers.WriteDateTime(lastSaveDateUTC, d);
-			int lastSaveSVNBuild = c.LastSaveSVNBuild;
+			DateTime lastSaveDateUTC = a_profileData.LastSaveDateUTC;
+			ProtoWriter.WriteFieldHeader(12, WireType.String, a_writer);
+			BclHelpers.WriteDateTime(lastSaveDateUTC, a_writer);
+			int lastSaveSVNBuild = a_profileData.LastSaveSVNBuild;
 			if (lastSaveSVNBuild != 0)
 			{
-				ProtoWriter.WriteFieldHeader(13, WireType.Variant, d);
-				ProtoWriter.WriteInt32(lastSaveSVNBuild, d);
+				ProtoWriter.WriteFieldHeader(13, WireType.Variant, a_writer);
+				ProtoWriter.WriteInt32(lastSaveSVNBuild, a_writer);
 			}
 			// Profile tokens are plain strings, each written under its own field-14 header in list
 			// order.
-			List<string> tokens = c.Tokens;
+			List<string> tokens = a_profileData.Tokens;
 			if (tokens != null)
 			{
-				List<string> list5 = tokens;
-				using (List<string>.Enumerator enumerator5 = list5.GetEnumerator())
+				using (List<string>.Enumerator enumerator = tokens.GetEnumerator())
 				{
-					while (enumerator5.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						string text = enumerator5.Current;
-						ProtoWriter.WriteFieldHeader(14, WireType.String, d);
-						ProtoWriter.WriteString(text, d);
+						string profileToken = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(14, WireType.String, a_writer);
+						ProtoWriter.WriteString(profileToken, a_writer);
 					}
 				}
 			}
 			// Each dictionary entry becomes one field-15 sub-message holding key (1) and value
 			// (2). Entries are written in the dictionary's enumeration order.
-			Dictionary<string, VoiceClipData> voiceClipData = c.VoiceClipData;
+			Dictionary<string, VoiceClipData> voiceClipData = a_profileData.VoiceClipData;
 			if (voiceClipData != null)
 			{
-				Dictionary<string, VoiceClipData> dictionary = voiceClipData;
-				using (Dictionary<string, VoiceClipData>.Enumerator enumerator6 = dictionary.GetEnumerator())
+				using (Dictionary<string, VoiceClipData>.Enumerator enumerator = voiceClipData.GetEnumerator())
 				{
-					while (enumerator6.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						KeyValuePair<string, VoiceClipData> item = enumerator6.Current;
-						ProtoWriter.WriteFieldHeader(15, WireType.String, d);
+						KeyValuePair<string, VoiceClipData> item = enumerator.Current;
+						ProtoWriter.WriteFieldHeader(15, WireType.String, a_writer);
 						// null is passed as the tracked object because a KeyValuePair is a struct
 						// and has no reference to register.
-						SubItemToken token6 = ProtoWriter.StartSubItem(null, d);
-						DomainModelSerializer.WriteVoiceClipEntry(item, d);
-						ProtoWriter.EndSubItem(token6, d);
+						SubItemToken token = ProtoWriter.StartSubItem(null, a_writer);
+						DomainModelSerializer.WriteVoiceClipEntry(item, a_writer);
+						ProtoWriter.EndSubItem(token, a_writer);
 					}
 				}
 			}
 			// LevelAttempts is always written, including zero, unlike the version and build fields
 			// above.
-			int levelAttempts = c.LevelAttempts;
-			ProtoWriter.WriteFieldHeader(16, WireType.Variant, d);
-			ProtoWriter.WriteInt32(levelAttempts, d);
+			int levelAttempts = a_profileData.LevelAttempts;
+			ProtoWriter.WriteFieldHeader(16, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(levelAttempts, a_writer);
 			// The saved run is nested last. A profile with no SaveData writes nothing for field 17
 			// and reads back with the constructor default.
-			SaveData saveData = c.SaveData;
+			SaveData saveData = a_profileData.SaveData;
 			if (saveData != null)
 			{
-				ProtoWriter.WriteFieldHeader(17, WireType.String, d);
-				SubItemToken token7 = ProtoWriter.StartSubItem(saveData, d);
-				DomainModelSerializer.WriteSaveData(saveData, d);
-				ProtoWriter.EndSubItem(token7, d);
+				ProtoWriter.WriteFieldHeader(17, WireType.String, a_writer);
+				SubItemToken token = ProtoWriter.StartSubItem(saveData, a_writer);
+				DomainModelSerializer.WriteSaveData(saveData, a_writer);
+				ProtoWriter.EndSubItem(token, a_writer);
 			}
 		}
 		
@@ -2665,104 +2574,102 @@ namespace Serialization
 		/// Reads a ProfileData. Nested CardSetData and SaveData merge into the instances already
 		/// present. Card lists, Tokens and the voice clip map append to existing collections.
 		/// </summary>
-		private static ProfileData ReadProfileData(ProfileData c, ProtoReader d)
+		private static ProfileData ReadProfileData(ProfileData a_profileData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (num != 3)
+						if (field != 3)
 						{
-							if (num != 4)
+							if (field != 4)
 							{
 								// Field 5 is not matched here, so any field-5 data in the input
 								// falls through to SkipField below.
-								if (num != 6)
+								if (field != 6)
 								{
-									if (num != 7)
+									if (field != 7)
 									{
-										if (num != 8)
+										if (field != 8)
 										{
-											if (num != 9)
+											if (field != 9)
 											{
-												if (num != 10)
+												if (field != 10)
 												{
-													if (num != 11)
+													if (field != 11)
 													{
-														if (num != 12)
+														if (field != 12)
 														{
-															if (num != 13)
+															if (field != 13)
 															{
-																if (num != 14)
+																if (field != 14)
 																{
-																	if (num != 15)
+																	if (field != 15)
 																	{
-																		if (num != 16)
+																		if (field != 16)
 																		{
-																			if (num != 17)
+																			if (field != 17)
 																			{
-																				if (c == null)
+																				if (a_profileData == null)
 																				{
 																					ProfileData profileData = new ProfileData();
-																					ProtoReader.NoteObject(profileData, d);
-																					c = profileData;
+																					ProtoReader.NoteObject(profileData, a_reader);
+																					a_profileData = profileData;
 																				}
-																				d.SkipField();
+																				a_reader.SkipField();
 																			}
 																			else
 																			{
-																				if (c == null)
+																				if (a_profileData == null)
 																				{
-																					ProfileData profileData2 = new ProfileData();
-																					ProtoReader.NoteObject(profileData2, d);
-																					c = profileData2;
+																					ProfileData profileData = new ProfileData();
+																					ProtoReader.NoteObject(profileData, a_reader);
+																					a_profileData = profileData;
 																				}
-																				ProfileData profileData3 = c;
 																				// The existing SaveData is passed in, so loading
 																				// into a profile that already has a run merges the
 																				// stored deck, dungeon, map and player data into it.
-																				SaveData saveData = c.SaveData;
-																				SubItemToken token = ProtoReader.StartSubItem(d);
-																				SaveData saveData2 = DomainModelSerializer.ReadSaveData(saveData, d);
-																				ProtoReader.EndSubItem(token, d);
-																				if (saveData2 != null)
+																				SaveData saveData = a_profileData.SaveData;
+																				SubItemToken token = ProtoReader.StartSubItem(a_reader);
+																				SaveData loadedSaveData = DomainModelSerializer.ReadSaveData(saveData, a_reader);
+																				ProtoReader.EndSubItem(token, a_reader);
+																				if (loadedSaveData != null)
 																				{
-																					profileData3.SaveData = saveData2;
+																					a_profileData.SaveData = loadedSaveData;
 																				}
 																			}
 																		}
 																		else
 																		{
-																			if (c == null)
+																			if (a_profileData == null)
 																			{
-																				ProfileData profileData4 = new ProfileData();
-																				ProtoReader.NoteObject(profileData4, d);
-																				c = profileData4;
+																				ProfileData profileData = new ProfileData();
+																				ProtoReader.NoteObject(profileData, a_reader);
+																				a_profileData = profileData;
 																			}
-																			c.LevelAttempts = d.ReadInt32();
+																			a_profileData.LevelAttempts = a_reader.ReadInt32();
 																		}
 																	}
 																	else
 																	{
-																		if (c == null)
+																		if (a_profileData == null)
 																		{
-																			ProfileData profileData5 = new ProfileData();
-																			ProtoReader.NoteObject(profileData5, d);
-																			c = profileData5;
+																			ProfileData profileData = new ProfileData();
+																			ProtoReader.NoteObject(profileData, a_reader);
+																			a_profileData = profileData;
 																		}
-																		ProfileData profileData6 = c;
-																		Dictionary<string, VoiceClipData> dictionary = profileData6.VoiceClipData;
-																		Dictionary<string, VoiceClipData> dictionary2 = dictionary;
+																		Dictionary<string, VoiceClipData> dictionary = a_profileData.VoiceClipData;
+																		Dictionary<string, VoiceClipData> existingDictionary = dictionary;
 																		if (dictionary == null)
 																		{
 																			dictionary = new Dictionary<string, VoiceClipData>();
 																		}
 																		// Voice clip entries are read as a run of
 																		// consecutive field-15 sub-messages.
-																		int fieldNumber = d.FieldNumber;
+																		int fieldNumber = a_reader.FieldNumber;
 																		do
 																		{
 																			// Entries go through ICollection.Add on the
@@ -2771,365 +2678,352 @@ namespace Serialization
 																			// key. This makes an entry missing field 1 fail
 																			// here, as does a key already present in a merged
 																			// dictionary.
-																			Dictionary<string, VoiceClipData> dictionary3 = dictionary;
 																			// Each entry starts from an empty pair, so a missing
 																			// value field leaves the value null.
 																			KeyValuePair<string, VoiceClipData> keyValuePair = default(KeyValuePair<string, VoiceClipData>);
-																			KeyValuePair<string, VoiceClipData> keyValuePair2 = keyValuePair;
-																			SubItemToken token2 = ProtoReader.StartSubItem(d);
-																			KeyValuePair<string, VoiceClipData> keyValuePair3 = DomainModelSerializer.ReadVoiceClipEntry(keyValuePair2, d);
-																			ProtoReader.EndSubItem(token2, d);
-																			((ICollection<KeyValuePair<string, VoiceClipData>>)dictionary3).Add(keyValuePair3);
+																			SubItemToken token = ProtoReader.StartSubItem(a_reader);
+																			KeyValuePair<string, VoiceClipData> entry = DomainModelSerializer.ReadVoiceClipEntry(keyValuePair, a_reader);
+																			ProtoReader.EndSubItem(token, a_reader);
+																			((ICollection<KeyValuePair<string, VoiceClipData>>)dictionary).Add(entry);
 																		}
-																		while (d.TryReadFieldHeader(fieldNumber));
+																		while (a_reader.TryReadFieldHeader(fieldNumber));
 																		// Only a newly created dictionary is assigned; an
 																		// existing one was filled in place.
-																		Dictionary<string, VoiceClipData> dictionary4 = ((dictionary == dictionary2) ? null : dictionary);
-																		if (dictionary4 != null)
+																		Dictionary<string, VoiceClipData> newDictionary = ((dictionary == existingDictionary) ? null : dictionary);
+																		if (newDictionary != null)
 																		{
-																			profileData6.VoiceClipData = dictionary4;
+																			a_profileData.VoiceClipData = newDictionary;
 																		}
 																	}
 																}
 																else
 																{
-																	if (c == null)
+																	if (a_profileData == null)
 																	{
-																		ProfileData profileData7 = new ProfileData();
-																		ProtoReader.NoteObject(profileData7, d);
-																		c = profileData7;
+																		ProfileData profileData = new ProfileData();
+																		ProtoReader.NoteObject(profileData, a_reader);
+																		a_profileData = profileData;
 																	}
-																	ProfileData profileData8 = c;
-																	List<string> list = profileData8.Tokens;
-																	List<string> list2 = list;
+																	List<string> list = a_profileData.Tokens;
+																	List<string> existingList = list;
 																	if (list == null)
 																	{
 																		list = new List<string>();
 																	}
-																	int fieldNumber = d.FieldNumber;
+																	int fieldNumber = a_reader.FieldNumber;
 																	do
 																	{
-																		list.Add(d.ReadString());
+																		list.Add(a_reader.ReadString());
 																	}
-																	while (d.TryReadFieldHeader(fieldNumber));
-																	List<string> list3 = ((list == list2) ? null : list);
-																	if (list3 != null)
+																	while (a_reader.TryReadFieldHeader(fieldNumber));
+																	List<string> newList = ((list == existingList) ? null : list);
+																	if (newList != null)
 																	{
-																		profileData8.Tokens = list3;
+																		a_profileData.Tokens = newList;
 																	}
 																}
 															}
 															else
 															{
-																if (c == null)
+																if (a_profileData == null)
 																{
-																	ProfileData profileData9 = new ProfileData();
-																	ProtoReader.NoteObject(profileData9, d);
-																	c = profileData9;
+																	ProfileData profileData = new ProfileData();
+																	ProtoReader.NoteObject(profileData, a_reader);
+																	a_profileData = profileData;
 																}
-																c.LastSaveSVNBuild = d.ReadInt32();
+																a_profileData.LastSaveSVNBuild = a_reader.ReadInt32();
 															}
 														}
 														else
 														{
-															if (c == null)
+															if (a_profileData == null)
 															{
-																ProfileData profileData10 = new ProfileData();
-																ProtoReader.NoteObject(profileData10, d);
-																c = profileData10;
+																ProfileData profileData = new ProfileData();
+																ProtoReader.NoteObject(profileData, a_reader);
+																a_profileData = profileData;
 															}
 															// Read through BclHelpers to match the
 															// nested-message encoding used by WriteDateTime.
-															c.LastSaveDateUTC = BclHelpers.ReadDateTime(d);
+															a_profileData.LastSaveDateUTC = BclHelpers.ReadDateTime(a_reader);
 														}
 													}
 													else
 													{
-														if (c == null)
+														if (a_profileData == null)
 														{
-															ProfileData profileData11 = new ProfileData();
-															ProtoReader.NoteObject(profileData11, d);
-															c = profileData11;
+															ProfileData profileData = new ProfileData();
+															ProtoReader.NoteObject(profileData, a_reader);
+															a_profileData = profileData;
 														}
-														c.LastSaveDataVersion = d.ReadInt32();
+														a_profileData.LastSaveDataVersion = a_reader.ReadInt32();
 													}
 												}
 												else
 												{
-													if (c == null)
+													if (a_profileData == null)
 													{
-														ProfileData profileData12 = new ProfileData();
-														ProtoReader.NoteObject(profileData12, d);
-														c = profileData12;
+														ProfileData profileData = new ProfileData();
+														ProtoReader.NoteObject(profileData, a_reader);
+														a_profileData = profileData;
 													}
-													c.CreationSVNBuild = d.ReadInt32();
+													a_profileData.CreationSVNBuild = a_reader.ReadInt32();
 												}
 											}
 											else
 											{
-												if (c == null)
+												if (a_profileData == null)
 												{
-													ProfileData profileData13 = new ProfileData();
-													ProtoReader.NoteObject(profileData13, d);
-													c = profileData13;
+													ProfileData profileData = new ProfileData();
+													ProtoReader.NoteObject(profileData, a_reader);
+													a_profileData = profileData;
 												}
-												c.CreationDateUTC = BclHelpers.ReadDateTime(d);
+												a_profileData.CreationDateUTC = BclHelpers.ReadDateTime(a_reader);
 											}
 										}
 										else
 										{
-											if (c == null)
+											if (a_profileData == null)
 											{
-												ProfileData profileData14 = new ProfileData();
-												ProtoReader.NoteObject(profileData14, d);
-												c = profileData14;
+												ProfileData profileData = new ProfileData();
+												ProtoReader.NoteObject(profileData, a_reader);
+												a_profileData = profileData;
 											}
-											c.CreationDataVersion = d.ReadInt32();
+											a_profileData.CreationDataVersion = a_reader.ReadInt32();
 										}
 									}
 									else
 									{
-										if (c == null)
+										if (a_profileData == null)
 										{
-											ProfileData profileData15 = new ProfileData();
-											ProtoReader.NoteObject(profileData15, d);
-											c = profileData15;
+											ProfileData profileData = new ProfileData();
+											ProtoReader.NoteObject(profileData, a_reader);
+											a_profileData = profileData;
 										}
-										c.Level = d.ReadInt32();
+										a_profileData.Level = a_reader.ReadInt32();
 									}
 								}
 								else
 								{
-									if (c == null)
+									if (a_profileData == null)
 									{
-										ProfileData profileData16 = new ProfileData();
-										ProtoReader.NoteObject(profileData16, d);
-										c = profileData16;
+										ProfileData profileData = new ProfileData();
+										ProtoReader.NoteObject(profileData, a_reader);
+										a_profileData = profileData;
 									}
-									ProfileData profileData17 = c;
-									List<CardData> list4 = profileData17.UpgradeCardData;
-									List<CardData> list5 = list4;
-									if (list4 == null)
+									List<CardData> list = a_profileData.UpgradeCardData;
+									List<CardData> existingList = list;
+									if (list == null)
 									{
-										list4 = new List<CardData>();
+										list = new List<CardData>();
 									}
-									int fieldNumber = d.FieldNumber;
+									int fieldNumber = a_reader.FieldNumber;
 									do
 									{
-										List<CardData> list6 = list4;
-										SubItemToken token = ProtoReader.StartSubItem(d);
-										CardData cardData = DomainModelSerializer.ReadCardData(null, d);
-										ProtoReader.EndSubItem(token, d);
-										list6.Add(cardData);
+										SubItemToken token = ProtoReader.StartSubItem(a_reader);
+										CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+										ProtoReader.EndSubItem(token, a_reader);
+										list.Add(cardData);
 									}
-									while (d.TryReadFieldHeader(fieldNumber));
-									List<CardData> list7 = ((list4 == list5) ? null : list4);
-									if (list7 != null)
+									while (a_reader.TryReadFieldHeader(fieldNumber));
+									List<CardData> newList = ((list == existingList) ? null : list);
+									if (newList != null)
 									{
-										profileData17.UpgradeCardData = list7;
+										a_profileData.UpgradeCardData = newList;
 									}
 								}
 							}
 							else
 							{
-								if (c == null)
+								if (a_profileData == null)
 								{
-									ProfileData profileData18 = new ProfileData();
-									ProtoReader.NoteObject(profileData18, d);
-									c = profileData18;
+									ProfileData profileData = new ProfileData();
+									ProtoReader.NoteObject(profileData, a_reader);
+									a_profileData = profileData;
 								}
-								ProfileData profileData19 = c;
-								List<CardData> list8 = profileData19.CourtCardData;
-								List<CardData> list9 = list8;
-								if (list8 == null)
+								List<CardData> list = a_profileData.CourtCardData;
+								List<CardData> existingList = list;
+								if (list == null)
 								{
-									list8 = new List<CardData>();
+									list = new List<CardData>();
 								}
-								int fieldNumber = d.FieldNumber;
+								int fieldNumber = a_reader.FieldNumber;
 								do
 								{
-									List<CardData> list10 = list8;
-									SubItemToken token = ProtoReader.StartSubItem(d);
-									CardData cardData2 = DomainModelSerializer.ReadCardData(null, d);
-									ProtoReader.EndSubItem(token, d);
-									list10.Add(cardData2);
+									SubItemToken token = ProtoReader.StartSubItem(a_reader);
+									CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+									ProtoReader.EndSubItem(token, a_reader);
+									list.Add(cardData);
 								}
-								while (d.TryReadFieldHeader(fieldNumber));
-								List<CardData> list11 = ((list8 == list9) ? null : list8);
-								if (list11 != null)
+								while (a_reader.TryReadFieldHeader(fieldNumber));
+								List<CardData> newList = ((list == existingList) ? null : list);
+								if (newList != null)
 								{
-									profileData19.CourtCardData = list11;
+									a_profileData.CourtCardData = newList;
 								}
 							}
 						}
 						else
 						{
-							if (c == null)
+							if (a_profileData == null)
 							{
-								ProfileData profileData20 = new ProfileData();
-								ProtoReader.NoteObject(profileData20, d);
-								c = profileData20;
+								ProfileData profileData = new ProfileData();
+								ProtoReader.NoteObject(profileData, a_reader);
+								a_profileData = profileData;
 							}
-							ProfileData profileData21 = c;
-							List<CardData> list12 = profileData21.EquipmentDeckData;
-							List<CardData> list13 = list12;
-							if (list12 == null)
+							List<CardData> list = a_profileData.EquipmentDeckData;
+							List<CardData> existingList = list;
+							if (list == null)
 							{
-								list12 = new List<CardData>();
+								list = new List<CardData>();
 							}
-							int fieldNumber = d.FieldNumber;
+							int fieldNumber = a_reader.FieldNumber;
 							do
 							{
-								List<CardData> list14 = list12;
-								SubItemToken token = ProtoReader.StartSubItem(d);
-								CardData cardData3 = DomainModelSerializer.ReadCardData(null, d);
-								ProtoReader.EndSubItem(token, d);
-								list14.Add(cardData3);
+								SubItemToken token = ProtoReader.StartSubItem(a_reader);
+								CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+								ProtoReader.EndSubItem(token, a_reader);
+								list.Add(cardData);
 							}
-							while (d.TryReadFieldHeader(fieldNumber));
-							List<CardData> list15 = ((list12 == list13) ? null : list12);
-							if (list15 != null)
+							while (a_reader.TryReadFieldHeader(fieldNumber));
+							List<CardData> newList = ((list == existingList) ? null : list);
+							if (newList != null)
 							{
-								profileData21.EquipmentDeckData = list15;
+								a_profileData.EquipmentDeckData = newList;
 							}
 						}
 					}
 					else
 					{
-						if (c == null)
+						if (a_profileData == null)
 						{
-							ProfileData profileData22 = new ProfileData();
-							ProtoReader.NoteObject(profileData22, d);
-							c = profileData22;
+							ProfileData profileData = new ProfileData();
+							ProtoReader.NoteObject(profileData, a_reader);
+							a_profileData = profileData;
 						}
-						ProfileData profileData23 = c;
-						List<CardData> list16 = profileData23.EncounterDeckCardData;
-						List<CardData> list17 = list16;
-						if (list16 == null)
+						List<CardData> list = a_profileData.EncounterDeckCardData;
+						List<CardData> existingList = list;
+						if (list == null)
 						{
-							list16 = new List<CardData>();
+							list = new List<CardData>();
 						}
-						int fieldNumber = d.FieldNumber;
+						int fieldNumber = a_reader.FieldNumber;
 						do
 						{
-							List<CardData> list18 = list16;
-							SubItemToken token = ProtoReader.StartSubItem(d);
-							CardData cardData4 = DomainModelSerializer.ReadCardData(null, d);
-							ProtoReader.EndSubItem(token, d);
-							list18.Add(cardData4);
+							SubItemToken token = ProtoReader.StartSubItem(a_reader);
+							CardData cardData = DomainModelSerializer.ReadCardData(null, a_reader);
+							ProtoReader.EndSubItem(token, a_reader);
+							list.Add(cardData);
 						}
-						while (d.TryReadFieldHeader(fieldNumber));
-						List<CardData> list19 = ((list16 == list17) ? null : list16);
-						if (list19 != null)
+						while (a_reader.TryReadFieldHeader(fieldNumber));
+						List<CardData> newList = ((list == existingList) ? null : list);
+						if (newList != null)
 						{
-							profileData23.EncounterDeckCardData = list19;
+							a_profileData.EncounterDeckCardData = newList;
 						}
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_profileData == null)
 					{
-						ProfileData profileData24 = new ProfileData();
-						ProtoReader.NoteObject(profileData24, d);
-						c = profileData24;
+						ProfileData profileData = new ProfileData();
+						ProtoReader.NoteObject(profileData, a_reader);
+						a_profileData = profileData;
 					}
-					ProfileData profileData25 = c;
-					CardSetData cardSetData = c.CardSetData;
-					SubItemToken token = ProtoReader.StartSubItem(d);
-					CardSetData cardSetData2 = DomainModelSerializer.ReadCardSetData(cardSetData, d);
-					ProtoReader.EndSubItem(token, d);
-					if (cardSetData2 != null)
+					CardSetData cardSetData = a_profileData.CardSetData;
+					SubItemToken token = ProtoReader.StartSubItem(a_reader);
+					CardSetData loadedCardSetData = DomainModelSerializer.ReadCardSetData(cardSetData, a_reader);
+					ProtoReader.EndSubItem(token, a_reader);
+					if (loadedCardSetData != null)
 					{
-						profileData25.CardSetData = cardSetData2;
+						a_profileData.CardSetData = loadedCardSetData;
 					}
 				}
 			}
 			// A ProfileData with no fields still returns a new instance.
-			if (c == null)
+			if (a_profileData == null)
 			{
-				ProfileData profileData26 = new ProfileData();
-				ProtoReader.NoteObject(profileData26, d);
-				c = profileData26;
+				ProfileData profileData = new ProfileData();
+				ProtoReader.NoteObject(profileData, a_reader);
+				a_profileData = profileData;
 			}
-			return c;
+			return a_profileData;
 		}
 		
 		/// <summary>
 		/// EncounterHistoryData wire layout: 1 = Id (omitted when null), 2 = Count (always written,
 		/// including zero).
 		/// </summary>
-		private static void WriteEncounterHistoryData(EncounterHistoryData c, ProtoWriter d)
+		private static void WriteEncounterHistoryData(EncounterHistoryData a_encounterHistoryData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(EncounterHistoryData))
+			if (a_encounterHistoryData.GetType() != typeof(EncounterHistoryData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(EncounterHistoryData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(EncounterHistoryData), a_encounterHistoryData.GetType());
 			}
-			string id = c.Id;
+			string id = a_encounterHistoryData.Id;
 			if (id != null)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-				ProtoWriter.WriteString(id, d);
+				ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+				ProtoWriter.WriteString(id, a_writer);
 			}
-			int count = c.Count;
-			ProtoWriter.WriteFieldHeader(2, WireType.Variant, d);
-			ProtoWriter.WriteInt32(count, d);
+			int count = a_encounterHistoryData.Count;
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(count, a_writer);
 		}
 		
 		/// <summary>
 		/// Reads an EncounterHistoryData. An empty sub-item yields a default instance.
 		/// </summary>
-		private static EncounterHistoryData ReadEncounterHistoryData(EncounterHistoryData c, ProtoReader d)
+		private static EncounterHistoryData ReadEncounterHistoryData(EncounterHistoryData a_encounterHistoryData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (c == null)
+						if (a_encounterHistoryData == null)
 						{
-							EncounterHistoryData o = new EncounterHistoryData();
-							ProtoReader.NoteObject(o, d);
-							c = o;
+							EncounterHistoryData encounterHistoryData = new EncounterHistoryData();
+							ProtoReader.NoteObject(encounterHistoryData, a_reader);
+							a_encounterHistoryData = encounterHistoryData;
 						}
-						d.SkipField();
+						a_reader.SkipField();
 					}
 					else
 					{
-						if (c == null)
+						if (a_encounterHistoryData == null)
 						{
 							EncounterHistoryData encounterHistoryData = new EncounterHistoryData();
-							ProtoReader.NoteObject(encounterHistoryData, d);
-							c = encounterHistoryData;
+							ProtoReader.NoteObject(encounterHistoryData, a_reader);
+							a_encounterHistoryData = encounterHistoryData;
 						}
-						c.Count = d.ReadInt32();
+						a_encounterHistoryData.Count = a_reader.ReadInt32();
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_encounterHistoryData == null)
 					{
-						EncounterHistoryData encounterHistoryData2 = new EncounterHistoryData();
-						ProtoReader.NoteObject(encounterHistoryData2, d);
-						c = encounterHistoryData2;
+						EncounterHistoryData encounterHistoryData = new EncounterHistoryData();
+						ProtoReader.NoteObject(encounterHistoryData, a_reader);
+						a_encounterHistoryData = encounterHistoryData;
 					}
-					EncounterHistoryData encounterHistoryData3 = c;
-					string text = d.ReadString();
-					if (text != null)
+					string id = a_reader.ReadString();
+					if (id != null)
 					{
-						encounterHistoryData3.Id = text;
+						a_encounterHistoryData.Id = id;
 					}
 				}
 			}
-			if (c == null)
+			if (a_encounterHistoryData == null)
 			{
-				EncounterHistoryData encounterHistoryData4 = new EncounterHistoryData();
-				ProtoReader.NoteObject(encounterHistoryData4, d);
-				c = encounterHistoryData4;
+				EncounterHistoryData encounterHistoryData = new EncounterHistoryData();
+				ProtoReader.NoteObject(encounterHistoryData, a_reader);
+				a_encounterHistoryData = encounterHistoryData;
 			}
-			return c;
+			return a_encounterHistoryData;
 		}
 		
 		/// <summary>
@@ -3137,127 +3031,126 @@ namespace Serialization
 		/// type in this model nests a SuitData, so it is only reached as a top-level object through
 		/// key 13.
 		/// </summary>
-		private static void WriteSuitData(SuitData c, ProtoWriter d)
+		private static void WriteSuitData(SuitData a_suitData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(SuitData))
+			if (a_suitData.GetType() != typeof(SuitData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(SuitData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(SuitData), a_suitData.GetType());
 			}
-			CardData cardData = c.CardData;
+			CardData cardData = a_suitData.CardData;
 			if (cardData != null)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-				SubItemToken token = ProtoWriter.StartSubItem(cardData, d);
-				DomainModelSerializer.WriteCardData(cardData, d);
-				ProtoWriter.EndSubItem(token, d);
+				ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+				SubItemToken token = ProtoWriter.StartSubItem(cardData, a_writer);
+				DomainModelSerializer.WriteCardData(cardData, a_writer);
+				ProtoWriter.EndSubItem(token, a_writer);
 			}
-			int creatureType = c.CreatureType;
-			ProtoWriter.WriteFieldHeader(2, WireType.Variant, d);
-			ProtoWriter.WriteInt32(creatureType, d);
+			int creatureType = a_suitData.CreatureType;
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, a_writer);
+			ProtoWriter.WriteInt32(creatureType, a_writer);
 		}
 		
 		/// <summary>
 		/// Reads a SuitData. Field 1 merges into any CardData already on the object.
 		/// </summary>
-		private static SuitData ReadSuitData(SuitData c, ProtoReader d)
+		private static SuitData ReadSuitData(SuitData a_suitData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (c == null)
+						if (a_suitData == null)
 						{
-							SuitData o = new SuitData();
-							ProtoReader.NoteObject(o, d);
-							c = o;
+							SuitData suitData = new SuitData();
+							ProtoReader.NoteObject(suitData, a_reader);
+							a_suitData = suitData;
 						}
-						d.SkipField();
+						a_reader.SkipField();
 					}
 					else
 					{
-						if (c == null)
+						if (a_suitData == null)
 						{
 							SuitData suitData = new SuitData();
-							ProtoReader.NoteObject(suitData, d);
-							c = suitData;
+							ProtoReader.NoteObject(suitData, a_reader);
+							a_suitData = suitData;
 						}
-						c.CreatureType = d.ReadInt32();
+						a_suitData.CreatureType = a_reader.ReadInt32();
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_suitData == null)
 					{
-						SuitData suitData2 = new SuitData();
-						ProtoReader.NoteObject(suitData2, d);
-						c = suitData2;
+						SuitData suitData = new SuitData();
+						ProtoReader.NoteObject(suitData, a_reader);
+						a_suitData = suitData;
 					}
-					SuitData suitData3 = c;
 					// The current card is handed to ReadCardData for an in-place update; fields
 					// absent from the stream keep their old values.
-					CardData cardData = c.CardData;
-					SubItemToken token = ProtoReader.StartSubItem(d);
-					CardData cardData2 = DomainModelSerializer.ReadCardData(cardData, d);
-					ProtoReader.EndSubItem(token, d);
-					if (cardData2 != null)
+					CardData cardData = a_suitData.CardData;
+					SubItemToken token = ProtoReader.StartSubItem(a_reader);
+					CardData loadedCardData = DomainModelSerializer.ReadCardData(cardData, a_reader);
+					ProtoReader.EndSubItem(token, a_reader);
+					if (loadedCardData != null)
 					{
-						suitData3.CardData = cardData2;
+						a_suitData.CardData = loadedCardData;
 					}
 				}
 			}
-			if (c == null)
+			if (a_suitData == null)
 			{
-				SuitData suitData4 = new SuitData();
-				ProtoReader.NoteObject(suitData4, d);
-				c = suitData4;
+				SuitData suitData = new SuitData();
+				ProtoReader.NoteObject(suitData, a_reader);
+				a_suitData = suitData;
 			}
-			return c;
+			return a_suitData;
 		}
 		
 		/// <summary>
 		/// SaveData wire layout: 1 = DeckData, 2 = DungeonData, 3 = MapData, 4 = PlayerData. Each
 		/// is an optional nested message, and a null part is simply omitted.
 		/// </summary>
-		private static void WriteSaveData(SaveData c, ProtoWriter d)
+		private static void WriteSaveData(SaveData a_saveData, ProtoWriter a_writer)
 		{
-			if (c.GetType() != typeof(SaveData))
+			if (a_saveData.GetType() != typeof(SaveData))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(SaveData), c.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(SaveData), a_saveData.GetType());
 			}
-			DeckData deckData = c.DeckData;
+			DeckData deckData = a_saveData.DeckData;
 			if (deckData != null)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-				SubItemToken token = ProtoWriter.StartSubItem(deckData, d);
-				DomainModelSerializer.WriteDeckData(deckData, d);
-				ProtoWriter.EndSubItem(token, d);
+				ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+				SubItemToken token = ProtoWriter.StartSubItem(deckData, a_writer);
+				DomainModelSerializer.WriteDeckData(deckData, a_writer);
+				ProtoWriter.EndSubItem(token, a_writer);
 			}
-			DungeonData dungeonData = c.DungeonData;
+			DungeonData dungeonData = a_saveData.DungeonData;
 			if (dungeonData != null)
 			{
-				ProtoWriter.WriteFieldHeader(2, WireType.String, d);
-				SubItemToken token2 = ProtoWriter.StartSubItem(dungeonData, d);
-				DomainModelSerializer.WriteDungeonData(dungeonData, d);
-				ProtoWriter.EndSubItem(token2, d);
+				ProtoWriter.WriteFieldHeader(2, WireType.String, a_writer);
+				SubItemToken token = ProtoWriter.StartSubItem(dungeonData, a_writer);
+				DomainModelSerializer.WriteDungeonData(dungeonData, a_writer);
+				ProtoWriter.EndSubItem(token, a_writer);
 			}
-			MapData mapData = c.MapData;
+			MapData mapData = a_saveData.MapData;
 			if (mapData != null)
 			{
-				ProtoWriter.WriteFieldHeader(3, WireType.String, d);
-				SubItemToken token3 = ProtoWriter.StartSubItem(mapData, d);
-				DomainModelSerializer.WriteMapData(mapData, d);
-				ProtoWriter.EndSubItem(token3, d);
+				ProtoWriter.WriteFieldHeader(3, WireType.String, a_writer);
+				SubItemToken token = ProtoWriter.StartSubItem(mapData, a_writer);
+				DomainModelSerializer.WriteMapData(mapData, a_writer);
+				ProtoWriter.EndSubItem(token, a_writer);
 			}
-			PlayerData playerData = c.PlayerData;
+			PlayerData playerData = a_saveData.PlayerData;
 			if (playerData != null)
 			{
-				ProtoWriter.WriteFieldHeader(4, WireType.String, d);
-				SubItemToken token4 = ProtoWriter.StartSubItem(playerData, d);
-				DomainModelSerializer.WritePlayerData(playerData, d);
-				ProtoWriter.EndSubItem(token4, d);
+				ProtoWriter.WriteFieldHeader(4, WireType.String, a_writer);
+				SubItemToken token = ProtoWriter.StartSubItem(playerData, a_writer);
+				DomainModelSerializer.WritePlayerData(playerData, a_writer);
+				ProtoWriter.EndSubItem(token, a_writer);
 			}
 		}
 		
@@ -3265,164 +3158,159 @@ namespace Serialization
 		/// Reads a SaveData. Each nested part is read into the instance already present, when there
 		/// is one, so parts missing from the stream keep their previous contents.
 		/// </summary>
-		private static SaveData ReadSaveData(SaveData c, ProtoReader d)
+		private static SaveData ReadSaveData(SaveData a_saveData, ProtoReader a_reader)
 		{
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						if (num != 3)
+						if (field != 3)
 						{
-							if (num != 4)
+							if (field != 4)
 							{
-								if (c == null)
+								if (a_saveData == null)
 								{
-									SaveData o = new SaveData();
-									ProtoReader.NoteObject(o, d);
-									c = o;
+									SaveData saveData = new SaveData();
+									ProtoReader.NoteObject(saveData, a_reader);
+									a_saveData = saveData;
 								}
-								d.SkipField();
+								a_reader.SkipField();
 							}
 							else
 							{
-								if (c == null)
+								if (a_saveData == null)
 								{
 									SaveData saveData = new SaveData();
-									ProtoReader.NoteObject(saveData, d);
-									c = saveData;
+									ProtoReader.NoteObject(saveData, a_reader);
+									a_saveData = saveData;
 								}
-								SaveData saveData2 = c;
 								// The existing PlayerData is passed in for merging. Scalars get
 								// overwritten, but its TokenData list is appended to.
-								PlayerData playerData = c.PlayerData;
-								SubItemToken token = ProtoReader.StartSubItem(d);
-								PlayerData playerData2 = DomainModelSerializer.ReadPlayerData(playerData, d);
-								ProtoReader.EndSubItem(token, d);
-								if (playerData2 != null)
+								PlayerData playerData = a_saveData.PlayerData;
+								SubItemToken token = ProtoReader.StartSubItem(a_reader);
+								PlayerData loadedPlayerData = DomainModelSerializer.ReadPlayerData(playerData, a_reader);
+								ProtoReader.EndSubItem(token, a_reader);
+								if (loadedPlayerData != null)
 								{
-									saveData2.PlayerData = playerData2;
+									a_saveData.PlayerData = loadedPlayerData;
 								}
 							}
 						}
 						else
 						{
-							if (c == null)
+							if (a_saveData == null)
 							{
-								SaveData saveData3 = new SaveData();
-								ProtoReader.NoteObject(saveData3, d);
-								c = saveData3;
+								SaveData saveData = new SaveData();
+								ProtoReader.NoteObject(saveData, a_reader);
+								a_saveData = saveData;
 							}
-							SaveData saveData4 = c;
-							MapData mapData = c.MapData;
-							SubItemToken token2 = ProtoReader.StartSubItem(d);
-							MapData mapData2 = DomainModelSerializer.ReadMapData(mapData, d);
-							ProtoReader.EndSubItem(token2, d);
-							if (mapData2 != null)
+							MapData mapData = a_saveData.MapData;
+							SubItemToken token = ProtoReader.StartSubItem(a_reader);
+							MapData loadedMapData = DomainModelSerializer.ReadMapData(mapData, a_reader);
+							ProtoReader.EndSubItem(token, a_reader);
+							if (loadedMapData != null)
 							{
-								saveData4.MapData = mapData2;
+								a_saveData.MapData = loadedMapData;
 							}
 						}
 					}
 					else
 					{
-						if (c == null)
+						if (a_saveData == null)
 						{
-							SaveData saveData5 = new SaveData();
-							ProtoReader.NoteObject(saveData5, d);
-							c = saveData5;
+							SaveData saveData = new SaveData();
+							ProtoReader.NoteObject(saveData, a_reader);
+							a_saveData = saveData;
 						}
-						SaveData saveData6 = c;
-						DungeonData dungeonData = c.DungeonData;
-						SubItemToken token3 = ProtoReader.StartSubItem(d);
-						DungeonData dungeonData2 = DomainModelSerializer.ReadDungeonData(dungeonData, d);
-						ProtoReader.EndSubItem(token3, d);
-						if (dungeonData2 != null)
+						DungeonData dungeonData = a_saveData.DungeonData;
+						SubItemToken token = ProtoReader.StartSubItem(a_reader);
+						DungeonData loadedDungeonData = DomainModelSerializer.ReadDungeonData(dungeonData, a_reader);
+						ProtoReader.EndSubItem(token, a_reader);
+						if (loadedDungeonData != null)
 						{
-							saveData6.DungeonData = dungeonData2;
+							a_saveData.DungeonData = loadedDungeonData;
 						}
 					}
 				}
 				else
 				{
-					if (c == null)
+					if (a_saveData == null)
 					{
-						SaveData saveData7 = new SaveData();
-						ProtoReader.NoteObject(saveData7, d);
-						c = saveData7;
+						SaveData saveData = new SaveData();
+						ProtoReader.NoteObject(saveData, a_reader);
+						a_saveData = saveData;
 					}
-					SaveData saveData8 = c;
-					DeckData deckData = c.DeckData;
-					SubItemToken token4 = ProtoReader.StartSubItem(d);
-					DeckData deckData2 = DomainModelSerializer.ReadDeckData(deckData, d);
-					ProtoReader.EndSubItem(token4, d);
-					if (deckData2 != null)
+					DeckData deckData = a_saveData.DeckData;
+					SubItemToken token = ProtoReader.StartSubItem(a_reader);
+					DeckData loadedDeckData = DomainModelSerializer.ReadDeckData(deckData, a_reader);
+					ProtoReader.EndSubItem(token, a_reader);
+					if (loadedDeckData != null)
 					{
-						saveData8.DeckData = deckData2;
+						a_saveData.DeckData = loadedDeckData;
 					}
 				}
 			}
 			// An empty SaveData sub-item yields a new instance with all four parts at their
 			// constructor defaults.
-			if (c == null)
+			if (a_saveData == null)
 			{
-				SaveData saveData9 = new SaveData();
-				ProtoReader.NoteObject(saveData9, d);
-				c = saveData9;
+				SaveData saveData = new SaveData();
+				ProtoReader.NoteObject(saveData, a_reader);
+				a_saveData = saveData;
 			}
-			return c;
+			return a_saveData;
 		}
 		
 		/// <summary>
 		/// One dictionary entry: 1 = key string, 2 = VoiceClipData sub-message. A null key or value
 		/// is omitted. A keyless entry written here cannot be added to the dictionary on read.
 		/// </summary>
-		private static void WriteVoiceClipEntry(KeyValuePair<string, VoiceClipData> c, ProtoWriter d)
+		private static void WriteVoiceClipEntry(KeyValuePair<string, VoiceClipData> a_entry, ProtoWriter a_writer)
 		{
-			string key = c.Key;
+			string key = a_entry.Key;
 			if (key != null)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.String, d);
-				ProtoWriter.WriteString(key, d);
+				ProtoWriter.WriteFieldHeader(1, WireType.String, a_writer);
+				ProtoWriter.WriteString(key, a_writer);
 			}
-			VoiceClipData value = c.Value;
+			VoiceClipData value = a_entry.Value;
 			if (value != null)
 			{
-				ProtoWriter.WriteFieldHeader(2, WireType.String, d);
-				SubItemToken token = ProtoWriter.StartSubItem(value, d);
-				DomainModelSerializer.WriteVoiceClipData(value, d);
-				ProtoWriter.EndSubItem(token, d);
+				ProtoWriter.WriteFieldHeader(2, WireType.String, a_writer);
+				SubItemToken token = ProtoWriter.StartSubItem(value, a_writer);
+				DomainModelSerializer.WriteVoiceClipData(value, a_writer);
+				ProtoWriter.EndSubItem(token, a_writer);
 			}
 		}
 		
 		/// <summary>
-		/// Starts from the key and value of c, so fields present in the stream override them and
+		/// Starts from the key and value of a_entry, so fields present in the stream override them and
 		/// missing ones keep them. A repeated field 1 keeps the last key; a repeated field 2 merges
 		/// into the same VoiceClipData.
 		/// </summary>
-		private static KeyValuePair<string, VoiceClipData> ReadVoiceClipEntry(KeyValuePair<string, VoiceClipData> c, ProtoReader d)
+		private static KeyValuePair<string, VoiceClipData> ReadVoiceClipEntry(KeyValuePair<string, VoiceClipData> a_entry, ProtoReader a_reader)
 		{
-			string key = c.Key;
-			VoiceClipData value = c.Value;
-			int num;
-			while ((num = d.ReadFieldHeader()) > 0)
+			string key = a_entry.Key;
+			VoiceClipData value = a_entry.Value;
+			int field;
+			while ((field = a_reader.ReadFieldHeader()) > 0)
 			{
-				if (num != 1)
+				if (field != 1)
 				{
-					if (num != 2)
+					if (field != 2)
 					{
-						d.SkipField();
+						a_reader.SkipField();
 					}
 					else
 					{
 						// The current value is passed to ReadVoiceClipData, so a second field-2
 						// block updates the first instead of replacing it.
-						VoiceClipData value2 = value;
-						SubItemToken token = ProtoReader.StartSubItem(d);
-						VoiceClipData voiceClipData = DomainModelSerializer.ReadVoiceClipData(value2, d);
-						ProtoReader.EndSubItem(token, d);
+						SubItemToken token = ProtoReader.StartSubItem(a_reader);
+						VoiceClipData voiceClipData = DomainModelSerializer.ReadVoiceClipData(value, a_reader);
+						ProtoReader.EndSubItem(token, a_reader);
 						if (voiceClipData != null)
 						{
 							value = voiceClipData;
@@ -3431,17 +3319,17 @@ namespace Serialization
 				}
 				else
 				{
-					string text = d.ReadString();
-					if (text != null)
+					string newKey = a_reader.ReadString();
+					if (newKey != null)
 					{
-						key = text;
+						key = newKey;
 					}
 				}
 			}
 			// KeyValuePair is immutable, so the result has to be a new pair built from the
 			// collected key and value.
-			c = new KeyValuePair<string, VoiceClipData>(key, value);
-			return c;
+			a_entry = new KeyValuePair<string, VoiceClipData>(key, value);
+			return a_entry;
 		}
 		
 		/// <summary>
