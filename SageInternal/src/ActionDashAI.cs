@@ -162,7 +162,9 @@ public class ActionDashAI : Action, IActionAICombat, IActionCondition, IActionPa
         // speed, which an antic or pause cut short would otherwise leave changed.
         StopAllCoroutines();
         if (animator != null)
+        {
             animator.SetGlobalSpeed(1f);
+        }
         base.Complete();
     }
 

@@ -78,7 +78,7 @@ public class RandomOffsetLayout : CardContainerLayout
 
         int index = a_cards.IndexOf(a_card);
         if (index > 0)
-            rotation = base.GetCardTargetRotation(a_cards[index - 1], a_cards).eulerAngles + this.SignedAngles(this.m_rotationOffsets[index - 1].eulerAngles) + this.m_rotation;
+            rotation = base.GetCardTargetRotation(a_cards[index - 1], a_cards).eulerAngles + SignedAngles(this.m_rotationOffsets[index - 1].eulerAngles) + this.m_rotation;
 
         float randX = UnityEngine.Random.Range(-this.m_randomRotationOffset.x, this.m_randomRotationOffset.x);
         float randY = UnityEngine.Random.Range(-this.m_randomRotationOffset.y, this.m_randomRotationOffset.y);
@@ -108,7 +108,7 @@ public class RandomOffsetLayout : CardContainerLayout
     /// <summary>
     /// Maps each Euler angle into the range -180 to 180.
     /// </summary>
-    private UnityEngine.Vector3 SignedAngles(UnityEngine.Vector3 a_angles)
+    public static UnityEngine.Vector3 SignedAngles(UnityEngine.Vector3 a_angles)
     {
         return new UnityEngine.Vector3(
             UnityEngine.Mathf.DeltaAngle(0f, a_angles.x),

@@ -76,7 +76,7 @@ public class ShopMenuPileLayout : CardContainerLayout
 
         int index = a_cards.IndexOf(a_card);
         if (index > 0)
-            rotation = base.GetCardTargetRotation(a_cards[index - 1], a_cards).eulerAngles + this.SignedAngles(this.m_rotationOffsets[index - 1].eulerAngles) + this.m_rotation;
+            rotation = base.GetCardTargetRotation(a_cards[index - 1], a_cards).eulerAngles + RandomOffsetLayout.SignedAngles(this.m_rotationOffsets[index - 1].eulerAngles) + this.m_rotation;
 
         float randX = UnityEngine.Random.Range(-this.m_randomRotationOffset.x, this.m_randomRotationOffset.x);
         float randY = UnityEngine.Random.Range(-this.m_randomRotationOffset.y, this.m_randomRotationOffset.y);
@@ -102,16 +102,5 @@ public class ShopMenuPileLayout : CardContainerLayout
         if (a_maxOffset != 0)
             return Mathf.Clamp(a_value, -a_maxOffset, a_maxOffset);
         return a_value;
-    }
-
-    /// <summary>
-    /// Maps each Euler angle into the range -180 to 180.
-    /// </summary>
-    private UnityEngine.Vector3 SignedAngles(UnityEngine.Vector3 a_angles)
-    {
-        return new UnityEngine.Vector3(
-            Mathf.DeltaAngle(0f, a_angles.x),
-            Mathf.DeltaAngle(0f, a_angles.y),
-            Mathf.DeltaAngle(0f, a_angles.z));
     }
 }

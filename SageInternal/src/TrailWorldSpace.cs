@@ -104,13 +104,8 @@ public class TrailWorldSpace : MonoBehaviour
 				m_trailTime.RemoveAt(0);
 				m_pointsA.RemoveAt(0);
 				m_pointsB.RemoveAt(0);
-				m_splineA = new Spline();
-				m_splineB = new Spline();
-				for (int k = 0; k < m_pointsA.Count; ++k)
-				{
-					m_splineA.Add(m_pointsA[k]);
-					m_splineB.Add(m_pointsB[k]);
-				}
+				m_splineA.Build(m_pointsA);
+				m_splineB.Build(m_pointsB);
 			}
 			
 			m_lastSampleTime = Time.fixedTime;
