@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Domain.Model.Data;
 using UnityEngine;
 
 public static partial class CardTableLevel
@@ -19,7 +18,7 @@ public static partial class CardTableLevel
 
 	/// <summary>
 	/// The cards a run deals and the encounters behind them: four encounter cards at a crossroads
-	/// whose choices lead to each of the encounter's jobs, the stairs, whose encounter leads to the
+	/// whose choices lead to each kind of result, the stairs, whose encounter leads to the
 	/// next level, two court cards and the boss cards their deck changes bring, and the loot, gear,
 	/// blessing and monster cards the choices draw.
 	/// </summary>

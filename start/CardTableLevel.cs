@@ -386,8 +386,7 @@ public static partial class CardTableLevel
 		Set(startOptions, "m_alterDeckButton", StartOptionButton("AlterDeck", group));
 		StartOptionsContainer container = Child<StartOptionsContainer>("Container", startOptions.transform);
 		Set(container, "m_layoutPrefab", a_layout);
-		Set(container, "m_cardsSelectable", true);
-		Set(container, "m_selectableGroup", a_cabinetGroup);
+		SelectableCards(container, a_cabinetGroup);
 		foreach (string position in new[] { "m_leftPosition", "m_rightPosition", "m_alterationsPosition" })
 		{
 			Set(container, position, Node(position.Substring(2), container.transform).transform);
