@@ -8,18 +8,11 @@ namespace UnityEngine
 {
 	public class Animation : Behaviour, IEnumerable
 	{
-		private static readonly List<Animation> s_all = new List<Animation>();
-
 		[SerializeField] private List<AnimationState> m_states = new List<AnimationState>();
 		[SerializeField] private AnimationClip m_clip;
 		[SerializeField] private WrapMode m_wrapMode = WrapMode.Default;
 		[SerializeField] private bool m_playAutomatically = true;
 		[SerializeField] private bool m_animatePhysics;
-
-		private Animation()
-		{
-			s_all.Add(this);
-		}
 
 		public AnimationClip clip { get { return m_clip; } set { m_clip = value; } }
 		public WrapMode wrapMode { get { return m_wrapMode; } set { m_wrapMode = value; } }
@@ -100,10 +93,9 @@ namespace UnityEngine
 		/// </summary>
 		internal static void Advance(float a_deltaTime)
 		{
-			s_all.RemoveAll(a_animation => a_animation.m_destroyed);
-			foreach (Animation animation in s_all.ToArray())
+			foreach (Animation animation in FindObjectsOfType<Animation>())
 			{
-				if (animation.enabled && !animation.gameObject.IsAsset && animation.gameObject.activeInHierarchy)
+				if (animation.enabled && animation.gameObject.activeInHierarchy)
 				{
 					foreach (AnimationState state in animation.m_states.ToArray())
 					{
