@@ -22,7 +22,7 @@ public class AudioSettingsTests
 		{
 			PauseMenuTests.BootToPause(dataPath);
 			Click("settings");
-			Menu audioMenu = PauseMenuTests.Open(MenuManager.StackPriority.Secondary);
+			Menu audioMenu = MenuManager.Instance.CurrentMenu(MenuManager.StackPriority.Secondary);
 			Assert.Equal("AudioMenu", audioMenu.name);
 			Assert.Equal("Audio", UISelectionManager.Secondary.SelectedObject.name);
 

@@ -12,9 +12,7 @@ public class CombatTests
 	/// </summary>
 	static AI Fight(string a_dataPath)
 	{
-		PlayToMap(a_dataPath);
-		Click("MapLayoutSlot (0, 1)");
-		Click("1");
+		PlayToEncounter(a_dataPath);
 		Click("Fight");
 		Assert.IsType<GameState_Level_Play>(Game.Instance.ActiveGameState);
 		return UnityEngine.Object.FindObjectOfType<AI>();

@@ -13,7 +13,7 @@ public class ControlsTests
 		{
 			PauseMenuTests.BootToPause(dataPath);
 			Click("controls");
-			Menu controlsMenu = PauseMenuTests.Open(MenuManager.StackPriority.Secondary);
+			Menu controlsMenu = MenuManager.Instance.CurrentMenu(MenuManager.StackPriority.Secondary);
 			Assert.Equal("ControlsMenu", controlsMenu.name);
 			UIInputSprite[] sprites = controlsMenu.GetComponentsInChildren<UIInputSprite>();
 			Assert.Equal(cInput.length, sprites.Length);
@@ -33,7 +33,7 @@ public class ControlsTests
 
 			Key("Escape");
 			Assert.Equal(PauseMenuManager.State.StateName.Pause, MenuManager.Instance.PauseMenuManager.CurrentState.Name);
-			Assert.Equal("PauseMenu", PauseMenuTests.Open(MenuManager.StackPriority.Secondary).name);
+			Assert.Equal("PauseMenu", MenuManager.Instance.CurrentMenu(MenuManager.StackPriority.Secondary).name);
 		}
 		finally
 		{

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class DevCombatRunTests
 {
@@ -19,10 +20,9 @@ public class DevCombatRunTests
 		StringWriter errors = new StringWriter();
 		try
 		{
+			Relaunch(dataPath);
 			Host.Reset();
-			Assert.True(Program.Boot(dataPath, TextWriter.Null));
-			Host.Reset();
-			TestGame.CaptureErrors(errors);
+			CaptureErrors(errors);
 			Game.IsDevRun = true;
 			Host.RegisterLevel(CardTableLevel.LevelName, CardTableLevel.Build);
 			CardTableLevel.RegisterLevels();
@@ -32,7 +32,7 @@ public class DevCombatRunTests
 			List<string> states = new List<string>();
 			Game.Instance.OnGameStateEntered += a_state => states.Add(a_state.GetType().Name);
 
-			Assert.True(TestGame.RunUntil(() => Game.Instance.ActiveGameState is GameState_Level_Play));
+			Assert.True(RunUntil(() => Game.Instance.ActiveGameState is GameState_Level_Play));
 
 			Assert.Equal(new[] { "GameState_Init", "GameState_Level_In", "GameState_Level_Play" }, states);
 			Assert.Null(MenuManager.Instance.CurrentMenu(MenuManager.StackPriority.Primary));
@@ -42,14 +42,14 @@ public class DevCombatRunTests
 			Assert.Equal(100f, (float)Player.Instance.MaxHealth);
 			AISpawner spawner = Assert.Single(CombatEncounter.Instance.Spawners);
 			Assert.Equal(level.GetAISpawner(0).position, spawner.transform.position);
-			Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<AI>() != null));
+			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<AI>() != null));
 			Assert.True(CombatEffect.CanProcess);
 			Assert.DoesNotContain("Exception", errors.ToString());
 		}
 		finally
 		{
 			Game.IsDevRun = false;
-			TestGame.EndBoot(dataPath);
+			EndBoot(dataPath);
 		}
 	}
 }

@@ -16,7 +16,7 @@ public class RestartTests
 			string oldCard = ProfileManager.Instance.Profile.CardSetData.CardData[0].InstanceId;
 			Click("settings");
 			Click("ResetProfile");
-			Assert.Equal("ResetProfileMenu", PauseMenuTests.Open(MenuManager.StackPriority.Secondary).name);
+			Assert.Equal("ResetProfileMenu", MenuManager.Instance.CurrentMenu(MenuManager.StackPriority.Secondary).name);
 
 			StringWriter errors = CaptureErrors();
 			Click("Reset");
