@@ -81,8 +81,6 @@ public class CombatProxyLightning : CombatProxy
                 return;
             }
             transform.position += transform.forward * distance;
-            // Along with the segment loop this also counts spacing, so m_distance grows faster
-            // than the actual path length when checked against m_range.
             m_distance += distance;
         }
         Vector3 diff = transform.position - m_lastPosition;
@@ -95,7 +93,6 @@ public class CombatProxyLightning : CombatProxy
             while (diffMagnitude > m_interval)
             {
                 m_lastPosition += diff * m_interval;
-                m_distance += m_interval;
                 diffMagnitude -= m_interval;
                 CombatProxyLightningSegment segment = ObjectUtils.Instantiate(m_segmentPrefab, m_segmentParent, m_lastPosition, Quaternion.LookRotation(diff));
                 ObjectUtils.SetLayerRecursively(segment.gameObject, 0, gameObject.layer);
