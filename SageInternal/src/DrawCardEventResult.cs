@@ -44,15 +44,12 @@ public abstract class DrawCardEventResult : EncounterEventResult
             // together.
             while (nextDrawCardInfo != null && Player.Instance.Health > 0.0f)
             {
+                if (ShowCardsDrawing)
+                {
+                    yield return StartCoroutine(CardManager.Instance.ShowDrawCard(nextDrawCardInfo));
+                }
                 set.Add(nextDrawCardInfo.Card);
                 nextDrawCardInfo = NextDrawCardInfo;
-            }
-
-            // After the loop nextDrawCardInfo is null or left over once health reaches zero, so
-            // only that value is shown, not the cards in the set.
-            if (ShowCardsDrawing)
-            {
-                yield return StartCoroutine(CardManager.Instance.ShowDrawCard(nextDrawCardInfo));
             }
 
             IEnumerator addToEncounter = DeckManager.Instance.EncounterContainer.AddToEncounter(set, BypassEncouterModifiers, m_setModifiers);
