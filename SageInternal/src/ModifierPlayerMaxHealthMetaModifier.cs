@@ -2,7 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// Each held modifier of the chosen type adds a max-health offset; Apply counts cards already held
-/// and Revert removes the offsets for those still held.
+/// and Revert removes the offsets for those still held. The hand raises its add event for this
+/// modifier's own card after Apply, and its remove event before Revert, so Apply leaves that card
+/// to the event.
 /// </summary>
 public class ModifierPlayerMaxHealthMetaModifier : MetaModifier
 {
@@ -17,7 +19,10 @@ public class ModifierPlayerMaxHealthMetaModifier : MetaModifier
         DeckManager.Instance.PlayerModifierHand.OnModifierCardRemoved += OnCardRemoved;
         foreach (Card card in DeckManager.Instance.PlayerModifierHand.Cards)
         {
-            OnCardAdded(card);
+            if (card != Card)
+            {
+                OnCardAdded(card);
+            }
         }
     }
 

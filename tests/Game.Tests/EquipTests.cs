@@ -55,13 +55,19 @@ public class EquipTests
 		try
 		{
 			PlayToEncounter(dataPath);
+			Card prefab = CardManager.Instance.GetCardById("blessing_card");
+			ModifierPlayerMaxHealthMetaModifier blessedHealth = Child<ModifierPlayerMaxHealthMetaModifier>("BlessedHealth", prefab);
+			Set(blessedHealth, "m_maxHealth", 2f);
+			prefab.MetaModifiers.Add(blessedHealth);
+			Player player = Player.Instance;
+			float maxHealth = player.MaxHealth;
 			Click("Pray");
 			Click("Continue");
 			Click("blessing_card");
 			DeckManager deckManager = DeckManager.Instance;
-			Player player = Player.Instance;
 			ModifierCard card = (ModifierCard)deckManager.PlayerModifierHand.Cards.Single();
 			Assert.Same(card, player.ModifiersData.Blessings.Single().Card);
+			Assert.Equal(maxHealth + 2f, (float)player.MaxHealth);
 			int gold = player.Gold;
 			player.Gold += 5;
 			Assert.Equal(gold + 10, player.Gold);
@@ -69,6 +75,7 @@ public class EquipTests
 			CardManager.Instance.DealCard(card.Container, deckManager.GetDiscardDeck(card), card);
 			Host.RunFrames(30);
 			Assert.Empty(player.ModifiersData.Blessings);
+			Assert.Equal(maxHealth, (float)player.MaxHealth);
 			player.Gold += 5;
 			Assert.Equal(gold + 15, player.Gold);
 		}
