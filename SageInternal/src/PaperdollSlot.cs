@@ -154,10 +154,8 @@ public class PaperdollSlot : CardContainer
                 Modifiers.Remove(Player.Instance.ModifiersData, modCard);
         }
 
-        // Runs before the base removal, so the card being removed still counts and the icon stays
-        // white until another refresh.
-        RefreshIconColour();
         base.RemoveCard(a_card);
+        RefreshIconColour();
     }
 
     private void OnClicked(UISelectable a_selectable)
