@@ -63,6 +63,9 @@ public class RagdollLimb : MonoBehaviour
         {
             ragdollLinks[i].SwitchToRagdoll();
         }
+        // The impulse bodies are found under the limb before the bodies are unparented from it.
+        RagdollDefinition ragdollDefinition = templateHolder.GetComponent<RagdollDefinition>();
+        Transform[] impulseBodies = ragdollDefinition.GetRagdollImpulseBodies(transform);
         // Move everything off the model
         Rigidbody[] allBodies = GetComponentsInChildren<Rigidbody>();
         // Every body is unparented, so moving the character no longer drags the loose pieces
@@ -73,8 +76,6 @@ public class RagdollLimb : MonoBehaviour
             trans.parent = null;
         }
 
-        RagdollDefinition ragdollDefinition = templateHolder.GetComponent<RagdollDefinition>();
-        Transform[] impulseBodies = ragdollDefinition.GetRagdollImpulseBodies(transform);
         if (impulseBodies.Length > 0)
         {
             // Example: 4 impulse bodies with a scalar of 0.25 give each body a_impulse * 0.0625.
