@@ -124,10 +124,11 @@ public class AISpawnerCourt : AISpawner
 			m_courtTrigger.IsActive = false;
 		}
 
-		// A reanimated actor loses the trigger and the cached final object.
-		if ( a_destroyable.GetComponent<Actor>() != null )
+		// The reanimated final actor loses the trigger and the cached final object.
+		if ( a_destroyable.gameObject == m_cachedFinalObject )
 		{
 			ObjectUtils.Destroy( m_courtTrigger.gameObject );
+			m_courtTrigger = null;
 
 			m_cachedFinalObject = null;
 			m_cachedFinalEffectContainer = null;
