@@ -14,6 +14,15 @@ public class CombatBuffSolo : CombatBuff
 		get { return base.Effect as CombatEffectBuffSolo; }
 	}
 
+	protected override void OnDeactivate()
+	{
+		if (m_wasSolo)
+		{
+			m_wasSolo = false;
+			RevertEffects();
+		}
+	}
+
 	/// <summary>
 	/// The target counts as its own ally, so a count of 1 means it is the last living member of its
 	/// side. Effects apply on entering that state and revert on leaving it.
